@@ -492,7 +492,7 @@ public class GamePlayController : MonoBehaviour
             // character must be affordable with the current muffin count.
             if (muffins >= pauseMenuController.characterUpgradeMenus[(int)GConst.UNLOCK_ORDER[i]].muffinsRequiredToUnlock && GConst.UNLOCK_ORDER[i] != PlayerType.CharacterType.Bull && GConst.UNLOCK_ORDER[i] != PlayerType.CharacterType.Health && GConst.UNLOCK_ORDER[i] != PlayerType.CharacterType.PerkSlots && GConst.UNLOCK_ORDER[i] != PlayerType.CharacterType.Unknown)
             {
-                string currChar = "CharacterUnlocked" + (PlayerType.CharacterType)i;
+                string currChar = "CharacterUnlocked" + GConst.UNLOCK_ORDER[i];
                 PrefKeeper.SetValueCSPM<bool>(currChar, true);
 
                 PrefKeeper.SetCharacterUnlock(currChar, true);
@@ -999,7 +999,7 @@ public class GamePlayController : MonoBehaviour
     {
 
         BaseGameMode bgm = Handler;
-        if (bgm is MultiPlayerGC)
+        if (bgm is MultiPlayerGCBeanstalk)
         {
             (bgm as MultiPlayerGCBeanstalk).PlayerDiedBSGC(bytes);
         }

@@ -13,7 +13,7 @@ public class HeavyArrow : BaseWeapon
 	public override void LoadWeaponProperties ()
 	{
 		// Levels other than L1 and L2 leave DAMAGE at whatever it held before.
-		switch(owner.characters[(int)PlayerType.CharacterType.Bear].CharacterLevel)
+		switch((PlayerType.SpecialWeaponLevel)owner.characters[(int)PlayerType.CharacterType.Bear].CharacterLevel)
 		{
 			case PlayerType.SpecialWeaponLevel.L1:	DAMAGE = owner.characters[(int)PlayerType.CharacterType.Bear].WeaponDamage * 1.5f;
 				break;

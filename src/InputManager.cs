@@ -48,8 +48,8 @@ public class InputManager : MonoBehaviour{
 	}
 	
 	static public Collider GetSingleTouchColliderBegin(Camera camera, int touchId){
-		if(Input.GetTouch(touchId).phase == TouchPhase.Began){
-			if(Input.touchCount>0){
+		if(Input.touchCount>0){
+			if(Input.GetTouch(touchId).phase == TouchPhase.Began){
 				return GetHitCollider(Input.GetTouch(touchId).position,camera);
 			}
 		}

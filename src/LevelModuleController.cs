@@ -83,8 +83,8 @@ public class LevelModuleController : MonoBehaviour {
         scrollingBackground.transform.parent = GamePlayController.Instance.currCamera.transform;
         backgroundInitialLocalPos = scrollingBackground.transform.localPosition;
         scrollingBackground.transform.localPosition = Vector3.zero;
-        // Sentinel meaning the player's start is not yet known; UpdateHeightReached records no
-        // height while it holds this value.
+        // Sentinel meaning the player's start is not yet known; UpdateHeightReached records the
+        // player's position as the start while it holds this value.
         playerInitialPosition = -1.0f * Vector3.one;
 
     }
@@ -160,6 +160,7 @@ public class LevelModuleController : MonoBehaviour {
 
     void UpdateHeightReached(PlayerController pc) {
         if (pc.Alive) {
+            if (playerInitialPosition == -1.0f*Vector3.one) playerInitialPosition = pc.XForm.position;
             float newHeight = pc.XForm.position.y - playerInitialPosition.y;
             // Height only ever grows, so falling back does not lower the reached height.
             if (newHeight > GamePlayController.Handler.HeightReached && playerInitialPosition != -1.0f*Vector3.one) {
@@ -294,7 +295,7 @@ public class LevelModuleController : MonoBehaviour {
         //Player spawn point
         if (platformCount > 3) //ignore first where my position is not well set.
         { 
-            for (int i = 0; i < nextModule.playerSpawnPoints.Length; i++) {
+            for (int i = 0; i < currentModule.playerSpawnPoints.Length; i++) {
                 for (int j = i; j < GamePlayController.Instance.playerSpawnPositions.Items.Count; j++) {
                     GamePlayController.Handler.OnChangePlayerSpawnPosition(j, currentModule.playerSpawnPoints[i].transform.position);
             }

@@ -273,7 +273,18 @@ public partial class MainMenuView : MonoBehaviour {
 	}
 	
 	public void OnPurchaseSuccessfullAmazon(string productId){
-		OnPurchaseFailedAndroid(productId);
+		inPurchase= true;
+		if (productId.Equals("com.zenvavo.muffinknightfree.alllevels")){
+			purchaseStatusMessage.SetText("YOU_PURCHASED_MORE_LEVELS");
+			PrefsWriter.SetValue("DEMO_MODE_LVLS",false);
+		}else if (productId.Equals("com.zenvavo.muffinknightfree.allcharacters")){
+			purchaseStatusMessage.SetText("YOU_PURCHASED_OTHER_CHARACTERS");
+			PrefsWriter.SetValue("DEMO_MODE_CHARACTERS",false);
+		}else{
+			//amazon has no consume step: the product counts as consumed at once
+			consumingProducts.Add(productId);
+			OnConsumeSuccessfull();
+		}
 	}
 	
 	private void OnPurchaseSuccessfullAndroid(GooglePurchase purchase){

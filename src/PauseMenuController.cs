@@ -942,7 +942,7 @@ public class PauseMenuController : MonoBehaviour
 		{
 			//consumate the product
 			MainMenuView.consumingProducts.Add(purchase.productId);
-			GoogleIAB.purchaseProduct(purchase.productId);
+			GoogleIAB.consumeProduct(purchase.productId);
 		}
 	}
 	
@@ -1005,7 +1005,7 @@ public class PauseMenuController : MonoBehaviour
 			{
 				//consumate the product received on the play store
 				MainMenuView.consumingProducts.Add(purchase.productId);
-				GoogleIAB.purchaseProduct(purchase.productId);
+				GoogleIAB.consumeProduct(purchase.productId);
 			}
 		}
 	}

@@ -164,9 +164,7 @@ public class ScrollListItem : MonoBehaviour
 			else
 			{
 				SetTextEnabled( true );
-				// This starts a coroutine named "MoveForward", while MoveForward is a plain method
-				// and the move coroutine is "MoveForwardCR".
-				StartCoroutine("MoveForward");
+				StartCoroutine("MoveForwardCR");
 			}
 		}
 	}
