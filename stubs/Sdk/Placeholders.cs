@@ -2,18 +2,12 @@
 using UnityEngine;
 
 public class iTween : MonoBehaviour { }
-public class GameCenterBinding : MonoBehaviour { }
-public class GameCenterManager : MonoBehaviour { }
-public class GameCenterMultiplayerBinding : MonoBehaviour { }
-public class GameCenterMultiplayerManager : MonoBehaviour { }
-public class GameCenterScore : MonoBehaviour { }
 public class GoogleIAB : MonoBehaviour { }
 public class GoogleIABManager : MonoBehaviour { }
 public class GooglePurchase : MonoBehaviour { }
 public class GoogleSkuInfo : MonoBehaviour { }
 public class StoreKitProduct : MonoBehaviour { }
 public class StoreKitTransaction : MonoBehaviour { }
-public class iCloudBinding : MonoBehaviour { }
 public class iCadeBinding : MonoBehaviour { }
 public class iCadeState : MonoBehaviour { }
 public class MogaButtonState : MonoBehaviour { }
@@ -25,7 +19,6 @@ public class FacebookConnector : MonoBehaviour { }
 public class OpenFeintController : MonoBehaviour { }
 public class TapJoyController : MonoBehaviour { }
 public class NearMeHandler : MonoBehaviour { }
-public enum GameCenterLeaderboardTimeScope { }
 namespace FenveDor.Common { public class Placeholder { } }
 namespace FenveDor.GameCenter { public class Placeholder { } }
 namespace FenveDor.InappPurchasing { public class Placeholder { } }
