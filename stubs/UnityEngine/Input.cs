@@ -102,10 +102,16 @@ namespace UnityEngine
 			return frameTouches[i];
 		}
 
+		/// <summary>Unity's key names: "a", "1", "up", "left shift", "joystick button 0", "[", "]".</summary>
 		static KeyCode KeyFromName(string name)
 		{
+			string n = name.Replace(" ", "").ToLowerInvariant();
+			if (n.Length == 1 && char.IsDigit(n[0])) return KeyCode.Alpha0 + (n[0] - '0');
+			if (n == "[") return KeyCode.LeftBracket;
+			if (n == "]") return KeyCode.RightBracket;
+			if (n == "up" || n == "down" || n == "left" || n == "right") n += "arrow";
 			KeyCode k;
-			return Enum.TryParse(name.Replace(" ", ""), true, out k) ? k : KeyCode.None;
+			return !char.IsDigit(n[0]) && Enum.TryParse(n, true, out k) ? k : KeyCode.None;
 		}
 	}
 }
