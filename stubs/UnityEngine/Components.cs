@@ -60,7 +60,8 @@ namespace UnityEngine
 		Material[] sharedArray;
 		bool instanced;
 		public bool castShadows, receiveShadows;
-		public bool isVisible { get { return enabled && gameObject.active; } }
+		internal bool wasVisible;
+		public bool isVisible { get { return wasVisible; } }
 		/// <summary>Reading material makes it this renderer's own copy, as in Unity.</summary>
 		public Material material
 		{
@@ -76,7 +77,7 @@ namespace UnityEngine
 		public Material[] materials { get { return sharedArray ?? (sharedArray = new[] { material }); } set { sharedArray = value; if (value != null && value.Length > 0) material = value[0]; } }
 		public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
-		internal override Object CloneShallow() { Renderer r = (Renderer)base.CloneShallow(); r.instanced = false; r.sharedArray = null; return r; }
+		internal override Object CloneShallow() { Renderer r = (Renderer)base.CloneShallow(); r.instanced = false; r.sharedArray = null; r.wasVisible = false; return r; }
 	}
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { }
@@ -418,6 +419,11 @@ namespace UnityEngine
 		{
 			float h = HalfHeightAt(v.z), w = h * aspect;
 			return transform.position + transform.TransformDirection(new Vector3((v.x - 0.5f) * 2 * w, (v.y - 0.5f) * 2 * h, v.z));
+		}
+		internal bool Sees(Bounds b)
+		{
+			Vector3 lo = WorldToViewportPoint(b.min), hi = WorldToViewportPoint(b.max);
+			return Math.Max(lo.z, hi.z) > 0 && Math.Min(lo.x, hi.x) <= 1 && Math.Max(lo.x, hi.x) >= 0 && Math.Min(lo.y, hi.y) <= 1 && Math.Max(lo.y, hi.y) >= 0;
 		}
 		public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 v = WorldToViewportPoint(p); return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
 		public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z)); }

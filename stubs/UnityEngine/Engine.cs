@@ -96,10 +96,27 @@ namespace UnityEngine
 			RunInvokes();
 			StepCoroutines(false);
 			foreach (MonoBehaviour b in Live()) if (Runs(b) && b.started) Call(b, "LateUpdate", null, false);
+			SendVisibility();
 			foreach (MonoBehaviour b in Live()) if (Runs(b) && b.started) Call(b, "OnGUI", null, false);
 			StepCoroutines(true);
 			EndOfFrame();
 			Time.frameCount++;
+		}
+
+		/// <summary>OnBecameVisible/OnBecameInvisible when a renderer's bounds enter or leave every camera's view.</summary>
+		static void SendVisibility()
+		{
+			Camera[] cams = objects.Where(o => o.active && !o.destroyed).Select(o => o.GetComponent<Camera>()).Where(c => c != null && c.enabled).ToArray();
+			foreach (GameObject go in objects.ToArray())
+				foreach (Component c in go.components.ToArray())
+				{
+					Renderer r = c as Renderer;
+					if (r == null || r.destroyed) continue;
+					bool seen = r.enabled && go.active && !go.destroyed && cams.Any(cam => cam.Sees(r.bounds));
+					if (seen == r.wasVisible) continue;
+					r.wasVisible = seen;
+					foreach (Component m in go.components.ToArray()) if (m is MonoBehaviour && !m.destroyed) Call(m, seen ? "OnBecameVisible" : "OnBecameInvisible", null, true);
+				}
 		}
 
 		static MonoBehaviour[] Live() { return behaviours.ToArray(); }
