@@ -22,7 +22,6 @@ public class BaseGameMode : MonoBehaviour
 	protected static readonly int[] ENEMY_XP = new int[] { 1, 3, 2, 1 };
 
 	protected LevelSetUp levelSetUp;
-	protected PlayerType.CharacterType currentCharacter;
 	protected bool spawningStarted;
 	protected bool godMode;
 
@@ -221,7 +220,7 @@ public class BaseGameMode : MonoBehaviour
 		{
 			gpc.Dracula.ShowDracula();
 		}
-		if (currentCharacter != PlayerType.CharacterType.Bull)
+		if (!(pc.CurrentPlayerType is Bull))
 		{
 			ChangeToRandomCharacter(pc);
 		}
@@ -231,7 +230,7 @@ public class BaseGameMode : MonoBehaviour
 	protected void ChangeToRandomCharacter(PlayerController pc)
 	{
 		List<PlayerType.CharacterType> others = new List<PlayerType.CharacterType>(pc.unlockedCharacters);
-		others.Remove(currentCharacter);
+		others.Remove(pc.CurrentPlayerType.PlayerCharacterType);
 		if (others.Count > 0)
 		{
 			OnPlayerChangeWeapon((int)others[UnityEngine.Random.Range(0, others.Count)], pc.PlayerID);
@@ -314,15 +313,14 @@ public class BaseGameMode : MonoBehaviour
 		{
 			ins.SpawnScoreText(enemy.XForm.position, xp);
 		}
-		pc.characters[(int)currentCharacter].STATS_KILL_COUNT++;
-		if (gpc.RageModeEnabled && currentCharacter != PlayerType.CharacterType.Bull)
+		pc.CurrentPlayerType.STATS_KILL_COUNT++;
+		if (gpc.RageModeEnabled && !(pc.CurrentPlayerType is Bull))
 		{
 			KillCount++;
 			gpc.RageProgressBar.UpdateProgressBar((float)KillCount / KILLS_FOR_RAGE);
 			if (KillCount >= KILLS_FOR_RAGE)
 			{
 				KillCount = 0;
-				((Bull)pc.characters[(int)PlayerType.CharacterType.Bull]).PreviousPlayerCharacterType = currentCharacter;
 				OnPlayerChangeWeapon((int)PlayerType.CharacterType.Bull, pc.PlayerID);
 			}
 		}
@@ -406,9 +404,8 @@ public class BaseGameMode : MonoBehaviour
 
 	public virtual void OnPlayerChangeWeapon(int characterType, int playerID)
 	{
-		PlayerType previous = player.characters[(int)currentCharacter];
-		currentCharacter = (PlayerType.CharacterType)characterType;
-		player.ChangeWeaponLocal(currentCharacter);
+		PlayerType previous = player.CurrentPlayerType;
+		player.ChangeWeaponLocal((PlayerType.CharacterType)characterType);
 		gpc.StartCoroutine(gpc.PlayerAchievementChecks(previous));
 	}
 
@@ -429,9 +426,9 @@ public class BaseGameMode : MonoBehaviour
 	/// <summary>An enemy reached the player: the raging Bull strikes it, god mode shrugs it off, else a life is lost.</summary>
 	public virtual void OnPlayerKilledByEnemy(PlayerController pc, EnemyModel killer)
 	{
-		if (currentCharacter == PlayerType.CharacterType.Bull)
+		if (pc.CurrentPlayerType is Bull)
 		{
-			((Bull)pc.characters[(int)PlayerType.CharacterType.Bull]).ApplyPerkBullHit(killer);
+			((Bull)pc.CurrentPlayerType).ApplyPerkBullHit(killer);
 		}
 		else if (!godMode && pc.Alive)
 		{
