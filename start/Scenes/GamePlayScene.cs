@@ -1,0 +1,566 @@
+// The gameplay scene (1, "GamePlay") and the level scenes GamePlayController loads additively into it
+// (level index i is scene i+2), built in code: the game's scripts on blank objects, the layers and tags
+// the code tests, solid platforms on layer 8, no art. Every inspector reference a script reads is filled;
+// the ones a level leaves empty on purpose (lava boss, Santa, module controller) stay empty.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+public static class GamePlayScene
+{
+	const int LEVEL = 8, ENEMY = 9, PLAYER = 10, MUFFIN = 13;
+
+	/// <summary>The weapon each character shoots from its pool (none for the Bull, who charges, and the stat cards).</summary>
+	static readonly Dictionary<PlayerType.CharacterType, Type> Weapons = new Dictionary<PlayerType.CharacterType, Type>
+	{
+		{ PlayerType.CharacterType.Knight, typeof(ArrowScript) }, { PlayerType.CharacterType.Gnome, typeof(EggScript) },
+		{ PlayerType.CharacterType.Mage, typeof(ElectricityEmitter) }, { PlayerType.CharacterType.Archer, typeof(ArrowScript) },
+		{ PlayerType.CharacterType.Cyclops, typeof(BlackHoleScript) }, { PlayerType.CharacterType.NinjaKitty, typeof(ArrowScript) },
+		{ PlayerType.CharacterType.Dragon, typeof(FlamethrowerEmitter) }, { PlayerType.CharacterType.Monkey, typeof(BoomerangScript) },
+		{ PlayerType.CharacterType.Unicorn, typeof(MineScript) }, { PlayerType.CharacterType.Zombie, typeof(PukeEmitter) },
+		{ PlayerType.CharacterType.Grizzly, typeof(GrizzlyClawTrigger) }, { PlayerType.CharacterType.Bird, typeof(EggScript) },
+		{ PlayerType.CharacterType.Frog, typeof(LaserScript) }, { PlayerType.CharacterType.RainbowMan, typeof(NukeScript) },
+		{ PlayerType.CharacterType.PumpKing, typeof(Pumpkin) }, { PlayerType.CharacterType.Panda, typeof(PandaSlamTrigger) },
+		{ PlayerType.CharacterType.Yeti, typeof(FrostBreath) }, { PlayerType.CharacterType.Bear, typeof(HeavyArrow) },
+	};
+
+	/// <summary>The pause menu's screens: each group is the parent the code shows and hides, with its buttons.</summary>
+	static readonly string[][] PauseGroups =
+	{
+		new[] { "PauseButtons", "buttonResumeGame", "buttonQuitToMenu", "buttonOptions", "buttonHelp", "buttonMoreGames" },
+		new[] { "QuitConfirm", "buttonQuitYes", "buttonQuitNo" },
+		new[] { "Options", "buttonOptionsBack", "buttonSoundToggle", "buttonMusicToggle", "buttonVoiceFXToggle", "buttonSetGameplayButtonPositions", "buttonBluetoothToggle", "buttonBluetoothHelp" },
+		new[] { "Help", "buttonHelpBack" },
+		new[] { "ButtonPositions", "buttonBackButtonPositions", "buttonResetButtonPositions" },
+		new[] { "MogaHelp", "buttonBackMoga" },
+		new[] { "MogaProHelp", "buttonBackMogaPro" },
+		new[] { "BluetoothHelp", "buttonBluetoothHelpBack" },
+		new[] { "CharacterUpgrade", "buttonBackFromLvlUpCharacters", "buttonBuyPoints" },
+		new[] { "BuyPoints", "buttonBuyPoints5", "buttonBuyPoints15", "buttonBuyPoints25", "buttonBuyPoints50", "buttonBuyPoints100", "buttonGetPointsFree", "buttonBuyPointsBack", "buttonBuyPointsConnectionBack", "buttonFinishTransaction" },
+		new[] { "AfterDeath", "buttonRestart", "buttonLevelSelect", "buttonLevelUpCharacters", "buttonBackToMainMenuFromMultiplayerGC" },
+	};
+
+	public static void Build(int sceneIndex, string name)
+	{
+		if (sceneIndex == 1)
+		{
+			BuildGamePlay();
+		}
+		else if (sceneIndex == 10)
+		{
+			BuildBeanstalk();
+		}
+		else
+		{
+			BuildLevel(sceneIndex);
+		}
+	}
+
+	// ------------------------------------------------------------------ scene 1
+
+	static void BuildGamePlay()
+	{
+		Physics.IgnoreLayerCollision(ENEMY, ENEMY);
+		GameObject camera = SceneKit.Make("Main Camera", null, typeof(Camera), typeof(Camera2D), typeof(AudioListener));
+		camera.tag = "MainCamera";
+		camera.transform.position = new Vector3(0, 4, -20);
+
+		GamePlayController gpc = SceneKit.Make("GamePlayController", null, typeof(GamePlayController), typeof(TutorialGUI), typeof(AudioSource)).GetComponent<GamePlayController>();
+		gpc.DebugLoadLevel = -1;
+		gpc.currCamera = camera.GetComponent<Camera2D>();
+		gpc.cameraShowingOnlyPlayer = SceneKit.Add<Camera>("PlayerOnlyCamera", camera.transform);
+		gpc.cameraShowingOnlyPlayer.enabled = false;
+		gpc.musicManager = SceneKit.Add<MusicManager>("MusicManager");
+		gpc.inputController = BuildInput(gpc);
+		gpc.pauseMenuController = BuildPauseMenu();
+		gpc.popUpSystem = BuildPopUps();
+		gpc.playerController = BuildPlayer();
+		BuildInstantiator();
+		for (int i = 0; i < GConst.LEVEL_NAMES.Length; i++)
+		{
+			gpc.levelThumbsMaterials.Add(new Material(Shader.Find("Diffuse")) { name = GConst.LEVEL_NAMES[i] });
+		}
+		TutorialGUI tutorial = gpc.GetComponent<TutorialGUI>();
+		SceneKit.Fill(tutorial);
+		foreach (GameObject prompt in new[] { tutorial.tutorialMove, tutorial.tutorialShoot, tutorial.tutorialJump, tutorial.tutorialMuffins })
+		{
+			prompt.active = false;
+		}
+		GameObject[] roots = Engine.Objects.Where(o => o.transform.parent == null).ToArray();
+		foreach (MonoBehaviour b in roots.SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>(true)).ToArray())
+		{
+			Own(b, b.transform);
+		}
+		foreach (GameObject root in roots)
+		{
+			SceneKit.FillAll(root);
+		}
+	}
+
+	/// <summary>The HUD: the on-screen controls (all under one parent the game shows and hides), lives, counters and bars.</summary>
+	static InputController BuildInput(GamePlayController gpc)
+	{
+		Transform hud = SceneKit.Make("HUD", gpc.currCamera.transform).transform;
+		Transform controls = SceneKit.Make("Controls", hud).transform;
+		InputController input = SceneKit.Add<InputController>("InputController");
+		input.buttonLeft = Box("ButtonLeft", controls, new Vector3(-6, -4, 10), Vector3.one, 0, true).transform;
+		input.buttonRight = Box("ButtonRight", controls, new Vector3(-4, -4, 10), Vector3.one, 0, true).transform;
+		input.buttonAttack = Box("ButtonAttack", controls, new Vector3(4, -4, 10), Vector3.one, 0, true).transform;
+		input.buttonJump = Box("ButtonJump", controls, new Vector3(6, -4, 10), Vector3.one, 0, true).transform;
+		input.buttonPerk = Box("ButtonPerk", controls, new Vector3(6, -2, 10), Vector3.one, 0, true).transform;
+		input.buttonPause = Box("ButtonPause", controls, new Vector3(6, 4, 10), Vector3.one, 0, true).transform;
+		input.rageMeter = SceneKit.Make("RageMeter", hud).transform;
+		input.topLeftUI = SceneKit.Make("TopLeftUI", hud).transform;
+		input.mainGUILayouts = new[] { Layout<MainGUILayout>("LayoutPhone", input), Layout<MainGUILayout>("LayoutTablet", input), Layout<CustomGUILayout>("LayoutCustom", input) };
+
+		Transform lives = SceneKit.Make("Lives", input.topLeftUI).transform;
+		gpc.playerLivesUI = SceneKit.Children(lives, "Life", 3, typeof(MeshRenderer)).Select(t => t.gameObject).ToArray();
+		gpc.RageProgressBar = SceneKit.Add<ProgressBar>("RageProgressBar", input.rageMeter);
+		gpc.BossHealthBar = SceneKit.Add<ProgressBar>("BossHealthBar", SceneKit.Make("BossBar", hud).transform);
+		gpc.inGameMuffinCount = Text("MuffinCount", input.topLeftUI);
+		gpc.inGameMessageTextCentered = Text("CenteredMessage", hud);
+		gpc.textMultiplayerNotifications = Text("MultiplayerNotifications", hud);
+		gpc.suppedDeathIcon = SceneKit.Make("SuddenDeathIcon", hud, typeof(MeshRenderer)).transform;
+		gpc.muffinRadarDotTransform = SceneKit.Make("MuffinRadarDotPosition", hud).transform;
+		gpc.muffinRadarDot = SceneKit.Make("MuffinRadarDot", hud, typeof(MeshRenderer), typeof(RadarDot)).GetComponent<RadarDot>();
+		return input;
+	}
+
+	static T Layout<T>(string name, InputController input) where T : MainGUILayout
+	{
+		T layout = SceneKit.Add<T>(name, input.transform);
+		layout.tempGUIParent = SceneKit.Make("Template", layout.transform);
+		Transform parent = layout.tempGUIParent.transform;
+		layout.arrowLeft = Box("ArrowLeft", parent, input.buttonLeft.localPosition, Vector3.one, 0, true).transform;
+		layout.arrowRight = Box("ArrowRight", parent, input.buttonRight.localPosition, Vector3.one, 0, true).transform;
+		layout.attackButton = Box("Attack", parent, input.buttonAttack.localPosition, Vector3.one, 0, true).transform;
+		layout.jumpButton = Box("Jump", parent, input.buttonJump.localPosition, Vector3.one, 0, true).transform;
+		layout.perkButton = Box("Perk", parent, input.buttonPerk.localPosition, Vector3.one, 0, true).transform;
+		layout.pauseButton = Box("Pause", parent, input.buttonPause.localPosition, Vector3.one, 0, true).transform;
+		layout.topLeftUI = SceneKit.Make("TopLeftUI", parent).transform;
+		layout.rageMeter = SceneKit.Make("RageMeter", parent).transform;
+		return layout;
+	}
+
+	/// <summary>The pause menu with its screens (inactive until shown) and one upgrade card per character, in CharacterType order.</summary>
+	static PauseMenuController BuildPauseMenu()
+	{
+		PauseMenuController pmc = SceneKit.Make("PauseMenu", null, typeof(PauseMenuController), typeof(AudioSource)).GetComponent<PauseMenuController>();
+		Dictionary<string, Transform> groups = new Dictionary<string, Transform>();
+		foreach (string[] group in PauseGroups)
+		{
+			Transform parent = groups[group[0]] = SceneKit.Make(group[0], pmc.transform).transform;
+			foreach (string button in group.Skip(1))
+			{
+				Set(pmc, button, MakeButton(button, parent));
+			}
+		}
+		pmc.groupAfterDeathMenu = groups["AfterDeath"].gameObject;
+		pmc.groupBuyPointsMenu = groups["BuyPoints"].gameObject;
+		pmc.pauseCamera = SceneKit.Add<Camera>("PauseCamera", pmc.transform);
+		pmc.scrollListCamera = SceneKit.Add<Camera>("ScrollListCamera", pmc.transform);
+
+		Transform pause = groups["PauseButtons"];
+		pmc.pauseNextCharacterUnlockMuffinCount = Text("Count", SceneKit.Make("NextCharacterUnlock", pause).transform);
+		pmc.pauseNextLevelUnlockMuffinCount = Text("Count", SceneKit.Make("Panel", SceneKit.Make("NextLevelUnlock", pause).transform).transform);
+
+		Transform afterDeath = groups["AfterDeath"];
+		pmc.perkScrollList1 = SceneKit.Add<UIScrollList>("PerkList1", afterDeath);
+		pmc.perkScrollList2 = SceneKit.Add<UIScrollList>("PerkList2", afterDeath);
+		pmc.XpProgressBar = SceneKit.Add<ProgressBarXP>("XpProgressBar", afterDeath);
+		pmc.nextUnlockText = new[] { Text("Text", SceneKit.Make("NextUnlockSmall", afterDeath).transform), Text("Text", SceneKit.Make("NextUnlockLarge", afterDeath).transform) };
+		pmc.nextUnlockThumb = new Renderer[] { SceneKit.Add<MeshRenderer>("Thumb", pmc.nextUnlockText[0].transform.parent), SceneKit.Add<MeshRenderer>("Thumb", pmc.nextUnlockText[1].transform.parent) };
+		foreach (string text in new[] { "textBelowXPBar", "multiplierText", "playerLevelText", "notificationBadgeText", "textMeshRequiredSmall", "textMeshRequiredLarge", "currentScore", "scorePlayerRed", "scorePlayerBlue" })
+		{
+			Set(pmc, text, Text(text, afterDeath));
+		}
+		pmc.thumbsPerks = Enumerable.Range(0, 6).Select(i => new Material(Shader.Find("Diffuse")) { name = "Perk" + i }).ToArray();
+
+		pmc.buttonsCharactersPool = SceneKit.Make("Characters", groups["CharacterUpgrade"]).transform;
+		BuildCharacterCards(pmc.buttonsCharactersPool);
+		pmc.pointsText = Text("Points", groups["CharacterUpgrade"]);
+		foreach (Transform group in groups.Values)
+		{
+			group.gameObject.active = false;
+		}
+		return pmc;
+	}
+
+	/// <summary>
+	/// The upgrade cards. Stats go damage, fire rate (shots per 10 s), range, speed, emission over three
+	/// levels; the Bull's first is its rage length, the Unicorn's its rate and mine range, Health's level
+	/// the extra lives and PerkSlots' the perk slots. Characters unlock every 15 muffins along UNLOCK_ORDER.
+	/// </summary>
+	static void BuildCharacterCards(Transform pool)
+	{
+		foreach (PlayerType.CharacterType type in Enum.GetValues(typeof(PlayerType.CharacterType)))
+		{
+			bool perks = type == PlayerType.CharacterType.PerkSlots;
+			CharacterCard card = (CharacterCard)SceneKit.Make(type.ToString(), pool, perks ? typeof(PerksCharacterCard) : typeof(CharacterCard)).GetComponent(perks ? typeof(PerksCharacterCard) : typeof(CharacterCard));
+			card.playerType = type;
+			int order = Array.IndexOf(GConst.UNLOCK_ORDER, type);
+			card.muffinsRequiredToUnlock = order >= 0 ? order * 15 : type == PlayerType.CharacterType.Bull ? 200 : 0;
+			int levels = perks ? 7 : 3;
+			float[][] minMax = type == PlayerType.CharacterType.Bull ? new[] { new[] { 9f, 12f } }
+				: type == PlayerType.CharacterType.Unicorn ? new[] { new[] { 5f, 10f }, new[] { 1f, 1.5f } }
+				: new[] { new[] { 100f, 200f }, new[] { 20f, 40f }, new[] { 4f, 8f }, new[] { 15f, 25f }, new[] { 20f, 40f } };
+			card.minMaxValuesPerProperty = minMax.Select(v => new CharacterCard.MinMaxValuePair { minValue = v[0], maxValue = v[1] }).ToArray();
+			card.propertyValues = minMax.Select(v => new CharacterCard.ValueWRTLevelArray { percentActiveByLevel = Enumerable.Range(0, levels).Select(l => l * 100 / (levels - 1)).ToArray() }).ToArray();
+			card.pointsRequiredPerLevelUpgrade = Enumerable.Range(1, levels).ToArray();
+			card.textLevelZoomedIn = Text("Level", SceneKit.Make("Panel", SceneKit.Make("ZoomedIn", card.transform).transform).transform);
+			card.buttonUpgrade = MakeButton("Upgrade", SceneKit.Make("UpgradePanel", card.transform).transform);
+			card.buttonSlot = MakeButton(type + "Slot", card.transform);
+		}
+	}
+
+	static PopUpSystem BuildPopUps()
+	{
+		PopUpSystem popUps = SceneKit.Add<PopUpSystem>("PopUpSystem");
+		popUps.fadeTime = 0.3f;
+		popUps.popupSimple = Window<PopUpWindow>("PopupSimple", popUps);
+		popUps.popupAchievement = Window<PopUpWindow>("PopupAchievement", popUps);
+		popUps.popupLevelUnlocked = Window<PopUpWithThumbMaterial>("PopupLevelUnlocked", popUps);
+		popUps.backgroundGrey = SceneKit.Make("BackgroundGrey", popUps.transform, typeof(MeshRenderer)).transform;
+		popUps.tutorialGranny = SceneKit.Make("TutorialGranny", popUps.transform, typeof(MeshRenderer));
+		popUps.backgroundGrey.gameObject.active = false;
+		popUps.tutorialGranny.active = false;
+		foreach (FieldInfo f in typeof(PopUpSystem).GetFields().Where(f => typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) && f.GetValue(popUps) == null))
+		{
+			MonoBehaviour window = (MonoBehaviour)SceneKit.Make(f.Name, popUps.transform, f.FieldType).GetComponent(f.FieldType);
+			Own(window, window.transform);
+			window.gameObject.active = false;
+			f.SetValue(popUps, window);
+		}
+		return popUps;
+	}
+
+	static T Window<T>(string name, PopUpSystem popUps) where T : PopUpWindow
+	{
+		T window = SceneKit.Add<T>(name, popUps.transform);
+		window.backgroundButton = MakeButton(name + "Background", window.transform);
+		Own(window, window.transform);
+		window.gameObject.active = false;
+		return window;
+	}
+
+	/// <summary>The player (layer 10) with one character per CharacterType, each with its mesh and its weapon pool.</summary>
+	static PlayerController BuildPlayer()
+	{
+		GameObject go = SceneKit.Make("Player", null, typeof(CharacterController), typeof(AudioSource), typeof(PlayerController));
+		go.layer = PLAYER;
+		PlayerController pc = go.GetComponent<PlayerController>();
+		pc.ammoSpawnPosition = SceneKit.Make("AmmoSpawnPosition", go.transform).transform;
+		pc.ammoSpawnPosition.localPosition = new Vector3(0.8f, 0, 0);
+		pc.speedTrail = SceneKit.Add<TrailRenderer>("SpeedTrail", go.transform);
+		List<PlayerType> characters = new List<PlayerType>();
+		foreach (PlayerType.CharacterType type in Enum.GetValues(typeof(PlayerType.CharacterType)))
+		{
+			Type script = type == PlayerType.CharacterType.Bull ? typeof(Bull) : type == PlayerType.CharacterType.PumpKing ? typeof(PumpKing)
+				: type == PlayerType.CharacterType.Yeti ? typeof(SnowMan) : type == PlayerType.CharacterType.Unicorn ? typeof(Unicorn) : typeof(PlayerType);
+			PlayerType character = (PlayerType)SceneKit.Make(type.ToString(), go.transform, script).GetComponent(script);
+			character.playerMesh = SceneKit.Make("Mesh", character.transform, typeof(MeshRenderer)).transform;
+			Type weapon;
+			if (Weapons.TryGetValue(type, out weapon))
+			{
+				character.weaponProjectilesPool = Pool("Weapons", character.transform, typeof(BaseWeaponEmitter).IsAssignableFrom(weapon) ? 1 : 3, 0, typeof(SphereCollider), weapon);
+				foreach (Transform w in character.weaponProjectilesPool)
+				{
+					w.GetComponent<SphereCollider>().isTrigger = true;
+					if (type == PlayerType.CharacterType.Unicorn) w.gameObject.AddComponent<ObjectDrop>();
+					if (type == PlayerType.CharacterType.NinjaKitty || type == PlayerType.CharacterType.Archer) ((ArrowScript)w.GetComponent(weapon)).arrowType = ArrowScript.ArrowType.ArcherArrow;
+				}
+			}
+			if (character is SnowMan)
+			{
+				SnowMan yeti = (SnowMan)character;
+				yeti.smallIceCubesPool = Pool("SmallIceCubes", character.transform, 3, 25, typeof(BoxCollider), typeof(IceCube));
+				yeti.largeIceCubesPool = Pool("LargeIceCubes", character.transform, 3, 25, typeof(BoxCollider), typeof(IceCube));
+				yeti.iceWallsPool = Pool("IceWalls", character.transform, 2, LEVEL, typeof(BoxCollider), typeof(IceWall));
+			}
+			characters.Add(character);
+		}
+		pc.characters = characters.ToArray();
+		return pc;
+	}
+
+	/// <summary>The Instantiator with its muffin and effect pools and the enemy formations, one tier per difficulty.</summary>
+	static void BuildInstantiator()
+	{
+		Instantiator ins = SceneKit.Add<Instantiator>("Instantiator");
+		ins.gameObject.AddComponent<NetworkView>();
+		Transform t = ins.transform;
+		ins.normalMuffinsPool = Pool("NormalMuffins", t, 1, MUFFIN, typeof(SphereCollider), typeof(ObjectDrop), typeof(MuffinScript));
+		ins.silverMuffinsPool = Pool("SilverMuffins", t, 1, MUFFIN, typeof(SphereCollider), typeof(ObjectDrop), typeof(MuffinScript));
+		ins.goldMuffinsPool = Pool("GoldMuffins", t, 1, MUFFIN, typeof(SphereCollider), typeof(ObjectDrop), typeof(MuffinScript));
+		foreach (Transform pool in new[] { ins.normalMuffinsPool, ins.silverMuffinsPool, ins.goldMuffinsPool })
+		{
+			foreach (Transform muffin in pool) muffin.GetComponent<SphereCollider>().isTrigger = true;
+		}
+		ins.groundFlamesPool = Pool("GroundFlames", t, 3, 0, typeof(GroundFlames));
+		ins.pandaSlamSmokePool = Pool("PandaSlamSmokes", t, 2, 0, typeof(ParticleEmitter), typeof(MeshRenderer));
+		ins.pumpkinExplosionsPool = Pool("PumpkinExplosions", t, 2, 0, typeof(ParticleSystemActivator));
+		ins.eggExplosionsPool = Pool("EggExplosions", t, 2, 0, typeof(ParticleSystemActivator));
+		ins.enemyImpactsSmallPool = Pool("EnemyImpactsSmall", t, 3, 0, typeof(ParticleSystemActivator));
+		ins.enemyImpactsLargePool = Pool("EnemyImpactsLarge", t, 3, 0, typeof(ParticleSystemActivator));
+		ins.starsSparksLargePool = Pool("StarsSparksLarge", t, 2, 0, typeof(ParticleSystemActivator));
+		ins.electricitySparksLargePool = Pool("ElectricitySparks", t, 2, 0, typeof(ParticleSystemActivator));
+		ins.unicornPoopExplosionsPool = Pool("UnicornPoopExplosions", t, 2, 0, typeof(ParticleSystemActivator));
+		ins.CrackingIce4SmallEnemiesPool = Pool("CrackingIceSmall", t, 2, 0, typeof(Animation));
+		ins.CrackingIce4LargeEnemiesPool = Pool("CrackingIceLarge", t, 2, 0, typeof(Animation));
+		ins.CrackingIceWallPool = Pool("CrackingIceWalls", t, 2, 0, typeof(Animation));
+		foreach (Animation crack in new[] { ins.CrackingIce4SmallEnemiesPool, ins.CrackingIce4LargeEnemiesPool, ins.CrackingIceWallPool }.SelectMany(p => p.GetComponentsInChildren<Animation>(true)))
+		{
+			crack.clip = new AnimationClip { name = "CubeCracking" };
+			crack.AddClip(crack.clip, "CubeCracking");
+		}
+		ins.rainbowTrailsPool = Pool("RainbowTrails", t, 3, 0);
+		ins.stickyArrowsPool = Pool("StickyArrows", t, 3, 0, typeof(StickyArrow));
+		ins.stickyShurikensPool = Pool("StickyShurikens", t, 3, 0, typeof(StickyArrow));
+		ins.blackHolesPool = Pool("BlackHoles", t, 2, 0, typeof(BlackHole));
+		ins.stickyFireTrailsPool = Pool("StickyFireTrails", t, 3, 0, typeof(StickyFireTrails));
+		ins.scoreTextsPool = Pool("ScoreTexts", t, 3, 0, typeof(TextMesh), typeof(MeshRenderer), typeof(Score3DText));
+		ins.floatingTextsPool = Pool("FloatingTexts", t, 3, 0, typeof(TextMesh), typeof(MeshRenderer), typeof(Score3DText));
+		ins.starsHitL = SceneKit.Add<ParticleEmitter>("StarsHitLeft", t);
+		ins.starsHitR = SceneKit.Add<ParticleEmitter>("StarsHitRight", t);
+		ins.activeEnemies = new List<EnemyModel>();
+
+		// A formation is triples (enemy type, spawn point: -1 left, 0 either, 1 right, seconds to the next; -1 ends it).
+		float[][] easy = { new float[] { 0, -1, 2, 0, 1, -1 }, new float[] { 0, 0, -1 } };
+		float[][] hard = { new float[] { 0, -1, 1, 1, 1, -1 }, new float[] { 2, 0, 1, 0, -1, -1 }, new float[] { 1, 0, -1 } };
+		ins.formationsTree = Enumerable.Range(0, GConst.MAX_ENEMIES_ON_SCREEN_PER_DIFFICULTY.Length).Select(d => new Instantiator.FormationPool
+		{
+			difficulty = d,
+			timeBetweenFormations = 3,
+			formations = (d == 0 ? easy : hard).Select(f => new Instantiator.Formation(f)).ToList(),
+		}).ToArray();
+	}
+
+	// ------------------------------------------------------------------ level scenes
+
+	/// <summary>
+	/// A level: ground with a pit in the middle (the fall-off trigger below it), ledges, side walls, two
+	/// enemy spawn points at the top, muffin and player spawn points on the platforms, a pair of portals
+	/// at the ends of the top floor, and the enemy pools. The lava pit (9) has its boss and rock pool.
+	/// </summary>
+	static void BuildLevel(int scene)
+	{
+		Transform level = SceneKit.Make("Level" + scene, null).transform;
+		Box("GroundLeft", level, new Vector3(-8, 0, 0), new Vector3(12, 1, 2), LEVEL, false);
+		Box("GroundRight", level, new Vector3(8, 0, 0), new Vector3(12, 1, 2), LEVEL, false);
+		Box("LedgeLeft", level, new Vector3(-9, 4, 0), new Vector3(6, 0.5f, 2), LEVEL, false);
+		Box("LedgeRight", level, new Vector3(9, 4, 0), new Vector3(6, 0.5f, 2), LEVEL, false);
+		Box("Top", level, new Vector3(0, 8, 0), new Vector3(12, 0.5f, 2), LEVEL, false);
+		Box("WallLeft", level, new Vector3(-14.5f, 6, 0), new Vector3(1, 16, 2), LEVEL, false);
+		Box("WallRight", level, new Vector3(14.5f, 6, 0), new Vector3(1, 16, 2), LEVEL, false);
+		FallOffTrigger pit = Pit(level, new Vector3(0, -4, 0), new Vector3(0, 12, 0));
+		Portal(level, new Vector3(-5.5f, 9.5f, 0));
+		Portal(level, new Vector3(5.5f, 9.5f, 0));
+
+		LevelSetUp setUp = LevelSetUpFor(level, scene);
+		setUp.enemySpawnPositionsPool = Points("EnemySpawnPositions", level, typeof(Transform), new Vector3(-4, 12, 0), new Vector3(4, 12, 0));
+		setUp.muffinSpawnPointsPool = Points("MuffinSpawnPoints", level, typeof(MuffinSpawnPoint), new Vector3(-9, 5.5f, 0), new Vector3(9, 5.5f, 0), new Vector3(0, 9.5f, 0), new Vector3(-10, 1.5f, 0), new Vector3(10, 1.5f, 0));
+		setUp.playerSpawnPointsPool = Points("PlayerSpawnPoints", level, typeof(Transform), new Vector3(-6, 1.6f, 0), new Vector3(6, 1.6f, 0));
+		if (scene == 9)
+		{
+			setUp.lavaBallsPool = Pool("LavaRocks", level, 3, ENEMY, typeof(CharacterController), typeof(EnemyLavaBall));
+			setUp.lavaBoss = SceneKit.Add<LavaBoss>("LavaBoss", level);
+			SceneKit.Fill(setUp.lavaBoss);
+			foreach (EnemyModel rock in setUp.lavaBallsPool.GetComponentsInChildren<EnemyModel>(true)) rock.enemyType = 3;
+		}
+		if (scene == 8)
+		{
+			setUp.XmasGiftPool = Pool("XmasGifts", level, 1, MUFFIN, typeof(SphereCollider), typeof(ObjectDrop), typeof(SantaGiftScript));
+			setUp.SilverXmasGiftPool = Pool("SilverXmasGifts", level, 1, MUFFIN, typeof(SphereCollider), typeof(ObjectDrop), typeof(SantaGiftScript));
+			setUp.GoldXmasGiftPool = Pool("GoldXmasGifts", level, 1, MUFFIN, typeof(SphereCollider), typeof(ObjectDrop), typeof(SantaGiftScript));
+			setUp.ChimneyON = SceneKit.Make("ChimneyOn", level);
+			setUp.ChimneyOFF = SceneKit.Make("ChimneyOff", level);
+			Box("Chimney", level, new Vector3(0, 9, 0), new Vector3(1, 1, 2), 0, true).tag = "Finish";
+		}
+		Finish(level, pit);
+	}
+
+	/// <summary>
+	/// The Beanstalk: three stackable modules (each a floor with a ledge), every module compatible with
+	/// every other; the module controller moves the level's spawn points, camera limits, side and upper
+	/// colliders and the pit along as it stacks them.
+	/// </summary>
+	static void BuildBeanstalk()
+	{
+		Transform level = SceneKit.Make("Level10", null).transform;
+		LevelModuleController lmc = SceneKit.Add<LevelModuleController>("ModuleController", level);
+		lmc.modules = new List<LevelModule>();
+		for (int m = 0; m < 3; m++)
+		{
+			LevelModule module = SceneKit.Add<LevelModule>("Module" + m, level);
+			module.height = 8;
+			module.transform.position = new Vector3(0, m * 11, 0);
+			Box("Floor", module.transform, Vector3.zero, new Vector3(m == 0 ? 28 : 8, 1, 2), LEVEL, false).transform.localPosition = new Vector3(m == 1 ? -8 : m == 2 ? 8 : 0, 0, 0);
+			Box("Ledge", module.transform, new Vector3(m == 1 ? 6 : -6, 4, 0), new Vector3(6, 0.5f, 2), LEVEL, false);
+			module.muffinSpawnPoints = new[] { SceneKit.Add<MuffinSpawnPoint>("MuffinSpawnPoint", module.transform), SceneKit.Add<MuffinSpawnPoint>("MuffinSpawnPoint", module.transform) };
+			module.muffinSpawnPoints[0].transform.localPosition = new Vector3(-6, 5.5f, 0);
+			module.muffinSpawnPoints[1].transform.localPosition = new Vector3(6, 5.5f, 0);
+			module.playerSpawnPoints = new[] { SceneKit.Make("PlayerSpawnPoint", module.transform).transform };
+			module.playerSpawnPoints[0].localPosition = new Vector3(0, 1.6f, 0);
+			module.enemySpawnPoint = SceneKit.Make("EnemySpawnPoint", module.transform).transform;
+			module.enemySpawnPoint.localPosition = new Vector3(0, 7, 0);
+			module.CameraLeftLimit = SceneKit.Make("CameraLeftLimit", module.transform).transform;
+			lmc.modules.Add(module);
+		}
+		lmc.compatibilities = Enumerable.Range(0, 3).Select(i => new LevelModuleController.Compatible { compatible = new List<bool> { true, true, true } }).ToList();
+		lmc.propGroups = new List<GameObject> { SceneKit.Make("Props0", level), SceneKit.Make("Props1", level) };
+		lmc.changePropsAtHeights = 30;
+		lmc.falloffTriggerHeight = 2;
+		Box("WallLeft", lmc.sideColliderParent = SceneKit.Make("SideColliders", level).transform, new Vector3(-14.5f, 0, 0), new Vector3(1, 40, 2), LEVEL, false);
+		Box("WallRight", lmc.sideColliderParent, new Vector3(14.5f, 0, 0), new Vector3(1, 40, 2), LEVEL, false);
+		lmc.upperCollider = Box("UpperCollider", level, new Vector3(0, 16, 0), new Vector3(30, 1, 2), LEVEL, false).transform;
+		lmc.playerHoldBackCollider = SceneKit.Make("PlayerHoldBack", level).transform;
+		FallOffTrigger pit = Pit(level, new Vector3(0, -2.5f, 0), new Vector3(0, 2, 0));
+		lmc.fallOffTrigger = pit.transform;
+		lmc.highScoreMesh = Text("HighScore", level);
+
+		LevelSetUp setUp = LevelSetUpFor(level, 10);
+		setUp.moduleController = lmc;
+		lmc.cameraUpperLimitTransfrom = setUp.cameraLimitUp;
+		lmc.cameraLowerLimitTransform = setUp.cameraLimitDown;
+		lmc.cameraLeftLimitTransform = setUp.cameraLimitLeft;
+		lmc.cameraZoomOutPoint = setUp.cameraZoomOutPoint;
+		setUp.enemySpawnPositionsPool = Points("EnemySpawnPositions", level, typeof(Transform), new Vector3(0, 7, 0));
+		lmc.enemySpawnPoint = setUp.enemySpawnPositionsPool.GetChild(0);
+		setUp.muffinSpawnPointsPool = Points("MuffinSpawnPoints", level, typeof(MuffinSpawnPoint), new Vector3(-6, 5.5f, 0), new Vector3(6, 5.5f, 0));
+		lmc.muffinSpawnPoints = setUp.muffinSpawnPointsPool.GetComponentsInChildren<MuffinSpawnPoint>(true);
+		setUp.playerSpawnPointsPool = Points("PlayerSpawnPoints", level, typeof(Transform), new Vector3(0, 1.6f, 0));
+		lmc.playerSpawnPoints = new[] { setUp.playerSpawnPointsPool.GetChild(0) };
+		lmc.scrollingBackground = SceneKit.Make("ScrollingBackground", level).transform;
+		lmc.doubleRainbows = SceneKit.Make("DoubleRainbows", level).transform;
+		Finish(level, pit);
+	}
+
+	/// <summary>The level's LevelSetUp with its enemy pools (small, big, flying: type is the pool's index), spawner emitters and camera limits.</summary>
+	static LevelSetUp LevelSetUpFor(Transform level, int scene)
+	{
+		LevelSetUp setUp = SceneKit.Add<LevelSetUp>("LevelSetUp", level);
+		setUp.smallEnemiesPool = Pool("SmallEnemies", level, 4, ENEMY, typeof(CharacterController), typeof(EnemyModel));
+		setUp.bigEnemiesPool = Pool("BigEnemies", level, 3, ENEMY, typeof(CharacterController), typeof(EnemyModel));
+		setUp.flyingEnemiesPool = Pool("FlyingEnemies", level, 3, ENEMY, typeof(CharacterController), typeof(EnemyFlying));
+		foreach (EnemyModel big in setUp.bigEnemiesPool.GetComponentsInChildren<EnemyModel>(true)) { big.enemyType = 1; big.maxHealth = 300; }
+		foreach (EnemyModel bird in setUp.flyingEnemiesPool.GetComponentsInChildren<EnemyModel>(true)) bird.enemyType = 2;
+		setUp.spawnerParticleEmitter1 = SceneKit.Add<ParticleEmitter>("Spawner1", level);
+		setUp.spawnerParticleEmitter2 = SceneKit.Add<ParticleEmitter>("Spawner2", level);
+		setUp.maxEnemiesAtATime = 6;
+		setUp.cameraLimitDown = SceneKit.Make("CameraLimitDown", level).transform;
+		setUp.cameraLimitUp = SceneKit.Make("CameraLimitUp", level).transform;
+		setUp.cameraLimitLeft = SceneKit.Make("CameraLimitLeft", level).transform;
+		setUp.cameraZoomOutPoint = SceneKit.Make("CameraZoomOutPoint", level).transform;
+		setUp.cameraLimitDown.position = new Vector3(0, 0, 0);
+		setUp.cameraLimitUp.position = new Vector3(0, 12, 0);
+		setUp.cameraLimitLeft.position = new Vector3(-14, 0, 0);
+		setUp.cameraZoomOutPoint.position = new Vector3(0, 6, -20);
+		return setUp;
+	}
+
+	/// <summary>Fills what the level's scripts read except the LevelSetUp, whose empty references mean "not on this level".</summary>
+	static void Finish(Transform level, FallOffTrigger pit)
+	{
+		foreach (MonoBehaviour b in level.GetComponentsInChildren<MonoBehaviour>(true).Where(b => !(b is LevelSetUp)))
+		{
+			SceneKit.Fill(b, 1);
+		}
+	}
+
+	static FallOffTrigger Pit(Transform level, Vector3 position, Vector3 respawn)
+	{
+		BoxCollider box = Box("Pit", level, position, new Vector3(40, 2, 4), 0, true);
+		box.tag = "FallOffTrigger";
+		FallOffTrigger pit = box.gameObject.AddComponent<FallOffTrigger>();
+		pit.playerRespawnPoint = SceneKit.Make("RespawnPoint", level).transform;
+		pit.playerRespawnPoint.position = respawn;
+		return pit;
+	}
+
+	static void Portal(Transform level, Vector3 position)
+	{
+		BoxCollider box = Box("Portal", level, position, new Vector3(1, 2, 2), 0, true);
+		Portal portal = box.gameObject.AddComponent<Portal>();
+		portal.portalAnimation = SceneKit.Add<Animation>("PortalAnimation", box.transform);
+		foreach (string clip in new[] { "appear", "disappear", "spin" })
+		{
+			portal.portalAnimation.AddClip(new AnimationClip { name = clip, length = 0.5f }, clip);
+		}
+	}
+
+	// ------------------------------------------------------------------ helpers
+
+	static BoxCollider Box(string name, Transform parent, Vector3 localPosition, Vector3 size, int layer, bool trigger)
+	{
+		BoxCollider box = SceneKit.Add<BoxCollider>(name, parent);
+		box.transform.localPosition = localPosition;
+		box.size = size;
+		box.isTrigger = trigger;
+		box.gameObject.layer = layer;
+		return box;
+	}
+
+	static TextMesh Text(string name, Transform parent)
+	{
+		return SceneKit.Make(name, parent, typeof(TextMesh), typeof(MeshRenderer)).GetComponent<TextMesh>();
+	}
+
+	static Button MakeButton(string name, Transform parent)
+	{
+		Button button = SceneKit.Make(name, parent, typeof(BoxCollider), typeof(MeshRenderer), typeof(Button)).GetComponent<Button>();
+		button.buttonText = Text("Text", button.transform);
+		return button;
+	}
+
+	/// <summary>n inactive children of a new parent, each with the components, on layer (a pool the code builds an ObjectPool from).</summary>
+	static Transform Pool(string name, Transform parent, int n, int layer, params Type[] components)
+	{
+		Transform pool = SceneKit.Make(name, parent).transform;
+		foreach (Transform item in SceneKit.Children(pool, name, n, components))
+		{
+			item.gameObject.layer = layer;
+			item.gameObject.active = false;
+		}
+		return pool;
+	}
+
+	/// <summary>Children of a new parent at the positions, with component (Transform: none).</summary>
+	static Transform Points(string name, Transform parent, Type component, params Vector3[] positions)
+	{
+		Transform points = SceneKit.Make(name, parent).transform;
+		for (int i = 0; i < positions.Length; i++)
+		{
+			SceneKit.Make(name + i, points, component == typeof(Transform) ? new Type[0] : new[] { component }).transform.position = positions[i];
+		}
+		return points;
+	}
+
+	static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field).SetValue(target, value);
+	}
+
+	/// <summary>
+	/// Gives every empty script reference of c its own new object under parent (SceneKit's fill would share one
+	/// object among all fields of a type: all the buttons would be one button), down to the objects' own.
+	/// The scene's one-of-a-kind scripts are left to the fill, which finds them.
+	/// </summary>
+	static readonly Type[] Singletons = { typeof(GamePlayController), typeof(BaseGameMode), typeof(PauseMenuController), typeof(PopUpSystem), typeof(PlayerController), typeof(Camera2D), typeof(InputController), typeof(Instantiator), typeof(MusicManager), typeof(LevelModuleController), typeof(LoadingScreen), typeof(TutorialGUI) };
+
+	static void Own(MonoBehaviour c, Transform parent, int depth = 2)
+	{
+		if (depth == 0) return;
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+		{
+			if (!typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract || (Object)f.GetValue(c) != null) continue;
+			if (Singletons.Contains(f.FieldType)) continue;
+			MonoBehaviour made = (MonoBehaviour)SceneKit.Make(f.Name, parent, f.FieldType).GetComponent(f.FieldType);
+			if (made is Button) ((Button)made).buttonText = Text("Text", made.transform);
+			f.SetValue(c, made);
+			Own(made, made.transform, depth - 1);
+		}
+	}
+}
