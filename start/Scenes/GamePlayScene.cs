@@ -511,7 +511,7 @@ public static class GamePlayScene
 	static Button MakeButton(string name, Transform parent)
 	{
 		Button button = SceneKit.Make(name, parent, typeof(BoxCollider), typeof(MeshRenderer), typeof(Button)).GetComponent<Button>();
-		button.buttonText = Text("Text", button.transform);
+		Text("Text", button.transform);
 		return button;
 	}
 
@@ -558,7 +558,7 @@ public static class GamePlayScene
 			if (!typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract || (Object)f.GetValue(c) != null) continue;
 			if (Singletons.Contains(f.FieldType)) continue;
 			MonoBehaviour made = (MonoBehaviour)SceneKit.Make(f.Name, parent, f.FieldType).GetComponent(f.FieldType);
-			if (made is Button) ((Button)made).buttonText = Text("Text", made.transform);
+			if (made is Button) Text("Text", made.transform);
 			f.SetValue(c, made);
 			Own(made, made.transform, depth - 1);
 		}
