@@ -101,6 +101,11 @@ public class BaseGameMode : MonoBehaviour
 		{
 			gpc.musicManager = setUp.musicManager;
 		}
+		gpc.currCamera.cameraLimitDown = setUp.cameraLimitDown;
+		gpc.currCamera.cameraLimitUp = setUp.cameraLimitUp;
+		gpc.currCamera.cameraLimitLeft = setUp.cameraLimitLeft;
+		gpc.currCamera.cameraZoomOutPoint = setUp.cameraZoomOutPoint;
+		gpc.currCamera.RecalculateLimits();
 		gpc.AttachRadarDotToTransform(ins.normalMuffins[0].transform, gpc.muffinRadarDotTransform, gpc.muffinRadarDot);
 
 		if (gpc.LoadingScreenObject)
@@ -605,8 +610,10 @@ public class BaseGameMode : MonoBehaviour
 		pauseMenu.ShowCharacterUpgradeMenu(true);
 	}
 
+	/// <summary>A character card was upgraded: the level is saved and the player's stats follow it.</summary>
 	public virtual void OnCharacterLevelUpdate(int characterType, int level)
 	{
+		gpc.PrefKeeper.SetValueCSPM<int>(((PlayerType.CharacterType)characterType).ToString(), level);
 		player.UpdateCharacterLevelsLocal();
 	}
 
