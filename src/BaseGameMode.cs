@@ -145,6 +145,7 @@ public class BaseGameMode : MonoBehaviour
 		player.ExtraLifesAvailable = gpc.GetCharacterLevel(PlayerType.CharacterType.Health);
 		RespawnPlayer(player, gpc.GetRndSpawnPosition());
 		OnPlayerChangeWeapon((int)GConst.UNLOCK_ORDER[0], player.PlayerID);
+		gpc.CheckIfBullUnlocked(gpc.PrefKeeper.MuffinCount);
 		gpc.ShowGamePlayGUI(true);
 		Time.timeScale = 0;
 		player.controllable = false;

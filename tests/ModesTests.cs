@@ -1,0 +1,357 @@
+// The single-player game modes through GamePlayController on the start's gameplay scene: one test per
+// job of jobs.md (14-17, 20-23, 25), then the rules the round rests on.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ModesTests : GameTest
+{
+	GamePlayController gpc;
+	PlayerController player;
+	Instantiator ins;
+	BaseGameMode mode;
+
+	/// <summary>Boots as the start does and opens the gameplay scene on a level (scene 2..10), past the tutorial unless asked.</summary>
+	void Open(int scene, bool tutorial = false)
+	{
+		Program.Boot(null);
+		PrefsWriter.SetValue<int>("LevelToLoad", scene);
+		if (!tutorial)
+		{
+			new PrefsKeeper().SetValueCS<bool>("noob at device", false);
+		}
+		Engine.LoadLevelNow("GamePlay", false);
+		Engine.Step(3);
+		gpc = GamePlayController.Instance;
+		player = gpc.playerController;
+		ins = Instantiator.Instance;
+		mode = GamePlayController.Handler;
+	}
+
+	/// <summary>Past the 3-2-1 count down, which runs in real seconds.</summary>
+	void CountDown()
+	{
+		Engine.Step(160);
+	}
+
+	void Play(int scene)
+	{
+		Open(scene);
+		CountDown();
+	}
+
+	void StepUntil(System.Func<bool> condition, int maxFrames)
+	{
+		for (int i = 0; i < maxFrames && !condition(); i++) Engine.Step(1);
+		Assert.True(condition(), "not within " + maxFrames + " frames");
+	}
+
+	/// <summary>Puts the player on the muffin, which its trigger counts.</summary>
+	void CollectMuffin()
+	{
+		MuffinScript muffin = ins.muffinPools[0][0];
+		StepUntil(() => muffin.gameObject.active, 100);
+		int before = mode.MuffinsGathered;
+		player.XForm.position = muffin.transform.position + Vector3.up * 0.6f;
+		StepUntil(() => mode.MuffinsGathered > before, 10);
+	}
+
+	void FallIntoPit()
+	{
+		player.XForm.position = new Vector3(0, -4, 0);
+		Engine.Step(2);
+	}
+
+	EnemyModel FirstEnemy()
+	{
+		StepUntil(() => ins.activeEnemies.Count > 0, 600);
+		return ins.activeEnemies[0];
+	}
+
+	[Fact]
+	public void Job14_LevelStartsWithTheModeTheSetUpAndTheCountDown()
+	{
+		Open(3);
+		Assert.IsType<SinglePlayer>(mode);
+		Assert.Equal(3, gpc.LEVEL_ACTUALLY_LOADED);
+		Assert.Equal(3, ins.enemyPools.Count);
+		Assert.True(player.Alive);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.False(player.controllable);
+		Assert.True(gpc.inGameMessageTextCentered.gameObject.active);
+
+		CountDown();
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(player.controllable);
+		Assert.False(gpc.inGameMessageTextCentered.gameObject.active);
+		Assert.True(gpc.inputController.buttonPerk.parent.parent.gameObject.active);
+		Assert.Equal("0", gpc.inGameMuffinCount.text);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void Job15_EnemiesSpawnAtTheSpawnPointsWithinTheCap()
+	{
+		Play(3);
+		EnemyModel enemy = FirstEnemy();
+		Assert.True(enemy.gameObject.active);
+		Assert.True(enemy.XForm.position.y > 8);
+		Engine.Step(300);
+		Assert.True(ins.activeEnemies.Count <= ins.debugMaxEnemiesOnScreen);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void Job16_AMuffinCollectedCountsGivesXpAndComesBackElsewhere_AndAKillScores()
+	{
+		Play(3);
+		MuffinSpawnPoint first = ins.CurrentMuffinSpawnPoint;
+		CollectMuffin();
+		Assert.Equal(1, mode.MuffinsGathered);
+		Assert.Equal("1", gpc.inGameMuffinCount.text);
+		Assert.True(mode.XpGathered > 0);
+		Assert.NotEqual(first, ins.CurrentMuffinSpawnPoint);
+		Assert.True(ins.muffinPools[0][0].gameObject.active);
+
+		int xp = mode.XpGathered;
+		EnemyModel enemy = FirstEnemy();
+		enemy.ApplyDamage(new WeaponTable.AttackInfo(1000, player, 1, PlayerType.CharacterType.Knight));
+		Assert.False(enemy.gameObject.active);
+		Assert.DoesNotContain(enemy, ins.activeEnemies);
+		Assert.True(mode.XpGathered > xp);
+
+		// a muffin that falls into the pit comes back at a spawn point
+		MuffinScript muffin = ins.muffinPools[0][0];
+		muffin.transform.position = new Vector3(0, -4, 0);
+		Engine.Step(2);
+		Assert.True(muffin.gameObject.active);
+		Assert.True(muffin.transform.position.y > 0);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void Job17_APlayerInThePitLosesALifeAndRespawns()
+	{
+		Play(3);
+		player.ExtraLifesAvailable = 1;
+		FallIntoPit();
+		Assert.False(player.Alive);
+		Assert.Equal(0, player.ExtraLifesAvailable);
+		Assert.Empty(ins.activeEnemies);
+
+		Engine.Step(60);
+		Assert.True(player.Alive);
+		Assert.True(player.XForm.position.y > 5);
+		Assert.False(gpc.pauseMenuController.groupAfterDeathMenu.active);
+
+		// moving: the held arrow key runs the player
+		float x = player.XForm.position.x;
+		Input.SetKey(KeyCode.RightArrow, true);
+		Engine.Step(20);
+		Input.SetKey(KeyCode.RightArrow, false);
+		Assert.True(player.XForm.position.x > x + 1);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void Job20_APerkChosenAfterDeathSlowsTheEnemiesDown()
+	{
+		new PrefsKeeper().SetValueCSPM<int>("PerkSlots", 3);
+		Play(3);
+		FallIntoPit();
+		Engine.Step(60);
+		PauseMenuController pmc = gpc.pauseMenuController;
+		Assert.True(pmc.groupAfterDeathMenu.active);
+		Assert.True(pmc.perkScrollList1.gameObject.active);
+
+		pmc.perkScrollList1.ScrollToItemNumber(2);
+		pmc.buttonRestart.ButtonClicked();
+		Assert.True(player.ActivePerk[3]);
+		CountDown();
+
+		Input.PressKey(KeyCode.Space);
+		Engine.Step(2);
+		Assert.Equal(0.5f, gpc.GlobalEnemyPerkSlowdown);
+		Engine.Step(260);
+		Assert.Equal(1f, gpc.GlobalEnemyPerkSlowdown);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void Job20_ACharacterLevelUpWithPointsRaisesItsStats()
+	{
+		new PrefsKeeper().SetValueCS<int>("L.U.P.", 5);
+		Play(3);
+		FallIntoPit();
+		Engine.Step(60);
+		PauseMenuController pmc = gpc.pauseMenuController;
+		float damage = player.characters[0].WeaponDamage;
+		pmc.buttonLevelUpCharacters.ButtonClicked();
+		Engine.Step(1);
+		Assert.True(pmc.buttonBackFromLvlUpCharacters.transform.parent.gameObject.active);
+		Assert.False(pmc.groupAfterDeathMenu.active);
+
+		pmc.characterUpgradeMenus[0].buttonUpgrade.ButtonClicked();
+		Assert.Equal(1, gpc.GetCharacterLevel(PlayerType.CharacterType.Knight));
+		Assert.True(player.characters[0].WeaponDamage > damage);
+		Assert.Equal(4, gpc.PrefKeeper.LevelUpPoints);
+
+		pmc.buttonBackFromLvlUpCharacters.ButtonClicked();
+		Assert.True(pmc.groupAfterDeathMenu.active);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void Job21_PauseStopsTheGameAndResumeCountsDownBack()
+	{
+		Play(3);
+		Input.PressKey(KeyCode.Escape);
+		Engine.Step(2);
+		PauseMenuController pmc = gpc.pauseMenuController;
+		Assert.True(gpc.InPauseMenu);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(pmc.buttonResumeGame.transform.parent.gameObject.active);
+		Assert.False(player.controllable);
+
+		pmc.buttonResumeGame.ButtonClicked();
+		Assert.False(gpc.InPauseMenu);
+		Assert.False(pmc.buttonResumeGame.transform.parent.gameObject.active);
+		Assert.False(player.controllable);
+		CountDown();
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(player.controllable);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void Job22_TheLastLifeEndsTheRoundWithScoreHighScoreXpAndUnlocks_AndRestartPlaysAgain()
+	{
+		new PrefsKeeper().SetValueCSPM<int>("TOTAL_COUNT", 13);
+		Play(3);
+		CollectMuffin();
+		CollectMuffin();
+		FallIntoPit();
+		Engine.Step(60);
+
+		PrefsKeeper prefs = gpc.PrefKeeper;
+		Assert.True(gpc.pauseMenuController.groupAfterDeathMenu.active);
+		Assert.Equal(2, prefs.LevelHighScore);
+		Assert.Equal(2, prefs.GetValueCSPM<int>("LevelHighScore_1", 0));
+		Assert.Equal(15, prefs.MuffinCount);
+		Assert.True(prefs.XP > 0 || prefs.PlayerLevel > 1);
+		Assert.Contains(GConst.UNLOCK_ORDER[1], player.unlockedCharacters);
+		Assert.True(gpc.popUpSystem.IsShowingMessage);
+		Assert.Equal(0, mode.MuffinsGathered);
+		while (gpc.popUpSystem.IsShowingMessage || !gpc.popUpSystem.AllMessagesShown())
+		{
+			gpc.popUpSystem.HidePopUpMessage();
+			Engine.Step(60);
+		}
+
+		gpc.pauseMenuController.buttonRestart.ButtonClicked();
+		Assert.False(gpc.pauseMenuController.groupAfterDeathMenu.active);
+		Assert.True(player.Alive);
+		CountDown();
+		Assert.True(player.controllable);
+		Assert.Equal("0", gpc.inGameMuffinCount.text);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void Job23_TheBeanstalkStacksModulesAndCountsTheHeightClimbed()
+	{
+		Play(10);
+		Assert.IsType<SinglePlayerBeanstalk>(mode);
+		LevelModuleController modules = gpc.LevelModuleController;
+		Assert.Equal(3, modules.PlatformCount);
+		Assert.Equal("0m", gpc.inGameMuffinCount.text);
+
+		LevelModule next = modules.currentModule;
+		player.XForm.position = next.playerSpawnPoints[0].position;
+		Engine.Step(5);
+		Assert.True(mode.HeightReached > 10);
+		Assert.Equal((int)mode.HeightReached + "m", gpc.inGameMuffinCount.text);
+		Assert.Equal((int)mode.HeightReached, mode.MuffinsGathered);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void Job25_TheTutorialHoldsTheSpawningUntilEachControlIsTried()
+	{
+		Open(2, true);
+		Assert.True(((SinglePlayer)mode).TutorialMode);
+		CountDown();
+		Engine.Step(200);
+		Assert.False(ins.StartedSpawningEnemies);
+		Assert.False(ins.muffinPools[0][0].gameObject.active);
+
+		foreach (KeyCode key in new[] { KeyCode.RightArrow, KeyCode.UpArrow, KeyCode.Z })
+		{
+			Input.SetKey(key, true);
+			Engine.Step(5);
+			Input.SetKey(key, false);
+			Engine.Step(5);
+		}
+		Engine.Step(2);
+		Assert.True(ins.StartedSpawningEnemies);
+		Assert.True(ins.muffinPools[0][0].gameObject.active);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void AnEnemyThatFallsIntoThePitComesBackAngry()
+	{
+		Play(3);
+		EnemyModel enemy = FirstEnemy();
+		enemy.transform.position = new Vector3(0, -4, 0);
+		Engine.Step(2);
+		Assert.True(enemy.gameObject.active);
+		Assert.True(enemy.IsInRageMode);
+		Assert.True(enemy.XForm.position.y > 8);
+	}
+
+	[Fact]
+	public void AnEnemyTouchingThePlayerKillsIt_ButNotTheRagingBull()
+	{
+		new PrefsKeeper().SetValueCSPM<int>("TOTAL_COUNT", 500);
+		Play(3);
+		Assert.True(gpc.RageModeEnabled);
+		EnemyModel enemy = FirstEnemy();
+		for (int i = 0; i < 20; i++) mode.OnEnemyKilled(true, player, enemy);
+		Assert.IsType<Bull>(player.CurrentPlayerType);
+		enemy.transform.position = player.XForm.position;
+		Engine.Step(2);
+		Assert.True(player.Alive);
+
+		player.ChangeWeaponLocal(PlayerType.CharacterType.Knight);
+		player.ExtraLifesAvailable = 1;
+		enemy.transform.position = player.XForm.position;
+		Engine.Step(2);
+		Assert.False(player.Alive);
+		Assert.Equal(0, player.ExtraLifesAvailable);
+	}
+
+	[Fact]
+	public void APortalSendsThePlayerToTheOtherPortal()
+	{
+		Play(3);
+		Portal[] portals = gpc.Portals.ToArray();
+		player.XForm.position = portals[0].transform.position;
+		Engine.Step(2);
+		Assert.True(Vector3.Distance(player.XForm.position, portals[1].transform.position) < 1.5f);
+		Assert.False(portals[0].activ);
+		Assert.False(portals[1].activ);
+	}
+
+	[Fact]
+	public void NoPauseWhileDeadOrInTheAfterDeathMenu()
+	{
+		Play(3);
+		FallIntoPit();
+		mode.OnButtonPausePressed(this, System.EventArgs.Empty);
+		Assert.False(gpc.InPauseMenu);
+		Engine.Step(60);
+		mode.OnButtonPausePressed(this, System.EventArgs.Empty);
+		Assert.False(gpc.InPauseMenu);
+	}
+}
