@@ -242,11 +242,12 @@ public class ModesTests : GameTest
 		Assert.Contains(GConst.UNLOCK_ORDER[1], player.unlockedCharacters);
 		Assert.True(gpc.popUpSystem.IsShowingMessage);
 		Assert.Equal(0, mode.MuffinsGathered);
-		while (gpc.popUpSystem.IsShowingMessage || !gpc.popUpSystem.AllMessagesShown())
+		for (int i = 0; i < 10 && (gpc.popUpSystem.IsShowingMessage || !gpc.popUpSystem.AllMessagesShown()); i++)
 		{
-			gpc.popUpSystem.HidePopUpMessage();
-			Engine.Step(60);
+			if (gpc.popUpSystem.IsShowingMessage) gpc.popUpSystem.HidePopUpMessage();
+			Engine.Step(40);
 		}
+		Assert.False(gpc.popUpSystem.IsShowingMessage);
 
 		gpc.pauseMenuController.buttonRestart.ButtonClicked();
 		Assert.False(gpc.pauseMenuController.groupAfterDeathMenu.active);
