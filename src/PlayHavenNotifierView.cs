@@ -48,7 +48,7 @@ public class PlayHavenNotifierView : MonoBehaviour {
                 if (notif_type != null && notif_type.Equals("badge")) {
                     string data_value = mResponseData["value"].ToString();
                     // short.Parse throws on non-numeric or out-of-range text, and only
-                    // KeyNotFoundException is caught here. A count of zero or less hides the
+                    // a missing key (a null read) is caught here. A count of zero or less hides the
                     // badge.
                     if (data_value != null && short.Parse(data_value) > 0) {
                         // The badge is shown only while its host button is active: single-player
@@ -82,7 +82,7 @@ public class PlayHavenNotifierView : MonoBehaviour {
                 valueSet = false;
                 badgeText.transform.parent.gameObject.SetActiveRecursively(false);
             }
-        } catch (System.Collections.Generic.KeyNotFoundException e) {
+        } catch (System.NullReferenceException e) {
             DebugMuffin.Log("BADGE ERROR: " + e);
             badgeText.transform.parent.gameObject.SetActiveRecursively(false);
             mResponseData = null;
