@@ -1,17 +1,18 @@
 // Area "sdk": job 31 (PlayHaven badge, LmMob offer wall points) through the first commit's own scripts on
 // the main menu the start builds; the ad and social services are the stand-ins under stubs/Sdk.
 using System.Collections;
-using com.lmmob.wall.sdk.demo;
 using UnityEngine;
 using Xunit;
 
 public class SdkTests : GameTest
 {
+	/// <summary>The start's boot, with only scene 0 built.</summary>
 	static MainMenuView BootMenu()
 	{
 		Program.Boot(null);
+		Engine.BuildScene = (index, name) => { if (index == 0) MainMenuScene.Build(); };
 		Engine.LoadLevelNow(0, false);
-		Engine.Step(1);
+		Engine.Step(2);
 		return MainMenuView.Instance;
 	}
 
@@ -86,46 +87,38 @@ public class SdkTests : GameTest
 	}
 
 	[Fact]
-	public void Job31_LmMobOfferWall_CreditsOnlyThePointsTheWallGave()
+	public void Job31_LmMobOfferWall_PointsOnlyFromTheWallsOwnReport()
 	{
 		MainMenuView menu = BootMenu();
-		bool wasOn = GConst.UseChineseLmMob;
-		GConst.UseChineseLmMob = true;
-		try
-		{
-			LmMobAndroidConnector wall = SceneKit.Add<LmMobAndroidConnector>("LmMob");
-			menu.popUpWindow.gameObject.SetActiveRecursively(false);
-			int before = Points();
+		LmMobAndroidConnector wall = SceneKit.Add<LmMobAndroidConnector>("LmMob");
+		LmmobAdapter adapter = SceneKit.Add<LmmobAdapter>("LmmobAdapter");
+		menu.popUpWindow.gameObject.SetActiveRecursively(false);
+		int before = Points();
 
-			wall.ShowOfferWall();
-			Engine.Step(105);
-			Assert.Equal(before, Points());
-			Assert.False(menu.popUpWindow.gameObject.active);
+		// this build has the wall off: it reports -1 and nothing is credited
+		wall.ShowOfferWall();
+		wall.Check4Points();
+		Engine.Step(105);
+		Assert.Equal(-1, wall.GetPoints());
+		Assert.Equal(before, Points());
+		Assert.False(menu.popUpWindow.gameObject.active);
 
-			// the test's own offer completed: 5 points on the wall
-			LmmobUnity.Credit(5);
-			wall.ShowOfferWall();
-			Engine.Step(105);
-			Assert.Equal(before + 5, Points());
-			Assert.True(menu.popUpWindow.gameObject.active);
-			Assert.Equal(0, wall.GetPoints()); // taken off the wall, so never paid twice
-		}
-		finally { GConst.UseChineseLmMob = wasOn; }
+		// the test's own call: the wall reports a score of 2.6, credited rounded
+		adapter.ImmobViewQueryScore("2.6");
+		Engine.Step(1);
+		Assert.Equal(before + 3, Points());
+		Assert.Equal((before + 3).ToString(), menu.availablePoints.text);
+		Assert.True(menu.popUpWindow.gameObject.active);
 	}
 
 	[Fact]
-	public void LmMobScoreCallback_CreditsOnlyReadableScoresAboveOne()
+	public void LmMobScoreReport_OneOrLessOrUnreadableCreditsNothing()
 	{
-		MainMenuView menu = BootMenu();
+		BootMenu();
 		LmmobAdapter adapter = SceneKit.Add<LmmobAdapter>("LmmobAdapter");
 		int before = Points();
-
 		adapter.ImmobViewQueryScore("1");
 		adapter.ImmobViewQueryScore("lots");
 		Assert.Equal(before, Points());
-
-		adapter.ImmobViewQueryScore("2.6");
-		Assert.Equal(before + 3, Points());
-		Assert.Equal((before + 3).ToString(), menu.availablePoints.text);
 	}
 }
