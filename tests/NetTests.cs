@@ -1,0 +1,186 @@
+// Local-network and GameCenter jobs (jobs.md 10-12) through MainMenuView on the scene MainMenuScene builds. The
+// other instance is played by the test over loopback: UDP for the announcements, and the stand-ins' line
+// protocol on TCP (one message a line, tab-separated escaped fields).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+public class NetTests : GameTest, IDisposable
+{
+	const int LanPort = 25000;
+
+	class Peer : IDisposable
+	{
+		readonly TcpClient tcp;
+		readonly StreamWriter writer;
+		readonly List<string[]> lines = new List<string[]>();
+
+		public Peer(TcpClient tcp)
+		{
+			this.tcp = tcp;
+			writer = new StreamWriter(tcp.GetStream()) { AutoFlush = true, NewLine = "\n" };
+			StreamReader reader = new StreamReader(tcp.GetStream());
+			new Thread(() =>
+			{
+				try { string l; while ((l = reader.ReadLine()) != null) lock (lines) lines.Add(l.Split('\t').Select(Uri.UnescapeDataString).ToArray()); }
+				catch (IOException) { }
+			}) { IsBackground = true }.Start();
+		}
+
+		public static Peer Connect(int port) { return new Peer(new TcpClient("127.0.0.1", port)); }
+		public void Send(params string[] fields) { writer.WriteLine(string.Join("\t", fields.Select(Uri.EscapeDataString))); }
+		public string[] Find(Func<string[], bool> match) { lock (lines) return lines.FirstOrDefault(match); }
+		public int Count(string rpc) { lock (lines) return lines.Count(f => f.Length > 4 && f[4] == rpc); }
+		/// <summary>The first RPC of that name this peer got (steps the frames until it comes).</summary>
+		public string[] Wait(string rpc) { Until(() => Count(rpc) > 0); return Find(f => f.Length > 4 && f[4] == rpc); }
+		/// <summary>The GameCenter message (target, method, data) for method, as TestGCWithRPC packs it.</summary>
+		public string[] Message(string method) { return Find(f => f[0] == "D" && f[3].Split('\n')[1] == method)?[3].Split('\n'); }
+		public bool Empty { get { lock (lines) return lines.Count == 0; } }
+		public void Dispose() { tcp.Close(); }
+	}
+
+	static void Until(Func<bool> done)
+	{
+		for (int i = 0; i < 400 && !done(); i++) { Engine.Step(1); Thread.Sleep(2); }
+		Assert.True(done());
+	}
+
+	static MainMenuView Open()
+	{
+		Engine.BuildScene = (index, name) => { if (index == 0) MainMenuScene.Build(); };
+		Engine.LoadLevelNow(0, false);
+		Engine.Step(2);
+		return (MainMenuView)UnityEngine.Object.FindObjectOfType(typeof(MainMenuView));
+	}
+
+	static void Announce(UdpClient udp, int port, string text)
+	{
+		byte[] data = Encoding.UTF8.GetBytes(text);
+		udp.Send(data, data.Length, "127.0.0.1", port);
+	}
+
+	public void Dispose()
+	{
+		foreach (LanBroadcastService s in UnityEngine.Object.FindObjectsOfType<LanBroadcastService>()) s.StopBroadCasting();
+		GameCenterMultiplayerBinding.Unlink();
+		GameCenterBinding.Authenticate(null);
+	}
+
+	[Fact]
+	public void Job10_LanHost_AnnouncesVersion8_TakesOneClient_SendsTheNextAway_AnnouncesAgainWhenItsClientLeaves()
+	{
+		MainMenuView view = Open();
+		using (UdpClient searcher = new UdpClient(new IPEndPoint(IPAddress.Loopback, view.GetComponent<LanBroadcastService>().broadcastPort)))
+		{
+			view.buttonCreateWifiServer.ButtonClicked();
+			Until(() => searcher.Available > 0);
+			IPEndPoint from = null;
+			string[] announced = Encoding.UTF8.GetString(searcher.Receive(ref from)).Split('~');
+			Assert.Equal("127.0.0.1", from.Address.ToString());
+			Assert.Equal(ConditionalCompile.DeviceName, announced[0]);
+			Assert.Equal("8", announced[2]);
+			Assert.True(Network.isServer);
+
+			// A client gets the host's level flags, then its name with the version and the client's slot.
+			Peer client = Peer.Connect(LanPort);
+			string[] serverData = client.Wait("SendServerDataToClientRPC");
+			Assert.Equal(new[] { "s" + ConditionalCompile.DeviceName + "^8", "i1" }, serverData.Skip(5).Take(2).ToArray());
+			Assert.Equal(9, client.Count("UpdateRemoteLevelStatusRPC"));
+			client.Send("R", "O", "1", "MainMenuView", "TellEveryonePlayerInfoRPC", "i1", "sPeer^8", "b0");
+			Until(() => view.textMeshMultiplayerStatus.text.StartsWith("Peer"));
+
+			// Past the cap of one client a newcomer is told to leave, and the host stays silent.
+			using (Peer late = Peer.Connect(LanPort))
+				late.Wait("DisconnectFromServerRPC");
+			Until(() => Network.connections.Length == 1);
+			while (searcher.Available > 0) searcher.Receive(ref from);
+
+			// Its client gone, the host names it and announces again.
+			client.Dispose();
+			Until(() => searcher.Available > 0);
+			Assert.StartsWith("Peer", view.textMeshNetworkRelatedMessages.text);
+		}
+	}
+
+	[Fact]
+	public void Job11_LanJoin_RefusesAnOtherVersion_ConnectsToVersion8_AndLoadsTheHostsLevel()
+	{
+		MainMenuView view = Open();
+		int port = view.GetComponent<LanBroadcastService>().broadcastPort;
+		TcpListener host = new TcpListener(IPAddress.Loopback, LanPort);
+		host.Start();
+		try
+		{
+			using (UdpClient announcer = new UdpClient())
+			{
+				view.buttonJoin.ButtonClicked();
+				HostButton button = view.hostArray.Items[0];
+				Announce(announcer, port, "OldHost~2~7");
+				Until(() => button.gameObject.active);
+				Assert.StartsWith("OldHost", button.buttonText.text);
+				button.ButtonClicked();
+				Assert.True(view.popUpWindow.gameObject.active);
+				Assert.Equal(NetworkPeerType.Disconnected, Network.peerType);
+
+				// A host not heard for 0.9 s leaves the list; then the right version is heard and joined.
+				Thread.Sleep(1000);
+				Until(() => !button.gameObject.active);
+				Announce(announcer, port, "Host~2~8");
+				Until(() => button.gameObject.active);
+				button.ButtonClicked();
+			}
+			using (Peer server = new Peer(host.AcceptTcpClient()))
+			{
+				server.Send("H", "1");
+				server.Send("R", "", "0", "MainMenuView", "SendServerDataToClientRPC", "sHost^8", "i1", "s127.0.0.1", "b0");
+				server.Wait("TellEveryonePlayerInfoRPC");
+				Assert.Equal(9, server.Count("UpdateRemoteLevelStatusRPC"));
+				Until(() => view.buttonBackLevelSelectWL.transform.parent.gameObject.active);
+				Assert.False(view.buttonPlayLevelSelectWL.gameObject.active);
+
+				server.Send("R", "", "0", "MainMenuView", "LoadLevelAllPlayersRPC", "sGamePlay", "i5");
+				Until(() => Application.loadedLevelName == "GamePlay");
+				Assert.Equal(5, PrefsWriter.GetValue("LevelToLoad", 0));
+			}
+		}
+		finally { host.Stop(); }
+	}
+
+	[Fact]
+	public void Job12_GameCenterMatch_OnlyForASignedInPlayer_ThenEachInstanceReachesTheOthersReceivers()
+	{
+		MainMenuView view = Open();
+		// The scene's TestGCWithRPC, which receives what the other instance sends.
+		TestGCWithRPC.Instance.ToString();
+		TcpListener other = new TcpListener(IPAddress.Loopback, 0);
+		other.Start();
+		GameCenterMultiplayerBinding.Join(((IPEndPoint)other.LocalEndpoint).Port);
+		using (Peer peer = new Peer(other.AcceptTcpClient()))
+		{
+			other.Stop();
+			view.buttonOnlineVersus.ButtonClicked();
+			Engine.Step(10);
+			Assert.True(peer.Empty);
+
+			GameCenterBinding.Authenticate("Knight");
+			view.buttonOnlineCoop.ButtonClicked();
+			Until(() => peer.Find(f => f[0] == "M") != null);
+			Assert.Equal(new[] { "M", "1", "Knight" }, peer.Find(f => f[0] == "M"));
+
+			// The other player asks for the same group: the match is made and the menu's handshake starts.
+			peer.Send("M", "1", "Muffin");
+			Until(() => peer.Message("SendDevicePerformanceGC") != null);
+			Assert.Equal(ConditionalCompile.DevicePerformanceRank.ToString(), peer.Message("SendDevicePerformanceGC")[2]);
+
+			peer.Send("D", "TestGCWithRPC", "ReceiveMessageFromPeer", "\nSendDevicePerformanceGC\n" + (ConditionalCompile.DevicePerformanceRank + 1));
+			Until(() => peer.Message("SentDevicePerformanceGC") != null);
+		}
+	}
+}
