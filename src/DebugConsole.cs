@@ -1,4 +1,13 @@
-// PLACEHOLDER: an empty declaration so the build reaches member errors; replace with the real class.
 using UnityEngine;
 
-public class DebugConsole : MonoBehaviour { }
+/// <summary>
+/// Log channel of the online play code; prints in the editor only, as DebugMuffin's own channels.
+/// </summary>
+public static class DebugConsole {
+	
+	public static void LogRenrania(object message) {
+		if (Application.isEditor) {
+			Debug.Log("Renrania: " + message);
+		}
+	}
+}

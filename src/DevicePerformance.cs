@@ -1,4 +1,5 @@
-// PLACEHOLDER: an empty declaration so the build reaches member errors; replace with the real class.
-using UnityEngine;
-
-public enum DevicePerformance { }
+public enum DevicePerformance {
+	Low,
+	Mid,
+	High
+}

@@ -1,4 +1,16 @@
-// PLACEHOLDER: an empty declaration so the build reaches member errors; replace with the real class.
 using UnityEngine;
 
-public class EPP : MonoBehaviour { }
+/// <summary>
+/// The device's own record of unlocked achievements, in the prefs.
+/// </summary>
+public static class EPP {
+	
+	public static int GetInt(string key, int defaultValue) {
+		return PlayerPrefs.GetInt(key, defaultValue);
+	}
+	
+	public static void SetInt(string key, int value) {
+		PlayerPrefs.SetInt(key, value);
+		PlayerPrefs.Save();
+	}
+}

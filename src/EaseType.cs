@@ -1,4 +1,9 @@
-// PLACEHOLDER: an empty declaration so the build reaches member errors; replace with the real class.
-using UnityEngine;
-
-public enum EaseType { }
+/// <summary>
+/// The iTween curves the game tweens with.
+/// </summary>
+public enum EaseType {
+	easeOutExpo,
+	easeOutQuint,
+	easeInElastic,
+	spring
+}

@@ -1,4 +1,9 @@
-// PLACEHOLDER: an empty declaration so the build reaches member errors; replace with the real class.
 using UnityEngine;
 
-public class IndexedPoolItem : MonoBehaviour { }
+/// <summary>
+/// A pool item that knows its place in its ObjectPool (the pool numbers it). It declares no
+/// OnEnable: subclasses have their own.
+/// </summary>
+public class IndexedPoolItem : MonoBehaviour {
+	public int PoolIndex { get; set; }
+}

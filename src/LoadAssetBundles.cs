@@ -1,4 +1,8 @@
-// PLACEHOLDER: an empty declaration so the build reaches member errors; replace with the real class.
 using UnityEngine;
 
-public class LoadAssetBundles : MonoBehaviour { }
+/// <summary>
+/// Loader of the downloadable level scenes; the main menu keeps the download here.
+/// </summary>
+public class LoadAssetBundles : MonoBehaviour {
+	public static WWW Download;
+}

@@ -1,4 +1,6 @@
-// PLACEHOLDER: an empty declaration so the build reaches member errors; replace with the real class.
-using UnityEngine;
-
-public enum PerkType { }
+/// <summary>
+/// Perks by number: 0 is the beginner perk, the chosen ones are 1 to 5 (prefs PERK_1 to PERK_5).
+/// </summary>
+public enum PerkType {
+	None
+}

@@ -1,4 +1,7 @@
-// PLACEHOLDER: an empty declaration so the build reaches member errors; replace with the real class.
-using UnityEngine;
-
-public class PhysicsLayer : MonoBehaviour { }
+/// <summary>
+/// The scene's physics layers.
+/// </summary>
+public static class PhysicsLayer {
+	public const int LEVEL = 8;
+	public const int ENEMY = 9;
+}

@@ -1,4 +1,11 @@
-// PLACEHOLDER: an empty declaration so the build reaches member errors; replace with the real class.
-using UnityEngine;
-
-public enum PlayMode { }
+/// <summary>
+/// How the next level is played; peers exchange it as its int value.
+/// </summary>
+public enum PlayMode {
+	NotSet,
+	SinglePlayer,
+	MultiplayerVSLocal,
+	MultiplayerVSOnline,
+	MultiplayerCOOPLocal,
+	MultiplayerCOOPOnline
+}

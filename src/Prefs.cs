@@ -1,4 +1,7 @@
-// PLACEHOLDER: an empty declaration so the build reaches member errors; replace with the real class.
-using UnityEngine;
-
-public class Prefs : MonoBehaviour { }
+/// <summary>
+/// Pref keys shared by several scripts.
+/// </summary>
+public static class Prefs {
+	public const string SANTA_S_IN_A_HURRY = "SANTA_S_IN_A_HURRY";
+	public const string TAPJOY_FEATURE_INSTALL_SHOWED = "TAPJOY_FEATURE_INSTALL_SHOWED";
+}

@@ -1,4 +1,98 @@
-// PLACEHOLDER: an empty declaration so the build reaches member errors; replace with the real class.
 using UnityEngine;
 
-public class PrefsWriter : MonoBehaviour { }
+/// <summary>
+/// Typed access to the prefs (bool, int, float, string). The CS variants keep a value per
+/// character slot (pref "CharacterSlot"): key + "Slot_" + slot. The CSPM variants keep it per slot
+/// and per player mode (the slot's "PlayerMode", the prestige mode played): key + "Slot_" + slot +
+/// "_Mode_" + mode.
+/// </summary>
+public static class PrefsWriter {
+	
+	/// <summary>
+	/// What the LAN peers told about themselves, by connection index (0 is the server).
+	/// </summary>
+	public struct NetworkPlayerInfo {
+		public string serverName;
+		public bool prestigeMode;
+		public int multiplayerVersion;
+	}
+	
+	/// <summary>
+	/// The server and its 32 connections.
+	/// </summary>
+	public static NetworkPlayerInfo[] networkPlayersInfo = new NetworkPlayerInfo[33];
+	
+	/// <summary>
+	/// Shown when the next level starts, when a multiplayer game goes on alone; empty for none.
+	/// </summary>
+	public static string goingSoloMessage = string.Empty;
+	
+	public static PlayMode PlayMode {
+		get { return (PlayMode)GetValue("PlayMode", (int)PlayMode.NotSet); }
+		set { SetValue("PlayMode", (int)value); }
+	}
+	
+	public static void SetPlayerIDAndName(int id, string playerName, bool prestigeMode, int multiplayerVersion) {
+		networkPlayersInfo[id].serverName = playerName;
+		networkPlayersInfo[id].prestigeMode = prestigeMode;
+		networkPlayersInfo[id].multiplayerVersion = multiplayerVersion;
+	}
+	
+	public static T GetValue<T>(string key, T defaultValue) {
+		object value = defaultValue;
+		if (typeof(T) == typeof(bool)) {
+			value = PlayerPrefs.GetInt(key, (bool)value ? 1 : 0) != 0;
+		}
+		else if (typeof(T) == typeof(int)) {
+			value = PlayerPrefs.GetInt(key, (int)value);
+		}
+		else if (typeof(T) == typeof(float)) {
+			value = PlayerPrefs.GetFloat(key, (float)value);
+		}
+		else {
+			value = PlayerPrefs.GetString(key, (string)value);
+		}
+		return (T)value;
+	}
+	
+	public static void SetValue<T>(string key, T value) {
+		object v = value;
+		if (v is bool) {
+			PlayerPrefs.SetInt(key, (bool)v ? 1 : 0);
+		}
+		else if (v is int) {
+			PlayerPrefs.SetInt(key, (int)v);
+		}
+		else if (v is float) {
+			PlayerPrefs.SetFloat(key, (float)v);
+		}
+		else {
+			PlayerPrefs.SetString(key, (string)v);
+		}
+		PlayerPrefs.Save();
+	}
+	
+	public static T GetValueCS<T>(string key, T defaultValue) {
+		return GetValue(KeyCS(key), defaultValue);
+	}
+	
+	public static void SetValueCS<T>(string key, T value) {
+		SetValue(KeyCS(key), value);
+	}
+	
+	public static T GetValueCSPM<T>(string key, T defaultValue) {
+		return GetValue(KeyCSPM(key), defaultValue);
+	}
+	
+	public static void SetValueCSPM<T>(string key, T value) {
+		SetValue(KeyCSPM(key), value);
+	}
+	
+	public static string KeyCS(string key) {
+		return key + "Slot_" + GetValue("CharacterSlot", 0);
+	}
+	
+	public static string KeyCSPM(string key) {
+		return KeyCS(key) + "_Mode_" + GetValueCS("PlayerMode", 0);
+	}
+}

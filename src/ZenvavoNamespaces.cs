@@ -1,5 +1,4 @@
-// PLACEHOLDER: an empty declaration so the build reaches member errors; replace with the real class.
-using UnityEngine;
-
-namespace com.zenvavo.cai { class Placeholder { } }
-namespace com.zenvavo.logging { class Placeholder { } }
+// The studio's namespaces MainMenuView.5 imports. Nothing the scripts call lives in them, so each
+// holds only a marker that makes the namespace exist.
+namespace com.zenvavo.cai { static class NamespaceMarker { } }
+namespace com.zenvavo.logging { static class NamespaceMarker { } }

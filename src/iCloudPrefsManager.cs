@@ -1,4 +1,16 @@
-// PLACEHOLDER: an empty declaration so the build reaches member errors; replace with the real class.
-using UnityEngine;
-
-public class iCloudPrefsManager : MonoBehaviour { }
+/// <summary>
+/// Keeps the prefs in iCloud where the platform has it. The desktop build has no iCloud, so
+/// there is nothing to sync or push.
+/// </summary>
+public static class iCloudPrefsManager {
+	
+	public static bool ICloudAvailable {
+		get { return false; }
+	}
+	
+	public static void Synchronize() {
+	}
+	
+	public static void SetPlayerPrefs() {
+	}
+}
