@@ -1,4 +1,17 @@
-// PLACEHOLDER: an empty declaration so the build reaches member errors; replace with the real class.
 using UnityEngine;
 
-public class ObjectRotator : MonoBehaviour { }
+/// <summary>
+/// Spins the object about its z axis.
+/// </summary>
+public class ObjectRotator : MonoBehaviour {
+
+	/// <summary>
+	/// Degrees per second; the sign is the spin's direction.
+	/// </summary>
+	public float rotateSpeed = 360f;
+
+	void Update()
+	{
+		transform.Rotate(Vector3.forward, rotateSpeed * Time.deltaTime);
+	}
+}
