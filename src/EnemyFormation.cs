@@ -1,4 +1,27 @@
-// PLACEHOLDER: an empty declaration so the build reaches member errors; replace with the real class.
-using UnityEngine;
+using System.Collections.Generic;
 
-public class EnemyFormation : MonoBehaviour { }
+/// <summary>
+/// The groups of one formation, handed out in order; after the last one it starts over.
+/// </summary>
+public class EnemyFormation
+{
+	List<EnemyFormationElement> items = new List<EnemyFormationElement>();
+	int nextGroup;
+
+	public List<EnemyFormationElement> Items
+	{
+		get { return items; }
+	}
+
+	public void AddGroup(EnemyFormationElement group)
+	{
+		items.Add(group);
+	}
+
+	public EnemyFormationElement GetNextGroup()
+	{
+		EnemyFormationElement group = items[nextGroup];
+		nextGroup = (nextGroup + 1) % items.Count;
+		return group;
+	}
+}

@@ -1,4 +1,9 @@
-// PLACEHOLDER: an empty declaration so the build reaches member errors; replace with the real class.
 using UnityEngine;
 
-public class MuffinSpawnPoint : MonoBehaviour { }
+/// <summary>
+/// Marks a place where a muffin may appear. The game mode picks one from Instantiator's
+/// muffinSpawnPositions and spawns the muffin at its position.
+/// </summary>
+public class MuffinSpawnPoint : MonoBehaviour
+{
+}
