@@ -34,7 +34,7 @@ public static class DifficultyManager
 	/// <summary>
 	/// Muffins to gather in one round to unlock each level of the level list.
 	/// </summary>
-	static readonly int[] MUFFINS_TO_UNLOCK_LEVEL = { 0, 15, 20, 25, 30, 35, 40, 45, 50 };
+	static readonly int[] MUFFINS_TO_UNLOCK_LEVEL = { 0, 15, 20, 25, 30, 35, 40, 45 };
 
 	public static int GetCurrentDifficulty(int muffinsGathered)
 	{

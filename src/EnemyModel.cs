@@ -47,7 +47,7 @@ public class EnemyModel : IndexedPoolItem
 	bool isInRageMode;
 	bool frozen;
 
-	protected virtual void Awake()
+	void Awake()
 	{
 		xForm = transform;
 		characterController = GetComponent<CharacterController>();
