@@ -1,5 +1,228 @@
-// PLACEHOLDER: an empty declaration so the build reaches member errors; replace with the real class.
 using UnityEngine;
 using System;
+using System.Collections;
+using System.Collections.Generic;
 
-public class Button : MonoBehaviour { public virtual TextMesh buttonText { get { return null; } } public virtual void UpdateAppearanceBasedOnSelected(){} public virtual void UpdateTouch(){} protected virtual void Start(){} public virtual void UpdateKeys(){} }
+/// <summary>
+/// Menu button. A finger or the mouse pressed and lifted inside its screen rect (and outside every
+/// button in excludeButtons) raises clicked, as does any key in pollForKeys, selected or not. While
+/// selected, the confirm key clicks it and an arrow hands the selection to the first active
+/// neighbour on that side.
+/// </summary>
+public class Button : MonoBehaviour
+{
+	/// <summary>
+	/// The button selected last; deselecting it does not clear this, so it can be selected again.
+	/// </summary>
+	public static Button focusedButton;
+	
+	public event EventHandler clicked;
+	
+	public bool setSelectedOnEnable;
+	public List<KeyCode> pollForKeys = new List<KeyCode>();
+	public List<Button> excludeButtons = new List<Button>();
+	
+	public List<Button> upNeighbours = new List<Button>();
+	public List<Button> downNeighbours = new List<Button>();
+	public List<Button> leftNeighbours = new List<Button>();
+	public List<Button> rightNeighbours = new List<Button>();
+	protected Dictionary<KeyCode, List<Button>> neighbours;
+	
+	protected bool selected;
+	
+	Rect buttonPixelBoundaries;
+	bool pressedInside;
+	
+	/// <summary>
+	/// Screen rect in pixels, origin bottom left. It is measured once at Start; whoever moves or
+	/// scales the button measures it again with ComputeRectangleBoundaries.
+	/// </summary>
+	public Rect ButtonPixelBoundaries
+	{
+		get { return buttonPixelBoundaries; }
+		set { buttonPixelBoundaries = value; }
+	}
+	
+	public bool Selected
+	{
+		get { return selected; }
+		set
+		{
+			selected = value;
+			if ( selected )
+			{
+				focusedButton = this;
+			}
+			UpdateAppearanceBasedOnSelected();
+		}
+	}
+	
+	public virtual TextMesh buttonText
+	{
+		get { return GetComponentInChildren<TextMesh>(); }
+	}
+	
+	void OnEnable()
+	{
+		if ( setSelectedOnEnable )
+		{
+			Selected = true;
+		}
+	}
+	
+	void OnDisable()
+	{
+		selected = false;
+		pressedInside = false;
+	}
+	
+	protected virtual void Start()
+	{
+		neighbours = new Dictionary<KeyCode, List<Button>>
+		{
+			{ KeyCode.DownArrow, downNeighbours },
+			{ KeyCode.UpArrow, upNeighbours },
+			{ KeyCode.RightArrow, rightNeighbours },
+			{ KeyCode.LeftArrow, leftNeighbours }
+		};
+		
+		// A rect handed in before the first frame (the pause menu measures its buttons with its own
+		// camera) is kept.
+		if ( buttonPixelBoundaries.width == 0 )
+		{
+			ComputeRectangleBoundaries();
+		}
+	}
+	
+	void Update()
+	{
+		UpdateTouch();
+		UpdateKeys();
+	}
+	
+	/// <summary>
+	/// Only an active button has a place on screen, so an inactive one keeps its old rect.
+	/// </summary>
+	public void ComputeRectangleBoundaries()
+	{
+		if ( gameObject.active )
+		{
+			buttonPixelBoundaries = InputManager.TranslateButtonPoz( collider, Camera.main );
+		}
+	}
+	
+	public void SetButtonBoundaries( Rect boundaries )
+	{
+		buttonPixelBoundaries = boundaries;
+	}
+	
+	bool IsInside( Vector2 position )
+	{
+		if ( !buttonPixelBoundaries.Contains( position ) )
+		{
+			return false;
+		}
+		foreach ( Button excluded in excludeButtons )
+		{
+			if ( excluded && excluded.gameObject.active && excluded.buttonPixelBoundaries.Contains( position ) )
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+	
+	/// <summary>
+	/// The press must begin inside too, so a button that appears under a lifting finger stays
+	/// quiet.
+	/// </summary>
+	public virtual void UpdateTouch()
+	{
+		foreach ( TouchGUI touch in InputGUI.touches )
+		{
+			if ( touch.phase == TouchPhase.Began )
+			{
+				pressedInside = IsInside( touch.position );
+			}
+			else if ( touch.phase == TouchPhase.Ended && pressedInside )
+			{
+				pressedInside = false;
+				if ( IsInside( touch.position ) )
+				{
+					ButtonClicked();
+				}
+			}
+		}
+	}
+	
+	public virtual void UpdateKeys()
+	{
+		foreach ( KeyCode key in pollForKeys )
+		{
+			if ( InputPoller.GetKeyDown( key ) )
+			{
+				ButtonClicked();
+				return;
+			}
+		}
+		
+		if ( selected )
+		{
+			KeyCode arrowKey = InputGUI.ArrowPressed;
+			// Dollar stands for the confirm key.
+			if ( arrowKey == KeyCode.Dollar )
+			{
+				ButtonClicked();
+			}
+			else if ( arrowKey != KeyCode.None )
+			{
+				Button neighbour = GetNeighbour( arrowKey );
+				if ( neighbour != null )
+				{
+					StartCoroutine( SetNextSelectedAndDeselectCurrent( neighbour ) );
+				}
+			}
+		}
+	}
+	
+	public virtual void UpdateAppearanceBasedOnSelected()
+	{
+	}
+	
+	/// <summary>
+	/// The first neighbour on that side that is active and enabled, or null.
+	/// </summary>
+	public Button GetNeighbour( KeyCode arrowKey )
+	{
+		List<Button> candidates;
+		if ( neighbours.TryGetValue( arrowKey, out candidates ) )
+		{
+			foreach ( Button candidate in candidates )
+			{
+				if ( candidate && candidate.gameObject.active && candidate.enabled )
+				{
+					return candidate;
+				}
+			}
+		}
+		return null;
+	}
+	
+	/// <summary>
+	/// The next button is selected a frame later, so it doesn't also act on the key that moved here.
+	/// </summary>
+	public IEnumerator SetNextSelectedAndDeselectCurrent( Button next )
+	{
+		Selected = false;
+		yield return null;
+		next.Selected = true;
+	}
+	
+	public void ButtonClicked()
+	{
+		if ( clicked != null )
+		{
+			clicked( this, EventArgs.Empty );
+		}
+	}
+}

@@ -1,4 +1,15 @@
-// PLACEHOLDER: an empty declaration so the build reaches member errors; replace with the real class.
 using UnityEngine;
 
-public class PopUpWindowWithHighScore : PopUpWindow { }
+/// <summary>
+/// The high-score popup; its stars are LevelStars, filled by material, so showing the window
+/// doesn't undo them.
+/// </summary>
+public class PopUpWindowWithHighScore : PopUpWindow
+{
+	public LevelStars levelStars;
+	
+	public void SetStars(int count)
+	{
+		levelStars.SetStarsCount(count);
+	}
+}

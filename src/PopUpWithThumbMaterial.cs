@@ -1,4 +1,9 @@
-// PLACEHOLDER: an empty declaration so the build reaches member errors; replace with the real class.
 using UnityEngine;
 
-public class PopUpWithThumbMaterial : PopUpWindow { }
+/// <summary>
+/// A popup with a thumbnail; PopUpMessageWithThumb puts its texture on thumbRenderer.
+/// </summary>
+public class PopUpWithThumbMaterial : PopUpWindow
+{
+	public Renderer thumbRenderer;
+}
