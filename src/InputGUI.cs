@@ -9,7 +9,7 @@ public class InputGUI
 	static readonly KeyCode[] menuKeys = { KeyCode.UpArrow, KeyCode.DownArrow, KeyCode.LeftArrow, KeyCode.RightArrow, KeyCode.Dollar };
 	
 	/// <summary>
-	/// This frame's touches. Without a touch screen the mouse stands in as finger 0: Began on the
+	/// This frame's touches. Without a touch screen the mouse is added as finger 0: Began on the
 	/// frame the left button goes down, Ended on the frame it comes up, Moved while held.
 	/// </summary>
 	public static List<TouchGUI> touches
@@ -17,25 +17,21 @@ public class InputGUI
 		get
 		{
 			List<TouchGUI> result = new List<TouchGUI>();
-			TouchGUI touchGUI = new TouchGUI();
-			if ( GConst.IsTouch )
+			foreach ( Touch touch in Input.touches )
 			{
-				foreach ( Touch touch in Input.touches )
-				{
-					touchGUI.position = touch.position;
-					touchGUI.deltaPosition = touch.deltaPosition;
-					touchGUI.phase = touch.phase;
-					touchGUI.fingerId = touch.fingerId;
-					touchGUI.PositionIsSet = true;
-					result.Add( touchGUI );
-				}
-			}
-			else if ( InputManager.touchCount > 0 )
-			{
-				touchGUI.position = Input.mousePosition;
-				touchGUI.phase = Input.GetMouseButtonDown( 0 ) ? TouchPhase.Began : Input.GetMouseButtonUp( 0 ) ? TouchPhase.Ended : TouchPhase.Moved;
-				touchGUI.PositionIsSet = true;
+				TouchGUI touchGUI = new TouchGUI();
+				touchGUI.position = touch.position;
+				touchGUI.deltaPosition = touch.deltaPosition;
+				touchGUI.phase = touch.phase;
+				touchGUI.fingerId = touch.fingerId;
 				result.Add( touchGUI );
+			}
+			if ( !GConst.IsTouch && InputManager.touchCount > 0 )
+			{
+				TouchGUI mouse = new TouchGUI();
+				mouse.position = Input.mousePosition;
+				mouse.phase = Input.GetMouseButtonDown( 0 ) ? TouchPhase.Began : Input.GetMouseButtonUp( 0 ) ? TouchPhase.Ended : TouchPhase.Moved;
+				result.Add( mouse );
 			}
 			return result;
 		}
