@@ -374,6 +374,7 @@ public class InputController : MonoBehaviour {
 		pressingZoomInButton = false;
 		pressingZoomOutButton = false;
 		holdingJumpButton = false;
+		zoomDistance = 0;
 		
 		for (int i=0; i<numTouches; i++) {
 			touch = Input.GetTouch(i);
@@ -422,8 +423,6 @@ public class InputController : MonoBehaviour {
 		
 		// Only check for a pinch zoom when no buttons are being touched
 		if (numTouches == 2 && !retVal) {
-			zoomDistance = 0;
-			
 			touch1 = Input.GetTouch(0);
 			touch2 = Input.GetTouch(1);
 			

@@ -12,7 +12,7 @@ public struct TouchGUI{
 		string result = "TOUCH = ";
 		result += "position " + position +  " ";
 		result += "phase " + phase +  " ";
-		result += "phase " + fingerId +  " ";
+		result += "fingerId " + fingerId +  " ";
 		return result;
 	}
 }
