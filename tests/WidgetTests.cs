@@ -1,0 +1,239 @@
+// The menu, popup and input widgets (jobs 7, 26, 27, 28, 29), on objects built by hand.
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class WidgetTests : GameTest
+{
+	static void MakeCamera()
+	{
+		GameObject cam = SceneKit.Make("Camera", null, typeof(Camera));
+		cam.tag = "MainCamera";
+		cam.transform.position = new Vector3(0, 0, -10);
+	}
+
+	static T MakeButton<T>(string name, Vector3 position, Transform parent = null) where T : Component
+	{
+		GameObject go = SceneKit.Make(name, parent, typeof(BoxCollider), typeof(T));
+		go.transform.position = position;
+		return go.GetComponent<T>();
+	}
+
+	/// <summary>The mouse is pressed at from, held one frame, and released at to.</summary>
+	static void Drag(Vector3 from, Vector3 to)
+	{
+		Input.mousePosition = Camera.main.WorldToScreenPoint(from);
+		Input.SetKey(KeyCode.Mouse0, true);
+		Engine.Step(1);
+		Input.mousePosition = Camera.main.WorldToScreenPoint(to);
+		Engine.Step(1);
+		Input.SetKey(KeyCode.Mouse0, false);
+		Engine.Step(1);
+	}
+
+	static void Press(KeyCode key)
+	{
+		Input.PressKey(key);
+		Engine.Step(2);
+	}
+
+	[Fact]
+	public void Job27_ClickOnAButtonRaisesClickedWithTheButton()
+	{
+		Button play = null, popup = null;
+		Engine.Load(() =>
+		{
+			MakeCamera();
+			play = MakeButton<Button>("Play", Vector3.zero);
+			popup = MakeButton<Button>("Dismiss", new Vector3(3, 0, 0));
+		});
+		List<object> senders = new List<object>();
+		play.clicked += (s, e) => senders.Add(s);
+		Engine.Step(1);
+
+		Program.Click("Play");
+		Assert.Equal(new object[] { play }, senders);
+
+		// A press that began off the button is no click, nor is one over an excluded button on top.
+		Drag(new Vector3(3, 0, 0), Vector3.zero);
+		play.excludeButtons.Add(popup);
+		popup.transform.position = Vector3.zero;
+		popup.ComputeRectangleBoundaries();
+		Program.Click("Play");
+		Assert.Single(senders);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void Job27_ArrowsMoveTheFocusThroughAScrollListToItsNeighbour()
+	{
+		UIScrollList list = null;
+		ScrollListNavElement nav = null;
+		Button play = null, back = null;
+		Engine.Load(() =>
+		{
+			MakeCamera();
+			GameObject levels = SceneKit.Make("Levels", null, typeof(UIScrollList), typeof(ScrollListNavElement));
+			SceneKit.Children(levels.transform, "Level", 3, typeof(ScrollListItem));
+			list = levels.GetComponent<UIScrollList>();
+			nav = levels.GetComponent<ScrollListNavElement>();
+			play = MakeButton<Button>("Play", new Vector3(0, -3, 0));
+			back = MakeButton<Button>("Back", new Vector3(-4, 3, 0));
+			nav.rightNeighbours.Add(play);
+			play.leftNeighbours.Add(nav);
+			nav.setSelectedOnEnable = true;
+			back.pollForKeys.Add(KeyCode.Escape);
+		});
+		List<int> shown = new List<int>();
+		list.selectedItemChanged += (s, e) => shown.Add(((ScrollListItem)s).Index);
+		int backClicks = 0;
+		back.clicked += (s, e) => backClicks++;
+		Engine.Step(1);
+
+		Press(KeyCode.RightArrow);
+		Press(KeyCode.RightArrow);
+		Assert.Equal(new[] { 1, 2 }, shown);
+		Assert.Equal(1f, list.ScrollPosition);
+		Assert.True(nav.Selected);
+
+		// At the last item the next arrow hands the focus to the neighbour, and back.
+		Press(KeyCode.RightArrow);
+		Assert.True(play.Selected);
+		Assert.False(nav.Selected);
+		Assert.Same(play, Button.focusedButton);
+		Press(KeyCode.LeftArrow);
+		Assert.True(nav.Selected);
+		Assert.False(play.Selected);
+
+		// A polled key clicks its button whether it is selected or not.
+		Press(KeyCode.Escape);
+		Assert.Equal(1, backClicks);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void Job7_ADraggedControlIsSavedAndReadBackByTheCustomLayout()
+	{
+		GUILayoutCreator editor = null;
+		CustomGUILayout layout = null;
+		InputController input = null;
+		string[] controls = { "ArrowLeft", "ArrowRight", "Attack", "Jump", "Perk", "Pause" };
+		Engine.Load(() =>
+		{
+			MakeCamera();
+			editor = SceneKit.Add<GUILayoutCreator>("ButtonPositions");
+			editor.layoutCamera = Camera.main;
+			MakeButton<DraggButton>("ArrowLeft", new Vector3(-3, -2, 0), editor.transform);
+
+			layout = SceneKit.Add<CustomGUILayout>("LayoutCustom");
+			layout.tempGUIParent = SceneKit.Make("Template", layout.transform);
+			Transform[] t = new Transform[8];
+			for (int i = 0; i < 6; i++) t[i] = MakeButton<BoxCollider>(controls[i], new Vector3(i - 3, -2, 0), layout.tempGUIParent.transform).transform;
+			t[6] = SceneKit.Make("TopLeftUI", layout.tempGUIParent.transform).transform;
+			t[7] = SceneKit.Make("RageMeter", layout.tempGUIParent.transform).transform;
+			layout.arrowLeft = t[0]; layout.arrowRight = t[1]; layout.attackButton = t[2]; layout.jumpButton = t[3];
+			layout.perkButton = t[4]; layout.pauseButton = t[5]; layout.topLeftUI = t[6]; layout.rageMeter = t[7];
+
+			input = SceneKit.Add<InputController>("Controls");
+			Transform[] b = new Transform[8];
+			for (int i = 0; i < 6; i++) b[i] = MakeButton<BoxCollider>(controls[i], Vector3.zero, input.transform).transform;
+			b[6] = SceneKit.Make("TopLeftUI", input.transform).transform;
+			b[7] = SceneKit.Make("RageMeter", input.transform).transform;
+			input.buttonLeft = b[0]; input.buttonRight = b[1]; input.buttonAttack = b[2]; input.buttonJump = b[3];
+			input.buttonPerk = b[4]; input.buttonPause = b[5]; input.topLeftUI = b[6]; input.rageMeter = b[7];
+			input.mainGUILayouts = new MainGUILayout[] { layout, layout, layout };
+		});
+		Engine.Step(1);
+
+		editor.Init();
+		Drag(new Vector3(-3, -2, 0), new Vector3(2, 1, 0));
+		editor.CalculateColidersAndSaveButtonsPositions();
+		layout.ReadPostionFromPrefs();
+		Assert.True((layout.ArrowLeftLocalPosition - new Vector3(2, 1, 0)).magnitude < 0.01f);
+		Assert.True((layout.ArrowRightLocalPosition - new Vector3(-2, -2, 0)).magnitude < 0.01f);
+
+		// The saved layout is the one the game picks for its controls.
+		input.InitUI();
+		Assert.True((input.buttonLeft.localPosition - new Vector3(2, 1, 0)).magnitude < 0.01f);
+
+		// Reset puts the editor's button back; Init shows the saved place again.
+		Transform dragged = editor.transform.GetChild(0);
+		editor.LoadDefaultButtonPosFromPref();
+		Assert.Equal(new Vector3(-3, -2, 0), dragged.localPosition);
+		editor.Init();
+		Assert.True((dragged.position - new Vector3(2, 1, 0)).magnitude < 0.01f);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void Job28_StatusWindowCountsDownInRealTimeThenOffersTheForceDisconnect()
+	{
+		PopUpStatusWindow status = null;
+		Button disconnect = null;
+		Engine.Load(() =>
+		{
+			MakeCamera();
+			status = SceneKit.Add<PopUpStatusWindow>("StatusWindow");
+			disconnect = MakeButton<Button>("ForceDisconnect", Vector3.zero, status.transform);
+			status.forceDisconnectButton = disconnect;
+			SceneKit.Fill(status);
+		});
+		int pressed = 0;
+		status.SetForceDisconnectButtonAction((s, e) => pressed++);
+		Time.timeScale = 0;
+		status.SetActive(true);
+
+		Engine.Step(240);
+		Assert.False(status.hideTimerText.gameObject.active);
+		Engine.Step(30);
+		Assert.Equal(Language.Instance.GetText("HIDING_IN") + " 10", status.hideTimerText.text);
+		Assert.False(disconnect.gameObject.active);
+
+		// Showing it again starts the wait over.
+		status.SetActive(true);
+		Assert.False(status.hideTimerText.gameObject.active);
+		Engine.Step(740);
+		Assert.False(disconnect.gameObject.active);
+		Engine.Step(60);
+		Assert.True(disconnect.gameObject.active);
+		Assert.False(status.hideTimerText.gameObject.active);
+
+		Program.Click("ForceDisconnect");
+		Assert.Equal(1, pressed);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void Job29_DemoUpsellLoopsThroughTheFourLevelScreenshots()
+	{
+		PopUpScreenshotsLevels upsell = null;
+		Engine.Load(() =>
+		{
+			MakeCamera();
+			upsell = SceneKit.Add<PopUpScreenshotsLevels>("BuyAllLevels");
+			upsell.buttonGetFullVersion = MakeButton<Button>("GetFullVersion", new Vector3(-2, -3, 0), upsell.transform);
+			upsell.buttonUnlockAllLevels = MakeButton<Button>("UnlockAll", new Vector3(0, -3, 0), upsell.transform);
+			upsell.buttonDismissPopup = MakeButton<Button>("Dismiss", new Vector3(2, -3, 0), upsell.transform);
+			SceneKit.Fill(upsell);
+		});
+		Engine.Step(5);
+		Assert.True(upsell.screenShotWindmill.active);
+		Assert.False(upsell.thumbWindmillMonster1.active);
+		Engine.Step(10);
+		Assert.True(upsell.thumbWindmillMonster1.active);
+		Assert.False(upsell.thumbWindmillMonster2.active);
+		Engine.Step(115);
+		Assert.False(upsell.screenShotWindmill.active);
+		Assert.True(upsell.screenShotCastle.active);
+		Engine.Step(290);
+		Assert.True(upsell.screenShotLava.active);
+		Assert.True(upsell.thumbLavaMonster2.active);
+
+		// After the lava level the loop starts over with the windmill.
+		Engine.Step(80);
+		Assert.True(upsell.screenShotWindmill.active);
+		Assert.False(upsell.screenShotLava.active);
+		Assert.False(upsell.thumbLavaMonster2.active);
+		Assert.Empty(Engine.Exceptions);
+	}
+}
