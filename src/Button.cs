@@ -9,6 +9,7 @@ using System.Collections.Generic;
 /// selected, the confirm key clicks it and an arrow hands the selection to the first active
 /// neighbour on that side.
 /// </summary>
+[RequireComponent(typeof(BoxCollider))]
 public class Button : MonoBehaviour
 {
 	/// <summary>
