@@ -169,10 +169,6 @@ public partial class MainMenuView : MonoBehaviour
         
         buttonSinglePlayer.clicked += OnButtonSinglePlayerClicked;
 
-        // buttonMultiplayer gets this handler and OnButtonMultiplayerClicked below, so both run on
-        // a single click.
-        buttonMultiplayer.clicked += ShowMultiplayerLocalModeMenu;
-        
         if( logoPositionAndroid )
         {
             logoMuffinKnight.position = logoPositionAndroid.position;
@@ -745,6 +741,10 @@ public partial class MainMenuView : MonoBehaviour
             AmazonIAPConnector.Instance.restoreTransactionsFailedEvent += OnRestoreTransactionFailed;
             AmazonIAPConnector.Instance.onrestoreTransactionSuccessfulEvent += OnRestoreTransactionFinishedSuccessfull;
         }
+
+        GameCenterMultiplayerManager.matchmakerFoundMatch += OnMatchmakerFoundMatch;
+        GameCenterMultiplayerManager.inviteRequestWasReceived += OnInviteRequestWasReceived;
+        GameCenterMultiplayerManager.playerConnected += OnPlayerConnectedGC;
 
         musicManager.StartMusic();
 

@@ -132,6 +132,100 @@ public partial class MainMenuView : MonoBehaviour
 		else return 0;
 	}
 
+	/// <summary>
+	/// The unlock flag of this slot and player mode; away from the local prefs a level the peer
+	/// has unlocked counts as well.
+	/// </summary>
+	private bool IsLevelUnlocked(int index, bool useLocalPrefs)
+	{
+		return PrefsWriter.GetValueCSPM<bool>("LevelUnlocked" + index, false)
+			|| (!useLocalPrefs && RemotePrefs.GetLevelStatus("LevelUnlocked" + index) == 1);
+	}
+
+	/// <summary>
+	/// Each level item shows its own picture when unlocked and the lock otherwise.
+	/// </summary>
+	private void EnableDisableSliderElements(UIScrollList aScrollList, bool useLocalPrefs)
+	{
+		foreach (ScrollListItem item in aScrollList.Items) {
+			item.thumbImage.material = IsLevelUnlocked(item.Index, useLocalPrefs) && item.Index < levelMaterials.Length ? levelMaterials[item.Index] : levelLockMaterial;
+		}
+	}
+
+	/// <summary>
+	/// Updates the items, then the texts and buttons of the selected level.
+	/// </summary>
+	private void RefreshSliderElements(UIScrollList aScrollList, bool useLocalPrefs)
+	{
+		EnableDisableSliderElements(aScrollList, useLocalPrefs);
+		if (!aScrollList.SelectedItem) {
+			return;
+		}
+		if (aScrollList == levelSelectScrollList) {
+			OnLevelScrollistSelectedItemChanged(aScrollList.SelectedItem, null);
+		}
+		else if (aScrollList == levelSelectScrollListWL) {
+			OnLevelScrollistSelectedItemChangedWL(aScrollList.SelectedItem, null);
+		}
+		else {
+			OnLevelScrollistSelectedItemChangedGC(aScrollList.SelectedItem, null);
+		}
+	}
+
+	private void ShowLevelXpMuliplier(bool value, int index)
+	{
+		textLevelXpMultiplier.gameObject.SetActiveRecursively(value);
+		if (value) {
+			textLevelXpMultiplier.SetText("XP x" + GConst.LEVEL_DIFFICULTY_XP_MULTIPLIER[index], true);
+		}
+	}
+
+	private void ShowAcceptMultiplayerMatchMakingButton(bool value, bool checkmark)
+	{
+		buttonGCFindMatch.gameObject.SetActiveRecursively(value);
+		checkmarkLoadingAnimation.SetActiveRecursively(false);
+		checkmarkAcceptMultiplayerMatches.SetActiveRecursively(value && checkmark);
+	}
+
+	private void ShowLevelSelectMenu(bool value)
+	{
+		buttonBackLevelSelect.transform.parent.gameObject.SetActiveRecursively(value);
+		if (value) {
+			RefreshSliderElements(levelSelectScrollList, true);
+		}
+		ShowGameFeed(false);
+	}
+
+	/// <summary>
+	/// The host shows its IP for a manual connection and waits for a client.
+	/// </summary>
+	private void ShowLevelSelectMenuWL(bool value, bool useLocalPrefs = false)
+	{
+		buttonBackLevelSelectWL.transform.parent.gameObject.SetActiveRecursively(value);
+		if (value) {
+			textServerIP.gameObject.SetActiveRecursively(Network.isServer);
+			textServerIP.SetText(Network.player.ipAddress, true);
+			if (Network.isServer) {
+				textMeshMultiplayerStatus.SetText("WAITING_FOR_CLIENT", true);
+			}
+			RefreshSliderElements(levelSelectScrollListWL, useLocalPrefs);
+		}
+		ShowGameFeed(false);
+	}
+
+	private void ShowLevelSelectMenuGC(bool value, bool useLocalPrefs = false)
+	{
+		buttonBackLevelSelectGC.transform.parent.gameObject.SetActiveRecursively(value);
+		if (value) {
+			textMeshServerInfoGC.SetText(string.Empty);
+			if (!IsOnlineMultiPlayerServer) {
+				buttonPlayLevelSelectGC.gameObject.SetActiveRecursively(false);
+			}
+			RefreshSliderElements(levelSelectScrollListGC, useLocalPrefs);
+		}
+		ShowGameFeed(false);
+	}
+
 	private void OnLevelScrollistSelectedItemChangedWL(object sender, EventArgs ea)
 	{
 		// Only the server broadcasts its scroll position and keeps a play button; a client passes
@@ -636,7 +730,7 @@ public partial class MainMenuView : MonoBehaviour
 				string dataToSend = StringUtils.GetCommaSeparatedParams(new object[]{"GamePlay", PrefsWriter.GetValue("LevelToLoad", 2)});
 				// Peers are told to load first, then the host loads the same level through the
 				// local RPC handler.
-				TestGCWithRPC.Instance.SendMessageToAllPeersWithString("GamePlayController", "LoadLevelAllPlayersGC", dataToSend, true);
+				TestGCWithRPC.Instance.SendMessageToAllPeersWithString(name, "LoadLevelAllPlayersGC", dataToSend, true);
 				LoadLevelAllPlayersRPC("GamePlay", PrefsWriter.GetValue("LevelToLoad", 2));
 			}
 			else

@@ -225,6 +225,15 @@ public partial class MainMenuView : MonoBehaviour {
 		popUpMessage.Show();
 	}
 	
+	/// <summary>
+	/// Asks the store for the products the player owns; OnQueryProductsSuccessfull restores them.
+	/// </summary>
+	public static void InitGoogleBillingWithProducts(){
+		GoogleIAB.queryInventory(new string[] {"com.zenvavo.muffinknightfree.alllevels", "com.zenvavo.muffinknightfree.allcharacters",
+			"com.zenvavo.muffinknightfree.5points.m", "com.zenvavo.muffinknightfree.15points.m", "com.zenvavo.muffinknightfree.25points.m",
+			"com.zenvavo.muffinknightfree.50points.m", "com.zenvavo.muffinknightfree.100points.m"});
+	}
+	
 	private void OnButtonBuyPointsPressed(object sender, EventArgs ea){
 		if (GConst.UseChineseLmMob){
 			LmMobAndroidConnector.Instance.ShowOfferWall();
@@ -437,6 +446,25 @@ public partial class MainMenuView : MonoBehaviour {
 	
 	private void OnButtonResetButtonPositionsClicked(System.Object sender, EventArgs eventArgs){
 		ResetButtonPositions();
+	}
+	
+	private void ResetButtonPositions(){
+		GUILayoutCreator layoutManager = buttonPostionCamera.transform.GetChild(0).GetComponent<GUILayoutCreator>();
+		if (layoutManager) {
+			layoutManager.LoadDefaultButtonPosFromPref();
+		} else {
+			DebugMuffin.LogError("LayoutManager Not Found");
+		}
+	}
+	
+	private void ShowCostumizeButtonsPositionsMenu(bool value){
+		buttonPostionCamera.gameObject.SetActiveRecursively(value);
+		buttonBackButtonPositions.transform.parent.gameObject.SetActiveRecursively(value);
+		GUILayoutCreator layoutManager = buttonPostionCamera.transform.GetChild(0).GetComponent<GUILayoutCreator>();
+		if (value && layoutManager) {
+			layoutManager.Init();
+		}
+		ShowGameFeed(false);
 	}
 	
 	private void OnButtonBackButtonPositionsClicked(System.Object sender, EventArgs eventArgs){

@@ -195,6 +195,33 @@ public partial class MainMenuView : MonoBehaviour
 		}
 		
 	}
+	
+	void TweenMainMenu()
+	{
+		Transform knightRedPos = OpenFeintController.GameFeedVisible ? knightRedPosMainEndOpenfeint : knightRedPosMainEnd;
+		iTween.StopByName(knightRed, "knightRedTween");
+		knightRed.MoveTo(knightRedPos.position, 0.5f, 0f, EaseType.easeOutExpo, "knightRedTween");
+		iTween.StopByName(knightRed, "knightRedScaleTween");
+		knightRed.ScaleTo(knightRedPos.lossyScale, 0.5f, 0f, EaseType.easeOutExpo, "knightRedScaleTween");
+		iTween.StopByName(knightBlue, "knightBlueTween");
+		knightBlue.MoveTo(knightBluePosOutside.position, 0.5f, 0f, EaseType.easeOutExpo, "knightBlueTween");
+		iTween.StopByName(muffinLarge, "muffinLargeTween");
+		muffinLarge.MoveTo(muffinPosMain.position, 0.5f, 0f, EaseType.easeOutExpo, "muffinLargeTween");
+	}
+	
+	void TweenMultiplayer()
+	{
+		Transform knightRedPos = OpenFeintController.GameFeedVisible ? knightRedPosMultiOpenfeint : knightRedPosMulti;
+		Transform knightBluePos = OpenFeintController.GameFeedVisible ? knightBluePosMultiOpenfeint : knightBluePosMulti;
+		iTween.StopByName(knightRed, "knightRedTween");
+		knightRed.MoveTo(knightRedPos.position, 0.5f, 0f, EaseType.easeOutExpo, "knightRedTween");
+		iTween.StopByName(knightRed, "knightRedScaleTween");
+		knightRed.ScaleTo(knightRedPos.lossyScale, 0.5f, 0f, EaseType.easeOutExpo, "knightRedScaleTween");
+		iTween.StopByName(knightBlue, "knightBlueTween");
+		knightBlue.MoveTo(knightBluePos.position, 0.5f, 0f, EaseType.easeOutExpo, "knightBlueTween");
+		iTween.StopByName(muffinLarge, "muffinLargeTween");
+		muffinLarge.MoveTo(muffinPosMulti.position, 0.5f, 0f, EaseType.easeOutExpo, "muffinLargeTween");
+	}
 
 	void OnbuttonVoiceFXTogglePressed (object sender,System.EventArgs ea)
 	{
@@ -249,6 +276,64 @@ public partial class MainMenuView : MonoBehaviour
 	void ShowOnlineModeMenu(bool value)
 	{
 		buttonBackOnlineModeMenu.transform.parent.gameObject.SetActiveRecursively (value);
+	}
+	
+	/// <summary>
+	/// The sliding menus sit beside the main group: they are closed on leaving and start closed
+	/// again when shown. The intro brings the knight and the muffin in from outside.
+	/// </summary>
+	public void ShowMainMenu(bool value, bool intro = false)
+	{
+		buttonSinglePlayer.transform.parent.gameObject.SetActiveRecursively (value);
+		foreach (SliderMenu slider in new SliderMenu[] { slidingMenuMultiplayer, slidingMenuGameCenter, slidingMenuExtras }) {
+			if (slider) {
+				slider.gameObject.SetActiveRecursively (false);
+				slider.gameObject.active = value;
+			}
+		}
+		if (intro) {
+			knightRed.transform.position = knightRedPosOutside.position;
+			muffinLarge.transform.position = muffinPosOutside.position;
+		}
+		ShowGameFeed (value);
+	}
+	
+	void ShowOptionsMenu(bool value)
+	{
+		buttonBackOptions.transform.parent.gameObject.SetActiveRecursively (value);
+		ShowGameFeed (false);
+	}
+	
+	void ShowLocalMultiplayerMenu(bool value)
+	{
+		buttonBackLocalMultiplayer.transform.parent.gameObject.SetActiveRecursively (value);
+		ShowGameFeed (false);
+	}
+	
+	/// <summary>
+	/// The lobby looks for servers while it is shown.
+	/// </summary>
+	void ShowWifiLobby(bool value)
+	{
+		buttonBackLobby.transform.parent.gameObject.SetActiveRecursively (value);
+		if (value) {
+			StartLookingForServers (hostArray, textMeshSearchingForServers);
+		} else {
+			StopLookingForServers ();
+		}
+		ShowGameFeed (false);
+	}
+	
+	void ShowCreditsMenu(bool value)
+	{
+		buttonBackCredits.transform.parent.gameObject.SetActiveRecursively (value);
+		ShowGameFeed (false);
+	}
+	
+	void ShowMultiplayerHelpMenu(bool value)
+	{
+		buttonBackMultiplayerHelp.transform.parent.gameObject.SetActiveRecursively (value);
+		ShowGameFeed (false);
 	}
 	
 	void OnButtonBackMultiplayerHelpClicked (object sender, System.EventArgs eventArgs)
@@ -344,6 +429,17 @@ public partial class MainMenuView : MonoBehaviour
 	private void OnFacebookLoggedIn()
 	{
 		RetreaveFBScores();
+	}
+	
+	void OnSignIntoFacebookPressed(object sender, EventArgs ea)
+	{
+		popupSignIntoFacebook.gameObject.SetActiveRecursively(false);
+		FacebookConnector.Instance.LoginWithReadPermission();
+	}
+	
+	void OnSignIntoFacebookLaterPressed(object sender, EventArgs ea)
+	{
+		popupSignIntoFacebook.gameObject.SetActiveRecursively(false);
 	}
 	private void RetreaveFBScores()
 	{

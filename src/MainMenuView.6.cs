@@ -312,6 +312,15 @@ public partial class MainMenuView : MonoBehaviour
 		mustPollHostList = false;
 	}
 
+	/// <summary>
+	/// Disabled host buttons take no clicks.
+	/// </summary>
+	void SetHostButtonsEnabled(bool value)
+	{
+		foreach (HostButton b in hostArray.Items)
+			b.enabled = value;
+	}
+
 	public void ConnectToIP(string aIP)
 	{
 		// Set before Connect so WaitForServerData does not see a leftover cleared flag and finish
@@ -325,6 +334,24 @@ public partial class MainMenuView : MonoBehaviour
 	public void LoadLevelAllPlayers(string aLevel, int aLevelAdditive)
 	{
 		netView.RPC("LoadLevelAllPlayersRPC", RPCMode.All, aLevel, aLevelAdditive);
+	}
+
+	[RPC]
+	public void ScrollListIndexChangedRPC(float scrollPosition)
+	{
+		receivedScrollPos = scrollPosition;
+	}
+
+	/// <summary>
+	/// A client's level list follows the position the host sends while the list is shown.
+	/// </summary>
+	IEnumerator ScrollRemote()
+	{
+		while (levelSelectScrollListWL.gameObject.active)
+		{
+			levelSelectScrollListWL.ScrollPosition = Mathf.Lerp(levelSelectScrollListWL.ScrollPosition, receivedScrollPos, Time.deltaTime * 15);
+			yield return null;
+		}
 	}
 
 	public bool IsOnlineMultiPlayerServer
@@ -730,6 +757,10 @@ public partial class MainMenuView : MonoBehaviour
 
 		lanBroadcastService.StopBroadCasting();
 		lanBroadcastService.StopAllCoroutines();
+
+		GameCenterMultiplayerManager.matchmakerFoundMatch -= OnMatchmakerFoundMatch;
+		GameCenterMultiplayerManager.inviteRequestWasReceived -= OnInviteRequestWasReceived;
+		GameCenterMultiplayerManager.playerConnected -= OnPlayerConnectedGC;
 
 		// Unity object bool check skips buttons that are unassigned or already destroyed.
 		if(buttonLocalVersus)
