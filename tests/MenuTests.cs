@@ -1,0 +1,254 @@
+// Main menu jobs (jobs.md A: 1-9, 13) through MainMenuView on the scene MainMenuScene builds.
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class MenuTests : GameTest
+{
+	MainMenuView view;
+
+	MainMenuView Open()
+	{
+		Engine.BuildScene = (index, name) => { if (index == 0) MainMenuScene.Build(); };
+		Engine.LoadLevelNow(0, false);
+		Engine.Step(2);
+		return view = MainMenuView.Instance;
+	}
+
+	void Click(Button b) { b.ButtonClicked(); Engine.Step(2); }
+	static bool Shown(Button back) { return back.transform.parent.gameObject.active; }
+	static string Text(TextMesh t) { return t.text; }
+
+	void Select(UIScrollList list, int index)
+	{
+		list.ScrollToItemNumber(index);
+		Engine.Step(30);
+		Assert.Equal(index, list.SelectedItem.Index);
+	}
+
+	/// <summary>The confirm popup's button of that role, found by its field's name.</summary>
+	void Confirm(bool positive)
+	{
+		PopUpWithConfirmButtons p = view.popupWithDescriptionAndConfirmButtons;
+		Assert.True(p.gameObject.active);
+		FieldInfo f = p.GetType().GetFields().First(x => typeof(Button).IsAssignableFrom(x.FieldType) && x.Name.ToLower().Contains(positive ? "positive" : "negative"));
+		Click((Button)f.GetValue(p));
+	}
+
+	void LevelSelect(params int[] unlocked)
+	{
+		Open();
+		foreach (int i in unlocked) PrefsWriter.SetValueCSPM<bool>("LevelUnlocked" + i, true);
+		Click(view.buttonSinglePlayer);
+		Assert.True(Shown(view.buttonBackLevelSelect));
+	}
+
+	[Fact]
+	public void Job1_MainMenuOpens_BehindTheSecurityRefusal()
+	{
+		Open();
+		Assert.True(view.buttonSinglePlayer.gameObject.active);
+		Assert.False(Shown(view.buttonBackOptions));
+		Assert.False(Shown(view.buttonBackLevelSelect));
+		// CheckSecurity refuses in Awake: the intruder message shows, then the FAQ opens and the game quits.
+		Assert.True(view.UnauthorizedUserMsg.gameObject.active);
+		Assert.False(Application.quitRequested);
+		Engine.Step(160);
+		Assert.True(Application.quitRequested);
+		Assert.Contains("http://www.studio.example/faq/", Application.openedUrls);
+	}
+
+	[Fact]
+	public void Job2_Navigation_MainOptionsCreditsAndBack()
+	{
+		Open();
+		Click(view.buttonOptions);
+		Assert.True(Shown(view.buttonBackOptions));
+		Assert.False(view.buttonSinglePlayer.gameObject.active);
+		Click(view.buttonCredits);
+		Assert.True(Shown(view.buttonBackCredits));
+		Assert.False(Shown(view.buttonBackOptions));
+		Click(view.buttonBackCredits);
+		Click(view.buttonBackOptions);
+		Assert.False(Shown(view.buttonBackOptions));
+		Assert.True(view.buttonSinglePlayer.gameObject.active);
+	}
+
+	[Fact]
+	public void Job2_MultiplayerSlider_OpensWithoutLeavingTheMainMenu()
+	{
+		Open();
+		Click(view.buttonMultiplayer);
+		Engine.Step(5);
+		Assert.True(view.buttonSinglePlayer.gameObject.active);
+		Assert.True(view.buttonMultiplayerOnline.gameObject.active);
+		Click(view.buttonOptions);
+		Click(view.buttonBackOptions);
+		Assert.False(view.buttonMultiplayerOnline.gameObject.active);
+	}
+
+	[Fact]
+	public void Job3_LevelSelect_LockedLevelShowsItsCostAndRefusesPlay()
+	{
+		LevelSelect(0);
+		Select(view.levelSelectScrollList, 3);
+		Assert.Contains("15", Text(view.buttonForceUnlockLevel.buttonText));
+		Assert.True(view.buttonForceUnlockLevel.gameObject.active);
+		Assert.False(view.buttonPlayLevelSelect.gameObject.active);
+		Click(view.buttonPlayLevelSelect);
+		Assert.False(view.loadingScreen.gameObject.active);
+		Assert.Equal(0, Application.loadedLevel);
+		Assert.Contains("Unlock with", Text(view.textMeshNetworkRelatedMessages));
+	}
+
+	[Fact]
+	public void Job3_13_PlayUnlockedLevel_LoadsGamePlayBehindTheLoadingScreenWithATip()
+	{
+		LevelSelect(0, 1);
+		Select(view.levelSelectScrollList, 1);
+		Assert.True(view.buttonPlayLevelSelect.gameObject.active);
+		Assert.False(view.buttonForceUnlockLevel.gameObject.active);
+		LoadingScreen loading = view.loadingScreen;
+		view.buttonPlayLevelSelect.ButtonClicked();
+		Assert.Equal(3, PrefsWriter.GetValue("LevelToLoad", 2));
+		Assert.True(loading.gameObject.active);
+		Assert.True(loading.textTip.gameObject.active && loading.textTip.text != "" || loading.textStats.transform.parent.gameObject.active);
+		Engine.Step(1);
+		Assert.Equal("GamePlay", Application.loadedLevelName);
+		Assert.True(loading);
+		Assert.False(view);
+	}
+
+	[Fact]
+	public void Job3_ComingSoonEntry_HasNoPlayAndNoUnlock()
+	{
+		LevelSelect(0, 9);
+		Select(view.levelSelectScrollList, view.levelSelectScrollList.Count - 1);
+		Assert.False(view.buttonPlayLevelSelect.gameObject.active);
+		Assert.False(view.buttonForceUnlockLevel.gameObject.active);
+	}
+
+	[Fact]
+	public void Job4_ForceUnlock_WithEnoughPointsUnlocksAndSpendsThem()
+	{
+		LevelSelect(0);
+		PrefsWriter.SetValueCS("L.U.P.", 12);
+		Select(view.levelSelectScrollList, 2);
+		Click(view.buttonForceUnlockLevel);
+		Confirm(true);
+		Assert.True(PrefsWriter.GetValueCSPM<bool>("LevelUnlocked2", false));
+		Assert.Equal(2, PrefsWriter.GetValueCS("L.U.P.", 0));
+		Assert.True(view.buttonPlayLevelSelect.gameObject.active);
+		Assert.Equal("2", view.availablePoints.text);
+	}
+
+	[Fact]
+	public void Job4_ForceUnlock_RefusedWhenPointsAreShort()
+	{
+		LevelSelect(0);
+		PrefsWriter.SetValueCS("L.U.P.", 4);
+		Select(view.levelSelectScrollList, 1);
+		Click(view.buttonForceUnlockLevel);
+		Confirm(false);
+		Assert.False(PrefsWriter.GetValueCSPM<bool>("LevelUnlocked1", false));
+		Assert.Equal(4, PrefsWriter.GetValueCS("L.U.P.", 0));
+		Assert.False(view.popupWithDescriptionAndConfirmButtons.gameObject.active);
+	}
+
+	[Fact]
+	public void Job5_OptionsToggle_FlipsPrefFlagAndCheckMark()
+	{
+		Open();
+		Click(view.buttonOptions);
+		MeshRenderer check = view.buttonSoundToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
+		Assert.True(check.enabled);
+		Click(view.buttonSoundToggle);
+		Assert.False(PrefsWriter.GetValue("SoundOn", true));
+		Assert.False(AudioUtils.SfxOn);
+		Assert.False(check.enabled);
+		Click(view.buttonSoundToggle);
+		Assert.True(PrefsWriter.GetValue("SoundOn", false));
+		Assert.True(check.enabled);
+	}
+
+	[Fact]
+	public void Job6_LanguageChoice_SwitchesLanguageAndReturnsToOptions()
+	{
+		Open();
+		Click(view.buttonOptions);
+		Click(view.buttonLanguage);
+		Assert.True(Shown(view.buttonBackLanguages));
+		Assert.False(Shown(view.buttonBackOptions));
+		Click(view.languageButtons.First(b => b.language == SystemLanguage.German));
+		Assert.Equal(SystemLanguage.German, Language.Instance.CurrentLanguage);
+		Assert.False(Shown(view.buttonBackLanguages));
+		Assert.True(Shown(view.buttonBackOptions));
+	}
+
+	[Fact]
+	public void Job7_ControlLayoutEditor_OpensAndSavesBackToOptions()
+	{
+		Open();
+		Click(view.buttonOptions);
+		Click(view.buttonCustomizeButtonPositions);
+		Assert.True(Shown(view.buttonBackButtonPositions));
+		Assert.True(view.buttonPostionCamera.gameObject.active);
+		Click(view.buttonResetButtonPositions);
+		Click(view.buttonBackButtonPositions);
+		Assert.False(view.buttonPostionCamera.gameObject.active);
+		Assert.True(Shown(view.buttonBackOptions));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void Job8_StorePurchase_RefusedAndThePlayerGetsNothing()
+	{
+		LevelSelect(0);
+		PrefsWriter.SetValueCS("L.U.P.", 3);
+		Click(view.buttonBuyMorePoints);
+		Assert.True(view.groupBuyPointsMenu.active);
+		Assert.False(Shown(view.buttonBackLevelSelect));
+		Click(view.buttonBuyPoints100);
+		Assert.Equal(Language.Instance.GetText("YOU_ARE_NOT_ALLOWED_TO_MAKE_PAYMENTS"), view.purchaseStatusMessage.text);
+		Assert.True(view.buttonPurchaseFinish.gameObject.active);
+		Engine.Step(100);
+		Assert.Equal(3, PrefsWriter.GetValueCS("L.U.P.", 0));
+		Click(view.buttonPurchaseFinish);
+		Assert.True(view.buttonSinglePlayer.gameObject.active);
+	}
+
+	[Fact]
+	public void Job9_ModePickers_SetPlayMode()
+	{
+		Open();
+		Click(view.buttonMultiplayer);
+		Click(view.buttonMultiplayerLocal);
+		Assert.True(Shown(view.buttonBackLocalModeMenu));
+		Click(view.buttonLocalCoop);
+		Assert.Equal(PlayMode.MultiplayerCOOPLocal, PrefsWriter.PlayMode);
+		Assert.True(Shown(view.buttonBackLocalMultiplayer));
+		Click(view.buttonBackLocalMultiplayer);
+		Click(view.buttonLocalVersus);
+		Assert.Equal(PlayMode.MultiplayerVSLocal, PrefsWriter.PlayMode);
+		Click(view.buttonBackLocalMultiplayer);
+		Click(view.buttonBackLocalModeMenu);
+		Click(view.buttonMultiplayer);
+		Click(view.buttonMultiplayerOnline);
+		Assert.True(Shown(view.buttonBackOnlineModeMenu));
+		Click(view.buttonOnlineCoop);
+		Assert.Equal(PlayMode.MultiplayerCOOPOnline, PrefsWriter.PlayMode);
+		Assert.False(Shown(view.buttonBackOnlineModeMenu));
+	}
+
+	[Fact]
+	public void Job3_BackFromLevelSelect_ClearsPlayModeAndReturnsToMain()
+	{
+		LevelSelect(0);
+		Assert.Equal(PlayMode.SinglePlayer, PrefsWriter.PlayMode);
+		Click(view.buttonBackLevelSelect);
+		Assert.Equal(PlayMode.NotSet, PrefsWriter.PlayMode);
+		Assert.True(view.buttonSinglePlayer.gameObject.active);
+	}
+}
