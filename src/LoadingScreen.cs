@@ -178,5 +178,6 @@ public class LoadingScreen : MonoBehaviour {
 	internal void ShowWaitingForOtherPlayers()
 	{
 		textLoading.SetText("WAITING_FOR_PLAYERS_2_ROWS");
+		StartCoroutine(ShowForceDisconnect());
 	}
 }
