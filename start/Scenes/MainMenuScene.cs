@@ -1,8 +1,11 @@
 // Scene 0, the main menu, built in code: the object holding MainMenuView (with its LanBroadcastService and
 // NetworkView), one group per screen holding that screen's buttons (objects named as MainMenuView's fields,
 // so the start can click them by name) and texts, the sliding menus, the three level lists with their items,
-// the pools, PopUpSystem with the popups, the LoadingScreen (tagged as GamePlayController looks for it) and
-// the camera. Blank placeholders, no art; every other inspector reference is filled by SceneKit.
+// the pools, PopUpSystem with the popups, the LoadingScreen (tagged as GamePlayController looks for it), the
+// layout editor and the camera. Blank placeholders, no art; every other inspector reference is filled by
+// SceneKit. Buttons click by their screen rect, so the buttons shown together never overlap: a screen lays
+// its own out on a grid, the sliding menus take the rows below the main menu's, and the popups' buttons
+// take a column on the right.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -21,7 +24,7 @@ public static class MainMenuScene
 			"buttonRestorePurchases", "buttonPurchaseFullVersionKorean", "buttonLanguage", "buttonCustomizeButtonPositions",
 			"buttonCharacterSlots", "buttonAwesomeGames", "textCurrentLanguage" },
 		new[] { "Languages", "buttonBackLanguages" },
-		new[] { "CharacterSlots", "buttonBackCharacterSlots", "characterSlotsPool", "textNumberPlayerSlot" },
+		new[] { "CharacterSlots", "buttonBackCharacterSlots", "textNumberPlayerSlot", "characterSlotsPool" },
 		new[] { "PlayerModes", "buttonBackPlayerModes", "playerModesPool" },
 		new[] { "BluetoothHelp", "buttonBluetoothHelpBack" },
 		new[] { "Credits", "buttonBackCredits", "textRennetixCredits" },
@@ -40,7 +43,7 @@ public static class MainMenuScene
 		new[] { "OnlineModes", "buttonBackOnlineModeMenu", "buttonOnlineVersus", "buttonOnlineCoop" },
 		new[] { "LocalMultiplayer", "buttonBackLocalMultiplayer", "buttonJoin", "buttonCreateWifiServer", "butonAboutMultiplyer" },
 		new[] { "MultiplayerHelp", "buttonBackMultiplayerHelp" },
-		new[] { "Lobby", "buttonBackLobby", "hostButtonsPool", "textMeshSearchingForServers" },
+		new[] { "Lobby", "buttonBackLobby", "textMeshSearchingForServers", "hostButtonsPool" },
 		new[] { "ManualConnect", "buttonManualConnect", "buttonManualConnectEstablishConnection", "textFieldIp", "textManualConnectMessage" },
 		new[] { "BuyPoints", "buttonBuyPoints5", "buttonBuyPoints15", "buttonBuyPoints25", "buttonBuyPoints50", "buttonBuyPoints100",
 			"buttonBackFromBuyPointsMenu", "buyPointsMenuCurrentPoints" },
@@ -48,11 +51,16 @@ public static class MainMenuScene
 	};
 
 	static readonly SystemLanguage[] Languages = { SystemLanguage.English, SystemLanguage.French, SystemLanguage.German, SystemLanguage.Spanish };
-	const int Levels = 10; // nine levels and the coming-soon entry
+	// The level lists hold the nine levels and the coming-soon entry.
+	const int Levels = 10;
+	// The controls the layout editor moves, named as the gameplay layouts' controls.
+	static readonly string[] Controls = { "arrowLeft", "arrowRight", "attackButton", "jumpButton", "perkButton", "pauseButton" };
+
+	static int slot;
 
 	public static void Build()
 	{
-		Camera camera = SceneKit.Add<Camera>("MainCamera");
+		Camera camera = Cam("MainCamera");
 		camera.tag = "MainCamera";
 		MainMenuView view = SceneKit.Make("MainMenuView", null, typeof(MainMenuView), typeof(LanBroadcastService), typeof(NetworkView), typeof(AudioSource)).GetComponent<MainMenuView>();
 		Transform menus = SceneKit.Make("Menus", null).transform;
@@ -63,29 +71,44 @@ public static class MainMenuScene
 		foreach (string[] screen in Screens)
 		{
 			Transform group = SceneKit.Make(screen[0], screen[0] == "ManualConnect" ? view.buttonBackLobby.transform.parent : menus).transform;
-			foreach (string field in screen.Skip(1)) Put(view, field, group);
+			if (group.parent == menus) slot = 0;
+			foreach (string field in screen.Skip(1))
+			{
+				Put(view, field, group);
+				int n = field == "characterSlotsPool" ? 3 : field == "playerModesPool" ? 5 : field == "hostButtonsPool" ? 4 : 0;
+				Transform pool = n > 0 ? (Transform)typeof(MainMenuView).GetField(field).GetValue(view) : null;
+				for (int i = 0; i < n; i++)
+				{
+					Button b = Btn((n == 4 ? "host" : "") + i, pool, n == 4 ? typeof(HostButton) : typeof(Button));
+					if (n == 4) ((HostButton)b).buttonTextMesh = b.transform.Find("Text").GetComponent<TextMesh>();
+				}
+			}
 		}
 		view.groupBuyPointsMenu = view.buttonBuyPoints5.transform.parent.gameObject;
-		Put(view, "textMeshNetworkRelatedMessages", shown);
-		Put(view, "inGameMessageTextCentered", shown);
-		Put(view, "textAwesomeGames", menus);
-		Put(view, "UnauthorizedUserMsg", menus);
-		view.textFieldIp.menuCamera = camera;
 		view.languageButtons = Languages.Select(l => (LanguageButton)Btn(l.ToString(), view.buttonBackLanguages.transform.parent, typeof(LanguageButton))).ToArray();
-		for (int i = 0; i < view.languageButtons.Length; i++) view.languageButtons[i].language = Languages[i];
-		Pool(view.characterSlotsPool, typeof(Button), 3, "");
-		Pool(view.playerModesPool, typeof(Button), 5, "");
-		Pool(view.hostButtonsPool, typeof(HostButton), 4, "host");
+		for (int i = 0; i < Languages.Length; i++) view.languageButtons[i].language = Languages[i];
+		view.textFieldIp.menuCamera = camera;
 		view.levelMaterials = Enumerable.Range(0, Levels).Select(i => new Material { name = "Level" + i }).ToArray();
 		view.levelsUnlockAMuffin = Enumerable.Range(0, Levels).Select(DifficultyManager.MuffinsRequierdToUnlockLevel).ToArray();
+		foreach (string field in new[] { "textMeshNetworkRelatedMessages", "inGameMessageTextCentered" }) Put(view, field, shown);
+		Put(view, "textAwesomeGames", menus);
+		Put(view, "UnauthorizedUserMsg", menus);
+		view.UnauthorizedUserMsg.transform.position = new Vector3(5, -4, 0);
 
+		slot = 9;
+		Button extras = Btn("buttonExtras", view.buttonSinglePlayer.transform.parent, typeof(Button));
+		slot = 24;
 		view.slidingMenuMultiplayer = Slider("slidingMenuMultiplayer", menus, view.buttonMultiplayer, view, "buttonMultiplayerLocal", "buttonMultiplayerOnline");
+		slot = 28;
 		view.slidingMenuGameCenter = Slider("slidingMenuGameCenter", menus, view.buttonGameCenter, view, "buttonAchievements", "buttonLeaderboards");
-		view.slidingMenuExtras = Slider("slidingMenuExtras", menus, Btn("buttonExtras", view.buttonSinglePlayer.transform.parent, typeof(Button)), view,
-			"buttonOptionsLowerRight", "buttonYouTube", "buttonFacebook", "buttonTwitter");
+		slot = 32;
+		view.slidingMenuExtras = Slider("slidingMenuExtras", menus, extras, view, "buttonOptionsLowerRight", "buttonYouTube", "buttonFacebook", "buttonTwitter");
 
-		view.buttonPostionCamera = SceneKit.Add<Camera>("buttonPostionCamera");
-		SceneKit.Make("GUILayoutCreator", view.buttonPostionCamera.transform, typeof(GUILayoutCreator));
+		view.buttonPostionCamera = Cam("buttonPostionCamera");
+		GUILayoutCreator layout = SceneKit.Add<GUILayoutCreator>("GUILayoutCreator", view.buttonPostionCamera.transform);
+		layout.layoutCamera = view.buttonPostionCamera;
+		slot = 20;
+		foreach (string control in Controls) Box(SceneKit.Make(control, layout.transform, typeof(DraggButton)));
 
 		PopUpSystem popUps = SceneKit.Add<PopUpSystem>("PopUpSystem");
 		popUps.popupSimple = view.popUpWindow = SceneKit.Add<PopUpWindow>("popUpWindow", popUps.transform);
@@ -95,18 +118,55 @@ public static class MainMenuScene
 		view.popupBuyAllLevelsPrefab = SceneKit.Add<PopUpScreenshotsLevels>("popupBuyAllLevels", prefabs);
 		view.assetLoader = SceneKit.Add<LoadAssetBundles>("assetLoader", prefabs);
 		view.mouseCursorPrefab = SceneKit.Add<GUITexture>("mouseCursor", prefabs);
-
 		view.loadingScreen = LoadingScreen();
 
-		// Buttons of builds other than this one exist, hidden; then the other references get blanks.
+		// Buttons of other builds exist, hidden; the popups' buttons go in the right column. Then the
+		// other references get blanks.
 		Transform[] roots = { view.transform, menus, popUps.transform, view.loadingScreen.transform, view.buttonPostionCamera.transform, prefabs };
-		foreach (Transform root in roots) Buttons(root.gameObject, unused);
+		foreach (Transform root in roots)
+			foreach (MonoBehaviour b in root.GetComponentsInChildren<MonoBehaviour>(true))
+			{
+				int k = 0;
+				foreach (FieldInfo f in b.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+					if (typeof(Button).IsAssignableFrom(f.FieldType) && !(Object)f.GetValue(b))
+					{
+						Button button = Btn(f.Name, b is MainMenuView ? unused : b.transform, f.FieldType);
+						button.transform.position = new Vector3(5, 4 - k++, 0);
+						f.SetValue(b, button);
+					}
+			}
 		foreach (Transform root in roots) SceneKit.FillAll(root.gameObject);
 		view.loadingScreen.friendsHighScores = null;
 
 		// Only the messages and the popup system start shown; Start opens the main menu.
 		foreach (Transform t in menus.Cast<Transform>().Concat(popUps.transform.Cast<Transform>()).Concat(new[] { unused, prefabs, roots[3], roots[4] }))
 			t.gameObject.SetActiveRecursively(t == shown);
+	}
+
+	/// <summary>The screens shown (the groups under Menus), with the popups and the loading screen over them.</summary>
+	public static string Screen(MainMenuView menu)
+	{
+		Transform menus = menu.buttonBackOptions.transform.parent.parent;
+		Component[] over = { menu.popUpWindow, menu.popupStatusMessage, menu.popupWithDescriptionAndConfirmButtons, menu.popupSignIntoFacebook, menu.loadingScreen };
+		string s = string.Join(" ", menus.Cast<Transform>().Where(t => t.gameObject.active && t.name != "Messages" && !t.GetComponent<SliderMenu>()).Select(t => t.name)
+			.Concat(over.Where(c => c && c.gameObject.active).Select(c => c.name)));
+		return s == "" ? "none" : s;
+	}
+
+	static Camera Cam(string name)
+	{
+		Camera camera = SceneKit.Add<Camera>(name);
+		camera.transform.position = new Vector3(0, 0, -10);
+		return camera;
+	}
+
+	/// <summary>A collider in the next free place of the grid (four columns, rows one unit apart from the top).</summary>
+	static GameObject Box(GameObject go)
+	{
+		go.transform.position = new Vector3(-5.5f + 2.4f * (slot % 4), 4 - slot / 4, 0);
+		slot++;
+		if (!go.GetComponent<Collider>()) go.AddComponent<BoxCollider>().size = new Vector3(2, 0.8f, 1);
+		return go;
 	}
 
 	/// <summary>An object for the field named so, of the field's type, under parent, set in the field.</summary>
@@ -120,34 +180,25 @@ public static class MainMenuScene
 		else if (t == typeof(Transform)) value = SceneKit.Make(field, parent).transform;
 		else if (t == typeof(TextMesh)) value = SceneKit.Make(field, parent, typeof(TextMesh), typeof(MeshRenderer)).GetComponent<TextMesh>();
 		else if (t == typeof(UIScrollList)) value = List(field, parent, (MainMenuView)owner);
-		else value = SceneKit.Make(field, parent, t, typeof(BoxCollider)).GetComponent(t);
+		else value = Box(SceneKit.Make(field, parent, t)).GetComponent(t);
 		f.SetValue(owner, value);
 	}
 
-	/// <summary>A button with a collider and a label; a toggle's first child is its check mark (with its shadow).</summary>
+	/// <summary>A button with a collider, an image and a label; a toggle's first child is its check mark (with its shadow).</summary>
 	static Button Btn(string name, Transform parent, Type type)
 	{
-		GameObject go = SceneKit.Make(name, parent, type, typeof(BoxCollider), typeof(MeshRenderer));
+		GameObject go = Box(SceneKit.Make(name, parent, type, typeof(MeshRenderer)));
 		if (name.Contains("Toggle")) SceneKit.Make("Shadow", SceneKit.Make("Checkmark", go.transform, typeof(MeshRenderer)).transform, typeof(MeshRenderer));
 		else SceneKit.Make("Image", go.transform, typeof(MeshRenderer));
 		SceneKit.Make("Text", go.transform, typeof(TextMesh), typeof(MeshRenderer));
 		return (Button)go.GetComponent(type);
 	}
 
-	/// <summary>Pool items named by their number (the menu parses slot and mode names), with a label each.</summary>
-	static void Pool(Transform pool, Type type, int n, string prefix)
-	{
-		for (int i = 0; i < n; i++)
-		{
-			Button b = Btn(prefix + i, pool, type);
-			if (b is HostButton) ((HostButton)b).buttonTextMesh = b.transform.Find("Text").GetComponent<TextMesh>();
-		}
-	}
-
-	/// <summary>A level list with one item per level; arrows and the controller walk it through its ScrollListNavElement.</summary>
+	/// <summary>A level list, in a row of its own, with one item per level; arrows and the controller walk it through its ScrollListNavElement, whose action is the list's Play.</summary>
 	static UIScrollList List(string name, Transform parent, MainMenuView view)
 	{
-		GameObject go = SceneKit.Make(name, parent, typeof(UIScrollList), typeof(ScrollListNavElement), typeof(BoxCollider));
+		GameObject go = Box(SceneKit.Make(name, parent, typeof(UIScrollList), typeof(ScrollListNavElement)));
+		go.transform.position = new Vector3(0, -1, 0);
 		go.GetComponent<ScrollListNavElement>().doTheActionOfThisButtonWhenPressed = (Button)typeof(MainMenuView).GetField(name.Replace("levelSelectScrollList", "buttonPlayLevelSelect")).GetValue(view);
 		for (int i = 0; i < Levels; i++) SceneKit.Make("level" + i, go.transform, typeof(LevelScrollListitem), typeof(BoxCollider), typeof(MeshRenderer));
 		return go.GetComponent<UIScrollList>();
@@ -163,27 +214,18 @@ public static class MainMenuScene
 		return slider;
 	}
 
-	/// <summary>A root that survives the level load it covers; its panels are the parents the screen switches.</summary>
+	/// <summary>A root that survives the level load it covers, tapped anywhere; its panels are the parents the screen switches.</summary>
 	static LoadingScreen LoadingScreen()
 	{
-		GameObject go = SceneKit.Make("LoadingScreen", null, typeof(Button), typeof(BoxCollider), typeof(MeshRenderer));
+		GameObject go = SceneKit.Make("LoadingScreen", null, typeof(Button), typeof(MeshRenderer));
 		go.tag = "LoadingScreen";
+		go.AddComponent<BoxCollider>().size = new Vector3(14, 10, 1);
 		LoadingScreen screen = go.AddComponent<LoadingScreen>();
-		Transform loading = SceneKit.Make("Loading", go.transform).transform;
 		Transform stats = SceneKit.Make("Stats", go.transform).transform;
-		Put(screen, "textLoading", loading);
+		Put(screen, "textLoading", SceneKit.Make("Loading", go.transform).transform);
 		Put(screen, "textTip", go.transform);
 		foreach (string f in new[] { "textStats", "textStatsCounts", "textCharacterName" }) Put(screen, f, stats);
 		Put(screen, "textTapToStart", SceneKit.Make("TapPanel", SceneKit.Make("TapBackdrop", go.transform).transform).transform);
 		return screen;
-	}
-
-	/// <summary>Every button a script under root still lacks gets its own object (not a shared one).</summary>
-	static void Buttons(GameObject root, Transform unused)
-	{
-		foreach (MonoBehaviour b in root.GetComponentsInChildren<MonoBehaviour>(true))
-			foreach (FieldInfo f in b.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-				if (typeof(Button).IsAssignableFrom(f.FieldType) && !(Object)f.GetValue(b))
-					f.SetValue(b, Btn(f.Name, b is MainMenuView ? unused : b.transform, f.FieldType));
 	}
 }
