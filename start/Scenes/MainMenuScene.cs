@@ -50,7 +50,8 @@ public static class MainMenuScene
 		new[] { "PurchaseStatus", "purchaseStatusMessage", "buttonPurchaseFinish" },
 	};
 
-	static readonly SystemLanguage[] Languages = { SystemLanguage.English, SystemLanguage.French, SystemLanguage.German, SystemLanguage.Spanish };
+	// The languages Language's table holds.
+	static readonly SystemLanguage[] Languages = { SystemLanguage.English, SystemLanguage.German };
 	// The level lists hold the nine levels and the coming-soon entry.
 	const int Levels = 10;
 	// The controls the layout editor moves, named as the gameplay layouts' controls.
@@ -137,6 +138,20 @@ public static class MainMenuScene
 			}
 		foreach (Transform root in roots) SceneKit.FillAll(root.gameObject);
 		view.loadingScreen.friendsHighScores = null;
+
+		// Keys and the controller walk each screen's buttons in order, from the first, selected when shown.
+		foreach (Transform group in menus)
+		{
+			Button[] buttons = group.GetComponentsInChildren<Button>(true);
+			for (int i = 1; i < buttons.Length; i++)
+			{
+				buttons[i - 1].rightNeighbours.Add(buttons[i]);
+				buttons[i - 1].downNeighbours.Add(buttons[i]);
+				buttons[i].leftNeighbours.Add(buttons[i - 1]);
+				buttons[i].upNeighbours.Add(buttons[i - 1]);
+			}
+			if (buttons.Length > 0) buttons[0].setSelectedOnEnable = true;
+		}
 
 		// Only the messages and the popup system start shown; Start opens the main menu.
 		foreach (Transform t in menus.Cast<Transform>().Concat(popUps.transform.Cast<Transform>()).Concat(new[] { unused, prefabs, roots[3], roots[4] }))
