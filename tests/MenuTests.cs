@@ -1,7 +1,6 @@
 // Main menu jobs (jobs.md A: 1-9, 13) through MainMenuView on the scene MainMenuScene builds.
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -9,32 +8,39 @@ public class MenuTests : GameTest
 {
 	MainMenuView view;
 
+	/// <summary>The start's boot; only scene 0 is built (GamePlay loads empty).</summary>
 	MainMenuView Open()
 	{
+		Program.Boot(null);
 		Engine.BuildScene = (index, name) => { if (index == 0) MainMenuScene.Build(); };
 		Engine.LoadLevelNow(0, false);
 		Engine.Step(2);
 		return view = MainMenuView.Instance;
 	}
 
-	void Click(Button b) { b.ButtonClicked(); Engine.Step(2); }
+	/// <summary>The mouse clicks the button, as the start's click does.</summary>
+	static void Click(Button b)
+	{
+		Assert.True(b.gameObject.active, b.name + " is not shown");
+		Program.Click(b.name);
+	}
+
 	static bool Shown(Button back) { return back.transform.parent.gameObject.active; }
 	static string Text(TextMesh t) { return t.text; }
 
-	void Select(UIScrollList list, int index)
+	static void Select(UIScrollList list, int index)
 	{
 		list.ScrollToItemNumber(index);
-		Engine.Step(30);
+		Engine.Step(2);
 		Assert.Equal(index, list.SelectedItem.Index);
 	}
 
-	/// <summary>The confirm popup's button of that role, found by its field's name.</summary>
+	/// <summary>Answers the confirm popup.</summary>
 	void Confirm(bool positive)
 	{
 		PopUpWithConfirmButtons p = view.popupWithDescriptionAndConfirmButtons;
 		Assert.True(p.gameObject.active);
-		FieldInfo f = p.GetType().GetFields().First(x => typeof(Button).IsAssignableFrom(x.FieldType) && x.Name.ToLower().Contains(positive ? "positive" : "negative"));
-		Click((Button)f.GetValue(p));
+		Click(positive ? p.positiveButton : p.negativeButton);
 	}
 
 	void LevelSelect(params int[] unlocked)
@@ -58,6 +64,7 @@ public class MenuTests : GameTest
 		Engine.Step(160);
 		Assert.True(Application.quitRequested);
 		Assert.Contains("http://www.studio.example/faq/", Application.openedUrls);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -97,7 +104,9 @@ public class MenuTests : GameTest
 		Assert.Contains("15", Text(view.buttonForceUnlockLevel.buttonText));
 		Assert.True(view.buttonForceUnlockLevel.gameObject.active);
 		Assert.False(view.buttonPlayLevelSelect.gameObject.active);
-		Click(view.buttonPlayLevelSelect);
+		// Play is hidden; a press that still reaches it (keys) only tells what unlocks the level.
+		view.buttonPlayLevelSelect.ButtonClicked();
+		Engine.Step(1);
 		Assert.False(view.loadingScreen.gameObject.active);
 		Assert.Equal(0, Application.loadedLevel);
 		Assert.Contains("Unlock with", Text(view.textMeshNetworkRelatedMessages));
@@ -111,12 +120,11 @@ public class MenuTests : GameTest
 		Assert.True(view.buttonPlayLevelSelect.gameObject.active);
 		Assert.False(view.buttonForceUnlockLevel.gameObject.active);
 		LoadingScreen loading = view.loadingScreen;
-		view.buttonPlayLevelSelect.ButtonClicked();
+		Click(view.buttonPlayLevelSelect);
 		Assert.Equal(3, PrefsWriter.GetValue("LevelToLoad", 2));
+		Assert.Equal("GamePlay", Application.loadedLevelName);
 		Assert.True(loading.gameObject.active);
 		Assert.True(loading.textTip.gameObject.active && loading.textTip.text != "" || loading.textStats.transform.parent.gameObject.active);
-		Engine.Step(1);
-		Assert.Equal("GamePlay", Application.loadedLevelName);
 		Assert.True(loading);
 		Assert.False(view);
 	}
@@ -183,6 +191,7 @@ public class MenuTests : GameTest
 		Assert.False(Shown(view.buttonBackOptions));
 		Click(view.languageButtons.First(b => b.language == SystemLanguage.German));
 		Assert.Equal(SystemLanguage.German, Language.Instance.CurrentLanguage);
+		Assert.Equal("Deutsch", view.buttonLanguage.buttonText.text);
 		Assert.False(Shown(view.buttonBackLanguages));
 		Assert.True(Shown(view.buttonBackOptions));
 	}
@@ -195,11 +204,22 @@ public class MenuTests : GameTest
 		Click(view.buttonCustomizeButtonPositions);
 		Assert.True(Shown(view.buttonBackButtonPositions));
 		Assert.True(view.buttonPostionCamera.gameObject.active);
-		Click(view.buttonResetButtonPositions);
+		// The jump control is dragged 100 pixels right through the editor's camera, then saved.
+		Camera cam = view.buttonPostionCamera;
+		Transform jump = cam.transform.GetChild(0).Find("jumpButton");
+		float x = cam.WorldToViewportPoint(jump.position).x;
+		Input.mousePosition = cam.WorldToScreenPoint(jump.position);
+		Input.SetKey(KeyCode.Mouse0, true);
+		Engine.Step(1);
+		Input.mousePosition += new Vector3(100, 0, 0);
+		Engine.Step(1);
+		Input.SetKey(KeyCode.Mouse0, false);
+		Engine.Step(1);
 		Click(view.buttonBackButtonPositions);
 		Assert.False(view.buttonPostionCamera.gameObject.active);
 		Assert.True(Shown(view.buttonBackOptions));
-		Assert.Empty(Engine.Exceptions);
+		Assert.True(PrefsWriter.GetValue("rebel at device", false));
+		Assert.Equal(x + 100f / Screen.width, PrefsWriter.GetValue("jumpButton_X", 0f), 3);
 	}
 
 	[Fact]
