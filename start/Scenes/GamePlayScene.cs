@@ -79,15 +79,12 @@ public static class GamePlayScene
 		gpc.popUpSystem = BuildPopUps();
 		gpc.playerController = BuildPlayer();
 		BuildInstantiator();
-		for (int i = 0; i < GConst.LEVEL_NAMES.Length; i++)
-		{
-			gpc.levelThumbsMaterials.Add(new Material(Shader.Find("Diffuse")) { name = GConst.LEVEL_NAMES[i] });
-		}
+		gpc.levelThumbsMaterials = GConst.LEVEL_NAMES.Select(level => new Material(Shader.Find("Diffuse")) { name = level }).ToList();
 		TutorialGUI tutorial = gpc.GetComponent<TutorialGUI>();
 		SceneKit.Fill(tutorial);
 		foreach (GameObject prompt in new[] { tutorial.tutorialMove, tutorial.tutorialShoot, tutorial.tutorialJump, tutorial.tutorialMuffins })
 		{
-			prompt.active = false;
+			Hidden.Add(prompt);
 		}
 		GameObject[] roots = Engine.Objects.Where(o => o.transform.parent == null).ToArray();
 		foreach (MonoBehaviour b in roots.SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>(true)).ToArray())
@@ -98,6 +95,19 @@ public static class GamePlayScene
 		{
 			SceneKit.FillAll(root);
 		}
+		HideAll();
+	}
+
+	/// <summary>Objects the scene holds inactive (menus, popups, pool items), with all they hold: an object's active is its own.</summary>
+	static readonly List<GameObject> Hidden = new List<GameObject>();
+
+	static void HideAll()
+	{
+		foreach (GameObject go in Hidden)
+		{
+			go.SetActiveRecursively(false);
+		}
+		Hidden.Clear();
 	}
 
 	/// <summary>The HUD: the on-screen controls (all under one parent the game shows and hides), lives, counters and bars.</summary>
@@ -184,7 +194,7 @@ public static class GamePlayScene
 		pmc.pointsText = Text("Points", groups["CharacterUpgrade"]);
 		foreach (Transform group in groups.Values)
 		{
-			group.gameObject.active = false;
+			Hidden.Add(group.gameObject);
 		}
 		return pmc;
 	}
@@ -225,13 +235,13 @@ public static class GamePlayScene
 		popUps.popupLevelUnlocked = Window<PopUpWithThumbMaterial>("PopupLevelUnlocked", popUps);
 		popUps.backgroundGrey = SceneKit.Make("BackgroundGrey", popUps.transform, typeof(MeshRenderer)).transform;
 		popUps.tutorialGranny = SceneKit.Make("TutorialGranny", popUps.transform, typeof(MeshRenderer));
-		popUps.backgroundGrey.gameObject.active = false;
-		popUps.tutorialGranny.active = false;
+		Hidden.Add(popUps.backgroundGrey.gameObject);
+		Hidden.Add(popUps.tutorialGranny);
 		foreach (FieldInfo f in typeof(PopUpSystem).GetFields().Where(f => typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) && f.GetValue(popUps) == null))
 		{
 			MonoBehaviour window = (MonoBehaviour)SceneKit.Make(f.Name, popUps.transform, f.FieldType).GetComponent(f.FieldType);
 			Own(window, window.transform);
-			window.gameObject.active = false;
+			Hidden.Add(window.gameObject);
 			f.SetValue(popUps, window);
 		}
 		return popUps;
@@ -242,7 +252,7 @@ public static class GamePlayScene
 		T window = SceneKit.Add<T>(name, popUps.transform);
 		window.backgroundButton = MakeButton(name + "Background", window.transform);
 		Own(window, window.transform);
-		window.gameObject.active = false;
+		Hidden.Add(window.gameObject);
 		return window;
 	}
 
@@ -468,6 +478,7 @@ public static class GamePlayScene
 		{
 			SceneKit.Fill(b, 1);
 		}
+		HideAll();
 	}
 
 	static FallOffTrigger Pit(Transform level, Vector3 position, Vector3 respawn)
@@ -522,7 +533,7 @@ public static class GamePlayScene
 		foreach (Transform item in SceneKit.Children(pool, name, n, components))
 		{
 			item.gameObject.layer = layer;
-			item.gameObject.active = false;
+			Hidden.Add(item.gameObject);
 		}
 		return pool;
 	}
