@@ -231,7 +231,12 @@ namespace UnityEngine
 		public WrapMode wrapMode;
 	}
 
-	public class AnimationState
+	public class TrackedReference
+	{
+		public static implicit operator bool(TrackedReference r) { return r != null; }
+	}
+
+	public class AnimationState : TrackedReference
 	{
 		internal readonly Animation owner;
 		public AnimationClip clip;
