@@ -1,4 +1,9 @@
-// PLACEHOLDER: an empty declaration so the build reaches member errors; replace with the real class.
+// PLACEHOLDER: declarations only (from GamePlayController's receivers) so the build compiles; replace with the real class.
 using UnityEngine;
 
-public class MultiPlayerCOOPGC : BaseGameMode { }
+public class MultiPlayerCOOPGC : MultiPlayerGC
+{
+	public virtual void ConfigureMuffinsGC(byte[] bytes) { }
+	public virtual void PlayerTouchedGiftGCCOOP(byte[] bytes) { }
+	public virtual void ReviveDeadPlayerGC(byte[] bytes) { }
+}

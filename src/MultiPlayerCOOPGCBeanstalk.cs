@@ -1,4 +1,7 @@
-// PLACEHOLDER: an empty declaration so the build reaches member errors; replace with the real class.
+// PLACEHOLDER: declarations only (from GamePlayController's receivers) so the build compiles; replace with the real class.
 using UnityEngine;
 
-public class MultiPlayerCOOPGCBeanstalk : BaseGameMode { }
+public class MultiPlayerCOOPGCBeanstalk : MultiPlayerCOOPGC
+{
+
+}

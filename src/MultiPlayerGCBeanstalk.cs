@@ -1,4 +1,12 @@
-// PLACEHOLDER: an empty declaration so the build reaches member errors; replace with the real class.
+// PLACEHOLDER: declarations only (from GamePlayController's receivers) so the build compiles; replace with the real class.
 using UnityEngine;
 
-public class MultiPlayerGCBeanstalk : BaseGameMode { }
+public class MultiPlayerGCBeanstalk : MultiPlayerGC
+{
+	public virtual void ForceEnterDeathScreenGC(byte[] bytes) { }
+	public virtual void PlayerDiedBSGC(byte[] bytes) { }
+	public virtual void ResetToInitialStateAckGC(byte[] bytes) { }
+	public virtual void ResetToInitialStateGC(byte[] bytes) { }
+	public virtual void SetRemoteHeightGC(byte[] bytes) { }
+	public virtual void SpawnPlatformGC(byte[] bytes) { }
+}
