@@ -78,6 +78,7 @@ namespace UnityEngine
 		static void Frame()
 		{
 			Time.Advance(FrameTime);
+			Time.frameCount++;
 			Input.BeginFrame();
 			BeforeUpdate?.Invoke();
 			foreach (MonoBehaviour b in Live()) if (!b.started && Runs(b)) { b.started = true; Call(b, "Start", null, false); }
@@ -100,7 +101,6 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in Live()) if (Runs(b) && b.started) Call(b, "OnGUI", null, false);
 			StepCoroutines(true);
 			EndOfFrame();
-			Time.frameCount++;
 		}
 
 		/// <summary>OnBecameVisible/OnBecameInvisible when a renderer's bounds enter or leave every camera's view.</summary>

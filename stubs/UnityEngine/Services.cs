@@ -82,7 +82,8 @@ namespace UnityEngine
 		public WWW(string url)
 		{
 			this.url = url;
-			string path = url.StartsWith("file://") ? url.Substring(7) : url;
+			// file:// URLs name a local path (however many slashes follow the scheme)
+			string path = url.StartsWith("file:") ? "/" + url.Substring(5).TrimStart('/') : url;
 			if (path.StartsWith("http://") || path.StartsWith("https://")) { error = "No network on this platform: " + url; return; }
 			try { data = File.ReadAllBytes(path); }
 			catch (Exception e) { error = e.Message; }
