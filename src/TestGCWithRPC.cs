@@ -1,4 +1,3 @@
-using System;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
@@ -51,16 +50,16 @@ public class TestGCWithRPC : MonoBehaviour
 	void ReceiveMessageFromPeer(string message)
 	{
 		string[] parts = message.Split(new char[] { '\n' }, 3);
-		Component[] scripts;
+		Object[] scripts;
 		if (parts[0].Length > 0)
 		{
 			GameObject targetObject = GameObject.Find(parts[0]);
-			scripts = targetObject ? targetObject.GetComponents<MonoBehaviour>() : new Component[0];
+			scripts = targetObject ? targetObject.GetComponents<MonoBehaviour>() : new MonoBehaviour[0];
 		}
 		else
-			scripts = (Component[])FindObjectsOfType(typeof(MonoBehaviour));
+			scripts = FindObjectsOfType(typeof(MonoBehaviour));
 
-		foreach (Component script in scripts)
+		foreach (MonoBehaviour script in scripts)
 		{
 			MethodInfo method = script.GetType().GetMethod(parts[1], BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
 			if (method == null)
