@@ -1,8 +1,8 @@
 // Stand-in for the Prime31 GameCenter plugin's sign-in and leaderboards (GameCenterBinding, GameCenterManager,
 // GameCenterScore, GameCenterLeaderboardTimeScope). There is no Apple service: the local player is signed in only
 // when the host (a test, or the start when told) calls Authenticate(alias), and the leaderboards hold only the
-// scores the host puts in Scores. Answers come back a frame later on the main thread, through GameCenterManager,
-// a script on its own kept object as the plugin's.
+// scores the host puts in Scores. Answers (playerAuthenticated, scoresLoaded) come a frame later on the main
+// thread, through GameCenterManager, a script on its own kept object as the plugin's.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -32,7 +32,9 @@ public static class GameCenterBinding
 
 	public static void authenticateLocalPlayer()
 	{
-		if (alias == null) Debug.Log("GameCenter: no player is signed in on this device");
+		if (alias == null) { Debug.Log("GameCenter: no player is signed in on this device"); return; }
+		GameCenterManager.Wake();
+		GameCenterManager.Post(GameCenterManager.OnPlayerAuthenticated);
 	}
 
 	public static string playerAlias() { return alias; }
@@ -49,6 +51,7 @@ public static class GameCenterBinding
 
 public class GameCenterManager : MonoBehaviour
 {
+	public static event Action playerAuthenticated;
 	public static event Action<List<GameCenterScore>> scoresLoaded;
 
 	static readonly ConcurrentQueue<Action> inbox = new ConcurrentQueue<Action>();
@@ -70,5 +73,6 @@ public class GameCenterManager : MonoBehaviour
 		while (inbox.TryDequeue(out a)) a();
 	}
 
+	internal static void OnPlayerAuthenticated() { if (playerAuthenticated != null) playerAuthenticated(); }
 	internal static void OnScoresLoaded(List<GameCenterScore> scores) { if (scoresLoaded != null) scoresLoaded(scores); }
 }
