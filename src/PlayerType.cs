@@ -43,7 +43,10 @@ public class PlayerType : MonoBehaviour {
 	protected PlayerController owner;
 	protected Animation anim;
 	protected bool shooting;
-	protected float lastShootTime;
+	/// <summary>
+	/// A fresh weapon is loaded.
+	/// </summary>
+	protected float lastShootTime = -Mathf.Infinity;
 	protected BaseWeapon loadedAmmo;
 	protected int characterLevel;
 	protected float currWeaponReloadTime;
