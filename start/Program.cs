@@ -2,32 +2,55 @@
 // scene in code (blank placeholders, no art), runs the frame loop at a fixed step and feeds Input from
 // standard input, one command a line; after each command it prints a short state line read from the game.
 using System;
+using System.Collections.Concurrent;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 
 public static class Program
 {
-	const string Help = "commands: frames N | key <KeyCode> [frames] | press <KeyCode> | click <button> | touch x y | scene <name|index> | state | quit";
+	const string Help = "commands: frames N | wait seconds | key <KeyCode> [frames] | press <KeyCode> | click <button> | touch x y | scene <name|index> | state | quit";
 
 	public static int Main(string[] args)
 	{
 		string prefs = "prefs.txt", scene = "0";
+		bool realtime = false;
+		Boot(null);
 		for (int i = 0; i < args.Length; i++)
 		{
-			if (args[i] == "--prefs" && i + 1 < args.Length) prefs = args[++i];
-			else if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
-			else if (args[i] == "--help") { Console.WriteLine("Start [--prefs file] [--scene name|index]\n" + Help); return 0; }
+			string v = i + 1 < args.Length ? args[i + 1] : null;
+			switch (args[i])
+			{
+				case "--prefs": prefs = v; i++; break;
+				case "--scene": scene = v; i++; break;
+				case "--realtime": realtime = true; break;
+				// GameCenter stand-in: sign in, and link two instances on loopback
+				case "--gc-player": GameCenterBinding.Authenticate(v); i++; break;
+				case "--gc-host": GameCenterMultiplayerBinding.Listen(int.Parse(v)); realtime = true; i++; break;
+				case "--gc-join": GameCenterMultiplayerBinding.Join(int.Parse(v)); realtime = true; i++; break;
+				default:
+					Console.WriteLine("Start [--prefs file] [--scene name|index] [--realtime] [--gc-player alias] [--gc-host port | --gc-join port]\n" + Help);
+					return args[i] == "--help" ? 0 : 2;
+			}
 		}
-		Boot(prefs);
+		if (prefs != null) PlayerPrefs.Load(prefs);
 		Engine.LoadLevelNow(Level(scene), false);
 		Engine.Step(1);
 		Console.WriteLine(Help);
 		Console.WriteLine(State());
-		string line;
-		while (!Application.quitRequested && (line = Console.ReadLine()) != null)
+		// Networked instances keep running frames at real time while they wait for a command.
+		BlockingCollection<string> lines = new BlockingCollection<string>();
+		new Thread(() => { string l; while ((l = Console.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();
+		while (!Application.quitRequested && !lines.IsCompleted)
 		{
+			string line;
+			if (!lines.TryTake(out line, realtime ? (int)(Engine.FrameTime * 1000) : -1))
+			{
+				if (realtime) Engine.Step(1);
+				continue;
+			}
 			string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 			if (w.Length == 0) continue;
 			if (w[0] == "quit") break;
@@ -64,6 +87,9 @@ public static class Program
 		switch (w[0])
 		{
 			case "frames": Engine.Step(int.Parse(w[1])); break;
+			case "wait":
+				for (int n = (int)(float.Parse(w[1], CultureInfo.InvariantCulture) / Engine.FrameTime); n > 0; n--) { Engine.Step(1); Thread.Sleep((int)(Engine.FrameTime * 1000)); }
+				break;
 			case "key":
 				{
 					KeyCode k = (KeyCode)Enum.Parse(typeof(KeyCode), w[1], true);
