@@ -43,7 +43,11 @@ namespace UnityEngine
 		/// <summary>Forgets every object and all state, as a fresh start of the player.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in objects.ToArray()) go.destroyed = true;
+			foreach (GameObject go in objects.ToArray())
+			{
+				go.destroyed = true;
+				foreach (Component c in go.components) c.destroyed = true;
+			}
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear(); invokes.Clear();
 			loadingObjects.Clear(); loading = 0; pendingLevel = null; fixedAccumulator = 0;
 			Exceptions.Clear();
