@@ -8,9 +8,9 @@ using UnityEngine;
 /// </summary>
 public static class ConditionalCompile {
 	
-	public static readonly bool IS_PLAYSTATION_PHONE = false;
-	public static readonly bool IsTablet = false;
-	public static readonly DevicePerformance DeviceRange = DevicePerformance.High;
+	public static bool IS_PLAYSTATION_PHONE = false;
+	public static bool IsTablet = false;
+	public static DevicePerformance DeviceRange = DevicePerformance.High;
 	public const string GuerrillaBobStoreLink = "http://www.studio.example/games/";
 	
 	/// <summary>

@@ -8,20 +8,20 @@ using UnityEngine;
 public static class GConst {
 	
 	#region build flags
-	public static readonly bool DemoBuild = false;
-	public static readonly bool KoreanOnlyBuild = false;
-	public static readonly bool ChineseOnlyBuild = false;
-	public static readonly bool ChinaMobile = false;
-	public static readonly bool UseChineseLmMob = false;
-	public static readonly bool Use3rdPartyAppStores = false;
-	public static readonly bool UseAmazonIAP = false;
-	public static readonly bool UseTheAppsInKoreanBuild = false;
-	public static readonly bool UseNearMe = false;
-	public static readonly bool UseOpenfeint = true;
-	public static readonly bool UseFacebookIntegration = false;
-	public static readonly bool UseCoopMultiplayer = true;
-	public static readonly bool IsTouch = false;
-	public static readonly bool IsPcMac = true;
+	public static bool DemoBuild = false;
+	public static bool KoreanOnlyBuild = false;
+	public static bool ChineseOnlyBuild = false;
+	public static bool ChinaMobile = false;
+	public static bool UseChineseLmMob = false;
+	public static bool Use3rdPartyAppStores = false;
+	public static bool UseAmazonIAP = false;
+	public static bool UseTheAppsInKoreanBuild = false;
+	public static bool UseNearMe = false;
+	public static bool UseOpenfeint = true;
+	public static bool UseFacebookIntegration = false;
+	public static bool UseCoopMultiplayer = true;
+	public static bool IsTouch = false;
+	public static bool IsPcMac = true;
 	
 	/// <summary>
 	/// Demo limits hold in a demo build until the matching purchase clears the pref.
@@ -49,9 +49,9 @@ public static class GConst {
 	public static readonly string[] LEVEL_NAMES = { "Bridge", "Forest", "Graveyard", "WindMill", "Castle", "GhostTown", "Christmas", "LavaPit", "Beanstalk" };
 	public static readonly float[] LEVEL_DIFFICULTY_XP_MULTIPLIER = { 0.5f, 1f, 1.25f, 1.5f, 1.75f, 2f, 1.5f, 2.5f, 1f };
 	/// <summary>
-	/// Length only: levels 1 to Length - 1 unlock by player level (the values are those levels).
+	/// By level index: the player level that unlocks the level (the first is open from the start).
 	/// </summary>
-	public static readonly int[] LEVELS_UNLOCK_AT_PLAYERLEVEL = { 1, 3, 5, 8, 11, 14, 17, 20 };
+	public static readonly int[] LEVELS_UNLOCK_AT_PLAYERLEVEL = { 1, 3, 5, 8, 11, 14, 17, 20, 25 };
 	/// <summary>
 	/// Monsters each level adds to the loading tips, for levels 1 to 8 (level 0 has MonsterType 0 and 1).
 	/// </summary>
