@@ -32,9 +32,9 @@ public static class DifficultyManager
 	const int XP_MORE_PER_LEVEL = 50;
 
 	/// <summary>
-	/// Muffins to gather in one round to unlock each level of the level list.
+	/// Muffins to gather in one round to unlock each entry of the level list.
 	/// </summary>
-	static readonly int[] MUFFINS_TO_UNLOCK_LEVEL = { 0, 15, 20, 25, 30, 35, 40, 45 };
+	static readonly int[] MUFFINS_TO_UNLOCK_LEVEL = { 0, 15, 20, 25, 30, 35, 40, 45, 50, 55 };
 
 	public static int GetCurrentDifficulty(int muffinsGathered)
 	{
