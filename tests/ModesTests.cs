@@ -11,10 +11,15 @@ public class ModesTests : GameTest
 	Instantiator ins;
 	BaseGameMode mode;
 
-	/// <summary>Boots as the start does and opens the gameplay scene on a level (scene 2..10), past the tutorial unless asked.</summary>
-	void Open(int scene, bool tutorial = false)
+	/// <summary>Boots as the start does; a test's prefs go in after this.</summary>
+	public ModesTests()
 	{
 		Program.Boot(null);
+	}
+
+	/// <summary>Opens the gameplay scene on a level (scene 2..10), past the tutorial unless asked.</summary>
+	void Open(int scene, bool tutorial = false)
+	{
 		PrefsWriter.SetValue<int>("LevelToLoad", scene);
 		if (!tutorial)
 		{
@@ -51,6 +56,7 @@ public class ModesTests : GameTest
 	{
 		MuffinScript muffin = ins.muffinPools[0][0];
 		StepUntil(() => muffin.gameObject.active, 100);
+		Engine.Step(2);
 		int before = mode.MuffinsGathered;
 		player.XForm.position = muffin.transform.position + Vector3.up * 0.6f;
 		StepUntil(() => mode.MuffinsGathered > before, 10);
@@ -96,8 +102,9 @@ public class ModesTests : GameTest
 		EnemyModel enemy = FirstEnemy();
 		Assert.True(enemy.gameObject.active);
 		Assert.True(enemy.XForm.position.y > 8);
+		// the debug cap of one enemy holds the next formation (of at most two) back until the screen is clear
 		Engine.Step(300);
-		Assert.True(ins.activeEnemies.Count <= ins.debugMaxEnemiesOnScreen);
+		Assert.True(ins.activeEnemies.Count <= 2);
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -318,7 +325,8 @@ public class ModesTests : GameTest
 		Play(3);
 		Assert.True(gpc.RageModeEnabled);
 		EnemyModel enemy = FirstEnemy();
-		for (int i = 0; i < 20; i++) mode.OnEnemyKilled(true, player, enemy);
+		mode.KillCount = 19;
+		mode.OnEnemyKilled(true, player, enemy);
 		Assert.IsType<Bull>(player.CurrentPlayerType);
 		enemy.transform.position = player.XForm.position;
 		Engine.Step(2);

@@ -178,8 +178,8 @@ public static class GamePlayScene
 		pmc.pauseNextLevelUnlockMuffinCount = Text("Count", SceneKit.Make("Panel", SceneKit.Make("NextLevelUnlock", pause).transform).transform);
 
 		Transform afterDeath = groups["AfterDeath"];
-		pmc.perkScrollList1 = SceneKit.Add<UIScrollList>("PerkList1", afterDeath);
-		pmc.perkScrollList2 = SceneKit.Add<UIScrollList>("PerkList2", afterDeath);
+		pmc.perkScrollList1 = SceneKit.Make("PerkList1", afterDeath, typeof(BoxCollider), typeof(UIScrollList), typeof(ScrollListNavElement)).GetComponent<UIScrollList>();
+		pmc.perkScrollList2 = SceneKit.Make("PerkList2", afterDeath, typeof(BoxCollider), typeof(UIScrollList), typeof(ScrollListNavElement)).GetComponent<UIScrollList>();
 		pmc.XpProgressBar = SceneKit.Add<ProgressBarXP>("XpProgressBar", afterDeath);
 		pmc.nextUnlockText = new[] { Text("Text", SceneKit.Make("NextUnlockSmall", afterDeath).transform), Text("Text", SceneKit.Make("NextUnlockLarge", afterDeath).transform) };
 		pmc.nextUnlockThumb = new Renderer[] { SceneKit.Add<MeshRenderer>("Thumb", pmc.nextUnlockText[0].transform.parent), SceneKit.Add<MeshRenderer>("Thumb", pmc.nextUnlockText[1].transform.parent) };
@@ -187,7 +187,8 @@ public static class GamePlayScene
 		{
 			Set(pmc, text, Text(text, afterDeath));
 		}
-		pmc.thumbsPerks = Enumerable.Range(0, 6).Select(i => new Material(Shader.Find("Diffuse")) { name = "Perk" + i }).ToArray();
+		pmc.scrollListItemPrefab = SceneKit.Make("PerkItem", pmc.transform, typeof(BoxCollider), typeof(ScrollListItem));
+		pmc.thumbsPerks = Enumerable.Range(0, 7).Select(i => new Material(Shader.Find("Diffuse")) { name = "Perk" + i }).ToArray();
 
 		pmc.buttonsCharactersPool = SceneKit.Make("Characters", groups["CharacterUpgrade"]).transform;
 		BuildCharacterCards(pmc.buttonsCharactersPool);
@@ -223,6 +224,10 @@ public static class GamePlayScene
 			card.textLevelZoomedIn = Text("Level", SceneKit.Make("Panel", SceneKit.Make("ZoomedIn", card.transform).transform).transform);
 			card.buttonUpgrade = MakeButton("Upgrade", SceneKit.Make("UpgradePanel", card.transform).transform);
 			card.buttonSlot = MakeButton(type + "Slot", card.transform);
+			if (perks)
+			{
+				((PerksCharacterCard)card).perkThumbsRenderers = SceneKit.Children(card.transform, "PerkThumb", 6, typeof(MeshRenderer)).Select(t => t.GetComponent<Renderer>()).ToArray();
+			}
 		}
 	}
 
@@ -244,6 +249,8 @@ public static class GamePlayScene
 			Hidden.Add(window.gameObject);
 			f.SetValue(popUps, window);
 		}
+		LevelStars stars = popUps.popupHighScore.levelStars;
+		stars.stars = SceneKit.Children(stars.transform, "Star", 5, typeof(MeshRenderer)).Select(t => t.GetComponent<Renderer>()).ToArray();
 		return popUps;
 	}
 
@@ -282,6 +289,11 @@ public static class GamePlayScene
 					if (type == PlayerType.CharacterType.Unicorn) w.gameObject.AddComponent<ObjectDrop>();
 					if (type == PlayerType.CharacterType.NinjaKitty || type == PlayerType.CharacterType.Archer) ((ArrowScript)w.GetComponent(weapon)).arrowType = ArrowScript.ArrowType.ArcherArrow;
 				}
+			}
+			if (character is PumpKing)
+			{
+				((PumpKing)character).headTransform = SceneKit.Make("Head", character.transform, typeof(MeshRenderer)).transform;
+				((PumpKing)character).inflatingHead = SceneKit.Make("InflatingHead", character.transform, typeof(MeshRenderer)).transform;
 			}
 			if (character is SnowMan)
 			{
@@ -519,9 +531,9 @@ public static class GamePlayScene
 		return SceneKit.Make(name, parent, typeof(TextMesh), typeof(MeshRenderer)).GetComponent<TextMesh>();
 	}
 
-	static Button MakeButton(string name, Transform parent)
+	static Button MakeButton(string name, Transform parent, Type type = null)
 	{
-		Button button = SceneKit.Make(name, parent, typeof(BoxCollider), typeof(MeshRenderer), typeof(Button)).GetComponent<Button>();
+		Button button = (Button)SceneKit.Make(name, parent, typeof(BoxCollider), typeof(MeshRenderer), type ?? typeof(Button)).GetComponent(type ?? typeof(Button));
 		Text("Text", button.transform);
 		return button;
 	}
@@ -568,8 +580,7 @@ public static class GamePlayScene
 		{
 			if (!typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract || (Object)f.GetValue(c) != null) continue;
 			if (Singletons.Contains(f.FieldType)) continue;
-			MonoBehaviour made = (MonoBehaviour)SceneKit.Make(f.Name, parent, f.FieldType).GetComponent(f.FieldType);
-			if (made is Button) Text("Text", made.transform);
+			MonoBehaviour made = typeof(Button).IsAssignableFrom(f.FieldType) ? MakeButton(f.Name, parent, f.FieldType) : (MonoBehaviour)SceneKit.Make(f.Name, parent, f.FieldType).GetComponent(f.FieldType);
 			f.SetValue(c, made);
 			Own(made, made.transform, depth - 1);
 		}
