@@ -231,6 +231,7 @@ namespace UnityEngine
 				if (go.active) { Rigidbody r = go.GetComponent<Rigidbody>(); if (r) r.Integrate(Time.fixedDeltaTime); }
 
 			List<Collider> all = All();
+			SendParticleCollisions(all);
 			all.Sort((x, y) => x.bounds.min.x.CompareTo(y.bounds.min.x));
 			Bounds[] bounds = all.Select(c => c.bounds).ToArray();
 			Dictionary<long, KeyValuePair<Collider, Collider>> now = new Dictionary<long, KeyValuePair<Collider, Collider>>();
@@ -250,6 +251,34 @@ namespace UnityEngine
 				if (!now.ContainsKey(kv.Key)) Send(kv.Value, "OnTriggerExit");
 			foreach (var kv in now)
 				Send(kv.Value, before.ContainsKey(kv.Key) ? "OnTriggerStay" : "OnTriggerEnter");
+		}
+
+		/// <summary>Particles of an emitter whose scripts take OnParticleCollision stop at the first collider they enter
+		/// (not its own object tree, not a layer it ignores); both objects get the message.</summary>
+		static void SendParticleCollisions(List<Collider> all)
+		{
+			foreach (GameObject go in Engine.Objects)
+			{
+				ParticleEmitter e = go.active ? go.GetComponent<ParticleEmitter>() : null;
+				if (e == null || !go.components.Any(c => c is MonoBehaviour && Engine.FindMethod(c.GetType(), "OnParticleCollision", go) != null)) continue;
+				Particle[] ps = e.particles;
+				List<Particle> kept = new List<Particle>();
+				HashSet<GameObject> hit = new HashSet<GameObject>();
+				Transform root = go.transform.root;
+				foreach (Particle p in ps)
+				{
+					Collider struck = all.FirstOrDefault(c => c.Live && !c.transform.IsChildOf(root) && !GetIgnoreLayerCollision(go.layer, c.gameObject.layer)
+						&& (c.Sphere(out Vector3 cc, out float r) ? (p.position - cc).sqrMagnitude <= r * r : c.bounds.Contains(p.position)));
+					if (struck == null) kept.Add(p); else hit.Add(struck.gameObject);
+				}
+				if (hit.Count == 0) continue;
+				e.particles = kept.ToArray();
+				foreach (GameObject other in hit)
+				{
+					foreach (Component c in go.components.ToArray()) if (c is MonoBehaviour && !c.destroyed) Engine.Call(c, "OnParticleCollision", other, true);
+					foreach (Component c in other.components.ToArray()) if (c is MonoBehaviour && !c.destroyed) Engine.Call(c, "OnParticleCollision", go, true);
+				}
+			}
 		}
 
 		static long Key(Collider a, Collider b)

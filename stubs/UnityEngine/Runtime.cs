@@ -75,7 +75,8 @@ namespace UnityEngine
 		public static bool isPlaying { get { return true; } }
 		public static bool runInBackground;
 		public static int targetFrameRate = -1;
-		public static string dataPath = Path.Combine(AppContext.BaseDirectory, "Data");
+		static readonly string baseDataPath = Path.Combine(AppContext.BaseDirectory, "Data");
+		public static string dataPath = baseDataPath;
 		public static string persistentDataPath = Path.Combine(AppContext.BaseDirectory, "Data");
 		public static string unityVersion = "3.5.7";
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -96,7 +97,7 @@ namespace UnityEngine
 		{
 			loadedLevel = 0; loadedLevelName = null; quitRequested = false; openedUrls.Clear();
 			internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; systemLanguage = SystemLanguage.English;
-			isEditor = false; platform = RuntimePlatform.LinuxPlayer; targetFrameRate = -1;
+			isEditor = false; platform = RuntimePlatform.LinuxPlayer; targetFrameRate = -1; dataPath = baseDataPath;
 		}
 	}
 
