@@ -26,15 +26,10 @@ public class LineRendererDummyAnimation : MonoBehaviour {
 		lineRenderer.enabled = false;
 	}
 
-	void LateUpdate()
-	{
-		lineRenderer.SetPosition(0, StartPointPosition);
-		lineRenderer.SetPosition(1, EndPointPosition);
-	}
-
 	public void ShowLine(float lineLength)
 	{
 		length = lineLength;
+		DrawLine();
 		lineRenderer.enabled = true;
 	}
 
@@ -49,5 +44,12 @@ public class LineRendererDummyAnimation : MonoBehaviour {
 	public void LimitLineLength(float maxLength)
 	{
 		length = Mathf.Min(length, maxLength);
+		DrawLine();
+	}
+
+	void DrawLine()
+	{
+		lineRenderer.SetPosition(0, StartPointPosition);
+		lineRenderer.SetPosition(1, EndPointPosition);
 	}
 }

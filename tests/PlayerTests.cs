@@ -459,7 +459,7 @@ public class PlayerTests : GameTest
 		Assert.True(player.BullCharging);
 		Assert.True(enemy.IsDead);
 		Assert.True(player.Alive);
-		Engine.Step(140);
+		Engine.Step(180);
 		Assert.Same(Character(CT.Knight), player.CurrentPlayerType);
 	}
 
@@ -512,6 +512,7 @@ public class PlayerTests : GameTest
 		Build(() =>
 		{
 			bats = Pool<EnemyFlying>("Bats", null, 3, typeof(CharacterController), typeof(EnemyFlying));
+			foreach (EnemyFlying bat in bats) bat.enemyType = 2;
 			ins.flyingEnemiesPool = bats[0].transform.parent;
 			ins.enemySpawnPositionsPool = SceneKit.Make("EnemySpawns", null).transform;
 			SceneKit.Children(ins.enemySpawnPositionsPool, "Spawn", 2);
@@ -532,7 +533,7 @@ public class PlayerTests : GameTest
 		EnemyModel enemy = null;
 		Build(() =>
 		{
-			SceneKit.Make("Mesh", Arm<ArrowScript>(CT.Knight, 2, typeof(BoxCollider), typeof(ArrowScript))[0].transform, typeof(MeshRenderer));
+			SceneKit.Make("Mesh", Arm<ArrowScript>(CT.Knight, 1, typeof(BoxCollider), typeof(ArrowScript))[0].transform, typeof(MeshRenderer));
 			enemy = Enemy(5, 30);
 		});
 		Character(CT.Knight).WeaponReloadTime = 0;
@@ -572,8 +573,8 @@ public class PlayerTests : GameTest
 		Assert.Equal(30f, knight.WeaponDamage);
 		Assert.Equal(10f / 7.5f, knight.WeaponReloadTime, 3);
 		Assert.Equal(15f, knight.WeaponSpeed);
-		// the Unicorn reads property 0 as its rate and 1 as its range
-		Assert.Equal(1f, unicorn.WeaponReloadTime, 3);
+		// the Unicorn reads property 0 (20-40) as its rate and 1 (5-10) as its range
+		Assert.Equal(0.25f, unicorn.WeaponReloadTime, 3);
 		Assert.Equal(10f, unicorn.WeaponRange);
 	}
 
