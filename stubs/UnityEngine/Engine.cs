@@ -43,7 +43,11 @@ namespace UnityEngine
 		/// <summary>Forgets every object and all state, as a fresh start of the player.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in objects.ToArray()) go.destroyed = true;
+			foreach (GameObject go in objects.ToArray())
+			{
+				go.destroyed = true;
+				foreach (Component c in go.components) c.destroyed = true;
+			}
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear(); invokes.Clear();
 			loadingObjects.Clear(); loading = 0; pendingLevel = null; fixedAccumulator = 0;
 			Exceptions.Clear();
@@ -78,6 +82,7 @@ namespace UnityEngine
 		static void Frame()
 		{
 			Time.Advance(FrameTime);
+			Time.frameCount++;
 			Input.BeginFrame();
 			BeforeUpdate?.Invoke();
 			foreach (MonoBehaviour b in Live()) if (!b.started && Runs(b)) { b.started = true; Call(b, "Start", null, false); }
@@ -100,7 +105,6 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in Live()) if (Runs(b) && b.started) Call(b, "OnGUI", null, false);
 			StepCoroutines(true);
 			EndOfFrame();
-			Time.frameCount++;
 		}
 
 		/// <summary>OnBecameVisible/OnBecameInvisible when a renderer's bounds enter or leave every camera's view.</summary>
