@@ -31,9 +31,9 @@ public class PlayerTests : GameTest
 	static void Wall(float x) { Obj("Wall", null, new Vector3(x, 2, 0), 8, typeof(BoxCollider)).transform.localScale = new Vector3(1, 4, 2); }
 
 	/// <summary>A standing enemy (layer 9) with the given health.</summary>
-	static EnemyModel Enemy(float x, float health, Type type = null)
+	static EnemyModel Enemy(float x, float health)
 	{
-		EnemyModel enemy = (EnemyModel)Obj("Enemy", null, new Vector3(x, 1, 0), 9, typeof(CharacterController), type ?? typeof(EnemyModel)).GetComponent(type ?? typeof(EnemyModel));
+		EnemyModel enemy = Obj("Enemy", null, new Vector3(x, 1, 0), 9, typeof(CharacterController), typeof(EnemyModel)).GetComponent<EnemyModel>();
 		enemy.maxHealth = health;
 		enemy.walkSpeed = 0;
 		return enemy;
