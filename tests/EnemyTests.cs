@@ -298,13 +298,13 @@ public class EnemyTests : GameTest
 		Engine.Step(1);
 		Assert.Equal("player killed by small0", mode.Calls[0]);
 
-		// 3 units a second; angry 1.5 times that, half of it at half speed; slowed down to death
+		// 3 units a second; angry 1.5 times that, half of it at half speed; a slow-down trigger kills uncredited
 		EnemyModel[] walkers = { Spawn(0, 1, -1), Spawn(0, 1, -1), Spawn(1, 1, -1) };
 		walkers[1].IsInRageMode = true;
 		walkers[2].SetEnemySpeedTo(0.5f);
 		Engine.Step(25);
 		Assert.Equal(new[] { 3.5f, 2.75f, 4.25f }, walkers.Select(w => (float)System.Math.Round(w.transform.position.x, 2)).ToArray());
-		walkers[0].SendMessage("SlowDownAndDie");
+		Engine.Load(() => Box("slow", walkers[0].transform.position, Vector3.one * 0.2f, 0, true, typeof(SlowDownTrigger)));
 		Engine.Step(60);
 		Assert.False(walkers[0].gameObject.active);
 		Assert.DoesNotContain("killed small1", mode.Calls);
