@@ -113,7 +113,7 @@ public class EnemyModel : IndexedPoolItem
 		get { return walkSpeed * initialAnimationSpeed * speedPercent * slowdown * (isInRageMode ? rageSpeedMultiplier : 1); }
 	}
 
-	public virtual void ApplyDamage(WeaponTable.AttackInfo attackInfo)
+	public void ApplyDamage(WeaponTable.AttackInfo attackInfo)
 	{
 		if (isDead)
 		{
