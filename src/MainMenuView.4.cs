@@ -282,6 +282,7 @@ public partial class MainMenuView : MonoBehaviour {
 	}
 	
 	public void OnPurchaseSuccessfullAmazon(string productId){
+		StopCoroutine("PurchaseWaitingTimer");
 		inPurchase= true;
 		if (productId.Equals("com.zenvavo.muffinknightfree.alllevels")){
 			purchaseStatusMessage.SetText("YOU_PURCHASED_MORE_LEVELS");
@@ -297,6 +298,7 @@ public partial class MainMenuView : MonoBehaviour {
 	}
 	
 	private void OnPurchaseSuccessfullAndroid(GooglePurchase purchase){
+		StopCoroutine("PurchaseWaitingTimer");
 		inPurchase= true;
 		if (purchase.productId.Equals("com.zenvavo.muffinknightfree.alllevels")){
 			purchaseStatusMessage.SetText("YOU_PURCHASED_MORE_LEVELS");

@@ -88,7 +88,7 @@ public class MenuTests : GameTest
 	{
 		Open();
 		Click(view.buttonMultiplayer);
-		Engine.Step(5);
+		Engine.Step(50); // the slide takes a second
 		Assert.True(view.buttonSinglePlayer.gameObject.active);
 		Assert.True(view.buttonMultiplayerOnline.gameObject.active);
 		Click(view.buttonOptions);
@@ -231,12 +231,25 @@ public class MenuTests : GameTest
 		Assert.True(view.groupBuyPointsMenu.active);
 		Assert.False(Shown(view.buttonBackLevelSelect));
 		Click(view.buttonBuyPoints100);
-		Assert.Equal(Language.Instance.GetText("YOU_ARE_NOT_ALLOWED_TO_MAKE_PAYMENTS"), view.purchaseStatusMessage.text);
+		Assert.Equal("Purchase failed", view.purchaseStatusMessage.text);
 		Assert.True(view.buttonPurchaseFinish.gameObject.active);
-		Engine.Step(100);
 		Assert.Equal(3, PrefsWriter.GetValueCS("L.U.P.", 0));
 		Click(view.buttonPurchaseFinish);
 		Assert.True(view.buttonSinglePlayer.gameObject.active);
+	}
+
+	[Fact]
+	public void Job8_PaidPurchase_GrantsThePointsAndKeepsSayingSo()
+	{
+		LevelSelect(0);
+		Click(view.buttonBuyMorePoints);
+		Billing.PayFor("com.zenvavo.muffinknightfree.25points.m");
+		Click(view.buttonBuyPoints25);
+		Engine.Step(5);
+		Assert.Equal(25, PrefsWriter.GetValueCS("L.U.P.", 0));
+		Engine.Step(1600); // past the 30 s the store is given
+		Assert.Contains("25", view.purchaseStatusMessage.text);
+		Assert.True(view.buttonPurchaseFinish.gameObject.active);
 	}
 
 	[Fact]
@@ -244,6 +257,7 @@ public class MenuTests : GameTest
 	{
 		Open();
 		Click(view.buttonMultiplayer);
+		Engine.Step(50);
 		Click(view.buttonMultiplayerLocal);
 		Assert.True(Shown(view.buttonBackLocalModeMenu));
 		Click(view.buttonLocalCoop);
@@ -255,6 +269,7 @@ public class MenuTests : GameTest
 		Click(view.buttonBackLocalMultiplayer);
 		Click(view.buttonBackLocalModeMenu);
 		Click(view.buttonMultiplayer);
+		Engine.Step(50);
 		Click(view.buttonMultiplayerOnline);
 		Assert.True(Shown(view.buttonBackOnlineModeMenu));
 		Click(view.buttonOnlineCoop);

@@ -90,7 +90,8 @@ public static class MainMenuScene
 		for (int i = 0; i < Languages.Length; i++) view.languageButtons[i].language = Languages[i];
 		view.textFieldIp.menuCamera = camera;
 		view.levelMaterials = Enumerable.Range(0, Levels).Select(i => new Material { name = "Level" + i }).ToArray();
-		view.levelsUnlockAMuffin = Enumerable.Range(0, Levels).Select(DifficultyManager.MuffinsRequierdToUnlockLevel).ToArray();
+		// The levels that unlock by muffins; the last ones only by points.
+		view.levelsUnlockAMuffin = Enumerable.Range(0, Levels).Select(i => i < GConst.LEVELS_UNLOCK_AT_PLAYERLEVEL.Length ? DifficultyManager.MuffinsRequierdToUnlockLevel(i) : 0).ToArray();
 		foreach (string field in new[] { "textMeshNetworkRelatedMessages", "inGameMessageTextCentered" }) Put(view, field, shown);
 		Put(view, "textAwesomeGames", menus);
 		Put(view, "UnauthorizedUserMsg", menus);
