@@ -1,9 +1,15 @@
-// PLACEHOLDER: declarations only (from GamePlayController's receivers) so the build compiles; replace with the real class.
-using UnityEngine;
-
+/// <summary>
+/// Online co-op: both players chase the server's muffin and count it together; a player out of
+/// lives comes back when his partner takes a muffin, and the round ends when both are out.
+/// </summary>
 public class MultiPlayerCOOPGC : MultiPlayerGC
 {
-	public virtual void ConfigureMuffinsGC(byte[] bytes) { }
-	public virtual void PlayerTouchedGiftGCCOOP(byte[] bytes) { }
-	public virtual void ReviveDeadPlayerGC(byte[] bytes) { }
+	protected override bool Coop { get { return true; } }
+
+	/// <summary>The shared muffin count, as the server has it.</summary>
+	public virtual void ConfigureMuffinsGC(byte[] bytes)
+	{
+		MuffinsGathered = Int(bytes, 0);
+		UpdateInGameMuffinCount();
+	}
 }

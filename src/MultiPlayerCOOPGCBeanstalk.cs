@@ -1,7 +1,11 @@
-// PLACEHOLDER: declarations only (from GamePlayController's receivers) so the build compiles; replace with the real class.
-using UnityEngine;
-
-public class MultiPlayerCOOPGCBeanstalk : MultiPlayerCOOPGC
+/// <summary>Online co-op on the Beanstalk: the Beanstalk rules of MultiPlayerGCBeanstalk, played together.</summary>
+public class MultiPlayerCOOPGCBeanstalk : MultiPlayerGCBeanstalk
 {
+	protected override bool Coop { get { return true; } }
 
+	public virtual void ConfigureMuffinsGC(byte[] bytes)
+	{
+		MuffinsGathered = Int(bytes, 0);
+		UpdateInGameMuffinCount();
+	}
 }

@@ -1,4 +1,8 @@
-// PLACEHOLDER: an empty declaration so the build reaches member errors; replace with the real class.
-using UnityEngine;
-
-public class MultiPlayerCOOPLocal : BaseGameMode { }
+/// <summary>
+/// Co-op over the local network: both players chase the server's muffin and count it together; a
+/// player out of lives comes back when his partner takes a muffin, and the round ends when both are out.
+/// </summary>
+public class MultiPlayerCOOPLocal : MultiPlayerVersus
+{
+	protected override bool Coop { get { return true; } }
+}

@@ -1,4 +1,5 @@
-// PLACEHOLDER: declarations only (from GamePlayController's receivers) so the build compiles; replace with the real class.
-using UnityEngine;
-
-public class MultiPlayerCOOPLocalBeanstalk : MultiPlayerCOOPLocal { }
+/// <summary>Co-op on the Beanstalk over the local network.</summary>
+public class MultiPlayerCOOPLocalBeanstalk : MultiPlayerVersusBeanstalk
+{
+	protected override bool Coop { get { return true; } }
+}

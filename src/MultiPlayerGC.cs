@@ -1,74 +1,254 @@
-// PLACEHOLDER: declarations only (from GamePlayController's receivers) so the build compiles; replace with the real class.
+using System;
 using UnityEngine;
 
-public class MultiPlayerGC : BaseGameMode
+/// <summary>
+/// Online versus over GameCenter: the rules of MultiPlayerVersus, its messages sent with
+/// TestGCWithRPC to the other device's GamePlayController, whose ..GC receivers hand them here.
+/// The player that hosts the match ("OnlineMultiplayerServer") is the server. A ping every second
+/// shows the bad connection icon when the other device stops answering.
+/// </summary>
+public class MultiPlayerGC : MultiPlayerVersus
 {
-	public virtual void ActivatePlayerGC(byte[] bytes) { }
-	public virtual void ApplicationPauseOrFocusGC(byte[] bytes) { }
-	public virtual void BackToMenuGC(byte[] bytes) { }
-	public virtual void ChangeGameSpeedGC(byte[] bytes) { }
-	public virtual void CharacterLevelUpdateGC(byte[] bytes) { }
-	public virtual void ClearParticlesAndShowGC(byte[] bytes) { }
-	public virtual void CountDownAndStartGameGC(byte[] bytes) { }
-	public virtual void DeactivateEnemiesGC(byte[] bytes) { }
-	public virtual void DeactivateEnemyGC(byte[] bytes) { }
-	public virtual void DeactivatePlayerGC(byte[] bytes) { }
-	public virtual void DeactivatePortalsGC(byte[] bytes) { }
-	public virtual void DeadFallGC(byte[] bytes) { }
-	public virtual void DiabloHasDiedGC(byte[] bytes) { }
-	public virtual void DiabloStartLaughingGC(byte[] bytes) { }
-	public virtual void DisconnectFromGameGC(string data) { }
-	public virtual void EnemyInRageModeGC(byte[] bytes) { }
-	public virtual void ExplodeLavaBallGC(byte[] bytes) { }
-	public virtual void FreezeEnemyGC(byte[] bytes) { }
-	public virtual void GodModeTimerGC(byte[] bytes) { }
-	public virtual void HidePopUpGC(byte[] bytes) { }
-	public virtual void InitPlayerGC(byte[] bytes) { }
-	public virtual void InitializePerksGC(byte[] bytes) { }
-	public virtual void InstantiatePlayerControllerGC(byte[] bytes) { }
-	public virtual void KillFallEnemyGC(byte[] bytes) { }
-	public virtual void LoadLevelMainMenuGC(byte[] bytes) { }
-	public virtual void LocalPlayerWithIDUnlockedNewCharGC(byte[] bytes) { }
-	public virtual void MineExplodedGC(byte[] bytes) { }
-	public virtual void NotAllowLevelSelectGC(byte[] bytes) { }
-	public virtual void OnBananaHitPlayerGC(byte[] bytes) { }
-	public virtual void OnPumpkinHitPlayerGC(byte[] bytes) { }
-	public virtual void OtherLevelSetupReadyAckGC() { }
-	public virtual void OtherLevelSetupReadyGC(byte[] bytes) { }
-	public virtual void OtherPlayerFinishedActivatingAckGC(byte[] bytes) { }
-	public virtual void OtherPlayerFinishedActivatingGC(byte[] bytes) { }
-	public virtual void OtherPlayerFinishedLoadingAckGC(byte[] bytes) { }
-	public virtual void OtherPlayerFinishedLoadingGC(byte[] bytes) { }
-	public virtual void OtherPlayerReadyToSpawnEnemiesGC() { }
-	public virtual void OtherPlayerResumedGameGC(byte[] bytes) { }
-	public virtual void PausePressedGC(byte[] bytes) { }
-	public virtual void PauseRemoteGameBecauseLocalPlayerUnlockedSomethingGC(byte[] bytes) { }
-	public virtual void PerkUpdateGC(byte[] bytes) { }
-	public virtual void PingReceived(byte[] bytes) { }
-	public virtual void PingResponse(byte[] bytes) { }
-	public virtual void PlayerChangeWeaponGC(byte[] bytes) { }
-	public virtual void PlayerDiedGC(byte[] bytes) { }
-	public virtual void PlayerTouchedGiftGC(byte[] bytes) { }
-	public virtual void PlayerTouchedMuffinGC(byte[] bytes) { }
-	public virtual void PlayerTurnEdgesRedForImmunityGC(byte[] bytes) { }
-	public virtual void RemotePlayerIsReadyToRestartAckGC(byte[] bytes) { }
-	public virtual void RemotePlayerIsReadyToRestartGC(byte[] bytes) { }
-	public virtual void RequestApprovalForChangingLevelGC(byte[] bytes) { }
-	public virtual void RespawnAtPositionGC(byte[] bytes) { }
-	public virtual void RestoreTimeScaleGC(byte[] bytes) { }
-	public virtual void ResumeRemoteGameBecauseLocalPlayerDismissedHisNewUnlockPopUpGC(byte[] bytes) { }
-	public virtual void SetCharacterLevelGC(byte[] bytes) { }
-	public virtual void SetRemotePrestigeModeGC(byte[] bytes) { }
-	public virtual void SetScoreGC(byte[] bytes) { }
-	public virtual void SpawnEnemyRemoteGC(byte[] bytes) { }
-	public virtual void SpawnIceWallGC(byte[] bytes) { }
-	public virtual void SpawnMuffinGC(byte[] bytes) { }
-	public virtual void SpawnNextMuffinGC(byte[] bytes) { }
-	public virtual void StartKillPlayerGC(byte[] bytes) { }
-	public virtual void StunGC(byte[] bytes) { }
-	public virtual void ThrowABallOnBossHeadGC(byte[] bytes) { }
-	public virtual void UnicornShootAmmoGC(byte[] bytes) { }
-	public virtual void UpdateEnemyVariables(byte[] bytes) { }
-	public virtual void UpdatePlayerVariables(byte[] bytes) { }
-	public virtual void UpdateRemoteLevelStatusGC(byte[] bytes) { }
+	const float PING_INTERVAL = 1f;
+	const float BAD_CONNECTION_TIME = 3f;
+
+	float pingAt, lastResponse;
+
+	protected override bool IsServer
+	{
+		get { return PrefsWriter.GetValue<bool>("OnlineMultiplayerServer", true); }
+	}
+
+	/// <summary>Positions go unreliably, to UpdatePlayerVariablesGC; everything else reliably, under its own name.</summary>
+	protected override void Send(string message, params object[] parameters)
+	{
+		bool sync = message == "UpdatePlayerVariables";
+		TestGCWithRPC.Instance.SendMessageToAllPeersWithString("GamePlayController", sync ? message + "GC" : message, StringUtils.GetCommaSeparatedParams(parameters), !sync);
+	}
+
+	protected override void LeaveGame()
+	{
+		base.LeaveGame();
+		Send("DisconnectFromGameGC");
+	}
+
+	void OnEnable()
+	{
+		GameCenterMultiplayerManager.playerDisconnected += DisconnectFromGameGC;
+	}
+
+	void OnDisable()
+	{
+		GameCenterMultiplayerManager.playerDisconnected -= DisconnectFromGameGC;
+	}
+
+	public virtual void DisconnectFromGameGC(string data)
+	{
+		OnOtherPlayerLeft();
+	}
+
+	protected override void Update()
+	{
+		base.Update();
+		if (Time.realtimeSinceStartup >= pingAt)
+		{
+			pingAt = Time.realtimeSinceStartup + PING_INTERVAL;
+			Send("PingReceived");
+			gpc.badConnectionIcon.gameObject.SetActiveRecursively(lastResponse > 0 && Time.realtimeSinceStartup - lastResponse > BAD_CONNECTION_TIME);
+		}
+	}
+
+	public virtual void PingReceived(byte[] bytes)
+	{
+		Send("PingResponse");
+	}
+
+	public virtual void PingResponse(byte[] bytes)
+	{
+		lastResponse = Time.realtimeSinceStartup;
+	}
+
+	public virtual void UpdateEnemyVariables(byte[] bytes)
+	{
+		NetworkEnemySyncGC.ApplyEnemyVariables(bytes);
+	}
+
+	#region receivers of messages this game sends under another name
+
+	public virtual void RespawnAtPositionGC(byte[] bytes)
+	{
+		ActivatePlayerGC(bytes);
+	}
+
+	public virtual void DeadFallGC(byte[] bytes)
+	{
+		DeactivatePlayerGC(bytes);
+	}
+
+	public virtual void StartKillPlayerGC(byte[] bytes)
+	{
+		DeactivatePlayerGC(bytes);
+	}
+
+	public virtual void KillFallEnemyGC(byte[] bytes)
+	{
+		DeactivateEnemyGC(bytes);
+	}
+
+	public virtual void OnPumpkinHitPlayerGC(byte[] bytes)
+	{
+		OnBananaHitPlayerGC(bytes);
+	}
+
+	public virtual void PauseRemoteGameBecauseLocalPlayerUnlockedSomethingGC(byte[] bytes)
+	{
+		PausePressedGC(bytes);
+	}
+
+	public virtual void ResumeRemoteGameBecauseLocalPlayerDismissedHisNewUnlockPopUpGC(byte[] bytes)
+	{
+		OtherPlayerResumedGameGC(bytes);
+	}
+
+	public virtual void ForceEnterDeathScreenGC(byte[] bytes)
+	{
+		StartCoroutine(GameOver());
+	}
+
+	#endregion
+
+	#region the other player's state, on his copy
+
+	public virtual void InstantiatePlayerControllerGC(byte[] bytes)
+	{
+		remotePlayer.PlayerID = Int(bytes, 0);
+	}
+
+	public virtual void InitPlayerGC(byte[] bytes)
+	{
+		remotePlayer.ExtraLifesAvailable = Int(bytes, 0);
+	}
+
+	public virtual void SetRemotePrestigeModeGC(byte[] bytes)
+	{
+		remotePlayer.PrestigeModeLevel = Int(bytes, 0);
+	}
+
+	public virtual void CharacterLevelUpdateGC(byte[] bytes)
+	{
+		PlayerType character = remotePlayer.characters[Int(bytes, 0)];
+		character.CharacterLevel = Int(bytes, 1);
+		character.UpdateWeaponStats();
+	}
+
+	public virtual void SetCharacterLevelGC(byte[] bytes)
+	{
+		string[] levels = Params(bytes);
+		for (int i = 0; i < levels.Length; i++)
+		{
+			remotePlayer.characters[i].CharacterLevel = int.Parse(levels[i]);
+			remotePlayer.characters[i].UpdateWeaponStats();
+		}
+	}
+
+	public virtual void InitializePerksGC(byte[] bytes)
+	{
+		string[] perks = Params(bytes);
+		for (int i = 0; i < perks.Length; i++)
+		{
+			remotePlayer.ActivePerk[i] = perks[i] == "1";
+		}
+	}
+
+	public virtual void PerkUpdateGC(byte[] bytes)
+	{
+		remotePlayer.ActivePerk[Int(bytes, 0)] = Int(bytes, 1) == 1;
+	}
+
+	public virtual void GodModeTimerGC(byte[] bytes)
+	{
+	}
+
+	public virtual void PlayerTurnEdgesRedForImmunityGC(byte[] bytes)
+	{
+		remotePlayer.CurrentPlayerType.ChangeCharacterMaterialProperties(Color.white, Color.red);
+	}
+
+	public virtual void SpawnIceWallGC(byte[] bytes)
+	{
+		string[] p = Params(bytes);
+		((SnowMan)remotePlayer.characters[(int)PlayerType.CharacterType.Yeti]).SpawnIceWall(new Vector3(float.Parse(p[0]), float.Parse(p[1]), float.Parse(p[2])), int.Parse(p[3]));
+	}
+
+	public virtual void LocalPlayerWithIDUnlockedNewCharGC(byte[] bytes)
+	{
+		gpc.textMultiplayerNotifications.gameObject.SetActiveRecursively(true);
+		gpc.textMultiplayerNotifications.DisplayTextMessage(this, 3f, Language.Instance.GetText("CHARACTER_NAME_" + Int(bytes, 0)));
+	}
+
+	#endregion
+
+	#region level objects
+
+	public virtual void EnemyInRageModeGC(byte[] bytes)
+	{
+		ins.enemyPools[Int(bytes, 0)][Int(bytes, 1)].IsInRageMode = true;
+	}
+
+	public virtual void ExplodeLavaBallGC(byte[] bytes)
+	{
+		DeactivateEnemyGC(bytes);
+	}
+
+	public virtual void DiabloHasDiedGC(byte[] bytes)
+	{
+		gpc.Diablo.gameObject.SetActiveRecursively(false);
+	}
+
+	public virtual void DiabloStartLaughingGC(byte[] bytes)
+	{
+	}
+
+	public virtual void SpawnNextMuffinGC(byte[] bytes)
+	{
+		SpawnNextMuffin();
+	}
+
+	public virtual void RestoreTimeScaleGC(byte[] bytes)
+	{
+		gpc.popUpSystem.HideStatusMessage(true);
+	}
+
+	public virtual void HidePopUpGC(byte[] bytes)
+	{
+		gpc.popUpSystem.HidePopUpMessage();
+	}
+
+	public virtual void ClearParticlesAndShowGC(byte[] bytes)
+	{
+	}
+
+	#endregion
+
+	#region loading handshake
+
+	public virtual void OtherPlayerFinishedLoadingGC(byte[] bytes)
+	{
+		Send("OtherPlayerFinishedLoadingAckGC");
+	}
+
+	public virtual void OtherPlayerFinishedLoadingAckGC(byte[] bytes)
+	{
+	}
+
+	public virtual void OtherPlayerFinishedActivatingGC(byte[] bytes)
+	{
+		Send("OtherPlayerFinishedActivatingAckGC");
+	}
+
+	public virtual void OtherPlayerFinishedActivatingAckGC(byte[] bytes)
+	{
+	}
+
+	#endregion
 }

@@ -1,12 +1,7 @@
-// PLACEHOLDER: declarations only (from GamePlayController's receivers) so the build compiles; replace with the real class.
-using UnityEngine;
-
+/// <summary>
+/// Online versus on the Beanstalk: both climb the modules the server stacks; the score is the
+/// height reached, and a player out of lives leaves the other in sudden death (see MultiPlayerVersus).
+/// </summary>
 public class MultiPlayerGCBeanstalk : MultiPlayerGC
 {
-	public virtual void ForceEnterDeathScreenGC(byte[] bytes) { }
-	public virtual void PlayerDiedBSGC(byte[] bytes) { }
-	public virtual void ResetToInitialStateAckGC(byte[] bytes) { }
-	public virtual void ResetToInitialStateGC(byte[] bytes) { }
-	public virtual void SetRemoteHeightGC(byte[] bytes) { }
-	public virtual void SpawnPlatformGC(byte[] bytes) { }
 }

@@ -1,4 +1,4 @@
-// PLACEHOLDER: declarations only (from GamePlayController's receivers) so the build compiles; replace with the real class.
-using UnityEngine;
-
-public class MultiPlayerVersusBeanstalk : MultiPlayerVersus { }
+/// <summary>Versus on the Beanstalk over the local network (the Beanstalk rules are in MultiPlayerVersus).</summary>
+public class MultiPlayerVersusBeanstalk : MultiPlayerVersus
+{
+}
