@@ -58,9 +58,12 @@ public class Button : MonoBehaviour
 		}
 	}
 	
+	/// <summary>
+	/// The first text under the button, found even while the button is hidden.
+	/// </summary>
 	public virtual TextMesh buttonText
 	{
-		get { return GetComponentInChildren<TextMesh>(); }
+		get { return GetComponentsInChildren<TextMesh>( true )[0]; }
 	}
 	
 	void OnEnable()
