@@ -37,6 +37,17 @@ public class WidgetTests : GameTest
 		Engine.Step(2);
 	}
 
+	/// <summary>The start's gameplay scene, stepped until the level runs and the player lives.</summary>
+	static GamePlayController OpenGamePlay()
+	{
+		Program.Boot(null);
+		Engine.LoadLevelNow(1, false);
+		GamePlayController gpc = GamePlayController.Instance;
+		for (int i = 0; i < 500 && !(gpc.playerController.Alive && Time.timeScale > 0); i++) Engine.Step(1);
+		Engine.Step(10);
+		return gpc;
+	}
+
 	[Fact]
 	public void Job27_ClickOnAButtonRaisesClickedWithTheButton()
 	{
@@ -163,6 +174,81 @@ public class WidgetTests : GameTest
 		editor.Init();
 		Assert.True((dragged.position - new Vector3(2, 1, 0)).magnitude < 0.01f);
 		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void Job26_KeysDriveRunJumpShotAndPause_RightWinsAndJumpIsAnEdge()
+	{
+		GamePlayController gpc = OpenGamePlay();
+		PlayerController player = gpc.playerController;
+		int pauses = 0;
+		gpc.inputController.onPauseButtonPressed += (s, e) => pauses++;
+
+		Input.SetKey(KeyCode.RightArrow, true);
+		Input.SetKey(KeyCode.LeftArrow, true);
+		Engine.Step(10);
+		Assert.Equal(1f, player.movementVector.x);
+		Input.SetKey(KeyCode.RightArrow, false);
+		Engine.Step(2);
+		Assert.Equal(-1f, player.movementVector.x);
+		Input.SetKey(KeyCode.LeftArrow, false);
+		Engine.Step(2);
+		Assert.Equal(0f, player.movementVector.x);
+
+		// Holding the jump key jumps once; only a new press jumps again.
+		float ground = player.transform.position.y;
+		Input.SetKey(KeyCode.UpArrow, true);
+		Engine.Step(10);
+		Assert.Equal(1f, player.movementVector.y);
+		Assert.True(player.transform.position.y > ground + 0.5f);
+		Engine.Step(90);
+		Assert.InRange(player.transform.position.y, ground - 0.05f, ground + 0.05f);
+		Input.SetKey(KeyCode.UpArrow, false);
+		Engine.Step(2);
+		Assert.Equal(0f, player.movementVector.y);
+		Press(KeyCode.UpArrow);
+		Engine.Step(8);
+		Assert.True(player.transform.position.y > ground + 0.5f);
+
+		Input.SetKey(KeyCode.Z, true);
+		Engine.Step(2);
+		Assert.True(player.CurrentPlayerType.IsShooting);
+		Input.SetKey(KeyCode.Z, false);
+		Press(KeyCode.Escape);
+		Assert.Equal(1, pauses);
+	}
+
+	[Fact]
+	public void Job28_PopUpQueueShowsOneMessageAfterTheOtherAndAConfirmButtonRunsItsAction()
+	{
+		PopUpSystem popups = OpenGamePlay().popUpSystem;
+		PopUpWithConfirmButtons confirm = popups.popupWithThumbAndConfirmButtons;
+		confirm.negativeButton.transform.localPosition = new Vector3(3, 0, 0);
+		List<string> actions = new List<string>();
+		popups.AddSimpleMessage("FIRST", (s, e) => { actions.Add("first"); popups.HidePopUpMessage(); }, popups.popupSimple, false);
+		popups.AddLevelUnlockWithButtonsMessage(null, 3, "SECOND", "TITLE", (s, e) => { actions.Add("yes"); popups.HidePopUpMessage(); }, (s, e) => actions.Add("no"), confirm, null);
+		popups.ShowAllMessages();
+		Engine.Step(1);
+		Assert.True(popups.popupSimple.gameObject.active);
+		Assert.False(confirm.gameObject.active);
+		Assert.Equal(0f, Time.timeScale);
+
+		// Clicks reach the window once it has scaled in; the next message waits for this one to close.
+		Engine.Step(30);
+		Assert.Equal(popups.popupSimple.InitScale, popups.popupSimple.transform.localScale);
+		Program.Click(popups.popupSimple.backgroundButton.name);
+		Engine.Step(60);
+		Assert.False(popups.popupSimple.gameObject.active);
+		Assert.True(confirm.gameObject.active);
+		Assert.Equal(0f, Time.timeScale);
+
+		Engine.Step(30);
+		Program.Click(confirm.positiveButton.name);
+		Engine.Step(30);
+		Assert.Equal(new[] { "first", "yes" }, actions);
+		Assert.False(confirm.gameObject.active);
+		Assert.False(popups.backgroundGrey.gameObject.active);
+		Assert.Equal(1f, Time.timeScale);
 	}
 
 	[Fact]
