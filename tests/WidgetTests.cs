@@ -123,6 +123,30 @@ public class WidgetTests : GameTest
 	}
 
 	[Fact]
+	public void Job27_ScrollListTapScrollsToTheItem_ADragSnapsToTheNearest()
+	{
+		UIScrollList list = null;
+		Engine.Load(() =>
+		{
+			MakeCamera();
+			list = SceneKit.Add<UIScrollList>("Levels");
+			SceneKit.Children(list.transform, "Level", 3, typeof(BoxCollider), typeof(ScrollListItem));
+		});
+		List<int> shown = new List<int>();
+		list.selectedItemChanged += (s, e) => shown.Add(((ScrollListItem)s).Index);
+		Engine.Step(1);
+
+		Drag(new Vector3(4, 0, 0), new Vector3(4, 0, 0));
+		Assert.Equal(1f, list.ScrollPosition);
+		Assert.Same(list.Items[2], list.SelectedItem);
+		// Dragging 1.2 items to the right leaves the list at 0.4, which snaps to the middle item.
+		Drag(Vector3.zero, new Vector3(2.4f, 0, 0));
+		Assert.Equal(0.5f, list.ScrollPosition);
+		Assert.Equal(new[] { 2, 1 }, shown);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void Job7_ADraggedControlIsSavedAndReadBackByTheCustomLayout()
 	{
 		GUILayoutCreator editor = null;
