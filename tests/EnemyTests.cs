@@ -26,8 +26,6 @@ public class EnemyTests : GameTest
 	/// <summary>Game controller (not awoken), mode, a floor with its top at y 0, and what build adds.</summary>
 	void Scene(System.Action build)
 	{
-		// the engine's reset leaves the last test's controller cached as the singleton
-		typeof(GamePlayController).GetField("singleInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		Engine.Load(() =>
 		{
 			GameObject gpc = SceneKit.Make("GamePlayController", null, typeof(GamePlayController));
@@ -216,7 +214,6 @@ public class EnemyTests : GameTest
 		Scene(() => { });
 		AchievementManager.InitAchManager();
 		List<string> posted = OpenFeintController.Instance.Submitted;
-		int before = posted.Count;
 		PlayerType knight = killer.gameObject.AddComponent<PlayerType>();
 		killer.characters = new PlayerType[] { knight };
 		foreach (int kills in new[] { 400, 200 })
@@ -230,7 +227,7 @@ public class EnemyTests : GameTest
 		AchievementManager.AchBlackHoleKillsInOneCheck(5);
 		Assert.Equal(new[] { "achievement 1196512 80%", "achievement 1196792 40%", "achievement 1196802 8%", "achievement 1196812 2%",
 			"achievement 1196512 100%", "achievement 1196792 60%", "achievement 1196802 12%", "achievement 1196812 3%", "achievement 1196672 100%" },
-			posted.Skip(before));
+			posted);
 		Assert.Equal(1, EPP.GetInt("PP_AchievementUnlocked_For_Real1196512", 0));
 		Assert.Equal(600, PrefsWriter.GetValueCSPM<int>("KillerOnTheRoad_Knight", 0));
 		Assert.Equal(2, PrefsWriter.GetValueCSPM<int>("UserUsed_Knight", 0));
@@ -239,7 +236,7 @@ public class EnemyTests : GameTest
 		AchievementManager.InitAchManager();
 		knight.STATS_KILL_COUNT = 400;
 		AchievementManager.AchCharacterKillCheck(knight);
-		Assert.Equal("achievement 1196792 100%", posted[before + 10]);
+		Assert.Equal("achievement 1196792 100%", posted[10]);
 	}
 
 	[Fact]
