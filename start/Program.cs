@@ -121,8 +121,10 @@ public static class Program
 	{
 		GameObject go = Engine.Objects.FirstOrDefault(g => g.active && g.name == name && g.GetComponent<Collider>() != null);
 		if (go == null) { Console.WriteLine("? no active button " + name); return; }
+		Button button = go.GetComponent<Button>();
 		Camera cam = Camera.main;
-		Input.mousePosition = cam != null ? cam.WorldToScreenPoint(go.collider.bounds.center) : Vector3.zero;
+		Input.mousePosition = button != null && button.ButtonPixelBoundaries.width > 0 ? (Vector3)button.ButtonPixelBoundaries.center
+			: cam != null ? cam.WorldToScreenPoint(go.collider.bounds.center) : Vector3.zero;
 		Input.SetKey(KeyCode.Mouse0, true);
 		Engine.Step(1);
 		Input.SetKey(KeyCode.Mouse0, false);
