@@ -120,10 +120,13 @@ public class ModesTests : GameTest
 		Assert.NotEqual(first, ins.CurrentMuffinSpawnPoint);
 		Assert.True(ins.muffinPools[0][0].gameObject.active);
 
+		// the knight's arrow (Z) kills the small enemy in front of the player
 		int xp = mode.XpGathered;
 		EnemyModel enemy = FirstEnemy();
-		enemy.ApplyDamage(new WeaponTable.AttackInfo(1000, player, 1, PlayerType.CharacterType.Knight));
-		Assert.False(enemy.gameObject.active);
+		enemy.transform.position = player.XForm.position + new Vector3(4 * player.Direction, 0, 0);
+		Input.SetKey(KeyCode.Z, true);
+		StepUntil(() => !enemy.gameObject.active, 30);
+		Input.SetKey(KeyCode.Z, false);
 		Assert.DoesNotContain(enemy, ins.activeEnemies);
 		Assert.True(mode.XpGathered > xp);
 

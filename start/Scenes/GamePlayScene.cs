@@ -285,7 +285,10 @@ public static class GamePlayScene
 				character.weaponProjectilesPool = Pool("Weapons", character.transform, typeof(BaseWeaponEmitter).IsAssignableFrom(weapon) ? 1 : 3, 0, typeof(SphereCollider), weapon);
 				foreach (Transform w in character.weaponProjectilesPool)
 				{
+					// small enough to leave the player's collider at the muzzle; the mesh comes first (an arrow's sticky copy takes its material)
 					w.GetComponent<SphereCollider>().isTrigger = true;
+					w.GetComponent<SphereCollider>().radius = 0.2f;
+					SceneKit.Make("Mesh", w, typeof(MeshRenderer));
 					if (type == PlayerType.CharacterType.Unicorn) w.gameObject.AddComponent<ObjectDrop>();
 					if (type == PlayerType.CharacterType.NinjaKitty || type == PlayerType.CharacterType.Archer) ((ArrowScript)w.GetComponent(weapon)).arrowType = ArrowScript.ArrowType.ArcherArrow;
 				}
