@@ -27,10 +27,10 @@ public class SinglePlayer : BaseGameMode
 		base.OnLevelSetupReady(setUp);
 	}
 
-	/// <summary>The tutorial GUI starts the spawning itself once every prompt has been tried.</summary>
+	/// <summary>The tutorial GUI starts the spawning itself once every prompt has been tried (the first time).</summary>
 	protected override void StartSpawning()
 	{
-		if (TutorialMode && gpc.TutorialGUIManager)
+		if (TutorialMode && gpc.TutorialGUIManager && !ins.StartedSpawningEnemies)
 		{
 			if (GConst.IsPcMac)
 			{
