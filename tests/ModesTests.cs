@@ -212,7 +212,7 @@ public class ModesTests : GameTest
 	}
 
 	[Fact]
-	public void Job21_PauseStopsTheGameAndResumeCountsDownBack()
+	public void Job21_PauseStopsTheGame_ResumeCountsDownBack_QuitSavesAndLeaves()
 	{
 		Play(3);
 		Input.PressKey(KeyCode.Escape);
@@ -230,6 +230,17 @@ public class ModesTests : GameTest
 		CountDown();
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(player.controllable);
+
+		// quitting saves the round's muffins and opens the main menu
+		CollectMuffin();
+		Input.PressKey(KeyCode.Escape);
+		Engine.Step(2);
+		pmc.buttonQuitToMenu.ButtonClicked();
+		Assert.True(pmc.buttonQuitYes.transform.parent.gameObject.active);
+		pmc.buttonQuitYes.ButtonClicked();
+		Engine.Step(2);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Equal(1, new PrefsKeeper().GetValueCSPM<int>("TOTAL_COUNT", 0));
 		Assert.Empty(Engine.Exceptions);
 	}
 

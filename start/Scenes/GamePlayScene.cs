@@ -95,6 +95,8 @@ public static class GamePlayScene
 		{
 			SceneKit.FillAll(root);
 		}
+		// the game mode is GamePlayController's to add, not the scene's
+		Object.DestroyImmediate(gpc.eventsHandler.gameObject);
 		HideAll();
 	}
 
