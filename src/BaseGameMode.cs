@@ -39,7 +39,7 @@ public class BaseGameMode : MonoBehaviour
 
 	public int XpGathered { get; set; }
 
-	/// <summary>Kills toward the rage bar.</summary>
+	/// <summary>Kills of the round since the last rage; they fill the rage bar once rage mode is enabled.</summary>
 	public int KillCount { get; set; }
 
 	/// <summary>Height climbed on the Beanstalk level.</summary>
@@ -308,8 +308,8 @@ public class BaseGameMode : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A kill gives XP (shown as a score text), counts for the character's stats and, once rage
-	/// mode is enabled, fills the rage bar; a full bar turns the player into the Bull.
+	/// A kill gives XP (shown as a score text), counts for the character's stats and the round
+	/// and, once rage mode is enabled, fills the rage bar; a full bar turns the player into the Bull.
 	/// </summary>
 	public virtual void OnEnemyKilled(bool showScore, PlayerController pc, EnemyModel enemy)
 	{
@@ -320,14 +320,17 @@ public class BaseGameMode : MonoBehaviour
 			ins.SpawnScoreText(enemy.XForm.position, xp);
 		}
 		pc.CurrentPlayerType.STATS_KILL_COUNT++;
-		if (gpc.RageModeEnabled && !(pc.CurrentPlayerType is Bull))
+		if (!(pc.CurrentPlayerType is Bull))
 		{
 			KillCount++;
-			gpc.RageProgressBar.UpdateProgressBar((float)KillCount / KILLS_FOR_RAGE);
-			if (KillCount >= KILLS_FOR_RAGE)
+			if (gpc.RageModeEnabled)
 			{
-				KillCount = 0;
-				OnPlayerChangeWeapon((int)PlayerType.CharacterType.Bull, pc.PlayerID);
+				gpc.RageProgressBar.UpdateProgressBar((float)KillCount / KILLS_FOR_RAGE);
+				if (KillCount >= KILLS_FOR_RAGE)
+				{
+					KillCount = 0;
+					OnPlayerChangeWeapon((int)PlayerType.CharacterType.Bull, pc.PlayerID);
+				}
 			}
 		}
 	}

@@ -129,6 +129,7 @@ public class ModesTests : GameTest
 		Input.SetKey(KeyCode.Z, false);
 		Assert.DoesNotContain(enemy, ins.activeEnemies);
 		Assert.True(mode.XpGathered > xp);
+		Assert.Equal(1, mode.KillCount);
 
 		// a muffin that falls into the pit comes back at a spawn point
 		MuffinScript muffin = ins.muffinPools[0][0];
