@@ -20,8 +20,9 @@ public class BaseGameMode : MonoBehaviour
 	protected const int MUFFIN_XP = 5;
 	/// <summary>XP per enemy type: small, big, flying, lava rock.</summary>
 	protected static readonly int[] ENEMY_XP = new int[] { 1, 3, 2, 1 };
+	/// <summary>Title texts by prestige mode level, as the main menu names them.</summary>
+	static readonly string[] PRESTIGE_TITLES = new string[] { "CHARACTER_NAME_0", "PRINCE", "KING", "DARK_LORD", "EMPEROR" };
 
-	protected LevelSetUp levelSetUp;
 	protected bool spawningStarted;
 	protected bool godMode;
 
@@ -53,7 +54,7 @@ public class BaseGameMode : MonoBehaviour
 
 	public virtual string CurrentPrestigeModeTitle()
 	{
-		return Language.Instance.GetText("PRESTIGE_MODE_TITLE_" + player.PrestigeModeLevel);
+		return Language.Instance.GetText(PRESTIGE_TITLES[player.PrestigeModeLevel]);
 	}
 
 	#endregion
@@ -67,7 +68,6 @@ public class BaseGameMode : MonoBehaviour
 	/// </summary>
 	public virtual void OnLevelSetupReady(LevelSetUp setUp)
 	{
-		levelSetUp = setUp;
 		ins.smallEnemiesPool = setUp.smallEnemiesPool;
 		ins.bigEnemiesPool = setUp.bigEnemiesPool;
 		ins.flyingEnemiesPool = setUp.flyingEnemiesPool;
@@ -701,7 +701,7 @@ public class BaseGameMode : MonoBehaviour
 		int oldTotal = gpc.PrefKeeper.MuffinCount;
 		if (pmc.MuffinCountSet(score))
 		{
-			gpc.popUpSystem.AddHighScoreMessage(Mathf.Clamp(score / 10, 0, 5), score, Language.Instance.GetText("NEW_HIGHSCORE"), score.ToString(), OnPopUpHideOnClickClicked, gpc.popUpSystem.popupHighScore, gpc.popUpSystem.soundUnlock);
+			gpc.popUpSystem.AddHighScoreMessage(Mathf.Clamp(score / 10, 0, 5), score, "HighScore", score.ToString(), OnPopUpHideOnClickClicked, gpc.popUpSystem.popupHighScore, gpc.popUpSystem.soundUnlock);
 		}
 		int newTotal = gpc.PrefKeeper.MuffinCount;
 		foreach (PlayerType.CharacterType type in GConst.UNLOCK_ORDER)
