@@ -356,6 +356,24 @@ public class ModesTests : GameTest
 	}
 
 	[Fact]
+	public void OnTheChristmasLevelAGiftCountsWhenCarriedToTheChimney()
+	{
+		Play(8);
+		SantaGiftScript gift = (SantaGiftScript)ins.muffinPools[0][0];
+		StepUntil(() => gift.gameObject.active, 100);
+		Engine.Step(2);
+		player.XForm.position = gift.transform.position + Vector3.up * 0.6f;
+		StepUntil(() => gift.PickedUp, 10);
+		Assert.Equal(player, gift.Carrier);
+		Assert.Equal(0, mode.MuffinsGathered);
+
+		player.XForm.position = GameObject.FindGameObjectWithTag("Finish").transform.position;
+		StepUntil(() => mode.MuffinsGathered == 1, 10);
+		Assert.False(gift.PickedUp);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void APortalSendsThePlayerToTheOtherPortal()
 	{
 		Play(3);
