@@ -13,18 +13,30 @@ public static class GamePlayScene
 {
 	const int LEVEL = 8, ENEMY = 9, PLAYER = 10, MUFFIN = 13;
 
-	/// <summary>The weapon each character shoots from its pool (none for the Bull, who charges, and the stat cards).</summary>
-	static readonly Dictionary<PlayerType.CharacterType, Type> Weapons = new Dictionary<PlayerType.CharacterType, Type>
+	/// <summary>
+	/// Each character's weapon with the parts it works with, the weapon last (the Bull charges, the stat cards
+	/// shoot nothing; the Gnome and the Ninja Kitty, whose weapons no script names, shoot arrows).
+	/// </summary>
+	static readonly Dictionary<PlayerType.CharacterType, Type[]> Weapons = new Dictionary<PlayerType.CharacterType, Type[]>
 	{
-		{ PlayerType.CharacterType.Knight, typeof(ArrowScript) }, { PlayerType.CharacterType.Gnome, typeof(EggScript) },
-		{ PlayerType.CharacterType.Mage, typeof(ElectricityEmitter) }, { PlayerType.CharacterType.Archer, typeof(ArrowScript) },
-		{ PlayerType.CharacterType.Cyclops, typeof(BlackHoleScript) }, { PlayerType.CharacterType.NinjaKitty, typeof(ArrowScript) },
-		{ PlayerType.CharacterType.Dragon, typeof(FlamethrowerEmitter) }, { PlayerType.CharacterType.Monkey, typeof(BoomerangScript) },
-		{ PlayerType.CharacterType.Unicorn, typeof(MineScript) }, { PlayerType.CharacterType.Zombie, typeof(PukeEmitter) },
-		{ PlayerType.CharacterType.Grizzly, typeof(GrizzlyClawTrigger) }, { PlayerType.CharacterType.Bird, typeof(EggScript) },
-		{ PlayerType.CharacterType.Frog, typeof(LaserScript) }, { PlayerType.CharacterType.RainbowMan, typeof(NukeScript) },
-		{ PlayerType.CharacterType.PumpKing, typeof(Pumpkin) }, { PlayerType.CharacterType.Panda, typeof(PandaSlamTrigger) },
-		{ PlayerType.CharacterType.Yeti, typeof(FrostBreath) }, { PlayerType.CharacterType.Bear, typeof(HeavyArrow) },
+		{ PlayerType.CharacterType.Knight, new[] { typeof(BoxCollider), typeof(ArrowScript) } },
+		{ PlayerType.CharacterType.Gnome, new[] { typeof(BoxCollider), typeof(ArrowScript) } },
+		{ PlayerType.CharacterType.Mage, new[] { typeof(ParticleEmitter), typeof(ElectricityEmitter) } },
+		{ PlayerType.CharacterType.Archer, new[] { typeof(BoxCollider), typeof(ArrowScript) } },
+		{ PlayerType.CharacterType.Cyclops, new[] { typeof(SphereCollider), typeof(MeshRenderer), typeof(BlackHoleScript) } },
+		{ PlayerType.CharacterType.NinjaKitty, new[] { typeof(BoxCollider), typeof(ArrowScript) } },
+		{ PlayerType.CharacterType.Dragon, new[] { typeof(FlamethrowerEmitter) } },
+		{ PlayerType.CharacterType.Monkey, new[] { typeof(BoxCollider), typeof(AudioSource), typeof(BoomerangScript) } },
+		{ PlayerType.CharacterType.Unicorn, new[] { typeof(SphereCollider), typeof(ObjectDrop), typeof(MineScript) } },
+		{ PlayerType.CharacterType.Zombie, new[] { typeof(ParticleEmitter), typeof(PukeEmitter) } },
+		{ PlayerType.CharacterType.Grizzly, new[] { typeof(SphereCollider), typeof(GrizzlyClawTrigger) } },
+		{ PlayerType.CharacterType.Bird, new[] { typeof(SphereCollider), typeof(Rigidbody), typeof(EggScript) } },
+		{ PlayerType.CharacterType.Frog, new[] { typeof(LineRenderer), typeof(LineRendererDummyAnimation), typeof(Animation), typeof(LaserScript) } },
+		{ PlayerType.CharacterType.RainbowMan, new[] { typeof(NukeScript) } },
+		{ PlayerType.CharacterType.PumpKing, new[] { typeof(SphereCollider), typeof(Rigidbody), typeof(Pumpkin) } },
+		{ PlayerType.CharacterType.Panda, new[] { typeof(PandaSlamTrigger) } },
+		{ PlayerType.CharacterType.Yeti, new[] { typeof(FrostBreath) } },
+		{ PlayerType.CharacterType.Bear, new[] { typeof(BoxCollider), typeof(HeavyArrow) } },
 	};
 
 	/// <summary>The pause menu's screens: each group is the parent the code shows and hides, with its buttons.</summary>
@@ -64,13 +76,15 @@ public static class GamePlayScene
 	static void BuildGamePlay()
 	{
 		Physics.IgnoreLayerCollision(ENEMY, ENEMY);
-		GameObject camera = SceneKit.Make("Main Camera", null, typeof(Camera), typeof(Camera2D), typeof(AudioListener));
+		// the camera rig moves (Camera2D), the camera it carries is the main one
+		GameObject rig = SceneKit.Make("CameraRig", null, typeof(Camera2D));
+		rig.transform.position = new Vector3(0, 4, -20);
+		GameObject camera = SceneKit.Make("Main Camera", rig.transform, typeof(Camera), typeof(AudioListener));
 		camera.tag = "MainCamera";
-		camera.transform.position = new Vector3(0, 4, -20);
 
 		GamePlayController gpc = SceneKit.Make("GamePlayController", null, typeof(GamePlayController), typeof(TutorialGUI), typeof(AudioSource)).GetComponent<GamePlayController>();
 		gpc.DebugLoadLevel = -1;
-		gpc.currCamera = camera.GetComponent<Camera2D>();
+		gpc.currCamera = rig.GetComponent<Camera2D>();
 		gpc.cameraShowingOnlyPlayer = SceneKit.Add<Camera>("PlayerOnlyCamera", camera.transform);
 		gpc.cameraShowingOnlyPlayer.enabled = false;
 		gpc.musicManager = SceneKit.Add<MusicManager>("MusicManager");
@@ -115,7 +129,7 @@ public static class GamePlayScene
 	/// <summary>The HUD: the on-screen controls (all under one parent the game shows and hides), lives, counters and bars.</summary>
 	static InputController BuildInput(GamePlayController gpc)
 	{
-		Transform hud = SceneKit.Make("HUD", gpc.currCamera.transform).transform;
+		Transform hud = SceneKit.Make("HUD", Camera.main.transform).transform;
 		Transform controls = SceneKit.Make("Controls", hud).transform;
 		InputController input = SceneKit.Add<InputController>("InputController");
 		input.buttonLeft = Box("ButtonLeft", controls, new Vector3(-6, -4, 10), Vector3.one, 0, true).transform;
@@ -277,22 +291,30 @@ public static class GamePlayScene
 		List<PlayerType> characters = new List<PlayerType>();
 		foreach (PlayerType.CharacterType type in Enum.GetValues(typeof(PlayerType.CharacterType)))
 		{
-			Type script = type == PlayerType.CharacterType.Bull ? typeof(Bull) : type == PlayerType.CharacterType.PumpKing ? typeof(PumpKing)
+			Type characterScript = type == PlayerType.CharacterType.Bull ? typeof(Bull) : type == PlayerType.CharacterType.PumpKing ? typeof(PumpKing)
 				: type == PlayerType.CharacterType.Yeti ? typeof(SnowMan) : type == PlayerType.CharacterType.Unicorn ? typeof(Unicorn) : typeof(PlayerType);
-			PlayerType character = (PlayerType)SceneKit.Make(type.ToString(), go.transform, script).GetComponent(script);
+			PlayerType character = (PlayerType)SceneKit.Make(type.ToString(), go.transform, characterScript).GetComponent(characterScript);
 			character.playerMesh = SceneKit.Make("Mesh", character.transform, typeof(MeshRenderer)).transform;
-			Type weapon;
+			Animation anim = character.gameObject.AddComponent<Animation>();
+			foreach (string clip in new[] { "Shoot", "BuildWall" })
+			{
+				anim.AddClip(new AnimationClip { name = clip, length = 0.5f }, clip);
+			}
+			Type[] weapon;
 			if (Weapons.TryGetValue(type, out weapon))
 			{
-				character.weaponProjectilesPool = Pool("Weapons", character.transform, typeof(BaseWeaponEmitter).IsAssignableFrom(weapon) ? 1 : 3, 0, typeof(SphereCollider), weapon);
+				// emitters are carried by the character, projectiles fly from a pool of their own
+				Type script = weapon[weapon.Length - 1];
+				bool carried = typeof(BaseWeaponEmitter).IsAssignableFrom(script);
+				character.weaponProjectilesPool = Pool(type + "Weapons", carried ? character.transform : null, carried ? 1 : 3, 0, weapon);
 				foreach (Transform w in character.weaponProjectilesPool)
 				{
-					// small enough to leave the player's collider at the muzzle; the mesh comes first (an arrow's sticky copy takes its material)
-					w.GetComponent<SphereCollider>().isTrigger = true;
-					w.GetComponent<SphereCollider>().radius = 0.2f;
+					// a mesh first (an arrow's sticky copy takes its material); colliders small enough to leave the player's at the muzzle
 					SceneKit.Make("Mesh", w, typeof(MeshRenderer));
-					if (type == PlayerType.CharacterType.Unicorn) w.gameObject.AddComponent<ObjectDrop>();
-					if (type == PlayerType.CharacterType.NinjaKitty || type == PlayerType.CharacterType.Archer) ((ArrowScript)w.GetComponent(weapon)).arrowType = ArrowScript.ArrowType.ArcherArrow;
+					foreach (Collider col in w.GetComponents<Collider>()) col.isTrigger = !w.rigidbody;
+					if (w.GetComponent<BoxCollider>()) w.GetComponent<BoxCollider>().size = Vector3.one * 0.4f;
+					if (w.GetComponent<SphereCollider>()) w.GetComponent<SphereCollider>().radius = 0.2f;
+					if (type == PlayerType.CharacterType.Archer || type == PlayerType.CharacterType.NinjaKitty) w.GetComponent<ArrowScript>().arrowType = ArrowScript.ArrowType.ArcherArrow;
 				}
 			}
 			if (character is PumpKing)
@@ -303,9 +325,9 @@ public static class GamePlayScene
 			if (character is SnowMan)
 			{
 				SnowMan yeti = (SnowMan)character;
-				yeti.smallIceCubesPool = Pool("SmallIceCubes", character.transform, 3, 25, typeof(BoxCollider), typeof(IceCube));
-				yeti.largeIceCubesPool = Pool("LargeIceCubes", character.transform, 3, 25, typeof(BoxCollider), typeof(IceCube));
-				yeti.iceWallsPool = Pool("IceWalls", character.transform, 2, LEVEL, typeof(BoxCollider), typeof(IceWall));
+				yeti.smallIceCubesPool = Pool("SmallIceCubes", null, 3, 25, typeof(BoxCollider), typeof(IceCube));
+				yeti.largeIceCubesPool = Pool("LargeIceCubes", null, 3, 25, typeof(BoxCollider), typeof(IceCube));
+				yeti.iceWallsPool = Pool("IceWalls", null, 2, LEVEL, typeof(BoxCollider), typeof(IceWall));
 			}
 			characters.Add(character);
 		}
