@@ -541,8 +541,13 @@ public class BaseGameMode : MonoBehaviour
 		}
 	}
 
+	/// <summary>A gift carried to the chimney counts as a muffin; one that drops in by itself does not.</summary>
 	public virtual void OnPlayerDeliveredGift(PlayerController carrier, SantaGiftScript gift)
 	{
+		if (!gift.PickedUp)
+		{
+			return;
+		}
 		gpc.ChimneyON.SetActiveRecursively(false);
 		gpc.ChimneyOFF.SetActiveRecursively(true);
 		if (gpc.SantaIsComingAnime)

@@ -3,8 +3,9 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
-public class ModesTests : GameTest
+public class ModesTests : GameTest, System.IDisposable
 {
 	GamePlayController gpc;
 	PlayerController player;
@@ -17,9 +18,16 @@ public class ModesTests : GameTest
 		Program.Boot(null);
 	}
 
+	/// <summary>The scene goes as at quitting (OnDestroy): GamePlayController leaves the GameCenter events it joined.</summary>
+	public void Dispose()
+	{
+		foreach (GameObject go in Engine.Objects.Where(o => o.transform.parent == null).ToArray()) Object.DestroyImmediate(go);
+	}
+
 	/// <summary>Opens the gameplay scene on a level (scene 2..10), past the tutorial unless asked.</summary>
 	void Open(int scene, bool tutorial = false)
 	{
+		PrefsWriter.PlayMode = PlayMode.SinglePlayer;
 		PrefsWriter.SetValue<int>("LevelToLoad", scene);
 		if (!tutorial)
 		{

@@ -426,7 +426,7 @@ public static class GamePlayScene
 			setUp.GoldXmasGiftPool = Pool("GoldXmasGifts", level, 1, MUFFIN, typeof(SphereCollider), typeof(ObjectDrop), typeof(SantaGiftScript));
 			setUp.ChimneyON = SceneKit.Make("ChimneyOn", level);
 			setUp.ChimneyOFF = SceneKit.Make("ChimneyOff", level);
-			Box("Chimney", level, new Vector3(0, 9, 0), new Vector3(1, 1, 2), 0, true).tag = "Finish";
+			Box("Chimney", level, new Vector3(12, 6, 0), new Vector3(1, 2, 2), 0, true).tag = "Finish";
 		}
 		Finish(level, pit);
 	}
