@@ -326,6 +326,13 @@ public class ModesTests : GameTest, System.IDisposable
 		Engine.Step(2);
 		Assert.True(ins.StartedSpawningEnemies);
 		Assert.True(ins.muffinPools[0][0].gameObject.active);
+
+		// a round restarted before the first muffin (the tutorial's texts still up) gets its muffin at once
+		FallIntoPit();
+		Engine.Step(60);
+		gpc.pauseMenuController.buttonRestart.ButtonClicked();
+		CountDown();
+		Assert.True(ins.muffinPools[0][0].gameObject.active);
 		Assert.Empty(Engine.Exceptions);
 	}
 
