@@ -15,7 +15,7 @@ public class MenuTests : GameTest
 		Engine.BuildScene = (index, name) => { if (index == 0) MainMenuScene.Build(); };
 		Engine.LoadLevelNow(0, false);
 		Engine.Step(2);
-		return view = MainMenuView.Instance;
+		return view = UnityEngine.Object.FindObjectOfType<MainMenuView>();
 	}
 
 	/// <summary>The mouse clicks the button, as the start's click does.</summary>
