@@ -191,6 +191,7 @@ public partial class MainMenuView : MonoBehaviour
 	{
 		buttonBackLevelSelect.transform.parent.gameObject.SetActiveRecursively(value);
 		if (value) {
+			SetBeanstalkStatus();
 			RefreshSliderElements(levelSelectScrollList, true);
 		}
 		ShowGameFeed(false);

@@ -139,6 +139,20 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
+	public void Job3_Beanstalk_OpensOnceLevels1To7AreUnlocked()
+	{
+		LevelSelect(0, 1, 2, 3, 4, 5, 6);
+		Select(view.levelSelectScrollList, 8);
+		Assert.False(view.buttonPlayLevelSelect.gameObject.active);
+		Click(view.buttonBackLevelSelect);
+		PrefsWriter.SetValueCSPM<bool>("LevelUnlocked7", true);
+		Click(view.buttonSinglePlayer);
+		Select(view.levelSelectScrollList, 8);
+		Assert.True(view.buttonPlayLevelSelect.gameObject.active);
+		Assert.True(PrefsWriter.GetValueCSPM<bool>("LevelUnlocked8", false));
+	}
+
+	[Fact]
 	public void Job4_ForceUnlock_WithEnoughPointsUnlocksAndSpendsThem()
 	{
 		LevelSelect(0);
