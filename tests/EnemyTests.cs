@@ -213,6 +213,7 @@ public class EnemyTests : GameTest
 	{
 		Scene(() => { });
 		AchievementManager.InitAchManager();
+		List<string> posted = OpenFeintController.Instance.Submitted;
 		PlayerType knight = killer.gameObject.AddComponent<PlayerType>();
 		killer.characters = new PlayerType[] { knight };
 		foreach (int kills in new[] { 400, 200 })
@@ -226,7 +227,7 @@ public class EnemyTests : GameTest
 		AchievementManager.AchBlackHoleKillsInOneCheck(5);
 		Assert.Equal(new[] { "achievement 1196512 80%", "achievement 1196792 40%", "achievement 1196802 8%", "achievement 1196812 2%",
 			"achievement 1196512 100%", "achievement 1196792 60%", "achievement 1196802 12%", "achievement 1196812 3%", "achievement 1196672 100%" },
-			OpenFeintController.Instance.Submitted);
+			posted);
 		Assert.Equal(1, EPP.GetInt("PP_AchievementUnlocked_For_Real1196512", 0));
 		Assert.Equal(600, PrefsWriter.GetValueCSPM<int>("KillerOnTheRoad_Knight", 0));
 		Assert.Equal(2, PrefsWriter.GetValueCSPM<int>("UserUsed_Knight", 0));
@@ -235,7 +236,7 @@ public class EnemyTests : GameTest
 		AchievementManager.InitAchManager();
 		knight.STATS_KILL_COUNT = 400;
 		AchievementManager.AchCharacterKillCheck(knight);
-		Assert.Equal("achievement 1196792 100%", OpenFeintController.Instance.Submitted[10]);
+		Assert.Equal("achievement 1196792 100%", posted[10]);
 	}
 
 	[Fact]
@@ -294,13 +295,13 @@ public class EnemyTests : GameTest
 		Engine.Step(1);
 		Assert.Equal("player killed by small0", mode.Calls[0]);
 
-		// 3 units a second; angry 1.5 times that, half of it at half speed; slowed down to death
+		// 3 units a second; angry 1.5 times that, half of it at half speed; a slow-down trigger kills uncredited
 		EnemyModel[] walkers = { Spawn(0, 1, -1), Spawn(0, 1, -1), Spawn(1, 1, -1) };
 		walkers[1].IsInRageMode = true;
 		walkers[2].SetEnemySpeedTo(0.5f);
 		Engine.Step(25);
 		Assert.Equal(new[] { 3.5f, 2.75f, 4.25f }, walkers.Select(w => (float)System.Math.Round(w.transform.position.x, 2)).ToArray());
-		walkers[0].SendMessage("SlowDownAndDie");
+		Engine.Load(() => Box("slow", walkers[0].transform.position, Vector3.one * 0.2f, 0, true, typeof(SlowDownTrigger)));
 		Engine.Step(60);
 		Assert.False(walkers[0].gameObject.active);
 		Assert.DoesNotContain("killed small1", mode.Calls);
