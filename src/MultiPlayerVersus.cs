@@ -864,8 +864,6 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 		left = true;
 		handshake = null;
-		Time.timeScale = 0;
-		player.controllable = false;
 		gpc.popUpSystem.AddSimpleMessage(Language.Instance.GetText("OTHER_PLAYER_HAS_DISCONNECTED"), OnbuttonQuitYesPressed, gpc.popUpSystem.popupSimple, false);
 		gpc.popUpSystem.ShowAllMessages();
 	}
