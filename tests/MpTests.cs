@@ -1,0 +1,250 @@
+// The multiplayer game modes (jobs.md 24) on the start's gameplay scene, this instance playing one player; the
+// other device is played by the test over loopback: TCP with the stand-ins' line protocol (one message a line,
+// tab-separated escaped fields), GameCenter ("D" lines to TestGCWithRPC) or the local network ("R" lines, the
+// modes' MessageRPC).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+public class MpTests : GameTest, IDisposable
+{
+	class Peer : IDisposable
+	{
+		readonly TcpClient tcp;
+		readonly StreamWriter writer;
+		readonly List<string[]> lines = new List<string[]>();
+
+		public Peer(TcpClient tcp)
+		{
+			this.tcp = tcp;
+			writer = new StreamWriter(tcp.GetStream()) { AutoFlush = true, NewLine = "\n" };
+			StreamReader reader = new StreamReader(tcp.GetStream());
+			new Thread(() =>
+			{
+				try { string l; while ((l = reader.ReadLine()) != null) lock (lines) lines.Add(l.Split('\t').Select(Uri.UnescapeDataString).ToArray()); }
+				catch (IOException) { }
+			}) { IsBackground = true }.Start();
+		}
+
+		public void Line(params string[] fields) { writer.WriteLine(string.Join("\t", fields.Select(Uri.EscapeDataString))); }
+
+		/// <summary>The mode's messages (method, data) in order, from GameCenter or local network lines.</summary>
+		public List<string[]> Messages()
+		{
+			lock (lines) return lines.Select(f => f[0] == "D" ? f[3].Split('\n').Skip(1).ToArray()
+				: f[0] == "R" && f[4] == "MessageRPC" ? new[] { f[5].Substring(1), f[6].Substring(1) } : null).Where(m => m != null).ToList();
+		}
+
+		public bool Any(Func<string[], bool> match) { lock (lines) return lines.Any(match); }
+		public void Dispose() { tcp.Close(); }
+	}
+
+	Peer peer;
+	bool online;
+	GamePlayController gpc;
+	PlayerController player;
+	MultiPlayerVersus mode;
+
+	/// <summary>Ends the game as a quit does (OnDestroy unsubscribes the scripts from the stand-ins' static events).</summary>
+	public void Dispose()
+	{
+		foreach (GameObject go in Engine.Objects.Where(o => o.transform.parent == null)) UnityEngine.Object.DestroyImmediate(go);
+		if (peer != null) peer.Dispose();
+		GameCenterMultiplayerBinding.Unlink();
+		GameCenterBinding.Authenticate(null);
+		Network.Disconnect();
+	}
+
+	static void Until(Func<bool> done)
+	{
+		for (int i = 0; i < 400 && !done(); i++) { Engine.Step(1); Thread.Sleep(2); }
+		Assert.True(done());
+	}
+
+	/// <summary>Plays a level in the mode: the device linked to the test's peer (in a GameCenter match, or as the local network's server), its round started.</summary>
+	void Play(PlayMode playMode, int scene, bool server = true)
+	{
+		Program.Boot(null);
+		online = playMode == PlayMode.MultiplayerVSOnline || playMode == PlayMode.MultiplayerCOOPOnline;
+		if (online)
+		{
+			TcpListener other = new TcpListener(IPAddress.Loopback, 0);
+			other.Start();
+			GameCenterMultiplayerBinding.Join(((IPEndPoint)other.LocalEndpoint).Port);
+			peer = new Peer(other.AcceptTcpClient());
+			other.Stop();
+			GameCenterBinding.Authenticate("Knight");
+			GameCenterMultiplayerBinding.showMatchmakerWithFilters(2, 2, 0, 0);
+			Until(() => peer.Any(f => f[0] == "M"));
+			bool matched = false;
+			Action<int> found = n => matched = true;
+			GameCenterMultiplayerManager.matchmakerFoundMatch += found;
+			peer.Line("M", "0", "Muffin");
+			Until(() => matched);
+			GameCenterMultiplayerManager.matchmakerFoundMatch -= found;
+		}
+		else
+		{
+			// A free port: other instances on this machine may hold the menu's.
+			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			int port = ((IPEndPoint)free.LocalEndpoint).Port;
+			free.Stop();
+			Network.InitializeServer(32, port, false);
+			peer = new Peer(new TcpClient("127.0.0.1", port));
+			Until(() => Network.connections.Length == 1);
+		}
+		PrefsWriter.SetValue<int>("LevelToLoad", scene);
+		PrefsWriter.PlayMode = playMode;
+		PrefsWriter.SetValue<bool>("OnlineMultiplayerServer", server);
+		new PrefsKeeper().SetValueCS<bool>("noob at device", false);
+		new PrefsKeeper().SetValueCSPM<int>("TOTAL_COUNT", 20);
+		Engine.LoadLevelNow("GamePlay", false);
+		gpc = GamePlayController.Instance;
+		// The players' colours, which the gameplay scene does not set yet.
+		gpc.playersColors = new[] { Color.red, Color.blue };
+		Engine.Step(3);
+		player = gpc.playerController;
+		mode = (MultiPlayerVersus)GamePlayController.Handler;
+		Wait("OtherLevelSetupReadyGC");
+		Send("OtherLevelSetupReadyGC");
+		if (!server) Send("CountDownAndStartGameGC");
+		Until(() => Time.timeScale == 1);
+		if (server) Send("OtherPlayerReadyToSpawnEnemiesGC");
+	}
+
+	void Send(string method, params object[] parameters)
+	{
+		string data = StringUtils.GetCommaSeparatedParams(parameters);
+		if (online) peer.Line("D", "TestGCWithRPC", "ReceiveMessageFromPeer", "GamePlayController\n" + method + "\n" + data);
+		else peer.Line("R", "", "1", "GamePlayController", "MessageRPC", "s" + method, "s" + data);
+	}
+
+	/// <summary>The data of the last message of that name the mode sent (waiting for one).</summary>
+	string Wait(string method)
+	{
+		Until(() => peer.Messages().Any(m => m[0] == method));
+		return peer.Messages().Last(m => m[0] == method)[1];
+	}
+
+	int Count(string method) { return peer.Messages().Count(m => m[0] == method); }
+
+	PlayerController Copy { get { return UnityEngine.Object.FindObjectsOfType<PlayerController>().Single(p => p != player); } }
+
+	void CollectOwnMuffin()
+	{
+		MuffinScript muffin = Instantiator.Instance.muffinPools[player.PlayerID][0];
+		Until(() => muffin.gameObject.active);
+		int before = mode.MuffinsGathered;
+		player.XForm.position = muffin.transform.position + Vector3.up * 0.6f;
+		Until(() => mode.MuffinsGathered > before);
+	}
+
+	[Fact]
+	public void Job24_OnlineVersus_TheServersWeaponChangeAndAStunReachTheClientThroughGamePlayController()
+	{
+		Play(PlayMode.MultiplayerVSOnline, 3);
+		Assert.IsType<MultiPlayerGC>(mode);
+		Assert.Equal(0, player.PlayerID);
+		Assert.Equal(1, Count("CountDownAndStartGameGC"));
+		CollectOwnMuffin();
+		Until(() => Count("PlayerChangeWeaponGC") == 2);
+		string weapon = Wait("PlayerChangeWeaponGC");
+		Assert.Equal(((int)player.CurrentPlayerType.PlayerCharacterType).ToString(), weapon);
+		Assert.Equal("1", Wait("SetScoreGC"));
+
+		// The other device: the client, whose copy of the server's player takes what the server sent.
+		Dispose();
+		Play(PlayMode.MultiplayerVSOnline, 3, false);
+		Assert.Equal(1, player.PlayerID);
+		Send("ActivatePlayerGC", 2f, 1.6f, 0f);
+		Send("PlayerChangeWeaponGC", weapon);
+		Until(() => Copy.Alive && ((int)Copy.CurrentPlayerType.PlayerCharacterType).ToString() == weapon);
+
+		Send("OnBananaHitPlayerGC");
+		Until(() => !player.controllable);
+		Wait("StunGC");
+		Until(() => player.controllable);
+	}
+
+	[Fact]
+	public void Job24_LanVersus_TheServerSpawnsTheEnemiesOfBoth_AndMovesTheClientsCopy()
+	{
+		Play(PlayMode.MultiplayerVSLocal, 3);
+		Assert.IsType<MultiPlayerVersus>(mode);
+		string[] spawn = StringUtils.GetStringParamsFromString(Wait("SpawnEnemyRemoteGC"));
+		EnemyModel enemy = Instantiator.Instance.enemyPools[int.Parse(spawn[0])][int.Parse(spawn[1])];
+		Assert.True(enemy.gameObject.active);
+
+		// The client's kill takes the enemy out here too.
+		Send("DeactivateEnemyGC", spawn[0], spawn[1]);
+		Until(() => !enemy.gameObject.active);
+
+		Send("ActivatePlayerGC", 6f, 1.6f, 0f);
+		Send("UpdatePlayerVariables", 4f, 1.6f, 0f, 0f);
+		Until(() => Copy.Alive && Mathf.Abs(Copy.XForm.position.x - 4) < 0.1f);
+		// What happens to the copy is the client's to tell.
+		Copy.XForm.position = new Vector3(0, -4, 0);
+		Engine.Step(2);
+		Assert.True(Copy.Alive);
+		Assert.Equal(0, Count("DeactivatePlayerGC"));
+
+		// Each player counts only his own muffin: the client's is in the other pool.
+		Send("SpawnMuffinGC", 1, 0);
+		MuffinScript clientsMuffin = Instantiator.Instance.muffinPools[1][0];
+		Until(() => clientsMuffin.gameObject.active);
+		player.XForm.position = clientsMuffin.transform.position + Vector3.up * 0.6f;
+		Engine.Step(5);
+		Assert.Equal(0, mode.MuffinsGathered);
+	}
+
+	[Fact]
+	public void Job24_LanCoop_APlayerOutOfLivesWaitsForHisPartnersMuffin_TheRoundEndsWhenBothAreOut()
+	{
+		Play(PlayMode.MultiplayerCOOPLocal, 3);
+		Assert.IsType<MultiPlayerCOOPLocal>(mode);
+		player.ExtraLifesAvailable = 0;
+		player.XForm.position = new Vector3(0, -4, 0);
+		Engine.Step(2);
+		Assert.Equal("1", Wait("PlayerDiedGC"));
+		Engine.Step(100);
+		Assert.False(player.Alive);
+		Assert.False(gpc.pauseMenuController.groupAfterDeathMenu.active);
+
+		// The client took the muffin of both: it counts here, and this player is back.
+		Send("PlayerTouchedMuffinGC", 0);
+		Until(() => mode.MuffinsGathered == 1);
+		Send("ReviveDeadPlayerGC");
+		Until(() => player.Alive);
+
+		// The client is out: this player's muffin brings him back.
+		Send("PlayerDiedGC", 1);
+		Engine.Step(5);
+		CollectOwnMuffin();
+		Wait("ReviveDeadPlayerGC");
+
+		// Both out: the round is over.
+		Send("PlayerDiedGC", 1);
+		player.XForm.position = new Vector3(0, -4, 0);
+		Until(() => gpc.pauseMenuController.groupAfterDeathMenu.active);
+	}
+
+	[Fact]
+	public void Job24_OnlineCoop_TheOtherPlayerLeaving_ShowsItsMessage_ThenTheMainMenu()
+	{
+		Play(PlayMode.MultiplayerCOOPOnline, 3);
+		Assert.IsType<MultiPlayerCOOPGC>(mode);
+		peer.Dispose();
+		Until(() => gpc.popUpSystem.popupSimple.gameObject.active);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal(Language.Instance.GetText("OTHER_PLAYER_HAS_DISCONNECTED"), gpc.popUpSystem.popupSimple.description.text);
+		gpc.popUpSystem.popupSimple.backgroundButton.ButtonClicked();
+		Until(() => Application.loadedLevel == 0);
+	}
+}
