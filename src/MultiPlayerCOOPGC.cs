@@ -9,7 +9,7 @@ public class MultiPlayerCOOPGC : MultiPlayerGC
 	/// <summary>The shared muffin count, as the server has it.</summary>
 	public virtual void ConfigureMuffinsGC(byte[] bytes)
 	{
-		MuffinsGathered = Int(bytes, 0);
+		MuffinsGathered = Ints(bytes)[0];
 		UpdateInGameMuffinCount();
 	}
 }

@@ -5,7 +5,7 @@ public class MultiPlayerCOOPGCBeanstalk : MultiPlayerGCBeanstalk
 
 	public virtual void ConfigureMuffinsGC(byte[] bytes)
 	{
-		MuffinsGathered = Int(bytes, 0);
+		MuffinsGathered = Ints(bytes)[0];
 		UpdateInGameMuffinCount();
 	}
 }

@@ -121,48 +121,50 @@ public class MultiPlayerGC : MultiPlayerVersus
 
 	public virtual void InstantiatePlayerControllerGC(byte[] bytes)
 	{
-		remotePlayer.PlayerID = Int(bytes, 0);
+		remotePlayer.PlayerID = Ints(bytes)[0];
 	}
 
 	public virtual void InitPlayerGC(byte[] bytes)
 	{
-		remotePlayer.ExtraLifesAvailable = Int(bytes, 0);
+		remotePlayer.ExtraLifesAvailable = Ints(bytes)[0];
 	}
 
 	public virtual void SetRemotePrestigeModeGC(byte[] bytes)
 	{
-		remotePlayer.PrestigeModeLevel = Int(bytes, 0);
+		remotePlayer.PrestigeModeLevel = Ints(bytes)[0];
 	}
 
 	public virtual void CharacterLevelUpdateGC(byte[] bytes)
 	{
-		PlayerType character = remotePlayer.characters[Int(bytes, 0)];
-		character.CharacterLevel = Int(bytes, 1);
+		int[] p = Ints(bytes);
+		PlayerType character = remotePlayer.characters[p[0]];
+		character.CharacterLevel = p[1];
 		character.UpdateWeaponStats();
 	}
 
 	public virtual void SetCharacterLevelGC(byte[] bytes)
 	{
-		string[] levels = Params(bytes);
+		int[] levels = Ints(bytes);
 		for (int i = 0; i < levels.Length; i++)
 		{
-			remotePlayer.characters[i].CharacterLevel = int.Parse(levels[i]);
+			remotePlayer.characters[i].CharacterLevel = levels[i];
 			remotePlayer.characters[i].UpdateWeaponStats();
 		}
 	}
 
 	public virtual void InitializePerksGC(byte[] bytes)
 	{
-		string[] perks = Params(bytes);
+		int[] perks = Ints(bytes);
 		for (int i = 0; i < perks.Length; i++)
 		{
-			remotePlayer.ActivePerk[i] = perks[i] == "1";
+			remotePlayer.ActivePerk[i] = perks[i] == 1;
 		}
 	}
 
 	public virtual void PerkUpdateGC(byte[] bytes)
 	{
-		remotePlayer.ActivePerk[Int(bytes, 0)] = Int(bytes, 1) == 1;
+		int[] p = Ints(bytes);
+		remotePlayer.ActivePerk[p[0]] = p[1] == 1;
 	}
 
 	public virtual void GodModeTimerGC(byte[] bytes)
@@ -176,14 +178,14 @@ public class MultiPlayerGC : MultiPlayerVersus
 
 	public virtual void SpawnIceWallGC(byte[] bytes)
 	{
-		string[] p = Params(bytes);
-		((SnowMan)remotePlayer.characters[(int)PlayerType.CharacterType.Yeti]).SpawnIceWall(new Vector3(float.Parse(p[0]), float.Parse(p[1]), float.Parse(p[2])), int.Parse(p[3]));
+		float[] p = Floats(bytes);
+		((SnowMan)remotePlayer.characters[(int)PlayerType.CharacterType.Yeti]).SpawnIceWall(Position(p), (int)p[3]);
 	}
 
 	public virtual void LocalPlayerWithIDUnlockedNewCharGC(byte[] bytes)
 	{
 		gpc.textMultiplayerNotifications.gameObject.SetActiveRecursively(true);
-		gpc.textMultiplayerNotifications.DisplayTextMessage(this, 3f, Language.Instance.GetText("CHARACTER_NAME_" + Int(bytes, 0)));
+		gpc.textMultiplayerNotifications.DisplayTextMessage(this, 3f, Language.Instance.GetText("CHARACTER_NAME_" + Ints(bytes)[0]));
 	}
 
 	#endregion
@@ -192,7 +194,8 @@ public class MultiPlayerGC : MultiPlayerVersus
 
 	public virtual void EnemyInRageModeGC(byte[] bytes)
 	{
-		ins.enemyPools[Int(bytes, 0)][Int(bytes, 1)].IsInRageMode = true;
+		int[] p = Ints(bytes);
+		ins.enemyPools[p[0]][p[1]].IsInRageMode = true;
 	}
 
 	public virtual void ExplodeLavaBallGC(byte[] bytes)

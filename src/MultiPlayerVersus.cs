@@ -59,15 +59,19 @@ public class MultiPlayerVersus : BaseGameMode
 		return StringUtils.GetStringParamsFromString(Encoding.UTF8.GetString(bytes));
 	}
 
-	protected static int Int(byte[] bytes, int index)
+	protected static int[] Ints(byte[] bytes)
 	{
-		return int.Parse(Params(bytes)[index]);
+		return Array.ConvertAll(Params(bytes), int.Parse);
 	}
 
-	static Vector3 Position(byte[] bytes)
+	protected static float[] Floats(byte[] bytes)
 	{
-		string[] p = Params(bytes);
-		return new Vector3(float.Parse(p[0]), float.Parse(p[1]), float.Parse(p[2]));
+		return Array.ConvertAll(Params(bytes), float.Parse);
+	}
+
+	protected static Vector3 Position(float[] p)
+	{
+		return new Vector3(p[0], p[1], p[2]);
 	}
 
 	protected virtual void LeaveGame()
@@ -172,8 +176,9 @@ public class MultiPlayerVersus : BaseGameMode
 	{
 		gpc.ResetToInitialPlayerSpawnPosition();
 		gpc.LevelModuleController.ResetToInitialState();
-		gpc.LevelModuleController.SpawnModule(Int(bytes, 0));
-		gpc.LevelModuleController.SpawnModule(Int(bytes, 1));
+		int[] p = Ints(bytes);
+		gpc.LevelModuleController.SpawnModule(p[0]);
+		gpc.LevelModuleController.SpawnModule(p[1]);
 		Send("ResetToInitialStateAckGC");
 	}
 
@@ -265,8 +270,9 @@ public class MultiPlayerVersus : BaseGameMode
 
 	public virtual void UpdatePlayerVariables(byte[] bytes)
 	{
-		remotePlayer.XForm.position = Position(bytes);
-		remotePlayer.movementVector.x = float.Parse(Params(bytes)[3]);
+		float[] p = Floats(bytes);
+		remotePlayer.XForm.position = Position(p);
+		remotePlayer.movementVector.x = p[3];
 	}
 
 	#endregion
@@ -317,7 +323,8 @@ public class MultiPlayerVersus : BaseGameMode
 
 	public virtual void SpawnMuffinGC(byte[] bytes)
 	{
-		SpawnMuffin(Int(bytes, 0), Int(bytes, 1));
+		int[] p = Ints(bytes);
+		SpawnMuffin(p[0], p[1]);
 	}
 
 	/// <summary>Only the player's own muffin counts (either in co-op); a muffin touched while the partner is out brings him back.</summary>
@@ -343,7 +350,7 @@ public class MultiPlayerVersus : BaseGameMode
 	/// <summary>The other player took a muffin; in co-op it counts for both.</summary>
 	public virtual void PlayerTouchedMuffinGC(byte[] bytes)
 	{
-		ins.muffinPools[Int(bytes, 0)][0].gameObject.SetActiveRecursively(false);
+		ins.muffinPools[Ints(bytes)[0]][0].gameObject.SetActiveRecursively(false);
 		if (Coop)
 		{
 			MuffinsGathered++;
@@ -354,7 +361,7 @@ public class MultiPlayerVersus : BaseGameMode
 
 	public virtual void SetScoreGC(byte[] bytes)
 	{
-		remoteScore = Int(bytes, 0);
+		remoteScore = Ints(bytes)[0];
 	}
 
 	public override void OnMuffinFallThroughHole(MuffinScript muffin)
@@ -376,7 +383,7 @@ public class MultiPlayerVersus : BaseGameMode
 
 	public virtual void PlayerTouchedGiftGC(byte[] bytes)
 	{
-		base.OnPlayerCollectedGift(remotePlayer, (SantaGiftScript)ins.muffinPools[Int(bytes, 0)][0]);
+		base.OnPlayerCollectedGift(remotePlayer, (SantaGiftScript)ins.muffinPools[Ints(bytes)[0]][0]);
 	}
 
 	public virtual void PlayerTouchedGiftGCCOOP(byte[] bytes)
@@ -411,7 +418,8 @@ public class MultiPlayerVersus : BaseGameMode
 
 	public virtual void SpawnEnemyRemoteGC(byte[] bytes)
 	{
-		ins.SpawnEnemySimple(Int(bytes, 0), Int(bytes, 1), Int(bytes, 2), Int(bytes, 3), Int(bytes, 4) == 1);
+		int[] p = Ints(bytes);
+		ins.SpawnEnemySimple(p[0], p[1], p[2], p[3], p[4] == 1);
 	}
 
 	/// <summary>The spawner waits while neither player is in play.</summary>
@@ -456,7 +464,8 @@ public class MultiPlayerVersus : BaseGameMode
 
 	public virtual void DeactivateEnemyGC(byte[] bytes)
 	{
-		EnemyModel enemy = ins.enemyPools[Int(bytes, 0)][Int(bytes, 1)];
+		int[] p = Ints(bytes);
+		EnemyModel enemy = ins.enemyPools[p[0]][p[1]];
 		if (enemy.gameObject.active)
 		{
 			base.OnEnemyDeactivated(enemy);
@@ -476,7 +485,8 @@ public class MultiPlayerVersus : BaseGameMode
 
 	public virtual void FreezeEnemyGC(byte[] bytes)
 	{
-		base.OnFreezeEnemy(ins.enemyPools[Int(bytes, 0)][Int(bytes, 1)], float.Parse(Params(bytes)[2]), remotePlayer);
+		float[] p = Floats(bytes);
+		base.OnFreezeEnemy(ins.enemyPools[(int)p[0]][(int)p[1]], p[2], remotePlayer);
 	}
 
 	/// <summary>A slow-down slows the enemies of both.</summary>
@@ -488,8 +498,8 @@ public class MultiPlayerVersus : BaseGameMode
 
 	public virtual void ChangeGameSpeedGC(byte[] bytes)
 	{
-		string[] p = Params(bytes);
-		base.ChangeGameSpeed(float.Parse(p[0]), float.Parse(p[1]));
+		float[] p = Floats(bytes);
+		base.ChangeGameSpeed(p[0], p[1]);
 	}
 
 	#endregion
@@ -504,7 +514,7 @@ public class MultiPlayerVersus : BaseGameMode
 
 	public virtual void ActivatePlayerGC(byte[] bytes)
 	{
-		base.RespawnPlayer(remotePlayer, Position(bytes));
+		base.RespawnPlayer(remotePlayer, Position(Floats(bytes)));
 	}
 
 	protected override void KillPlayer(PlayerController pc)
@@ -529,7 +539,7 @@ public class MultiPlayerVersus : BaseGameMode
 
 	public virtual void PlayerChangeWeaponGC(byte[] bytes)
 	{
-		remotePlayer.ChangeWeaponLocal((PlayerType.CharacterType)Int(bytes, 0));
+		remotePlayer.ChangeWeaponLocal((PlayerType.CharacterType)Ints(bytes)[0]);
 	}
 
 	/// <summary>The other player's copy is moved by his messages: what happens to it here is his device's to tell.</summary>
@@ -570,7 +580,7 @@ public class MultiPlayerVersus : BaseGameMode
 
 	public virtual void PlayerDiedGC(byte[] bytes)
 	{
-		remoteOut = Int(bytes, 0) == 1;
+		remoteOut = Ints(bytes)[0] == 1;
 		if (remoteOut && Coop && localOut)
 		{
 			StartCoroutine(GameOver());
@@ -647,7 +657,7 @@ public class MultiPlayerVersus : BaseGameMode
 
 	public virtual void UnicornShootAmmoGC(byte[] bytes)
 	{
-		((Unicorn)remotePlayer.characters[(int)PlayerType.CharacterType.Unicorn]).Shoot(Position(bytes));
+		((Unicorn)remotePlayer.characters[(int)PlayerType.CharacterType.Unicorn]).Shoot(Position(Floats(bytes)));
 	}
 
 	public override void OnMineExploded(PlayerController pc, int poolIndex)
@@ -661,7 +671,7 @@ public class MultiPlayerVersus : BaseGameMode
 
 	public virtual void MineExplodedGC(byte[] bytes)
 	{
-		base.OnMineExploded(remotePlayer, Int(bytes, 0));
+		base.OnMineExploded(remotePlayer, Ints(bytes)[0]);
 	}
 
 	/// <summary>Versus: a banana that hits the other player stuns him.</summary>
@@ -722,12 +732,12 @@ public class MultiPlayerVersus : BaseGameMode
 
 	public virtual void SpawnPlatformGC(byte[] bytes)
 	{
-		gpc.LevelModuleController.SpawnModule(Int(bytes, 0));
+		gpc.LevelModuleController.SpawnModule(Ints(bytes)[0]);
 	}
 
 	public virtual void SetRemoteHeightGC(byte[] bytes)
 	{
-		remoteScore = Int(bytes, 0);
+		remoteScore = Ints(bytes)[0];
 	}
 
 	#endregion
@@ -787,7 +797,8 @@ public class MultiPlayerVersus : BaseGameMode
 
 	public virtual void UpdateRemoteLevelStatusGC(byte[] bytes)
 	{
-		RemotePrefs.UpdateLevelStatus(Params(bytes)[0], Int(bytes, 1));
+		string[] p = Params(bytes);
+		RemotePrefs.UpdateLevelStatus(p[0], int.Parse(p[1]));
 	}
 
 	/// <summary>The server chooses the next level: the client asks it, and both go once the server's round is over too.</summary>

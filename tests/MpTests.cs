@@ -82,12 +82,9 @@ public class MpTests : GameTest, IDisposable
 			GameCenterBinding.Authenticate("Knight");
 			GameCenterMultiplayerBinding.showMatchmakerWithFilters(2, 2, 0, 0);
 			Until(() => peer.Any(f => f[0] == "M"));
-			bool matched = false;
-			Action<int> found = n => matched = true;
-			GameCenterMultiplayerManager.matchmakerFoundMatch += found;
 			peer.Line("M", "0", "Muffin");
-			Until(() => matched);
-			GameCenterMultiplayerManager.matchmakerFoundMatch -= found;
+			// In the match once a message gets through.
+			Until(() => { GameCenterMultiplayerBinding.sendMessageToAllPeers("TestGCWithRPC", "ReceiveMessageFromPeer", "\nMatched\n", true); return peer.Any(f => f[0] == "D"); });
 		}
 		else
 		{
@@ -115,6 +112,7 @@ public class MpTests : GameTest, IDisposable
 		Wait("OtherLevelSetupReadyGC");
 		Send("OtherLevelSetupReadyGC");
 		if (!server) Send("CountDownAndStartGameGC");
+		else if (scene == 10) Send("ResetToInitialStateAckGC", Wait("ResetToInitialStateGC"));
 		Until(() => Time.timeScale == 1);
 		if (server) Send("OtherPlayerReadyToSpawnEnemiesGC");
 	}
@@ -202,6 +200,30 @@ public class MpTests : GameTest, IDisposable
 		player.XForm.position = clientsMuffin.transform.position + Vector3.up * 0.6f;
 		Engine.Step(5);
 		Assert.Equal(0, mode.MuffinsGathered);
+
+		// The client's pause holds this game until he resumes.
+		Send("PausePressedGC");
+		Until(() => Time.timeScale == 0 && gpc.popUpSystem.popupStatusMessage.gameObject.active);
+		Send("OtherPlayerResumedGameGC");
+		Until(() => Time.timeScale == 1 && !gpc.popUpSystem.popupStatusMessage.gameObject.active);
+	}
+
+	[Fact]
+	public void Job24_OnlineVersusBeanstalk_TheServerStacksTheModulesOfBoth_AndALastLifeThereLeavesTheOtherInSuddenDeath()
+	{
+		Play(PlayMode.MultiplayerVSOnline, 10);
+		Assert.IsType<MultiPlayerGCBeanstalk>(mode);
+		// The count down waited for the client's opening modules.
+		Assert.True(peer.Messages().FindIndex(m => m[0] == "ResetToInitialStateGC") < peer.Messages().FindIndex(m => m[0] == "CountDownAndStartGameGC"));
+		LevelModuleController modules = gpc.LevelModuleController;
+		player.XForm.position = new Vector3(0, modules.SpawnHeight + 1, 0);
+		Wait("SpawnPlatformGC");
+		Until(() => int.Parse(Wait("SetRemoteHeightGC")) > 0);
+		Assert.Equal((int)mode.HeightReached + "m", gpc.inGameMuffinCount.text);
+
+		Send("PlayerDiedBSGC", 1);
+		Until(() => gpc.suppedDeathIcon.gameObject.active);
+		Assert.Equal(0, player.ExtraLifesAvailable);
 	}
 
 	[Fact]
