@@ -3,7 +3,7 @@ public class MultiPlayerCOOPGCBeanstalk : MultiPlayerGCBeanstalk
 {
 	protected override bool Coop { get { return true; } }
 
-	public virtual void ConfigureMuffinsGC(byte[] bytes)
+	public void ConfigureMuffinsGC(byte[] bytes)
 	{
 		MuffinsGathered = Ints(bytes)[0];
 		UpdateInGameMuffinCount();

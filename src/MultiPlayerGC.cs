@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -26,10 +25,11 @@ public class MultiPlayerGC : MultiPlayerVersus
 		TestGCWithRPC.Instance.SendMessageToAllPeersWithString("GamePlayController", sync ? message + "GC" : message, StringUtils.GetCommaSeparatedParams(parameters), !sync);
 	}
 
+	/// <summary>The other device hears of it in its game or in its menu (MainMenuView.DisconnectFromGameGC).</summary>
 	protected override void LeaveGame()
 	{
 		base.LeaveGame();
-		Send("DisconnectFromGameGC");
+		TestGCWithRPC.Instance.SendMessageToAllPeersWithString("DisconnectFromGameGC", string.Empty, true);
 	}
 
 	void OnEnable()
@@ -42,7 +42,12 @@ public class MultiPlayerGC : MultiPlayerVersus
 		GameCenterMultiplayerManager.playerDisconnected -= DisconnectFromGameGC;
 	}
 
-	public virtual void DisconnectFromGameGC(string data)
+	public void DisconnectFromGameGC(string data)
+	{
+		OnOtherPlayerLeft();
+	}
+
+	public void BackToMenuGC(byte[] bytes)
 	{
 		OnOtherPlayerLeft();
 	}
@@ -50,7 +55,7 @@ public class MultiPlayerGC : MultiPlayerVersus
 	protected override void Update()
 	{
 		base.Update();
-		if (Time.realtimeSinceStartup >= pingAt)
+		if (remotePlayer && Time.realtimeSinceStartup >= pingAt)
 		{
 			pingAt = Time.realtimeSinceStartup + PING_INTERVAL;
 			Send("PingReceived");
@@ -58,59 +63,59 @@ public class MultiPlayerGC : MultiPlayerVersus
 		}
 	}
 
-	public virtual void PingReceived(byte[] bytes)
+	public void PingReceived(byte[] bytes)
 	{
 		Send("PingResponse");
 	}
 
-	public virtual void PingResponse(byte[] bytes)
+	public void PingResponse(byte[] bytes)
 	{
 		lastResponse = Time.realtimeSinceStartup;
 	}
 
-	public virtual void UpdateEnemyVariables(byte[] bytes)
+	public void UpdateEnemyVariables(byte[] bytes)
 	{
 		NetworkEnemySyncGC.ApplyEnemyVariables(bytes);
 	}
 
-	#region receivers of messages this game sends under another name
+	#region messages this version sends under another name, or not at all
 
-	public virtual void RespawnAtPositionGC(byte[] bytes)
+	public void RespawnAtPositionGC(byte[] bytes)
 	{
 		ActivatePlayerGC(bytes);
 	}
 
-	public virtual void DeadFallGC(byte[] bytes)
+	public void DeadFallGC(byte[] bytes)
 	{
 		DeactivatePlayerGC(bytes);
 	}
 
-	public virtual void StartKillPlayerGC(byte[] bytes)
+	public void StartKillPlayerGC(byte[] bytes)
 	{
 		DeactivatePlayerGC(bytes);
 	}
 
-	public virtual void KillFallEnemyGC(byte[] bytes)
+	public void KillFallEnemyGC(byte[] bytes)
 	{
 		DeactivateEnemyGC(bytes);
 	}
 
-	public virtual void OnPumpkinHitPlayerGC(byte[] bytes)
+	public void OnPumpkinHitPlayerGC(byte[] bytes)
 	{
 		OnBananaHitPlayerGC(bytes);
 	}
 
-	public virtual void PauseRemoteGameBecauseLocalPlayerUnlockedSomethingGC(byte[] bytes)
+	public void PauseRemoteGameBecauseLocalPlayerUnlockedSomethingGC(byte[] bytes)
 	{
 		PausePressedGC(bytes);
 	}
 
-	public virtual void ResumeRemoteGameBecauseLocalPlayerDismissedHisNewUnlockPopUpGC(byte[] bytes)
+	public void ResumeRemoteGameBecauseLocalPlayerDismissedHisNewUnlockPopUpGC(byte[] bytes)
 	{
 		OtherPlayerResumedGameGC(bytes);
 	}
 
-	public virtual void ForceEnterDeathScreenGC(byte[] bytes)
+	public void ForceEnterDeathScreenGC(byte[] bytes)
 	{
 		StartCoroutine(GameOver());
 	}
@@ -119,22 +124,22 @@ public class MultiPlayerGC : MultiPlayerVersus
 
 	#region the other player's state, on his copy
 
-	public virtual void InstantiatePlayerControllerGC(byte[] bytes)
+	public void InstantiatePlayerControllerGC(byte[] bytes)
 	{
 		remotePlayer.PlayerID = Ints(bytes)[0];
 	}
 
-	public virtual void InitPlayerGC(byte[] bytes)
+	public void InitPlayerGC(byte[] bytes)
 	{
 		remotePlayer.ExtraLifesAvailable = Ints(bytes)[0];
 	}
 
-	public virtual void SetRemotePrestigeModeGC(byte[] bytes)
+	public void SetRemotePrestigeModeGC(byte[] bytes)
 	{
 		remotePlayer.PrestigeModeLevel = Ints(bytes)[0];
 	}
 
-	public virtual void CharacterLevelUpdateGC(byte[] bytes)
+	public void CharacterLevelUpdateGC(byte[] bytes)
 	{
 		int[] p = Ints(bytes);
 		PlayerType character = remotePlayer.characters[p[0]];
@@ -142,7 +147,7 @@ public class MultiPlayerGC : MultiPlayerVersus
 		character.UpdateWeaponStats();
 	}
 
-	public virtual void SetCharacterLevelGC(byte[] bytes)
+	public void SetCharacterLevelGC(byte[] bytes)
 	{
 		int[] levels = Ints(bytes);
 		for (int i = 0; i < levels.Length; i++)
@@ -152,7 +157,7 @@ public class MultiPlayerGC : MultiPlayerVersus
 		}
 	}
 
-	public virtual void InitializePerksGC(byte[] bytes)
+	public void InitializePerksGC(byte[] bytes)
 	{
 		int[] perks = Ints(bytes);
 		for (int i = 0; i < perks.Length; i++)
@@ -161,28 +166,29 @@ public class MultiPlayerGC : MultiPlayerVersus
 		}
 	}
 
-	public virtual void PerkUpdateGC(byte[] bytes)
+	public void PerkUpdateGC(byte[] bytes)
 	{
 		int[] p = Ints(bytes);
 		remotePlayer.ActivePerk[p[0]] = p[1] == 1;
 	}
 
-	public virtual void GodModeTimerGC(byte[] bytes)
+	/// <summary>The other player's god mode is his device's to keep.</summary>
+	public void GodModeTimerGC(byte[] bytes)
 	{
 	}
 
-	public virtual void PlayerTurnEdgesRedForImmunityGC(byte[] bytes)
+	public void PlayerTurnEdgesRedForImmunityGC(byte[] bytes)
 	{
 		remotePlayer.CurrentPlayerType.ChangeCharacterMaterialProperties(Color.white, Color.red);
 	}
 
-	public virtual void SpawnIceWallGC(byte[] bytes)
+	public void SpawnIceWallGC(byte[] bytes)
 	{
 		float[] p = Floats(bytes);
 		((SnowMan)remotePlayer.characters[(int)PlayerType.CharacterType.Yeti]).SpawnIceWall(Position(p), (int)p[3]);
 	}
 
-	public virtual void LocalPlayerWithIDUnlockedNewCharGC(byte[] bytes)
+	public void LocalPlayerWithIDUnlockedNewCharGC(byte[] bytes)
 	{
 		gpc.textMultiplayerNotifications.gameObject.SetActiveRecursively(true);
 		gpc.textMultiplayerNotifications.DisplayTextMessage(this, 3f, Language.Instance.GetText("CHARACTER_NAME_" + Ints(bytes)[0]));
@@ -192,64 +198,66 @@ public class MultiPlayerGC : MultiPlayerVersus
 
 	#region level objects
 
-	public virtual void EnemyInRageModeGC(byte[] bytes)
+	public void EnemyInRageModeGC(byte[] bytes)
 	{
 		int[] p = Ints(bytes);
 		ins.enemyPools[p[0]][p[1]].IsInRageMode = true;
 	}
 
-	public virtual void ExplodeLavaBallGC(byte[] bytes)
+	public void ExplodeLavaBallGC(byte[] bytes)
 	{
 		DeactivateEnemyGC(bytes);
 	}
 
-	public virtual void DiabloHasDiedGC(byte[] bytes)
+	public void DiabloHasDiedGC(byte[] bytes)
 	{
 		gpc.Diablo.gameObject.SetActiveRecursively(false);
 	}
 
-	public virtual void DiabloStartLaughingGC(byte[] bytes)
+	/// <summary>The lava boss has no laugh to play.</summary>
+	public void DiabloStartLaughingGC(byte[] bytes)
 	{
 	}
 
-	public virtual void SpawnNextMuffinGC(byte[] bytes)
+	public void SpawnNextMuffinGC(byte[] bytes)
 	{
 		SpawnNextMuffin();
 	}
 
-	public virtual void RestoreTimeScaleGC(byte[] bytes)
+	public void RestoreTimeScaleGC(byte[] bytes)
 	{
 		gpc.popUpSystem.HideStatusMessage(true);
 	}
 
-	public virtual void HidePopUpGC(byte[] bytes)
+	public void HidePopUpGC(byte[] bytes)
 	{
 		gpc.popUpSystem.HidePopUpMessage();
 	}
 
-	public virtual void ClearParticlesAndShowGC(byte[] bytes)
+	/// <summary>Nothing here keeps particles to clear.</summary>
+	public void ClearParticlesAndShowGC(byte[] bytes)
 	{
 	}
 
 	#endregion
 
-	#region loading handshake
+	#region loading handshake (the round's is in MultiPlayerVersus)
 
-	public virtual void OtherPlayerFinishedLoadingGC(byte[] bytes)
+	public void OtherPlayerFinishedLoadingGC(byte[] bytes)
 	{
 		Send("OtherPlayerFinishedLoadingAckGC");
 	}
 
-	public virtual void OtherPlayerFinishedLoadingAckGC(byte[] bytes)
+	public void OtherPlayerFinishedLoadingAckGC(byte[] bytes)
 	{
 	}
 
-	public virtual void OtherPlayerFinishedActivatingGC(byte[] bytes)
+	public void OtherPlayerFinishedActivatingGC(byte[] bytes)
 	{
 		Send("OtherPlayerFinishedActivatingAckGC");
 	}
 
-	public virtual void OtherPlayerFinishedActivatingAckGC(byte[] bytes)
+	public void OtherPlayerFinishedActivatingAckGC(byte[] bytes)
 	{
 	}
 

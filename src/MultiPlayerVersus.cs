@@ -92,7 +92,6 @@ public class MultiPlayerVersus : BaseGameMode
 		player.PlayerID = IsServer ? 0 : 1;
 		remotePlayer = (PlayerController)Instantiate(player);
 		remotePlayer.PlayerID = 1 - player.PlayerID;
-		remotePlayer.unlockedCharacters = new System.Collections.Generic.List<PlayerType.CharacterType>();
 		remotePlayer.Alive = false;
 		base.OnLevelSetupReady(setUp);
 		if (!Coop)
@@ -120,24 +119,24 @@ public class MultiPlayerVersus : BaseGameMode
 		TryToStartRound();
 	}
 
-	public virtual void OtherLevelSetupReadyGC(byte[] bytes)
+	public void OtherLevelSetupReadyGC(byte[] bytes)
 	{
 		Send("OtherLevelSetupReadyAckGC");
 		RemoteReady();
 	}
 
-	public virtual void OtherLevelSetupReadyAckGC()
+	public void OtherLevelSetupReadyAckGC()
 	{
 		handshake = null;
 	}
 
-	public virtual void RemotePlayerIsReadyToRestartGC(byte[] bytes)
+	public void RemotePlayerIsReadyToRestartGC(byte[] bytes)
 	{
 		Send("RemotePlayerIsReadyToRestartAckGC");
 		RemoteReady();
 	}
 
-	public virtual void RemotePlayerIsReadyToRestartAckGC(byte[] bytes)
+	public void RemotePlayerIsReadyToRestartAckGC(byte[] bytes)
 	{
 		handshake = null;
 	}
@@ -172,7 +171,7 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void ResetToInitialStateGC(byte[] bytes)
+	public void ResetToInitialStateGC(byte[] bytes)
 	{
 		gpc.ResetToInitialPlayerSpawnPosition();
 		gpc.LevelModuleController.ResetToInitialState();
@@ -182,13 +181,13 @@ public class MultiPlayerVersus : BaseGameMode
 		Send("ResetToInitialStateAckGC");
 	}
 
-	public virtual void ResetToInitialStateAckGC(byte[] bytes)
+	public void ResetToInitialStateAckGC(byte[] bytes)
 	{
 		CountDownAndStartGameGC(null);
 	}
 
 	/// <summary>The server starts the count down of both.</summary>
-	public virtual void CountDownAndStartGameGC(byte[] bytes)
+	public void CountDownAndStartGameGC(byte[] bytes)
 	{
 		if (IsServer)
 		{
@@ -223,7 +222,7 @@ public class MultiPlayerVersus : BaseGameMode
 		StartSpawningMuffins();
 	}
 
-	public virtual void OtherPlayerReadyToSpawnEnemiesGC()
+	public void OtherPlayerReadyToSpawnEnemiesGC()
 	{
 		remoteReadyToSpawn = true;
 		if (spawningStarted)
@@ -268,7 +267,7 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void UpdatePlayerVariables(byte[] bytes)
+	public void UpdatePlayerVariables(byte[] bytes)
 	{
 		float[] p = Floats(bytes);
 		remotePlayer.XForm.position = Position(p);
@@ -321,7 +320,7 @@ public class MultiPlayerVersus : BaseGameMode
 		ins.SpawnMuffin(type, 0, position.x, position.y, position.z, spawnPointIndex);
 	}
 
-	public virtual void SpawnMuffinGC(byte[] bytes)
+	public void SpawnMuffinGC(byte[] bytes)
 	{
 		int[] p = Ints(bytes);
 		SpawnMuffin(p[0], p[1]);
@@ -330,7 +329,7 @@ public class MultiPlayerVersus : BaseGameMode
 	/// <summary>Only the player's own muffin counts (either in co-op); a muffin touched while the partner is out brings him back.</summary>
 	public override void OnPlayerCollectedMuffin(PlayerController pc, MuffinScript muffin)
 	{
-		if (pc != player || muffin != ins.muffinPools[MuffinType][0])
+		if (pc != player || !Coop && muffin.Owner != pc)
 		{
 			return;
 		}
@@ -348,7 +347,7 @@ public class MultiPlayerVersus : BaseGameMode
 	}
 
 	/// <summary>The other player took a muffin; in co-op it counts for both.</summary>
-	public virtual void PlayerTouchedMuffinGC(byte[] bytes)
+	public void PlayerTouchedMuffinGC(byte[] bytes)
 	{
 		ins.muffinPools[Ints(bytes)[0]][0].gameObject.SetActiveRecursively(false);
 		if (Coop)
@@ -359,14 +358,14 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void SetScoreGC(byte[] bytes)
+	public void SetScoreGC(byte[] bytes)
 	{
 		remoteScore = Ints(bytes)[0];
 	}
 
 	public override void OnMuffinFallThroughHole(MuffinScript muffin)
 	{
-		if (muffin == ins.muffinPools[MuffinType][0])
+		if (Coop || muffin.Owner == player)
 		{
 			base.OnMuffinFallThroughHole(muffin);
 		}
@@ -374,19 +373,19 @@ public class MultiPlayerVersus : BaseGameMode
 
 	public override void OnPlayerCollectedGift(PlayerController pc, SantaGiftScript gift)
 	{
-		if (pc == player && !gift.PickedUp && (Coop || gift == ins.muffinPools[MuffinType][0]))
+		if (pc == player && !gift.PickedUp && (Coop || gift.Owner == pc))
 		{
 			Send(Coop ? "PlayerTouchedGiftGCCOOP" : "PlayerTouchedGiftGC", MuffinType);
 			base.OnPlayerCollectedGift(pc, gift);
 		}
 	}
 
-	public virtual void PlayerTouchedGiftGC(byte[] bytes)
+	public void PlayerTouchedGiftGC(byte[] bytes)
 	{
 		base.OnPlayerCollectedGift(remotePlayer, (SantaGiftScript)ins.muffinPools[Ints(bytes)[0]][0]);
 	}
 
-	public virtual void PlayerTouchedGiftGCCOOP(byte[] bytes)
+	public void PlayerTouchedGiftGCCOOP(byte[] bytes)
 	{
 		PlayerTouchedGiftGC(bytes);
 	}
@@ -416,7 +415,7 @@ public class MultiPlayerVersus : BaseGameMode
 		Send("SpawnEnemyRemoteGC", enemyType, poolIndex, spawnPointIndex, direction, isAngry ? 1 : 0);
 	}
 
-	public virtual void SpawnEnemyRemoteGC(byte[] bytes)
+	public void SpawnEnemyRemoteGC(byte[] bytes)
 	{
 		int[] p = Ints(bytes);
 		ins.SpawnEnemySimple(p[0], p[1], p[2], p[3], p[4] == 1);
@@ -451,7 +450,7 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void ThrowABallOnBossHeadGC(byte[] bytes)
+	public void ThrowABallOnBossHeadGC(byte[] bytes)
 	{
 		gpc.Diablo.HitByLavaBall();
 	}
@@ -462,7 +461,7 @@ public class MultiPlayerVersus : BaseGameMode
 		Send("DeactivateEnemyGC", enemy.EnemyType(), enemy.PoolIndex);
 	}
 
-	public virtual void DeactivateEnemyGC(byte[] bytes)
+	public void DeactivateEnemyGC(byte[] bytes)
 	{
 		int[] p = Ints(bytes);
 		EnemyModel enemy = ins.enemyPools[p[0]][p[1]];
@@ -472,7 +471,7 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void DeactivateEnemiesGC(byte[] bytes)
+	public void DeactivateEnemiesGC(byte[] bytes)
 	{
 		ClearEnemies();
 	}
@@ -483,7 +482,7 @@ public class MultiPlayerVersus : BaseGameMode
 		Send("FreezeEnemyGC", enemy.EnemyType(), enemy.PoolIndex, frostLength);
 	}
 
-	public virtual void FreezeEnemyGC(byte[] bytes)
+	public void FreezeEnemyGC(byte[] bytes)
 	{
 		float[] p = Floats(bytes);
 		base.OnFreezeEnemy(ins.enemyPools[(int)p[0]][(int)p[1]], p[2], remotePlayer);
@@ -496,7 +495,7 @@ public class MultiPlayerVersus : BaseGameMode
 		Send("ChangeGameSpeedGC", duration, speed);
 	}
 
-	public virtual void ChangeGameSpeedGC(byte[] bytes)
+	public void ChangeGameSpeedGC(byte[] bytes)
 	{
 		float[] p = Floats(bytes);
 		base.ChangeGameSpeed(p[0], p[1]);
@@ -512,7 +511,7 @@ public class MultiPlayerVersus : BaseGameMode
 		Send("ActivatePlayerGC", position.x, position.y, position.z);
 	}
 
-	public virtual void ActivatePlayerGC(byte[] bytes)
+	public void ActivatePlayerGC(byte[] bytes)
 	{
 		base.RespawnPlayer(remotePlayer, Position(Floats(bytes)));
 	}
@@ -523,7 +522,7 @@ public class MultiPlayerVersus : BaseGameMode
 		Send("DeactivatePlayerGC");
 	}
 
-	public virtual void DeactivatePlayerGC(byte[] bytes)
+	public void DeactivatePlayerGC(byte[] bytes)
 	{
 		base.KillPlayer(remotePlayer);
 	}
@@ -537,7 +536,7 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void PlayerChangeWeaponGC(byte[] bytes)
+	public void PlayerChangeWeaponGC(byte[] bytes)
 	{
 		remotePlayer.ChangeWeaponLocal((PlayerType.CharacterType)Ints(bytes)[0]);
 	}
@@ -578,7 +577,7 @@ public class MultiPlayerVersus : BaseGameMode
 		base.PlayerDied(pc, respawnPosition);
 	}
 
-	public virtual void PlayerDiedGC(byte[] bytes)
+	public void PlayerDiedGC(byte[] bytes)
 	{
 		remoteOut = Ints(bytes)[0] == 1;
 		if (remoteOut && Coop && localOut)
@@ -587,7 +586,7 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void PlayerDiedBSGC(byte[] bytes)
+	public void PlayerDiedBSGC(byte[] bytes)
 	{
 		PlayerDiedGC(bytes);
 		if (remoteOut && player.Alive)
@@ -599,7 +598,7 @@ public class MultiPlayerVersus : BaseGameMode
 	}
 
 	/// <summary>Co-op: the partner took a muffin while this player was out.</summary>
-	public virtual void ReviveDeadPlayerGC(byte[] bytes)
+	public void ReviveDeadPlayerGC(byte[] bytes)
 	{
 		localOut = false;
 		RespawnPlayer(player, gpc.GetRndSpawnPosition());
@@ -641,7 +640,7 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void DeactivatePortalsGC(byte[] bytes)
+	public void DeactivatePortalsGC(byte[] bytes)
 	{
 		foreach (Portal portal in gpc.Portals)
 		{
@@ -655,7 +654,7 @@ public class MultiPlayerVersus : BaseGameMode
 		Send("UnicornShootAmmoGC", position.x, position.y, position.z);
 	}
 
-	public virtual void UnicornShootAmmoGC(byte[] bytes)
+	public void UnicornShootAmmoGC(byte[] bytes)
 	{
 		((Unicorn)remotePlayer.characters[(int)PlayerType.CharacterType.Unicorn]).Shoot(Position(Floats(bytes)));
 	}
@@ -669,7 +668,7 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void MineExplodedGC(byte[] bytes)
+	public void MineExplodedGC(byte[] bytes)
 	{
 		base.OnMineExploded(remotePlayer, Ints(bytes)[0]);
 	}
@@ -683,13 +682,13 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void OnBananaHitPlayerGC(byte[] bytes)
+	public void OnBananaHitPlayerGC(byte[] bytes)
 	{
 		Stun(player);
 		Send("StunGC");
 	}
 
-	public virtual void StunGC(byte[] bytes)
+	public void StunGC(byte[] bytes)
 	{
 		Stun(remotePlayer);
 	}
@@ -730,12 +729,12 @@ public class MultiPlayerVersus : BaseGameMode
 		Send("SpawnPlatformGC", gpc.LevelModuleController.SpawnModule());
 	}
 
-	public virtual void SpawnPlatformGC(byte[] bytes)
+	public void SpawnPlatformGC(byte[] bytes)
 	{
 		gpc.LevelModuleController.SpawnModule(Ints(bytes)[0]);
 	}
 
-	public virtual void SetRemoteHeightGC(byte[] bytes)
+	public void SetRemoteHeightGC(byte[] bytes)
 	{
 		remoteScore = Ints(bytes)[0];
 	}
@@ -754,12 +753,12 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void PausePressedGC(byte[] bytes)
+	public void PausePressedGC(byte[] bytes)
 	{
 		gpc.ShowWaitingMessage();
 	}
 
-	public virtual void ApplicationPauseOrFocusGC(byte[] bytes)
+	public void ApplicationPauseOrFocusGC(byte[] bytes)
 	{
 		PausePressedGC(bytes);
 	}
@@ -770,7 +769,7 @@ public class MultiPlayerVersus : BaseGameMode
 		Send("OtherPlayerResumedGameGC");
 	}
 
-	public virtual void OtherPlayerResumedGameGC(byte[] bytes)
+	public void OtherPlayerResumedGameGC(byte[] bytes)
 	{
 		if (!gpc.InPauseMenu)
 		{
@@ -795,7 +794,7 @@ public class MultiPlayerVersus : BaseGameMode
 		Send("UpdateRemoteLevelStatusGC", level, status);
 	}
 
-	public virtual void UpdateRemoteLevelStatusGC(byte[] bytes)
+	public void UpdateRemoteLevelStatusGC(byte[] bytes)
 	{
 		string[] p = Params(bytes);
 		RemotePrefs.UpdateLevelStatus(p[0], int.Parse(p[1]));
@@ -815,7 +814,7 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void RequestApprovalForChangingLevelGC(byte[] bytes)
+	public void RequestApprovalForChangingLevelGC(byte[] bytes)
 	{
 		if (pmc.groupAfterDeathMenu.active)
 		{
@@ -827,13 +826,13 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void NotAllowLevelSelectGC(byte[] bytes)
+	public void NotAllowLevelSelectGC(byte[] bytes)
 	{
 		gpc.textMultiplayerNotifications.gameObject.SetActiveRecursively(true);
 		gpc.textMultiplayerNotifications.DisplayTextMessage(this, 3f, "ONLY_SERVER_CAN_START_GAME");
 	}
 
-	public virtual void LoadLevelMainMenuGC(byte[] bytes)
+	public void LoadLevelMainMenuGC(byte[] bytes)
 	{
 		base.OnButtonBackToMenuPressed();
 	}
@@ -846,13 +845,7 @@ public class MultiPlayerVersus : BaseGameMode
 
 	public override void OnButtonBackToMenuFromGCPressed()
 	{
-		Send("BackToMenuGC");
 		OnbuttonQuitYesPressed(null, null);
-	}
-
-	public virtual void BackToMenuGC(byte[] bytes)
-	{
-		OnOtherPlayerLeft();
 	}
 
 	public override void OnButtonForceDisconnectPressed(object sender, EventArgs ea)
@@ -886,10 +879,7 @@ public class MultiPlayerVersus : BaseGameMode
 
 	void OnDisconnectedFromServer(NetworkDisconnection info)
 	{
-		if (!Network.isServer)
-		{
-			OnOtherPlayerLeft();
-		}
+		OnOtherPlayerLeft();
 	}
 
 	#endregion

@@ -169,6 +169,11 @@ public class MpTests : GameTest, IDisposable
 		Until(() => !player.controllable);
 		Wait("StunGC");
 		Until(() => player.controllable);
+
+		// Quitting tells the other device, in its game or in its menu (no target object).
+		gpc.pauseMenuController.buttonQuitYes.ButtonClicked();
+		Until(() => peer.Any(f => f[0] == "D" && f[3] == "\nDisconnectFromGameGC\n"));
+		Until(() => Application.loadedLevel == 0);
 	}
 
 	[Fact]
