@@ -193,7 +193,6 @@ public class MultiPlayerVersus : BaseGameMode
 		{
 			Send("CountDownAndStartGameGC");
 		}
-		localReady = remoteReady = false;
 		StartNewRound();
 	}
 

@@ -256,10 +256,16 @@ public class MpTests : GameTest, IDisposable
 		CollectOwnMuffin();
 		Wait("ReviveDeadPlayerGC");
 
-		// Both out: the round is over.
+		// Both out: the round is over; the next starts when both have asked for it.
 		Send("PlayerDiedGC", 1);
 		player.XForm.position = new Vector3(0, -4, 0);
 		Until(() => gpc.pauseMenuController.groupAfterDeathMenu.active);
+		gpc.pauseMenuController.buttonRestart.ButtonClicked();
+		Wait("RemotePlayerIsReadyToRestartGC");
+		Engine.Step(10);
+		Assert.False(player.Alive);
+		Send("RemotePlayerIsReadyToRestartGC");
+		Until(() => Count("CountDownAndStartGameGC") == 2 && player.Alive && Count("RemotePlayerIsReadyToRestartAckGC") == 1);
 	}
 
 	[Fact]
