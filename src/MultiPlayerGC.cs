@@ -5,6 +5,8 @@ using UnityEngine;
 /// TestGCWithRPC to the other device's GamePlayController, whose ..GC receivers hand them here.
 /// The player that hosts the match ("OnlineMultiplayerServer") is the server. A ping every second
 /// shows the bad connection icon when the other device stops answering.
+/// The receivers in the regions below are for messages this version does not send (it sends the
+/// event under another name, or the code has no such event): each does what its name says.
 /// </summary>
 public class MultiPlayerGC : MultiPlayerVersus
 {
@@ -78,7 +80,7 @@ public class MultiPlayerGC : MultiPlayerVersus
 		NetworkEnemySyncGC.ApplyEnemyVariables(bytes);
 	}
 
-	#region messages this version sends under another name, or not at all
+	#region events sent under another name
 
 	public void RespawnAtPositionGC(byte[] bytes)
 	{
@@ -241,7 +243,7 @@ public class MultiPlayerGC : MultiPlayerVersus
 
 	#endregion
 
-	#region loading handshake (the round's is in MultiPlayerVersus)
+	#region loading handshake (the round's is MultiPlayerVersus's)
 
 	public void OtherPlayerFinishedLoadingGC(byte[] bytes)
 	{
