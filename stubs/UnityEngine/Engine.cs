@@ -43,11 +43,8 @@ namespace UnityEngine
 		/// <summary>Forgets every object and all state, as a fresh start of the player.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in objects.ToArray())
-			{
-				go.destroyed = true;
-				foreach (Component c in go.components) c.destroyed = true;
-			}
+			// as the player quits: every object is disabled and destroyed (OnDisable, OnDestroy)
+			foreach (GameObject go in objects.ToArray()) if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear(); invokes.Clear();
 			loadingObjects.Clear(); loading = 0; pendingLevel = null; fixedAccumulator = 0;
 			Exceptions.Clear();
