@@ -20,8 +20,9 @@ public class BaseGameMode : MonoBehaviour
 	protected const int MUFFIN_XP = 5;
 	/// <summary>XP per enemy type: small, big, flying, lava rock.</summary>
 	protected static readonly int[] ENEMY_XP = new int[] { 1, 3, 2, 1 };
+	/// <summary>Title texts by prestige mode level, as the main menu names them.</summary>
+	static readonly string[] PRESTIGE_TITLES = new string[] { "CHARACTER_NAME_0", "PRINCE", "KING", "DARK_LORD", "EMPEROR" };
 
-	protected LevelSetUp levelSetUp;
 	protected bool spawningStarted;
 	protected bool godMode;
 
@@ -39,7 +40,7 @@ public class BaseGameMode : MonoBehaviour
 
 	public int XpGathered { get; set; }
 
-	/// <summary>Kills toward the rage bar.</summary>
+	/// <summary>Kills of the round since the last rage; they fill the rage bar once rage mode is enabled.</summary>
 	public int KillCount { get; set; }
 
 	/// <summary>Height climbed on the Beanstalk level.</summary>
@@ -53,7 +54,7 @@ public class BaseGameMode : MonoBehaviour
 
 	public virtual string CurrentPrestigeModeTitle()
 	{
-		return Language.Instance.GetText("PRESTIGE_MODE_TITLE_" + player.PrestigeModeLevel);
+		return Language.Instance.GetText(PRESTIGE_TITLES[player.PrestigeModeLevel]);
 	}
 
 	#endregion
@@ -67,7 +68,6 @@ public class BaseGameMode : MonoBehaviour
 	/// </summary>
 	public virtual void OnLevelSetupReady(LevelSetUp setUp)
 	{
-		levelSetUp = setUp;
 		ins.smallEnemiesPool = setUp.smallEnemiesPool;
 		ins.bigEnemiesPool = setUp.bigEnemiesPool;
 		ins.flyingEnemiesPool = setUp.flyingEnemiesPool;
@@ -308,8 +308,8 @@ public class BaseGameMode : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A kill gives XP (shown as a score text), counts for the character's stats and, once rage
-	/// mode is enabled, fills the rage bar; a full bar turns the player into the Bull.
+	/// A kill gives XP (shown as a score text), counts for the character's stats and the round
+	/// and, once rage mode is enabled, fills the rage bar; a full bar turns the player into the Bull.
 	/// </summary>
 	public virtual void OnEnemyKilled(bool showScore, PlayerController pc, EnemyModel enemy)
 	{
@@ -320,14 +320,17 @@ public class BaseGameMode : MonoBehaviour
 			ins.SpawnScoreText(enemy.XForm.position, xp);
 		}
 		pc.CurrentPlayerType.STATS_KILL_COUNT++;
-		if (gpc.RageModeEnabled && !(pc.CurrentPlayerType is Bull))
+		if (!(pc.CurrentPlayerType is Bull))
 		{
 			KillCount++;
-			gpc.RageProgressBar.UpdateProgressBar((float)KillCount / KILLS_FOR_RAGE);
-			if (KillCount >= KILLS_FOR_RAGE)
+			if (gpc.RageModeEnabled)
 			{
-				KillCount = 0;
-				OnPlayerChangeWeapon((int)PlayerType.CharacterType.Bull, pc.PlayerID);
+				gpc.RageProgressBar.UpdateProgressBar((float)KillCount / KILLS_FOR_RAGE);
+				if (KillCount >= KILLS_FOR_RAGE)
+				{
+					KillCount = 0;
+					OnPlayerChangeWeapon((int)PlayerType.CharacterType.Bull, pc.PlayerID);
+				}
 			}
 		}
 	}
@@ -538,8 +541,13 @@ public class BaseGameMode : MonoBehaviour
 		}
 	}
 
+	/// <summary>A gift carried to the chimney counts as a muffin; one that drops in by itself does not.</summary>
 	public virtual void OnPlayerDeliveredGift(PlayerController carrier, SantaGiftScript gift)
 	{
+		if (!gift.PickedUp)
+		{
+			return;
+		}
 		gpc.ChimneyON.SetActiveRecursively(false);
 		gpc.ChimneyOFF.SetActiveRecursively(true);
 		if (gpc.SantaIsComingAnime)
@@ -698,7 +706,7 @@ public class BaseGameMode : MonoBehaviour
 		int oldTotal = gpc.PrefKeeper.MuffinCount;
 		if (pmc.MuffinCountSet(score))
 		{
-			gpc.popUpSystem.AddHighScoreMessage(Mathf.Clamp(score / 10, 0, 5), score, Language.Instance.GetText("NEW_HIGHSCORE"), score.ToString(), OnPopUpHideOnClickClicked, gpc.popUpSystem.popupHighScore, gpc.popUpSystem.soundUnlock);
+			gpc.popUpSystem.AddHighScoreMessage(Mathf.Clamp(score / 10, 0, 5), score, "HighScore", score.ToString(), OnPopUpHideOnClickClicked, gpc.popUpSystem.popupHighScore, gpc.popUpSystem.soundUnlock);
 		}
 		int newTotal = gpc.PrefKeeper.MuffinCount;
 		foreach (PlayerType.CharacterType type in GConst.UNLOCK_ORDER)

@@ -3,18 +3,31 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
-public class ModesTests : GameTest
+public class ModesTests : GameTest, System.IDisposable
 {
 	GamePlayController gpc;
 	PlayerController player;
 	Instantiator ins;
 	BaseGameMode mode;
 
-	/// <summary>Boots as the start does and opens the gameplay scene on a level (scene 2..10), past the tutorial unless asked.</summary>
-	void Open(int scene, bool tutorial = false)
+	/// <summary>Boots as the start does; a test's prefs go in after this.</summary>
+	public ModesTests()
 	{
 		Program.Boot(null);
+	}
+
+	/// <summary>The scene goes as at quitting (OnDestroy): GamePlayController leaves the GameCenter events it joined.</summary>
+	public void Dispose()
+	{
+		foreach (GameObject go in Engine.Objects.Where(o => o.transform.parent == null).ToArray()) Object.DestroyImmediate(go);
+	}
+
+	/// <summary>Opens the gameplay scene on a level (scene 2..10), past the tutorial unless asked.</summary>
+	void Open(int scene, bool tutorial = false)
+	{
+		PrefsWriter.PlayMode = PlayMode.SinglePlayer;
 		PrefsWriter.SetValue<int>("LevelToLoad", scene);
 		if (!tutorial)
 		{
@@ -51,6 +64,7 @@ public class ModesTests : GameTest
 	{
 		MuffinScript muffin = ins.muffinPools[0][0];
 		StepUntil(() => muffin.gameObject.active, 100);
+		Engine.Step(2);
 		int before = mode.MuffinsGathered;
 		player.XForm.position = muffin.transform.position + Vector3.up * 0.6f;
 		StepUntil(() => mode.MuffinsGathered > before, 10);
@@ -96,8 +110,9 @@ public class ModesTests : GameTest
 		EnemyModel enemy = FirstEnemy();
 		Assert.True(enemy.gameObject.active);
 		Assert.True(enemy.XForm.position.y > 8);
+		// the debug cap of one enemy holds the next formation (of at most two) back until the screen is clear
 		Engine.Step(300);
-		Assert.True(ins.activeEnemies.Count <= ins.debugMaxEnemiesOnScreen);
+		Assert.True(ins.activeEnemies.Count <= 2);
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -113,12 +128,16 @@ public class ModesTests : GameTest
 		Assert.NotEqual(first, ins.CurrentMuffinSpawnPoint);
 		Assert.True(ins.muffinPools[0][0].gameObject.active);
 
+		// the knight's arrow (Z) kills the small enemy in front of the player
 		int xp = mode.XpGathered;
 		EnemyModel enemy = FirstEnemy();
-		enemy.ApplyDamage(new WeaponTable.AttackInfo(1000, player, 1, PlayerType.CharacterType.Knight));
-		Assert.False(enemy.gameObject.active);
+		enemy.transform.position = player.XForm.position + new Vector3(4 * player.Direction, 0, 0);
+		Input.SetKey(KeyCode.Z, true);
+		StepUntil(() => !enemy.gameObject.active, 30);
+		Input.SetKey(KeyCode.Z, false);
 		Assert.DoesNotContain(enemy, ins.activeEnemies);
 		Assert.True(mode.XpGathered > xp);
+		Assert.Equal(1, mode.KillCount);
 
 		// a muffin that falls into the pit comes back at a spawn point
 		MuffinScript muffin = ins.muffinPools[0][0];
@@ -202,7 +221,7 @@ public class ModesTests : GameTest
 	}
 
 	[Fact]
-	public void Job21_PauseStopsTheGameAndResumeCountsDownBack()
+	public void Job21_PauseStopsTheGame_ResumeCountsDownBack_QuitSavesAndLeaves()
 	{
 		Play(3);
 		Input.PressKey(KeyCode.Escape);
@@ -220,6 +239,17 @@ public class ModesTests : GameTest
 		CountDown();
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(player.controllable);
+
+		// quitting saves the round's muffins and opens the main menu
+		CollectMuffin();
+		Input.PressKey(KeyCode.Escape);
+		Engine.Step(2);
+		pmc.buttonQuitToMenu.ButtonClicked();
+		Assert.True(pmc.buttonQuitYes.transform.parent.gameObject.active);
+		pmc.buttonQuitYes.ButtonClicked();
+		Engine.Step(2);
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Equal(1, new PrefsKeeper().GetValueCSPM<int>("TOTAL_COUNT", 0));
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -318,7 +348,8 @@ public class ModesTests : GameTest
 		Play(3);
 		Assert.True(gpc.RageModeEnabled);
 		EnemyModel enemy = FirstEnemy();
-		for (int i = 0; i < 20; i++) mode.OnEnemyKilled(true, player, enemy);
+		mode.KillCount = 19;
+		mode.OnEnemyKilled(true, player, enemy);
 		Assert.IsType<Bull>(player.CurrentPlayerType);
 		enemy.transform.position = player.XForm.position;
 		Engine.Step(2);
@@ -330,6 +361,24 @@ public class ModesTests : GameTest
 		Engine.Step(2);
 		Assert.False(player.Alive);
 		Assert.Equal(0, player.ExtraLifesAvailable);
+	}
+
+	[Fact]
+	public void OnTheChristmasLevelAGiftCountsWhenCarriedToTheChimney()
+	{
+		Play(8);
+		SantaGiftScript gift = (SantaGiftScript)ins.muffinPools[0][0];
+		StepUntil(() => gift.gameObject.active, 100);
+		Engine.Step(2);
+		player.XForm.position = gift.transform.position + Vector3.up * 0.6f;
+		StepUntil(() => gift.PickedUp, 10);
+		Assert.Equal(player, gift.Carrier);
+		Assert.Equal(0, mode.MuffinsGathered);
+
+		player.XForm.position = GameObject.FindGameObjectWithTag("Finish").transform.position;
+		StepUntil(() => mode.MuffinsGathered == 1, 10);
+		Assert.False(gift.PickedUp);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
