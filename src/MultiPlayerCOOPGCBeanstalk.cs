@@ -3,9 +3,9 @@ public class MultiPlayerCOOPGCBeanstalk : MultiPlayerGCBeanstalk
 {
 	protected override bool Coop { get { return true; } }
 
-	public virtual void ConfigureMuffinsGC(byte[] bytes)
+	public void ConfigureMuffinsGC(byte[] bytes)
 	{
-		MuffinsGathered = Int(bytes, 0);
+		MuffinsGathered = Ints(bytes)[0];
 		UpdateInGameMuffinCount();
 	}
 }

@@ -59,15 +59,19 @@ public class MultiPlayerVersus : BaseGameMode
 		return StringUtils.GetStringParamsFromString(Encoding.UTF8.GetString(bytes));
 	}
 
-	protected static int Int(byte[] bytes, int index)
+	protected static int[] Ints(byte[] bytes)
 	{
-		return int.Parse(Params(bytes)[index]);
+		return Array.ConvertAll(Params(bytes), int.Parse);
 	}
 
-	static Vector3 Position(byte[] bytes)
+	protected static float[] Floats(byte[] bytes)
 	{
-		string[] p = Params(bytes);
-		return new Vector3(float.Parse(p[0]), float.Parse(p[1]), float.Parse(p[2]));
+		return Array.ConvertAll(Params(bytes), float.Parse);
+	}
+
+	protected static Vector3 Position(float[] p)
+	{
+		return new Vector3(p[0], p[1], p[2]);
 	}
 
 	protected virtual void LeaveGame()
@@ -88,7 +92,6 @@ public class MultiPlayerVersus : BaseGameMode
 		player.PlayerID = IsServer ? 0 : 1;
 		remotePlayer = (PlayerController)Instantiate(player);
 		remotePlayer.PlayerID = 1 - player.PlayerID;
-		remotePlayer.unlockedCharacters = new System.Collections.Generic.List<PlayerType.CharacterType>();
 		remotePlayer.Alive = false;
 		base.OnLevelSetupReady(setUp);
 		if (!Coop)
@@ -116,24 +119,24 @@ public class MultiPlayerVersus : BaseGameMode
 		TryToStartRound();
 	}
 
-	public virtual void OtherLevelSetupReadyGC(byte[] bytes)
+	public void OtherLevelSetupReadyGC(byte[] bytes)
 	{
 		Send("OtherLevelSetupReadyAckGC");
 		RemoteReady();
 	}
 
-	public virtual void OtherLevelSetupReadyAckGC()
+	public void OtherLevelSetupReadyAckGC()
 	{
 		handshake = null;
 	}
 
-	public virtual void RemotePlayerIsReadyToRestartGC(byte[] bytes)
+	public void RemotePlayerIsReadyToRestartGC(byte[] bytes)
 	{
 		Send("RemotePlayerIsReadyToRestartAckGC");
 		RemoteReady();
 	}
 
-	public virtual void RemotePlayerIsReadyToRestartAckGC(byte[] bytes)
+	public void RemotePlayerIsReadyToRestartAckGC(byte[] bytes)
 	{
 		handshake = null;
 	}
@@ -168,28 +171,28 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void ResetToInitialStateGC(byte[] bytes)
+	public void ResetToInitialStateGC(byte[] bytes)
 	{
 		gpc.ResetToInitialPlayerSpawnPosition();
 		gpc.LevelModuleController.ResetToInitialState();
-		gpc.LevelModuleController.SpawnModule(Int(bytes, 0));
-		gpc.LevelModuleController.SpawnModule(Int(bytes, 1));
+		int[] p = Ints(bytes);
+		gpc.LevelModuleController.SpawnModule(p[0]);
+		gpc.LevelModuleController.SpawnModule(p[1]);
 		Send("ResetToInitialStateAckGC");
 	}
 
-	public virtual void ResetToInitialStateAckGC(byte[] bytes)
+	public void ResetToInitialStateAckGC(byte[] bytes)
 	{
 		CountDownAndStartGameGC(null);
 	}
 
 	/// <summary>The server starts the count down of both.</summary>
-	public virtual void CountDownAndStartGameGC(byte[] bytes)
+	public void CountDownAndStartGameGC(byte[] bytes)
 	{
 		if (IsServer)
 		{
 			Send("CountDownAndStartGameGC");
 		}
-		localReady = remoteReady = false;
 		StartNewRound();
 	}
 
@@ -218,7 +221,7 @@ public class MultiPlayerVersus : BaseGameMode
 		StartSpawningMuffins();
 	}
 
-	public virtual void OtherPlayerReadyToSpawnEnemiesGC()
+	public void OtherPlayerReadyToSpawnEnemiesGC()
 	{
 		remoteReadyToSpawn = true;
 		if (spawningStarted)
@@ -263,10 +266,11 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void UpdatePlayerVariables(byte[] bytes)
+	public void UpdatePlayerVariables(byte[] bytes)
 	{
-		remotePlayer.XForm.position = Position(bytes);
-		remotePlayer.movementVector.x = float.Parse(Params(bytes)[3]);
+		float[] p = Floats(bytes);
+		remotePlayer.XForm.position = Position(p);
+		remotePlayer.movementVector.x = p[3];
 	}
 
 	#endregion
@@ -315,15 +319,16 @@ public class MultiPlayerVersus : BaseGameMode
 		ins.SpawnMuffin(type, 0, position.x, position.y, position.z, spawnPointIndex);
 	}
 
-	public virtual void SpawnMuffinGC(byte[] bytes)
+	public void SpawnMuffinGC(byte[] bytes)
 	{
-		SpawnMuffin(Int(bytes, 0), Int(bytes, 1));
+		int[] p = Ints(bytes);
+		SpawnMuffin(p[0], p[1]);
 	}
 
 	/// <summary>Only the player's own muffin counts (either in co-op); a muffin touched while the partner is out brings him back.</summary>
 	public override void OnPlayerCollectedMuffin(PlayerController pc, MuffinScript muffin)
 	{
-		if (pc != player || muffin != ins.muffinPools[MuffinType][0])
+		if (pc != player || !Coop && muffin.Owner != pc)
 		{
 			return;
 		}
@@ -341,9 +346,9 @@ public class MultiPlayerVersus : BaseGameMode
 	}
 
 	/// <summary>The other player took a muffin; in co-op it counts for both.</summary>
-	public virtual void PlayerTouchedMuffinGC(byte[] bytes)
+	public void PlayerTouchedMuffinGC(byte[] bytes)
 	{
-		ins.muffinPools[Int(bytes, 0)][0].gameObject.SetActiveRecursively(false);
+		ins.muffinPools[Ints(bytes)[0]][0].gameObject.SetActiveRecursively(false);
 		if (Coop)
 		{
 			MuffinsGathered++;
@@ -352,14 +357,14 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void SetScoreGC(byte[] bytes)
+	public void SetScoreGC(byte[] bytes)
 	{
-		remoteScore = Int(bytes, 0);
+		remoteScore = Ints(bytes)[0];
 	}
 
 	public override void OnMuffinFallThroughHole(MuffinScript muffin)
 	{
-		if (muffin == ins.muffinPools[MuffinType][0])
+		if (Coop || muffin.Owner == player)
 		{
 			base.OnMuffinFallThroughHole(muffin);
 		}
@@ -367,19 +372,19 @@ public class MultiPlayerVersus : BaseGameMode
 
 	public override void OnPlayerCollectedGift(PlayerController pc, SantaGiftScript gift)
 	{
-		if (pc == player && !gift.PickedUp && (Coop || gift == ins.muffinPools[MuffinType][0]))
+		if (pc == player && !gift.PickedUp && (Coop || gift.Owner == pc))
 		{
 			Send(Coop ? "PlayerTouchedGiftGCCOOP" : "PlayerTouchedGiftGC", MuffinType);
 			base.OnPlayerCollectedGift(pc, gift);
 		}
 	}
 
-	public virtual void PlayerTouchedGiftGC(byte[] bytes)
+	public void PlayerTouchedGiftGC(byte[] bytes)
 	{
-		base.OnPlayerCollectedGift(remotePlayer, (SantaGiftScript)ins.muffinPools[Int(bytes, 0)][0]);
+		base.OnPlayerCollectedGift(remotePlayer, (SantaGiftScript)ins.muffinPools[Ints(bytes)[0]][0]);
 	}
 
-	public virtual void PlayerTouchedGiftGCCOOP(byte[] bytes)
+	public void PlayerTouchedGiftGCCOOP(byte[] bytes)
 	{
 		PlayerTouchedGiftGC(bytes);
 	}
@@ -409,9 +414,10 @@ public class MultiPlayerVersus : BaseGameMode
 		Send("SpawnEnemyRemoteGC", enemyType, poolIndex, spawnPointIndex, direction, isAngry ? 1 : 0);
 	}
 
-	public virtual void SpawnEnemyRemoteGC(byte[] bytes)
+	public void SpawnEnemyRemoteGC(byte[] bytes)
 	{
-		ins.SpawnEnemySimple(Int(bytes, 0), Int(bytes, 1), Int(bytes, 2), Int(bytes, 3), Int(bytes, 4) == 1);
+		int[] p = Ints(bytes);
+		ins.SpawnEnemySimple(p[0], p[1], p[2], p[3], p[4] == 1);
 	}
 
 	/// <summary>The spawner waits while neither player is in play.</summary>
@@ -443,7 +449,7 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void ThrowABallOnBossHeadGC(byte[] bytes)
+	public void ThrowABallOnBossHeadGC(byte[] bytes)
 	{
 		gpc.Diablo.HitByLavaBall();
 	}
@@ -454,16 +460,17 @@ public class MultiPlayerVersus : BaseGameMode
 		Send("DeactivateEnemyGC", enemy.EnemyType(), enemy.PoolIndex);
 	}
 
-	public virtual void DeactivateEnemyGC(byte[] bytes)
+	public void DeactivateEnemyGC(byte[] bytes)
 	{
-		EnemyModel enemy = ins.enemyPools[Int(bytes, 0)][Int(bytes, 1)];
+		int[] p = Ints(bytes);
+		EnemyModel enemy = ins.enemyPools[p[0]][p[1]];
 		if (enemy.gameObject.active)
 		{
 			base.OnEnemyDeactivated(enemy);
 		}
 	}
 
-	public virtual void DeactivateEnemiesGC(byte[] bytes)
+	public void DeactivateEnemiesGC(byte[] bytes)
 	{
 		ClearEnemies();
 	}
@@ -474,9 +481,10 @@ public class MultiPlayerVersus : BaseGameMode
 		Send("FreezeEnemyGC", enemy.EnemyType(), enemy.PoolIndex, frostLength);
 	}
 
-	public virtual void FreezeEnemyGC(byte[] bytes)
+	public void FreezeEnemyGC(byte[] bytes)
 	{
-		base.OnFreezeEnemy(ins.enemyPools[Int(bytes, 0)][Int(bytes, 1)], float.Parse(Params(bytes)[2]), remotePlayer);
+		float[] p = Floats(bytes);
+		base.OnFreezeEnemy(ins.enemyPools[(int)p[0]][(int)p[1]], p[2], remotePlayer);
 	}
 
 	/// <summary>A slow-down slows the enemies of both.</summary>
@@ -486,10 +494,10 @@ public class MultiPlayerVersus : BaseGameMode
 		Send("ChangeGameSpeedGC", duration, speed);
 	}
 
-	public virtual void ChangeGameSpeedGC(byte[] bytes)
+	public void ChangeGameSpeedGC(byte[] bytes)
 	{
-		string[] p = Params(bytes);
-		base.ChangeGameSpeed(float.Parse(p[0]), float.Parse(p[1]));
+		float[] p = Floats(bytes);
+		base.ChangeGameSpeed(p[0], p[1]);
 	}
 
 	#endregion
@@ -502,9 +510,9 @@ public class MultiPlayerVersus : BaseGameMode
 		Send("ActivatePlayerGC", position.x, position.y, position.z);
 	}
 
-	public virtual void ActivatePlayerGC(byte[] bytes)
+	public void ActivatePlayerGC(byte[] bytes)
 	{
-		base.RespawnPlayer(remotePlayer, Position(bytes));
+		base.RespawnPlayer(remotePlayer, Position(Floats(bytes)));
 	}
 
 	protected override void KillPlayer(PlayerController pc)
@@ -513,7 +521,7 @@ public class MultiPlayerVersus : BaseGameMode
 		Send("DeactivatePlayerGC");
 	}
 
-	public virtual void DeactivatePlayerGC(byte[] bytes)
+	public void DeactivatePlayerGC(byte[] bytes)
 	{
 		base.KillPlayer(remotePlayer);
 	}
@@ -527,9 +535,9 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void PlayerChangeWeaponGC(byte[] bytes)
+	public void PlayerChangeWeaponGC(byte[] bytes)
 	{
-		remotePlayer.ChangeWeaponLocal((PlayerType.CharacterType)Int(bytes, 0));
+		remotePlayer.ChangeWeaponLocal((PlayerType.CharacterType)Ints(bytes)[0]);
 	}
 
 	/// <summary>The other player's copy is moved by his messages: what happens to it here is his device's to tell.</summary>
@@ -568,16 +576,16 @@ public class MultiPlayerVersus : BaseGameMode
 		base.PlayerDied(pc, respawnPosition);
 	}
 
-	public virtual void PlayerDiedGC(byte[] bytes)
+	public void PlayerDiedGC(byte[] bytes)
 	{
-		remoteOut = Int(bytes, 0) == 1;
+		remoteOut = Ints(bytes)[0] == 1;
 		if (remoteOut && Coop && localOut)
 		{
 			StartCoroutine(GameOver());
 		}
 	}
 
-	public virtual void PlayerDiedBSGC(byte[] bytes)
+	public void PlayerDiedBSGC(byte[] bytes)
 	{
 		PlayerDiedGC(bytes);
 		if (remoteOut && player.Alive)
@@ -589,7 +597,7 @@ public class MultiPlayerVersus : BaseGameMode
 	}
 
 	/// <summary>Co-op: the partner took a muffin while this player was out.</summary>
-	public virtual void ReviveDeadPlayerGC(byte[] bytes)
+	public void ReviveDeadPlayerGC(byte[] bytes)
 	{
 		localOut = false;
 		RespawnPlayer(player, gpc.GetRndSpawnPosition());
@@ -631,7 +639,7 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void DeactivatePortalsGC(byte[] bytes)
+	public void DeactivatePortalsGC(byte[] bytes)
 	{
 		foreach (Portal portal in gpc.Portals)
 		{
@@ -645,9 +653,9 @@ public class MultiPlayerVersus : BaseGameMode
 		Send("UnicornShootAmmoGC", position.x, position.y, position.z);
 	}
 
-	public virtual void UnicornShootAmmoGC(byte[] bytes)
+	public void UnicornShootAmmoGC(byte[] bytes)
 	{
-		((Unicorn)remotePlayer.characters[(int)PlayerType.CharacterType.Unicorn]).Shoot(Position(bytes));
+		((Unicorn)remotePlayer.characters[(int)PlayerType.CharacterType.Unicorn]).Shoot(Position(Floats(bytes)));
 	}
 
 	public override void OnMineExploded(PlayerController pc, int poolIndex)
@@ -659,9 +667,9 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void MineExplodedGC(byte[] bytes)
+	public void MineExplodedGC(byte[] bytes)
 	{
-		base.OnMineExploded(remotePlayer, Int(bytes, 0));
+		base.OnMineExploded(remotePlayer, Ints(bytes)[0]);
 	}
 
 	/// <summary>Versus: a banana that hits the other player stuns him.</summary>
@@ -673,13 +681,13 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void OnBananaHitPlayerGC(byte[] bytes)
+	public void OnBananaHitPlayerGC(byte[] bytes)
 	{
 		Stun(player);
 		Send("StunGC");
 	}
 
-	public virtual void StunGC(byte[] bytes)
+	public void StunGC(byte[] bytes)
 	{
 		Stun(remotePlayer);
 	}
@@ -720,14 +728,14 @@ public class MultiPlayerVersus : BaseGameMode
 		Send("SpawnPlatformGC", gpc.LevelModuleController.SpawnModule());
 	}
 
-	public virtual void SpawnPlatformGC(byte[] bytes)
+	public void SpawnPlatformGC(byte[] bytes)
 	{
-		gpc.LevelModuleController.SpawnModule(Int(bytes, 0));
+		gpc.LevelModuleController.SpawnModule(Ints(bytes)[0]);
 	}
 
-	public virtual void SetRemoteHeightGC(byte[] bytes)
+	public void SetRemoteHeightGC(byte[] bytes)
 	{
-		remoteScore = Int(bytes, 0);
+		remoteScore = Ints(bytes)[0];
 	}
 
 	#endregion
@@ -744,12 +752,12 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void PausePressedGC(byte[] bytes)
+	public void PausePressedGC(byte[] bytes)
 	{
 		gpc.ShowWaitingMessage();
 	}
 
-	public virtual void ApplicationPauseOrFocusGC(byte[] bytes)
+	public void ApplicationPauseOrFocusGC(byte[] bytes)
 	{
 		PausePressedGC(bytes);
 	}
@@ -760,7 +768,7 @@ public class MultiPlayerVersus : BaseGameMode
 		Send("OtherPlayerResumedGameGC");
 	}
 
-	public virtual void OtherPlayerResumedGameGC(byte[] bytes)
+	public void OtherPlayerResumedGameGC(byte[] bytes)
 	{
 		if (!gpc.InPauseMenu)
 		{
@@ -785,9 +793,10 @@ public class MultiPlayerVersus : BaseGameMode
 		Send("UpdateRemoteLevelStatusGC", level, status);
 	}
 
-	public virtual void UpdateRemoteLevelStatusGC(byte[] bytes)
+	public void UpdateRemoteLevelStatusGC(byte[] bytes)
 	{
-		RemotePrefs.UpdateLevelStatus(Params(bytes)[0], Int(bytes, 1));
+		string[] p = Params(bytes);
+		RemotePrefs.UpdateLevelStatus(p[0], int.Parse(p[1]));
 	}
 
 	/// <summary>The server chooses the next level: the client asks it, and both go once the server's round is over too.</summary>
@@ -804,7 +813,7 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void RequestApprovalForChangingLevelGC(byte[] bytes)
+	public void RequestApprovalForChangingLevelGC(byte[] bytes)
 	{
 		if (pmc.groupAfterDeathMenu.active)
 		{
@@ -816,13 +825,13 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 	}
 
-	public virtual void NotAllowLevelSelectGC(byte[] bytes)
+	public void NotAllowLevelSelectGC(byte[] bytes)
 	{
 		gpc.textMultiplayerNotifications.gameObject.SetActiveRecursively(true);
 		gpc.textMultiplayerNotifications.DisplayTextMessage(this, 3f, "ONLY_SERVER_CAN_START_GAME");
 	}
 
-	public virtual void LoadLevelMainMenuGC(byte[] bytes)
+	public void LoadLevelMainMenuGC(byte[] bytes)
 	{
 		base.OnButtonBackToMenuPressed();
 	}
@@ -835,13 +844,7 @@ public class MultiPlayerVersus : BaseGameMode
 
 	public override void OnButtonBackToMenuFromGCPressed()
 	{
-		Send("BackToMenuGC");
 		OnbuttonQuitYesPressed(null, null);
-	}
-
-	public virtual void BackToMenuGC(byte[] bytes)
-	{
-		OnOtherPlayerLeft();
 	}
 
 	public override void OnButtonForceDisconnectPressed(object sender, EventArgs ea)
@@ -864,8 +867,6 @@ public class MultiPlayerVersus : BaseGameMode
 		}
 		left = true;
 		handshake = null;
-		Time.timeScale = 0;
-		player.controllable = false;
 		gpc.popUpSystem.AddSimpleMessage(Language.Instance.GetText("OTHER_PLAYER_HAS_DISCONNECTED"), OnbuttonQuitYesPressed, gpc.popUpSystem.popupSimple, false);
 		gpc.popUpSystem.ShowAllMessages();
 	}
@@ -877,10 +878,7 @@ public class MultiPlayerVersus : BaseGameMode
 
 	void OnDisconnectedFromServer(NetworkDisconnection info)
 	{
-		if (!Network.isServer)
-		{
-			OnOtherPlayerLeft();
-		}
+		OnOtherPlayerLeft();
 	}
 
 	#endregion

@@ -15,7 +15,7 @@ public class MenuTests : GameTest
 		Engine.BuildScene = (index, name) => { if (index == 0) MainMenuScene.Build(); };
 		Engine.LoadLevelNow(0, false);
 		Engine.Step(2);
-		return view = MainMenuView.Instance;
+		return view = UnityEngine.Object.FindObjectOfType<MainMenuView>();
 	}
 
 	/// <summary>The mouse clicks the button, as the start's click does.</summary>
@@ -136,6 +136,20 @@ public class MenuTests : GameTest
 		Select(view.levelSelectScrollList, view.levelSelectScrollList.Count - 1);
 		Assert.False(view.buttonPlayLevelSelect.gameObject.active);
 		Assert.False(view.buttonForceUnlockLevel.gameObject.active);
+	}
+
+	[Fact]
+	public void Job3_Beanstalk_OpensOnceLevels1To7AreUnlocked()
+	{
+		LevelSelect(0, 1, 2, 3, 4, 5, 6);
+		Select(view.levelSelectScrollList, 8);
+		Assert.False(view.buttonPlayLevelSelect.gameObject.active);
+		Click(view.buttonBackLevelSelect);
+		PrefsWriter.SetValueCSPM<bool>("LevelUnlocked7", true);
+		Click(view.buttonSinglePlayer);
+		Select(view.levelSelectScrollList, 8);
+		Assert.True(view.buttonPlayLevelSelect.gameObject.active);
+		Assert.True(PrefsWriter.GetValueCSPM<bool>("LevelUnlocked8", false));
 	}
 
 	[Fact]
