@@ -3,9 +3,8 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Object = UnityEngine.Object;
 
-public class ModesTests : GameTest, System.IDisposable
+public class ModesTests : GameTest
 {
 	GamePlayController gpc;
 	PlayerController player;
@@ -16,12 +15,6 @@ public class ModesTests : GameTest, System.IDisposable
 	public ModesTests()
 	{
 		Program.Boot(null);
-	}
-
-	/// <summary>The scene goes as at quitting (OnDestroy): GamePlayController leaves the GameCenter events it joined.</summary>
-	public void Dispose()
-	{
-		foreach (GameObject go in Engine.Objects.Where(o => o.transform.parent == null).ToArray()) Object.DestroyImmediate(go);
 	}
 
 	/// <summary>Opens the gameplay scene on a level (scene 2..10), past the tutorial unless asked.</summary>
