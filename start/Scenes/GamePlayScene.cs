@@ -251,16 +251,15 @@ public static class GamePlayScene
 	{
 		PopUpSystem popUps = SceneKit.Add<PopUpSystem>("PopUpSystem");
 		popUps.fadeTime = 0.3f;
-		popUps.popupSimple = Window<PopUpWindow>("PopupSimple", popUps);
-		popUps.popupAchievement = Window<PopUpWindow>("PopupAchievement", popUps);
-		popUps.popupLevelUnlocked = Window<PopUpWithThumbMaterial>("PopupLevelUnlocked", popUps);
 		popUps.backgroundGrey = SceneKit.Make("BackgroundGrey", popUps.transform, typeof(MeshRenderer)).transform;
 		popUps.tutorialGranny = SceneKit.Make("TutorialGranny", popUps.transform, typeof(MeshRenderer));
 		Hidden.Add(popUps.backgroundGrey.gameObject);
 		Hidden.Add(popUps.tutorialGranny);
+		// each window of its own, hidden; the level-unlocked one shows a thumbnail (its message casts it so)
 		foreach (FieldInfo f in typeof(PopUpSystem).GetFields().Where(f => typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) && f.GetValue(popUps) == null))
 		{
-			MonoBehaviour window = (MonoBehaviour)SceneKit.Make(f.Name, popUps.transform, f.FieldType).GetComponent(f.FieldType);
+			Type type = f.Name == "popupLevelUnlocked" ? typeof(PopUpWithThumbMaterial) : f.FieldType;
+			MonoBehaviour window = (MonoBehaviour)SceneKit.Make(f.Name, popUps.transform, type).GetComponent(type);
 			Own(window, window.transform);
 			Hidden.Add(window.gameObject);
 			f.SetValue(popUps, window);
@@ -268,15 +267,6 @@ public static class GamePlayScene
 		LevelStars stars = popUps.popupHighScore.levelStars;
 		stars.stars = SceneKit.Children(stars.transform, "Star", 5, typeof(MeshRenderer)).Select(t => t.GetComponent<Renderer>()).ToArray();
 		return popUps;
-	}
-
-	static T Window<T>(string name, PopUpSystem popUps) where T : PopUpWindow
-	{
-		T window = SceneKit.Add<T>(name, popUps.transform);
-		window.backgroundButton = MakeButton(name + "Background", window.transform);
-		Own(window, window.transform);
-		Hidden.Add(window.gameObject);
-		return window;
 	}
 
 	/// <summary>The player (layer 10) with one character per CharacterType, each with its mesh and its weapon pool.</summary>
@@ -404,7 +394,7 @@ public static class GamePlayScene
 		Box("Top", level, new Vector3(0, 8, 0), new Vector3(12, 0.5f, 2), LEVEL, false);
 		Box("WallLeft", level, new Vector3(-14.5f, 6, 0), new Vector3(1, 16, 2), LEVEL, false);
 		Box("WallRight", level, new Vector3(14.5f, 6, 0), new Vector3(1, 16, 2), LEVEL, false);
-		FallOffTrigger pit = Pit(level, new Vector3(0, -4, 0), new Vector3(0, 12, 0));
+		Pit(level, new Vector3(0, -4, 0), new Vector3(0, 12, 0));
 		Portal(level, new Vector3(-5.5f, 9.5f, 0));
 		Portal(level, new Vector3(5.5f, 9.5f, 0));
 
@@ -428,7 +418,7 @@ public static class GamePlayScene
 			setUp.ChimneyOFF = SceneKit.Make("ChimneyOff", level);
 			Box("Chimney", level, new Vector3(12, 6, 0), new Vector3(1, 2, 2), 0, true).tag = "Finish";
 		}
-		Finish(level, pit);
+		Finish(level);
 	}
 
 	/// <summary>
@@ -484,7 +474,7 @@ public static class GamePlayScene
 		lmc.playerSpawnPoints = new[] { setUp.playerSpawnPointsPool.GetChild(0) };
 		lmc.scrollingBackground = SceneKit.Make("ScrollingBackground", level).transform;
 		lmc.doubleRainbows = SceneKit.Make("DoubleRainbows", level).transform;
-		Finish(level, pit);
+		Finish(level);
 	}
 
 	/// <summary>The level's LevelSetUp with its enemy pools (small, big, flying: type is the pool's index), spawner emitters and camera limits.</summary>
@@ -511,7 +501,7 @@ public static class GamePlayScene
 	}
 
 	/// <summary>Fills what the level's scripts read except the LevelSetUp, whose empty references mean "not on this level".</summary>
-	static void Finish(Transform level, FallOffTrigger pit)
+	static void Finish(Transform level)
 	{
 		foreach (MonoBehaviour b in level.GetComponentsInChildren<MonoBehaviour>(true).Where(b => !(b is LevelSetUp)))
 		{
