@@ -44,7 +44,9 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			// as the player quits: every object is disabled and destroyed (OnDisable, OnDestroy)
-			foreach (GameObject go in objects.ToArray()) if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
+			// (an OnDestroy that makes a new object gets it destroyed too)
+			for (int pass = 0; pass < 3 && objects.Any(o => !o.destroyed); pass++)
+				foreach (GameObject go in objects.ToArray()) if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear(); invokes.Clear();
 			loadingObjects.Clear(); loading = 0; pendingLevel = null; fixedAccumulator = 0;
 			Exceptions.Clear();
