@@ -11,7 +11,7 @@ using UnityEngine;
 
 public static class Program
 {
-	const string Help = "commands: frames N | wait seconds | key <KeyCode> [frames] | press <KeyCode> | click <button> | touch x y | scene <name|index> | state | quit";
+	const string Help = "commands: frames N | wait seconds | key <KeyCode>[+<KeyCode>...] [frames] | press <KeyCode> | click <button> | touch x y | scene <name|index> | state | quit";
 
 	public static int Main(string[] args)
 	{
@@ -92,10 +92,11 @@ public static class Program
 				break;
 			case "key":
 				{
-					KeyCode k = (KeyCode)Enum.Parse(typeof(KeyCode), w[1], true);
-					Input.SetKey(k, true);
+					// keys held together: key LeftArrow+X 20
+					KeyCode[] keys = w[1].Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray();
+					foreach (KeyCode k in keys) Input.SetKey(k, true);
 					Engine.Step(w.Length > 2 ? int.Parse(w[2]) : 1);
-					Input.SetKey(k, false);
+					foreach (KeyCode k in keys) Input.SetKey(k, false);
 					Engine.Step(1);
 					break;
 				}
@@ -131,6 +132,8 @@ public static class Program
 		Engine.Step(2);
 	}
 
+	static string At(Transform t) { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", t.position.x, t.position.y); }
+
 	/// <summary>One line read from the game's own objects.</summary>
 	public static string State()
 	{
@@ -140,9 +143,11 @@ public static class Program
 			GamePlayController gpc = GamePlayController.Instance;
 			PlayerController pc = gpc.playerController;
 			BaseGameMode h = GamePlayController.Handler;
-			if (pc) s += string.Format(CultureInfo.InvariantCulture, " player ({0:F1}, {1:F1}) lives {2}{3}", pc.XForm.position.x, pc.XForm.position.y, pc.ExtraLifesAvailable, pc.Alive ? "" : " dead");
+			if (pc) s += " player " + At(pc.XForm) + " lives " + pc.ExtraLifesAvailable + (pc.Alive ? "" : " dead");
 			if (h) s += " muffins " + h.MuffinsGathered + " kills " + h.KillCount;
-			s += " enemies " + UnityEngine.Object.FindObjectsOfType<EnemyModel>().Count(e => !e.IsDead);
+			foreach (MuffinScript m in UnityEngine.Object.FindObjectsOfType<MuffinScript>()) s += " muffin " + At(m.transform);
+			EnemyModel[] enemies = UnityEngine.Object.FindObjectsOfType<EnemyModel>().Where(e => !e.IsDead).ToArray();
+			s += " enemies " + enemies.Length + string.Concat(enemies.Select(e => " " + At(e.transform)));
 		}
 		else
 		{

@@ -275,6 +275,7 @@ public static class GamePlayScene
 		GameObject go = SceneKit.Make("Player", null, typeof(CharacterController), typeof(AudioSource), typeof(PlayerController));
 		go.layer = PLAYER;
 		PlayerController pc = go.GetComponent<PlayerController>();
+		pc.jumpSpeed = 16; // high enough to reach the level's ledges
 		pc.ammoSpawnPosition = SceneKit.Make("AmmoSpawnPosition", go.transform).transform;
 		pc.ammoSpawnPosition.localPosition = new Vector3(0.8f, 0, 0);
 		pc.speedTrail = SceneKit.Add<TrailRenderer>("SpeedTrail", go.transform);
