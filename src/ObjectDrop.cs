@@ -17,8 +17,7 @@ public class ObjectDrop : MonoBehaviour
 
 	public event EventHandler onLand;
 
-	[HideInInspector]
-	public Collider hitCollider;
+	public Collider hitCollider { get; private set; }
 
 	protected Transform xForm;
 	protected Vector3 velocity;
