@@ -721,7 +721,7 @@ public partial class MainMenuView : MonoBehaviour
 		}
 		PrefsWriter.SetValue("LevelToLoad", lSelectedLevelIndex + 2);
 		
-		if(Network.isServer)
+		if(IsOnlineMultiPlayerServer)
 		{
 			// A length is never negative, so this is always true and the GC host starts at once;
 			// the else branch never runs.

@@ -357,7 +357,7 @@ public partial class MainMenuView : MonoBehaviour
 	public bool IsOnlineMultiPlayerServer
 	{
 		get { return isOnlineServer; }
-		set { isOnlineServer = value; }
+		set { isOnlineServer = value; PrefsWriter.SetValue("OnlineMultiplayerServer", value); }
 	}
 
 	public bool InitiatedOnlineMultiplayer

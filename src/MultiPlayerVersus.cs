@@ -484,7 +484,10 @@ public class MultiPlayerVersus : BaseGameMode
 	public void FreezeEnemyGC(byte[] bytes)
 	{
 		float[] p = Floats(bytes);
-		base.OnFreezeEnemy(ins.enemyPools[(int)p[0]][(int)p[1]], p[2], remotePlayer);
+		EnemyModel enemy = ins.enemyPools[(int)p[0]][(int)p[1]];
+		// GamePlayController hands the co-op mode this message twice; the second finds the enemy frozen
+		if (!enemy.Frozen)
+			base.OnFreezeEnemy(enemy, p[2], remotePlayer);
 	}
 
 	/// <summary>A slow-down slows the enemies of both.</summary>
