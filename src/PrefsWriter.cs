@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using UnityEngine;
 
 /// <summary>
@@ -38,8 +42,24 @@ public static class PrefsWriter {
 		networkPlayersInfo[id].multiplayerVersion = multiplayerVersion;
 	}
 	
+	/// <summary>
+	/// A new player's values (Data/DefaultPrefs.txt), used where the prefs hold none yet.
+	/// </summary>
+	static Dictionary<string, string> newPlayerValues;
+	
 	public static T GetValue<T>(string key, T defaultValue) {
 		object value = defaultValue;
+		if (newPlayerValues == null) {
+			newPlayerValues = new Dictionary<string, string>();
+			foreach (string line in File.ReadAllLines(Path.Combine(Application.dataPath, "DefaultPrefs.txt"))) {
+				string[] kv = line.Split('\t');
+				if (kv.Length == 2 && !line.StartsWith("#")) newPlayerValues[kv[0]] = kv[1];
+			}
+		}
+		string newPlayerValue;
+		if (!PlayerPrefs.HasKey(key) && newPlayerValues.TryGetValue(key, out newPlayerValue)) {
+			value = typeof(T) == typeof(bool) ? (object)(newPlayerValue != "0") : Convert.ChangeType(newPlayerValue, typeof(T), CultureInfo.InvariantCulture);
+		}
 		if (typeof(T) == typeof(bool)) {
 			value = PlayerPrefs.GetInt(key, (bool)value ? 1 : 0) != 0;
 		}

@@ -130,6 +130,17 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
+	public void Job3_ANewPlayerCanPlayTheFirstLevelOnly()
+	{
+		LevelSelect();
+		Select(view.levelSelectScrollList, 1);
+		Assert.False(view.buttonPlayLevelSelect.gameObject.active);
+		Select(view.levelSelectScrollList, 0);
+		Click(view.buttonPlayLevelSelect);
+		Assert.Equal("GamePlay", Application.loadedLevelName);
+	}
+
+	[Fact]
 	public void Job3_ComingSoonEntry_HasNoPlayAndNoUnlock()
 	{
 		LevelSelect(0, 9);
