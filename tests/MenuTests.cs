@@ -231,7 +231,7 @@ public class MenuTests : GameTest
 		Assert.True(view.buttonPostionCamera.gameObject.active);
 		// The jump control is dragged 100 pixels right through the editor's camera, then saved.
 		Camera cam = view.buttonPostionCamera;
-		Transform jump = cam.transform.GetChild(0).Find("jumpButton");
+		Transform jump = cam.transform.GetChild(0).Find("Jump");
 		float x = cam.WorldToViewportPoint(jump.position).x;
 		Input.mousePosition = cam.WorldToScreenPoint(jump.position);
 		Input.SetKey(KeyCode.Mouse0, true);
@@ -244,7 +244,7 @@ public class MenuTests : GameTest
 		Assert.False(view.buttonPostionCamera.gameObject.active);
 		Assert.True(Shown(view.buttonBackOptions));
 		Assert.True(PrefsWriter.GetValue("rebel at device", false));
-		Assert.Equal(x + 100f / Screen.width, PrefsWriter.GetValue("jumpButton_X", 0f), 3);
+		Assert.Equal(x + 100f / Screen.width, PrefsWriter.GetValue("Jump_X", 0f), 3);
 	}
 
 	[Fact]

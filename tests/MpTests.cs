@@ -104,8 +104,6 @@ public class MpTests : GameTest, IDisposable
 		new PrefsKeeper().SetValueCSPM<int>("TOTAL_COUNT", 20);
 		Engine.LoadLevelNow("GamePlay", false);
 		gpc = GamePlayController.Instance;
-		// The players' colours, which the gameplay scene does not set yet.
-		gpc.playersColors = new[] { Color.red, Color.blue };
 		Engine.Step(3);
 		player = gpc.playerController;
 		mode = (MultiPlayerVersus)GamePlayController.Handler;

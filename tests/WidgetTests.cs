@@ -247,7 +247,6 @@ public class WidgetTests : GameTest
 	{
 		PopUpSystem popups = OpenGamePlay().popUpSystem;
 		PopUpWithConfirmButtons confirm = popups.popupWithThumbAndConfirmButtons;
-		confirm.negativeButton.transform.localPosition = new Vector3(3, 0, 0);
 		List<string> actions = new List<string>();
 		popups.AddSimpleMessage("FIRST", (s, e) => { actions.Add("first"); popups.HidePopUpMessage(); }, popups.popupSimple, false);
 		popups.AddLevelUnlockWithButtonsMessage(null, 3, "SECOND", "TITLE", (s, e) => { actions.Add("yes"); popups.HidePopUpMessage(); }, (s, e) => actions.Add("no"), confirm, null);

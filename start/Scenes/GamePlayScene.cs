@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 
 public static class GamePlayScene
 {
-	const int LEVEL = 8, ENEMY = 9, PLAYER = 10, MUFFIN = 13;
+	const int LEVEL = 8, ENEMY = 9, PLAYER = 10, MUFFIN = 13, ICE = 25;
 
 	/// <summary>
 	/// Each character's weapon with the parts it works with, the weapon last (the Bull charges, the stat cards
@@ -76,6 +76,8 @@ public static class GamePlayScene
 	static void BuildGamePlay()
 	{
 		Physics.IgnoreLayerCollision(ENEMY, ENEMY);
+		// an ice cube rides with its frozen enemy
+		Physics.IgnoreLayerCollision(ENEMY, ICE);
 		// the camera rig moves (Camera2D), the camera it carries is the main one
 		GameObject rig = SceneKit.Make("CameraRig", null, typeof(Camera2D));
 		rig.transform.position = new Vector3(0, 4, -20);
@@ -84,6 +86,7 @@ public static class GamePlayScene
 
 		GamePlayController gpc = SceneKit.Make("GamePlayController", null, typeof(GamePlayController), typeof(TutorialGUI), typeof(AudioSource)).GetComponent<GamePlayController>();
 		gpc.DebugLoadLevel = -1;
+		gpc.playersColors = new[] { Color.red, Color.blue };
 		gpc.currCamera = rig.GetComponent<Camera2D>();
 		gpc.cameraShowingOnlyPlayer = SceneKit.Add<Camera>("PlayerOnlyCamera", camera.transform);
 		gpc.cameraShowingOnlyPlayer.enabled = false;
@@ -126,18 +129,28 @@ public static class GamePlayScene
 		Hidden.Clear();
 	}
 
-	/// <summary>The HUD: the on-screen controls (all under one parent the game shows and hides), lives, counters and bars.</summary>
+	/// <summary>
+	/// The on-screen controls by the names the layouts' templates and the layout editors' DraggButtons carry (a
+	/// control's place is saved in prefs under its name), with their places in front of the camera.
+	/// </summary>
+	public static readonly string[] Controls = { "ArrowLeft", "ArrowRight", "Attack", "Jump", "Perk", "Pause" };
+	public static readonly Vector3[] Places = { new Vector3(-6, -4, 10), new Vector3(-4, -4, 10), new Vector3(4, -4, 10), new Vector3(6, -4, 10), new Vector3(6, -2, 10), new Vector3(6, 4, 10) };
+
+	/// <summary>
+	/// The HUD: the on-screen controls (all under one parent the game shows and hides), lives, counters and bars.
+	/// The InputController's layouts are under the camera too, so their templates are in the controls' frame.
+	/// </summary>
 	static InputController BuildInput(GamePlayController gpc)
 	{
 		Transform hud = SceneKit.Make("HUD", Camera.main.transform).transform;
 		Transform controls = SceneKit.Make("Controls", hud).transform;
-		InputController input = SceneKit.Add<InputController>("InputController");
-		input.buttonLeft = Box("ButtonLeft", controls, new Vector3(-6, -4, 10), Vector3.one, 0, true).transform;
-		input.buttonRight = Box("ButtonRight", controls, new Vector3(-4, -4, 10), Vector3.one, 0, true).transform;
-		input.buttonAttack = Box("ButtonAttack", controls, new Vector3(4, -4, 10), Vector3.one, 0, true).transform;
-		input.buttonJump = Box("ButtonJump", controls, new Vector3(6, -4, 10), Vector3.one, 0, true).transform;
-		input.buttonPerk = Box("ButtonPerk", controls, new Vector3(6, -2, 10), Vector3.one, 0, true).transform;
-		input.buttonPause = Box("ButtonPause", controls, new Vector3(6, 4, 10), Vector3.one, 0, true).transform;
+		InputController input = SceneKit.Add<InputController>("InputController", Camera.main.transform);
+		input.buttonLeft = Box("ButtonLeft", controls, Places[0], Vector3.one, 0, true).transform;
+		input.buttonRight = Box("ButtonRight", controls, Places[1], Vector3.one, 0, true).transform;
+		input.buttonAttack = Box("ButtonAttack", controls, Places[2], Vector3.one, 0, true).transform;
+		input.buttonJump = Box("ButtonJump", controls, Places[3], Vector3.one, 0, true).transform;
+		input.buttonPerk = Box("ButtonPerk", controls, Places[4], Vector3.one, 0, true).transform;
+		input.buttonPause = Box("ButtonPause", controls, Places[5], Vector3.one, 0, true).transform;
 		input.rageMeter = SceneKit.Make("RageMeter", hud).transform;
 		input.topLeftUI = SceneKit.Make("TopLeftUI", hud).transform;
 		input.mainGUILayouts = new[] { Layout<MainGUILayout>("LayoutPhone", input), Layout<MainGUILayout>("LayoutTablet", input), Layout<CustomGUILayout>("LayoutCustom", input) };
@@ -160,15 +173,27 @@ public static class GamePlayScene
 		T layout = SceneKit.Add<T>(name, input.transform);
 		layout.tempGUIParent = SceneKit.Make("Template", layout.transform);
 		Transform parent = layout.tempGUIParent.transform;
-		layout.arrowLeft = Box("ArrowLeft", parent, input.buttonLeft.localPosition, Vector3.one, 0, true).transform;
-		layout.arrowRight = Box("ArrowRight", parent, input.buttonRight.localPosition, Vector3.one, 0, true).transform;
-		layout.attackButton = Box("Attack", parent, input.buttonAttack.localPosition, Vector3.one, 0, true).transform;
-		layout.jumpButton = Box("Jump", parent, input.buttonJump.localPosition, Vector3.one, 0, true).transform;
-		layout.perkButton = Box("Perk", parent, input.buttonPerk.localPosition, Vector3.one, 0, true).transform;
-		layout.pauseButton = Box("Pause", parent, input.buttonPause.localPosition, Vector3.one, 0, true).transform;
+		Transform[] t = ControlBoxes(parent);
+		layout.arrowLeft = t[0];
+		layout.arrowRight = t[1];
+		layout.attackButton = t[2];
+		layout.jumpButton = t[3];
+		layout.perkButton = t[4];
+		layout.pauseButton = t[5];
 		layout.topLeftUI = SceneKit.Make("TopLeftUI", parent).transform;
 		layout.rageMeter = SceneKit.Make("RageMeter", parent).transform;
 		return layout;
+	}
+
+	/// <summary>The six controls under parent at their places, each a trigger box with the parts.</summary>
+	static Transform[] ControlBoxes(Transform parent, params Type[] parts)
+	{
+		return Enumerable.Range(0, Controls.Length).Select(i =>
+		{
+			Transform control = Box(Controls[i], parent, Places[i], Vector3.one, 0, true).transform;
+			foreach (Type part in parts) control.gameObject.AddComponent(part);
+			return control;
+		}).ToArray();
 	}
 
 	/// <summary>The pause menu with its screens (inactive until shown) and one upgrade card per character, in CharacterType order.</summary>
@@ -187,6 +212,12 @@ public static class GamePlayScene
 		pmc.groupAfterDeathMenu = groups["AfterDeath"].gameObject;
 		pmc.groupBuyPointsMenu = groups["BuyPoints"].gameObject;
 		pmc.pauseCamera = SceneKit.Add<Camera>("PauseCamera", pmc.transform);
+		// its layout editor, seen through the main camera like the controls, a little nearer than they
+		GUILayoutCreator editor = SceneKit.Add<GUILayoutCreator>("GUILayoutCreator", Camera.main.transform);
+		editor.layoutCamera = Camera.main;
+		foreach (Transform control in ControlBoxes(editor.transform, typeof(DraggButton))) control.localPosition -= Vector3.forward;
+		pmc.draggButtonsParent = editor.transform;
+		Hidden.Add(editor.gameObject);
 		pmc.scrollListCamera = SceneKit.Add<Camera>("ScrollListCamera", pmc.transform);
 
 		Transform pause = groups["PauseButtons"];
@@ -255,12 +286,24 @@ public static class GamePlayScene
 		popUps.tutorialGranny = SceneKit.Make("TutorialGranny", popUps.transform, typeof(MeshRenderer));
 		Hidden.Add(popUps.backgroundGrey.gameObject);
 		Hidden.Add(popUps.tutorialGranny);
-		// each window of its own, hidden; the level-unlocked one shows a thumbnail (its message casts it so)
+		// each window of its own, hidden; the level-unlocked one shows a thumbnail (its message casts it so); a
+		// window's buttons (the rate-the-game row holds the two its message sets) side by side, the background's
+		// in the middle, so a click hits one
 		foreach (FieldInfo f in typeof(PopUpSystem).GetFields().Where(f => typeof(MonoBehaviour).IsAssignableFrom(f.FieldType) && f.GetValue(popUps) == null))
 		{
 			Type type = f.Name == "popupLevelUnlocked" ? typeof(PopUpWithThumbMaterial) : f.FieldType;
 			MonoBehaviour window = (MonoBehaviour)SceneKit.Make(f.Name, popUps.transform, type).GetComponent(type);
 			Own(window, window.transform);
+			if (window is PopUpWithManyButtons)
+			{
+				((PopUpWithManyButtons)window).buttons = Enumerable.Range(0, f.Name == "popupRateGame" ? 2 : 3).Select(i => MakeButton("Button" + i, window.transform)).ToArray();
+			}
+			int k = 0;
+			foreach (Button button in window.GetComponentsInChildren<Button>(true).Where(b => b.name != "backgroundButton"))
+			{
+				button.transform.localPosition = new Vector3((k % 2 == 0 ? -3 : 3) * (k / 2 + 1), 0, 0);
+				k++;
+			}
 			Hidden.Add(window.gameObject);
 			f.SetValue(popUps, window);
 		}
@@ -316,8 +359,9 @@ public static class GamePlayScene
 			if (character is SnowMan)
 			{
 				SnowMan yeti = (SnowMan)character;
-				yeti.smallIceCubesPool = Pool("SmallIceCubes", null, 3, 25, typeof(BoxCollider), typeof(IceCube));
-				yeti.largeIceCubesPool = Pool("LargeIceCubes", null, 3, 25, typeof(BoxCollider), typeof(IceCube));
+				yeti.smallIceCubesPool = Pool("SmallIceCubes", null, 3, ICE, typeof(BoxCollider), typeof(IceCube));
+				yeti.largeIceCubesPool = Pool("LargeIceCubes", null, 3, ICE, typeof(BoxCollider), typeof(IceCube));
+				foreach (IceCube cube in yeti.largeIceCubesPool.GetComponentsInChildren<IceCube>(true)) cube.large = true;
 				yeti.iceWallsPool = Pool("IceWalls", null, 2, LEVEL, typeof(BoxCollider), typeof(IceWall));
 			}
 			characters.Add(character);
@@ -405,7 +449,7 @@ public static class GamePlayScene
 		setUp.playerSpawnPointsPool = Points("PlayerSpawnPoints", level, typeof(Transform), new Vector3(-6, 1.6f, 0), new Vector3(6, 1.6f, 0));
 		if (scene == 9)
 		{
-			setUp.lavaBallsPool = Pool("LavaRocks", level, 3, ENEMY, typeof(CharacterController), typeof(EnemyLavaBall));
+			setUp.lavaBallsPool = Pool("LavaRocks", level, 3, ENEMY, Enemy(typeof(EnemyLavaBall)));
 			setUp.lavaBoss = SceneKit.Add<LavaBoss>("LavaBoss", level);
 			SceneKit.Fill(setUp.lavaBoss);
 			foreach (EnemyModel rock in setUp.lavaBallsPool.GetComponentsInChildren<EnemyModel>(true)) rock.enemyType = 3;
@@ -482,9 +526,9 @@ public static class GamePlayScene
 	static LevelSetUp LevelSetUpFor(Transform level, int scene)
 	{
 		LevelSetUp setUp = SceneKit.Add<LevelSetUp>("LevelSetUp", level);
-		setUp.smallEnemiesPool = Pool("SmallEnemies", level, 4, ENEMY, typeof(CharacterController), typeof(EnemyModel));
-		setUp.bigEnemiesPool = Pool("BigEnemies", level, 3, ENEMY, typeof(CharacterController), typeof(EnemyModel));
-		setUp.flyingEnemiesPool = Pool("FlyingEnemies", level, 3, ENEMY, typeof(CharacterController), typeof(EnemyFlying));
+		setUp.smallEnemiesPool = Pool("SmallEnemies", level, 4, ENEMY, Enemy(typeof(EnemyModel)));
+		setUp.bigEnemiesPool = Pool("BigEnemies", level, 3, ENEMY, Enemy(typeof(EnemyModel)));
+		setUp.flyingEnemiesPool = Pool("FlyingEnemies", level, 3, ENEMY, Enemy(typeof(EnemyFlying)));
 		foreach (EnemyModel big in setUp.bigEnemiesPool.GetComponentsInChildren<EnemyModel>(true)) { big.enemyType = 1; big.maxHealth = 300; }
 		foreach (EnemyModel bird in setUp.flyingEnemiesPool.GetComponentsInChildren<EnemyModel>(true)) bird.enemyType = 2;
 		setUp.spawnerParticleEmitter1 = SceneKit.Add<ParticleEmitter>("Spawner1", level);
@@ -499,6 +543,12 @@ public static class GamePlayScene
 		setUp.cameraLimitLeft.position = new Vector3(-14, 0, 0);
 		setUp.cameraZoomOutPoint.position = new Vector3(0, 6, -20);
 		return setUp;
+	}
+
+	/// <summary>An enemy's parts: its script, its controller and what keeps it in step over the network (wifi and GameCenter).</summary>
+	static Type[] Enemy(Type script)
+	{
+		return new[] { typeof(CharacterController), script, typeof(NetworkView), typeof(NetworkEnemySync), typeof(NetworkEnemySyncGC) };
 	}
 
 	/// <summary>Fills what the level's scripts read except the LevelSetUp, whose empty references mean "not on this level".</summary>

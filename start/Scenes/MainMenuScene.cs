@@ -54,8 +54,6 @@ public static class MainMenuScene
 	static readonly SystemLanguage[] Languages = { SystemLanguage.English, SystemLanguage.German };
 	// The level lists hold the nine levels and the coming-soon entry.
 	const int Levels = 10;
-	// The controls the layout editor moves, named as the gameplay layouts' controls.
-	static readonly string[] Controls = { "arrowLeft", "arrowRight", "attackButton", "jumpButton", "perkButton", "pauseButton" };
 
 	static int slot;
 
@@ -109,8 +107,9 @@ public static class MainMenuScene
 		view.buttonPostionCamera = Cam("buttonPostionCamera");
 		GUILayoutCreator layout = SceneKit.Add<GUILayoutCreator>("GUILayoutCreator", view.buttonPostionCamera.transform);
 		layout.layoutCamera = view.buttonPostionCamera;
-		slot = 20;
-		foreach (string control in Controls) Box(SceneKit.Make(control, layout.transform, typeof(DraggButton)));
+		// the controls the editor moves, named and placed in front of its camera as the gameplay scene's controls
+		for (int i = 0; i < GamePlayScene.Controls.Length; i++)
+			SceneKit.Make(GamePlayScene.Controls[i], layout.transform, typeof(DraggButton), typeof(BoxCollider)).transform.localPosition = GamePlayScene.Places[i];
 
 		PopUpSystem popUps = SceneKit.Add<PopUpSystem>("PopUpSystem");
 		popUps.popupSimple = view.popUpWindow = SceneKit.Add<PopUpWindow>("popUpWindow", popUps.transform);
