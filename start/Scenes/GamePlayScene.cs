@@ -59,7 +59,12 @@ public static class GamePlayScene
 	{
 		if (sceneIndex == 1)
 		{
-			BuildGamePlay();
+			BuildGamePlay(-1);
+		}
+		else if (!Object.FindObjectOfType(typeof(GamePlayController)))
+		{
+			// a level loaded on its own (the start's --scene) comes in the gameplay scene, which loads it as its debug level
+			BuildGamePlay(sceneIndex - 1);
 		}
 		else if (sceneIndex == 10)
 		{
@@ -73,7 +78,7 @@ public static class GamePlayScene
 
 	// ------------------------------------------------------------------ scene 1
 
-	static void BuildGamePlay()
+	static void BuildGamePlay(int debugLevel)
 	{
 		Physics.IgnoreLayerCollision(ENEMY, ENEMY);
 		// an ice cube rides with its frozen enemy
@@ -85,7 +90,7 @@ public static class GamePlayScene
 		camera.tag = "MainCamera";
 
 		GamePlayController gpc = SceneKit.Make("GamePlayController", null, typeof(GamePlayController), typeof(TutorialGUI), typeof(AudioSource)).GetComponent<GamePlayController>();
-		gpc.DebugLoadLevel = -1;
+		gpc.DebugLoadLevel = debugLevel;
 		gpc.playersColors = new[] { Color.red, Color.blue };
 		gpc.currCamera = rig.GetComponent<Camera2D>();
 		gpc.cameraShowingOnlyPlayer = SceneKit.Add<Camera>("PlayerOnlyCamera", camera.transform);
@@ -112,6 +117,7 @@ public static class GamePlayScene
 		{
 			SceneKit.FillAll(root);
 		}
+		Hidden.Add(gpc.pauseMenuController.popupBuyAllCharactersPrefab.gameObject);
 		// the game mode is GamePlayController's to add, not the scene's
 		Object.DestroyImmediate(gpc.eventsHandler.gameObject);
 		HideAll();
@@ -204,9 +210,12 @@ public static class GamePlayScene
 		foreach (string[] group in PauseGroups)
 		{
 			Transform parent = groups[group[0]] = SceneKit.Make(group[0], pmc.transform).transform;
-			foreach (string button in group.Skip(1))
+			for (int i = 0; i < group.Length - 1; i++)
 			{
-				Set(pmc, button, MakeButton(button, parent));
+				// side by side, five a row, so a click hits one
+				Button button = MakeButton(group[i + 1], parent);
+				button.transform.localPosition = new Vector3(-5 + 2.5f * (i % 5), i < 5 ? 2 : 0, 0);
+				Set(pmc, group[i + 1], button);
 			}
 		}
 		pmc.groupAfterDeathMenu = groups["AfterDeath"].gameObject;
@@ -259,6 +268,7 @@ public static class GamePlayScene
 			bool perks = type == PlayerType.CharacterType.PerkSlots;
 			CharacterCard card = (CharacterCard)SceneKit.Make(type.ToString(), pool, perks ? typeof(PerksCharacterCard) : typeof(CharacterCard)).GetComponent(perks ? typeof(PerksCharacterCard) : typeof(CharacterCard));
 			card.playerType = type;
+			card.transform.localPosition = new Vector3(-6 + 1.2f * ((int)type % 11), 0.8f - 1.2f * ((int)type / 11), 0);
 			int order = Array.IndexOf(GConst.UNLOCK_ORDER, type);
 			card.muffinsRequiredToUnlock = order >= 0 ? order * 15 : type == PlayerType.CharacterType.Bull ? 200 : 0;
 			int levels = perks ? 7 : 3;
@@ -427,7 +437,7 @@ public static class GamePlayScene
 	/// <summary>
 	/// A level: ground with a pit in the middle (the fall-off trigger below it), ledges, side walls, two
 	/// enemy spawn points at the top, muffin and player spawn points on the platforms, a pair of portals
-	/// at the ends of the top floor, and the enemy pools. The lava pit (9) has its boss and rock pool.
+	/// at the ends of the top floor, and the enemy pools. The lava pit (9) has its boss and rock pool, and no walls.
 	/// </summary>
 	static void BuildLevel(int scene)
 	{
@@ -437,8 +447,11 @@ public static class GamePlayScene
 		Box("LedgeLeft", level, new Vector3(-9, 4, 0), new Vector3(6, 0.5f, 2), LEVEL, false);
 		Box("LedgeRight", level, new Vector3(9, 4, 0), new Vector3(6, 0.5f, 2), LEVEL, false);
 		Box("Top", level, new Vector3(0, 8, 0), new Vector3(12, 0.5f, 2), LEVEL, false);
-		Box("WallLeft", level, new Vector3(-14.5f, 6, 0), new Vector3(1, 16, 2), LEVEL, false);
-		Box("WallRight", level, new Vector3(14.5f, 6, 0), new Vector3(1, 16, 2), LEVEL, false);
+		if (scene != 9)
+		{
+			Box("WallLeft", level, new Vector3(-14.5f, 6, 0), new Vector3(1, 16, 2), LEVEL, false);
+			Box("WallRight", level, new Vector3(14.5f, 6, 0), new Vector3(1, 16, 2), LEVEL, false);
+		}
 		Pit(level, new Vector3(0, -4, 0), new Vector3(0, 12, 0));
 		Portal(level, new Vector3(-5.5f, 9.5f, 0));
 		Portal(level, new Vector3(5.5f, 9.5f, 0));
@@ -449,7 +462,9 @@ public static class GamePlayScene
 		setUp.playerSpawnPointsPool = Points("PlayerSpawnPoints", level, typeof(Transform), new Vector3(-6, 1.6f, 0), new Vector3(6, 1.6f, 0));
 		if (scene == 9)
 		{
-			setUp.lavaBallsPool = Pool("LavaRocks", level, 3, ENEMY, Enemy(typeof(EnemyLavaBall)));
+			// no walls: the lava runs off both ends, so a rock no one beats leaves through the pit within
+			// some 16 s, and one comes every 4 s
+			setUp.lavaBallsPool = Pool("LavaRocks", level, 5, ENEMY, Enemy(typeof(EnemyLavaBall)));
 			setUp.lavaBoss = SceneKit.Add<LavaBoss>("LavaBoss", level);
 			SceneKit.Fill(setUp.lavaBoss);
 			foreach (EnemyModel rock in setUp.lavaBallsPool.GetComponentsInChildren<EnemyModel>(true)) rock.enemyType = 3;
