@@ -745,6 +745,8 @@ public partial class MainMenuView : MonoBehaviour
         GameCenterMultiplayerManager.matchmakerFoundMatch += OnMatchmakerFoundMatch;
         GameCenterMultiplayerManager.inviteRequestWasReceived += OnInviteRequestWasReceived;
         GameCenterMultiplayerManager.playerConnected += OnPlayerConnectedGC;
+        GameCenterMultiplayerManager.playerDisconnected += OnPlayerDisconnectedGC;
+        GameCenterManager.playerAuthenticated += OnPlayerAuthenticated;
 
         musicManager.StartMusic();
 

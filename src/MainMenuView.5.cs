@@ -521,6 +521,11 @@ public partial class MainMenuView : MonoBehaviour
 	void ShowLoadingScreen (int levelToLoad)
 	{
 		SetMouseCursorActive (false);
+		// A level with friends' scores loads behind the screen that shows them (a tip covers them).
+		if (friendsScores.ContainsKey (levelToLoad)) {
+			loadingScreen = loadingScreenFriends;
+			loadingScreen.ShowScores (friendsScores [levelToLoad]);
+		}
 		// Only single player can show the game feed, and the loading screen moves to the feed
 		// layout only when the feed really became visible.
 		if (PrefsWriter.PlayMode == PlayMode.SinglePlayer) {

@@ -121,7 +121,7 @@ public partial class MainMenuView : MonoBehaviour
 	{		
 		// The additive index is stored before the scene load so the loaded level can read it.
 		PrefsWriter.SetValue<int>("LevelToLoad", aLevelAdditive);
-		ShowLoadingScreen(aLevelAdditive);
+		ShowLoadingScreen(aLevelAdditive - 2);
 		Application.LoadLevel(aLevel);
 	}
 
@@ -761,6 +761,8 @@ public partial class MainMenuView : MonoBehaviour
 		GameCenterMultiplayerManager.matchmakerFoundMatch -= OnMatchmakerFoundMatch;
 		GameCenterMultiplayerManager.inviteRequestWasReceived -= OnInviteRequestWasReceived;
 		GameCenterMultiplayerManager.playerConnected -= OnPlayerConnectedGC;
+		GameCenterMultiplayerManager.playerDisconnected -= OnPlayerDisconnectedGC;
+		GameCenterManager.playerAuthenticated -= OnPlayerAuthenticated;
 
 		// Unity object bool check skips buttons that are unassigned or already destroyed.
 		if(buttonLocalVersus)
