@@ -14,4 +14,11 @@ public abstract class GameTest
 		Engine.Reset();
 		Engine.LogSink = (t, m) => Log.Add(t + ": " + m);
 	}
+
+	/// <summary>Steps frames (in real time, for what crosses loopback) until done.</summary>
+	protected static void Until(System.Func<bool> done)
+	{
+		for (int i = 0; i < 400 && !done(); i++) { Engine.Step(1); System.Threading.Thread.Sleep(2); }
+		Assert.True(done());
+	}
 }

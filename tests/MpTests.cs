@@ -14,38 +14,7 @@ using Xunit;
 
 public class MpTests : GameTest, IDisposable
 {
-	class Peer : IDisposable
-	{
-		readonly TcpClient tcp;
-		readonly StreamWriter writer;
-		readonly List<string[]> lines = new List<string[]>();
-
-		public Peer(TcpClient tcp)
-		{
-			this.tcp = tcp;
-			writer = new StreamWriter(tcp.GetStream()) { AutoFlush = true, NewLine = "\n" };
-			StreamReader reader = new StreamReader(tcp.GetStream());
-			new Thread(() =>
-			{
-				try { string l; while ((l = reader.ReadLine()) != null) lock (lines) lines.Add(l.Split('\t').Select(Uri.UnescapeDataString).ToArray()); }
-				catch (IOException) { }
-			}) { IsBackground = true }.Start();
-		}
-
-		public void Line(params string[] fields) { writer.WriteLine(string.Join("\t", fields.Select(Uri.EscapeDataString))); }
-
-		/// <summary>The mode's messages (method, data) in order, from GameCenter or local network lines.</summary>
-		public List<string[]> Messages()
-		{
-			lock (lines) return lines.Select(f => f[0] == "D" ? f[3].Split('\n').Skip(1).ToArray()
-				: f[0] == "R" && f[4] == "MessageRPC" ? new[] { f[5].Substring(1), f[6].Substring(1) } : null).Where(m => m != null).ToList();
-		}
-
-		public bool Any(Func<string[], bool> match) { lock (lines) return lines.Any(match); }
-		public void Dispose() { tcp.Close(); }
-	}
-
-	Peer peer;
+	LoopbackPeer peer;
 	bool online;
 	GamePlayController gpc;
 	PlayerController player;
@@ -61,12 +30,6 @@ public class MpTests : GameTest, IDisposable
 		Network.Disconnect();
 	}
 
-	static void Until(Func<bool> done)
-	{
-		for (int i = 0; i < 400 && !done(); i++) { Engine.Step(1); Thread.Sleep(2); }
-		Assert.True(done());
-	}
-
 	/// <summary>Plays a level in the mode: the device linked to the test's peer (in a GameCenter match, or as the local network's server), its round started.</summary>
 	void Play(PlayMode playMode, int scene, bool server = true)
 	{
@@ -77,12 +40,12 @@ public class MpTests : GameTest, IDisposable
 			TcpListener other = new TcpListener(IPAddress.Loopback, 0);
 			other.Start();
 			GameCenterMultiplayerBinding.Join(((IPEndPoint)other.LocalEndpoint).Port);
-			peer = new Peer(other.AcceptTcpClient());
+			peer = new LoopbackPeer(other.AcceptTcpClient());
 			other.Stop();
 			GameCenterBinding.Authenticate("Knight");
 			GameCenterMultiplayerBinding.showMatchmakerWithFilters(2, 2, 0, 0);
 			Until(() => peer.Any(f => f[0] == "M"));
-			peer.Line("M", "0", "Muffin");
+			peer.Send("M", "0", "Muffin");
 			// In the match once a message gets through.
 			Until(() => { GameCenterMultiplayerBinding.sendMessageToAllPeers("TestGCWithRPC", "ReceiveMessageFromPeer", "\nMatched\n", true); return peer.Any(f => f[0] == "D"); });
 		}
@@ -94,7 +57,7 @@ public class MpTests : GameTest, IDisposable
 			int port = ((IPEndPoint)free.LocalEndpoint).Port;
 			free.Stop();
 			Network.InitializeServer(32, port, false);
-			peer = new Peer(new TcpClient("127.0.0.1", port));
+			peer = new LoopbackPeer(new TcpClient("127.0.0.1", port));
 			Until(() => Network.connections.Length == 1);
 		}
 		PrefsWriter.SetValue<int>("LevelToLoad", scene);
@@ -120,8 +83,8 @@ public class MpTests : GameTest, IDisposable
 	void Send(string method, params object[] parameters)
 	{
 		string data = StringUtils.GetCommaSeparatedParams(parameters);
-		if (online) peer.Line("D", "TestGCWithRPC", "ReceiveMessageFromPeer", "GamePlayController\n" + method + "\n" + data);
-		else peer.Line("R", "", "1", "GamePlayController", "MessageRPC", "s" + method, "s" + data);
+		if (online) peer.Send("D", "TestGCWithRPC", "ReceiveMessageFromPeer", "GamePlayController\n" + method + "\n" + data);
+		else peer.Send("R", "", "1", "GamePlayController", "MessageRPC", "s" + method, "s" + data);
 	}
 
 	/// <summary>The data of the last message of that name the mode sent (waiting for one).</summary>

@@ -16,40 +16,11 @@ public class NetTests : GameTest, IDisposable
 {
 	const int LanPort = 25000;
 
-	class Peer : IDisposable
+	/// <summary>The first RPC of that name the peer got (steps the frames until it comes).</summary>
+	static string[] Wait(LoopbackPeer peer, string rpc)
 	{
-		readonly TcpClient tcp;
-		readonly StreamWriter writer;
-		readonly List<string[]> lines = new List<string[]>();
-
-		public Peer(TcpClient tcp)
-		{
-			this.tcp = tcp;
-			writer = new StreamWriter(tcp.GetStream()) { AutoFlush = true, NewLine = "\n" };
-			StreamReader reader = new StreamReader(tcp.GetStream());
-			new Thread(() =>
-			{
-				try { string l; while ((l = reader.ReadLine()) != null) lock (lines) lines.Add(l.Split('\t').Select(Uri.UnescapeDataString).ToArray()); }
-				catch (IOException) { }
-			}) { IsBackground = true }.Start();
-		}
-
-		public static Peer Connect(int port) { return new Peer(new TcpClient("127.0.0.1", port)); }
-		public void Send(params string[] fields) { writer.WriteLine(string.Join("\t", fields.Select(Uri.EscapeDataString))); }
-		public string[] Find(Func<string[], bool> match) { lock (lines) return lines.FirstOrDefault(match); }
-		public int Count(string rpc) { lock (lines) return lines.Count(f => f.Length > 4 && f[4] == rpc); }
-		/// <summary>The first RPC of that name this peer got (steps the frames until it comes).</summary>
-		public string[] Wait(string rpc) { Until(() => Count(rpc) > 0); return Find(f => f.Length > 4 && f[4] == rpc); }
-		/// <summary>The GameCenter message (target, method, data) for method, as TestGCWithRPC packs it.</summary>
-		public string[] Message(string method) { return Find(f => f[0] == "D" && f[3].Split('\n')[1] == method)?[3].Split('\n'); }
-		public bool Empty { get { lock (lines) return lines.Count == 0; } }
-		public void Dispose() { tcp.Close(); }
-	}
-
-	static void Until(Func<bool> done)
-	{
-		for (int i = 0; i < 400 && !done(); i++) { Engine.Step(1); Thread.Sleep(2); }
-		Assert.True(done());
+		Until(() => peer.Count(rpc) > 0);
+		return peer.Find(f => f.Length > 4 && f[4] == rpc);
 	}
 
 	static MainMenuView Open()
@@ -89,16 +60,16 @@ public class NetTests : GameTest, IDisposable
 			Assert.True(Network.isServer);
 
 			// A client gets the host's level flags, then its name with the version and the client's slot.
-			Peer client = Peer.Connect(LanPort);
-			string[] serverData = client.Wait("SendServerDataToClientRPC");
+			LoopbackPeer client = LoopbackPeer.Connect(LanPort);
+			string[] serverData = Wait(client, "SendServerDataToClientRPC");
 			Assert.Equal(new[] { "s" + ConditionalCompile.DeviceName + "^8", "i1" }, serverData.Skip(5).Take(2).ToArray());
 			Assert.Equal(9, client.Count("UpdateRemoteLevelStatusRPC"));
 			client.Send("R", "O", "1", "MainMenuView", "TellEveryonePlayerInfoRPC", "i1", "sPeer^8", "b0");
 			Until(() => view.textMeshMultiplayerStatus.text.StartsWith("Peer"));
 
 			// Past the cap of one client a newcomer is told to leave, and the host stays silent.
-			using (Peer late = Peer.Connect(LanPort))
-				late.Wait("DisconnectFromServerRPC");
+			using (LoopbackPeer late = LoopbackPeer.Connect(LanPort))
+				Wait(late, "DisconnectFromServerRPC");
 			Until(() => Network.connections.Length == 1);
 			while (searcher.Available > 0) searcher.Receive(ref from);
 
@@ -136,11 +107,11 @@ public class NetTests : GameTest, IDisposable
 				Until(() => button.gameObject.active);
 				button.ButtonClicked();
 			}
-			using (Peer server = new Peer(host.AcceptTcpClient()))
+			using (LoopbackPeer server = new LoopbackPeer(host.AcceptTcpClient()))
 			{
 				server.Send("H", "1");
 				server.Send("R", "", "0", "MainMenuView", "SendServerDataToClientRPC", "sHost^8", "i1", "s127.0.0.1", "b0");
-				server.Wait("TellEveryonePlayerInfoRPC");
+				Wait(server, "TellEveryonePlayerInfoRPC");
 				Assert.Equal(9, server.Count("UpdateRemoteLevelStatusRPC"));
 				Until(() => view.buttonBackLevelSelectWL.transform.parent.gameObject.active);
 				Assert.False(view.buttonPlayLevelSelectWL.gameObject.active);
@@ -162,7 +133,7 @@ public class NetTests : GameTest, IDisposable
 		TcpListener other = new TcpListener(IPAddress.Loopback, 0);
 		other.Start();
 		GameCenterMultiplayerBinding.Join(((IPEndPoint)other.LocalEndpoint).Port);
-		using (Peer peer = new Peer(other.AcceptTcpClient()))
+		using (LoopbackPeer peer = new LoopbackPeer(other.AcceptTcpClient()))
 		{
 			other.Stop();
 			view.buttonOnlineVersus.ButtonClicked();
