@@ -2,9 +2,7 @@
 // The other instance is played by the test over loopback with the GameCenter stand-in's line protocol (one
 // message a line, tab-separated escaped fields): it answers the menu's handshake as its own menu does.
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -22,21 +20,18 @@ public class GcMenuTests : GameTest, IDisposable
 		{ "ShowLevelSelectGC", "ShowLevelSelectAckGC" },
 	};
 
-	TcpClient tcp;
-	StreamWriter writer;
-	readonly ConcurrentQueue<string[]> inbox = new ConcurrentQueue<string[]>();
-	readonly List<string[]> got = new List<string[]>();
+	LoopbackPeer peer;
+	int answered;
 
 	public void Dispose()
 	{
-		if (tcp != null) tcp.Close();
+		if (peer != null) peer.Dispose();
 		GameCenterMultiplayerBinding.Unlink();
 		GameCenterBinding.Authenticate(null);
 		GameCenterBinding.Scores.Clear();
 	}
 
-	void Line(params string[] fields) { writer.WriteLine(string.Join("\t", fields.Select(Uri.EscapeDataString))); }
-	void Send(string method, string data) { Line("D", "TestGCWithRPC", "ReceiveMessageFromPeer", "\n" + method + "\n" + data); }
+	void Send(string method, string data) { peer.Send("D", "TestGCWithRPC", "ReceiveMessageFromPeer", "\n" + method + "\n" + data); }
 
 	/// <summary>Steps the frames until done; the other device answers each handshake message, as the slower device.</summary>
 	void Until(Func<bool> done)
@@ -45,16 +40,13 @@ public class GcMenuTests : GameTest, IDisposable
 		{
 			Engine.Step(1);
 			Thread.Sleep(2);
-			string[] f;
-			while (inbox.TryDequeue(out f))
+			for (List<string[]> ms = peer.Messages(); answered < ms.Count; answered++)
 			{
-				got.Add(f);
-				string[] m = f[0] == "D" ? f[3].Split('\n') : null;
-				if (m == null) continue;
-				if (m[1] == "ReceiveOpponentNameGC") Send(m[1], "Muffin");
-				if (!Acks.ContainsKey(m[1])) continue;
-				Send(Acks[m[1]], "");
-				Send(m[1], m[1] == "SendDevicePerformanceGC" ? (int.Parse(m[2]) + 1).ToString() : m[2]);
+				string[] m = ms[answered];
+				if (m[0] == "ReceiveOpponentNameGC") Send(m[0], "Muffin");
+				if (!Acks.ContainsKey(m[0])) continue;
+				Send(Acks[m[0]], "");
+				Send(m[0], m[0] == "SendDevicePerformanceGC" ? (int.Parse(m[1]) + 1).ToString() : m[1]);
 			}
 		}
 		Assert.True(done());
@@ -81,22 +73,15 @@ public class GcMenuTests : GameTest, IDisposable
 		TcpListener other = new TcpListener(IPAddress.Loopback, 0);
 		other.Start();
 		GameCenterMultiplayerBinding.Join(((IPEndPoint)other.LocalEndpoint).Port);
-		tcp = other.AcceptTcpClient();
+		peer = new LoopbackPeer(other.AcceptTcpClient());
 		other.Stop();
-		writer = new StreamWriter(tcp.GetStream()) { AutoFlush = true, NewLine = "\n" };
-		StreamReader reader = new StreamReader(tcp.GetStream());
-		new Thread(() =>
-		{
-			try { string l; while ((l = reader.ReadLine()) != null) inbox.Enqueue(l.Split('\t').Select(Uri.UnescapeDataString).ToArray()); }
-			catch (IOException) { }
-		}) { IsBackground = true }.Start();
 
 		Program.Click(view.buttonMultiplayer.name);
 		Engine.Step(50);
 		Program.Click(view.buttonMultiplayerOnline.name);
 		Program.Click(view.buttonOnlineVersus.name);
-		Until(() => got.Any(f => f[0] == "M"));
-		Line("M", "0", "Muffin");
+		Until(() => peer.Any(f => f[0] == "M"));
+		peer.Send("M", "0", "Muffin");
 		Until(() => view.buttonBackLevelSelectGC.transform.parent.gameObject.active);
 		Assert.True(view.IsOnlineMultiPlayerServer);
 		Assert.True(PrefsWriter.GetValue("OnlineMultiplayerServer", false));
@@ -115,7 +100,8 @@ public class GcMenuTests : GameTest, IDisposable
 		MainMenuView view = Matched();
 		LoadingScreen friends = view.loadingScreenFriends;
 		Program.Click(view.buttonPlayLevelSelectGC.name);
-		Until(() => got.Any(f => f[0] == "D" && f[3] == "MainMenuView\nLoadLevelAllPlayersGC\nGamePlay,3"));
+		Until(() => peer.Message("LoadLevelAllPlayersGC") != null);
+		Assert.Equal(new[] { "MainMenuView", "LoadLevelAllPlayersGC", "GamePlay,3" }, peer.Message("LoadLevelAllPlayersGC"));
 		Assert.Equal("GamePlay", Application.loadedLevelName);
 		Assert.Equal(3, PrefsWriter.GetValue("LevelToLoad", 0));
 		Assert.IsAssignableFrom<MultiPlayerGC>(GamePlayController.Handler);
@@ -127,7 +113,7 @@ public class GcMenuTests : GameTest, IDisposable
 	public void Job12_OtherPlayerLeavesTheGCLevelSelect_PlayIsWithdrawn()
 	{
 		MainMenuView view = Matched();
-		tcp.Close();
+		peer.Dispose();
 		Until(() => !view.buttonPlayLevelSelectGC.gameObject.active);
 		Assert.Equal(Language.Instance.GetText("OTHER_PLAYER_HAS_DISCONNECTED"), view.textMeshServerInfoGC.text);
 		Assert.False(view.IsOnlineMultiPlayerServer);
