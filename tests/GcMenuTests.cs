@@ -25,7 +25,7 @@ public class GcMenuTests : GameTest, IDisposable
 
 	public void Dispose()
 	{
-		if (peer != null) peer.Dispose();
+		// The game's end closes first: the peer reads to its end and stops (a read on a disposed peer would throw).
 		GameCenterMultiplayerBinding.Unlink();
 		GameCenterBinding.Authenticate(null);
 		GameCenterBinding.Scores.Clear();
@@ -34,7 +34,7 @@ public class GcMenuTests : GameTest, IDisposable
 	void Send(string method, string data) { peer.Send("D", "TestGCWithRPC", "ReceiveMessageFromPeer", "\n" + method + "\n" + data); }
 
 	/// <summary>Steps the frames until done; the other device answers each handshake message, as the slower device.</summary>
-	void Until(Func<bool> done)
+	new void Until(Func<bool> done)
 	{
 		for (int i = 0; i < 400 && !done(); i++)
 		{
@@ -113,6 +113,7 @@ public class GcMenuTests : GameTest, IDisposable
 	public void Job12_OtherPlayerLeavesTheGCLevelSelect_PlayIsWithdrawn()
 	{
 		MainMenuView view = Matched();
+		Thread.Sleep(20); // what was sent is read: the peer waits on a quiet line when it leaves
 		peer.Dispose();
 		Until(() => !view.buttonPlayLevelSelectGC.gameObject.active);
 		Assert.Equal(Language.Instance.GetText("OTHER_PLAYER_HAS_DISCONNECTED"), view.textMeshServerInfoGC.text);
