@@ -22,6 +22,7 @@ class LoopbackPeer : IDisposable
 		{
 			try { string l; while ((l = reader.ReadLine()) != null) lock (lines) lines.Add(l.Split('\t').Select(Uri.UnescapeDataString).ToArray()); }
 			catch (IOException) { }
+			catch (ObjectDisposedException) { }
 		}) { IsBackground = true }.Start();
 	}
 
