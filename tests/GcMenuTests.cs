@@ -1,0 +1,123 @@
+// GameCenter match entry from the main menu (jobs.md 12) through MainMenuView on the scene MainMenuScene builds.
+// The other instance is played by the test over loopback with the GameCenter stand-in's line protocol (one
+// message a line, tab-separated escaped fields): it answers the menu's handshake as its own menu does.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+public class GcMenuTests : GameTest, IDisposable
+{
+	// The handshake's messages and the acknowledgement each gets.
+	static readonly Dictionary<string, string> Acks = new Dictionary<string, string>
+	{
+		{ "SendDevicePerformanceGC", "SentDevicePerformanceGC" }, { "DecideWhoIsServerGC", "DecidedWhoIsServerGC" },
+		{ "EnteredMainMenuGC", "EnteredMainMenuAckGC" }, { "UpdateRemoteLevelStatusGC", "UpdateRemoteLevelStatusAckGC" },
+		{ "ShowLevelSelectGC", "ShowLevelSelectAckGC" },
+	};
+
+	LoopbackPeer peer;
+	int answered;
+
+	public void Dispose()
+	{
+		// The game's end closes first: the peer reads to its end and stops (a read on a disposed peer would throw).
+		GameCenterMultiplayerBinding.Unlink();
+		GameCenterBinding.Authenticate(null);
+		GameCenterBinding.Scores.Clear();
+	}
+
+	void Send(string method, string data) { peer.Send("D", "TestGCWithRPC", "ReceiveMessageFromPeer", "\n" + method + "\n" + data); }
+
+	/// <summary>Steps the frames until done; the other device answers each handshake message, as the slower device.</summary>
+	new void Until(Func<bool> done)
+	{
+		for (int i = 0; i < 400 && !done(); i++)
+		{
+			Engine.Step(1);
+			Thread.Sleep(2);
+			for (List<string[]> ms = peer.Messages(); answered < ms.Count; answered++)
+			{
+				string[] m = ms[answered];
+				if (m[0] == "ReceiveOpponentNameGC") Send(m[0], "Muffin");
+				if (!Acks.ContainsKey(m[0])) continue;
+				Send(Acks[m[0]], "");
+				Send(m[0], m[0] == "SendDevicePerformanceGC" ? (int.Parse(m[1]) + 1).ToString() : m[1]);
+			}
+		}
+		Assert.True(done());
+	}
+
+	/// <summary>A signed-in player with friends' scores on level 1 picks Online Versus; the other device asks for the same group and the handshake shows the GC level select.</summary>
+	MainMenuView Matched()
+	{
+		Program.Boot(null);
+		Engine.LoadLevelNow(0, false);
+		Engine.Step(2);
+		MainMenuView view = UnityEngine.Object.FindObjectOfType<MainMenuView>();
+		// The friends' loading screen: a second screen with the scores panel (the scene builds only the plain one).
+		LoadingScreen friends = UnityEngine.Object.Instantiate(view.loadingScreen);
+		friends.friendsHighScores = SceneKit.Add<FriendsHighscores>("FriendsHighscores", friends.transform);
+		SceneKit.Fill(friends.friendsHighScores);
+		view.loadingScreenFriends = friends;
+
+		PrefsWriter.SetValueCSPM<bool>("LevelUnlocked0", true);
+		PrefsWriter.SetValueCSPM<bool>("LevelUnlocked1", true);
+		foreach (string s in new[] { "Ann 120", "Bob 300" })
+			GameCenterBinding.Scores.Add(new GameCenterScore { alias = s.Split(' ')[0], category = Achievements.LeaderboardIDForLevel(3), value = long.Parse(s.Split(' ')[1]) });
+		GameCenterBinding.Authenticate("Knight");
+		TcpListener other = new TcpListener(IPAddress.Loopback, 0);
+		other.Start();
+		GameCenterMultiplayerBinding.Join(((IPEndPoint)other.LocalEndpoint).Port);
+		peer = new LoopbackPeer(other.AcceptTcpClient());
+		other.Stop();
+
+		Program.Click(view.buttonMultiplayer.name);
+		Engine.Step(50);
+		Program.Click(view.buttonMultiplayerOnline.name);
+		Program.Click(view.buttonOnlineVersus.name);
+		Until(() => peer.Any(f => f[0] == "M"));
+		peer.Send("M", "0", "Muffin");
+		Until(() => view.buttonBackLevelSelectGC.transform.parent.gameObject.active);
+		Assert.True(view.IsOnlineMultiPlayerServer);
+		Assert.True(PrefsWriter.GetValue("OnlineMultiplayerServer", false));
+		Assert.Equal("Muffin", GeneralPurposeVariables.GCOpponentName);
+		Assert.False(view.popupStatusMessage.gameObject.active);
+		Assert.Empty(Engine.Exceptions);
+		view.levelSelectScrollListGC.ScrollToItemNumber(1);
+		Engine.Step(2);
+		Assert.True(view.buttonPlayLevelSelectGC.gameObject.active);
+		return view;
+	}
+
+	[Fact]
+	public void Job12_SignedInOnlineVersus_HandshakeHostsTheGCLevelSelect_PlayLoadsBothBehindFriendsScores()
+	{
+		MainMenuView view = Matched();
+		LoadingScreen friends = view.loadingScreenFriends;
+		Program.Click(view.buttonPlayLevelSelectGC.name);
+		Until(() => peer.Message("LoadLevelAllPlayersGC") != null);
+		Assert.Equal(new[] { "MainMenuView", "LoadLevelAllPlayersGC", "GamePlay,3" }, peer.Message("LoadLevelAllPlayersGC"));
+		Assert.Equal("GamePlay", Application.loadedLevelName);
+		Assert.Equal(3, PrefsWriter.GetValue("LevelToLoad", 0));
+		Assert.IsAssignableFrom<MultiPlayerGC>(GamePlayController.Handler);
+		Assert.Same(friends, GamePlayController.Instance.LoadingScreenObject);
+		Assert.Equal("Bob 300\nAnn 120\n", friends.friendsHighScores.scoresText.text);
+	}
+
+	[Fact]
+	public void Job12_OtherPlayerLeavesTheGCLevelSelect_PlayIsWithdrawn()
+	{
+		MainMenuView view = Matched();
+		Thread.Sleep(20); // what was sent is read: the peer waits on a quiet line when it leaves
+		peer.Dispose();
+		Until(() => !view.buttonPlayLevelSelectGC.gameObject.active);
+		Assert.Equal(Language.Instance.GetText("OTHER_PLAYER_HAS_DISCONNECTED"), view.textMeshServerInfoGC.text);
+		Assert.False(view.IsOnlineMultiPlayerServer);
+		Assert.True(view.buttonBackLevelSelectGC.transform.parent.gameObject.active);
+	}
+}
