@@ -462,8 +462,8 @@ public static class GamePlayScene
 		setUp.playerSpawnPointsPool = Points("PlayerSpawnPoints", level, typeof(Transform), new Vector3(-6, 1.6f, 0), new Vector3(6, 1.6f, 0));
 		if (scene == 9)
 		{
-			// no walls: the lava runs off both ends, so a rock no one beats leaves through the pit within
-			// some 16 s, and one comes every 4 s
+			// no walls: the lava runs off both ends, so a rock no one beats walks into the pit within some
+			// 15 s (a body in its way turns it back), and one comes every 4 s
 			setUp.lavaBallsPool = Pool("LavaRocks", level, 5, ENEMY, Enemy(typeof(EnemyLavaBall)));
 			setUp.lavaBoss = SceneKit.Add<LavaBoss>("LavaBoss", level);
 			SceneKit.Fill(setUp.lavaBoss);
