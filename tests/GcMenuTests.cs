@@ -59,11 +59,6 @@ public class GcMenuTests : GameTest, IDisposable
 		Engine.LoadLevelNow(0, false);
 		Engine.Step(2);
 		MainMenuView view = UnityEngine.Object.FindObjectOfType<MainMenuView>();
-		// The friends' loading screen: a second screen with the scores panel (the scene builds only the plain one).
-		LoadingScreen friends = UnityEngine.Object.Instantiate(view.loadingScreen);
-		friends.friendsHighScores = SceneKit.Add<FriendsHighscores>("FriendsHighscores", friends.transform);
-		SceneKit.Fill(friends.friendsHighScores);
-		view.loadingScreenFriends = friends;
 
 		PrefsWriter.SetValueCSPM<bool>("LevelUnlocked0", true);
 		PrefsWriter.SetValueCSPM<bool>("LevelUnlocked1", true);

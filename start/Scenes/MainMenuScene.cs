@@ -120,10 +120,13 @@ public static class MainMenuScene
 		view.assetLoader = SceneKit.Add<LoadAssetBundles>("assetLoader", prefabs);
 		view.mouseCursorPrefab = SceneKit.Add<GUITexture>("mouseCursor", prefabs);
 		view.loadingScreen = LoadingScreen();
+		// the screen a level with friends' scores loads behind, with the scores panel
+		view.loadingScreenFriends = LoadingScreen();
+		view.loadingScreenFriends.friendsHighScores = SceneKit.Add<FriendsHighscores>("FriendsHighscores", view.loadingScreenFriends.transform);
 
 		// Buttons of other builds exist, hidden; the popups' buttons go in the right column. Then the
 		// other references get blanks.
-		Transform[] roots = { view.transform, menus, popUps.transform, view.loadingScreen.transform, view.buttonPostionCamera.transform, prefabs };
+		Transform[] roots = { view.transform, menus, popUps.transform, view.loadingScreen.transform, view.buttonPostionCamera.transform, prefabs, view.loadingScreenFriends.transform };
 		foreach (Transform root in roots)
 			foreach (MonoBehaviour b in root.GetComponentsInChildren<MonoBehaviour>(true))
 			{
@@ -154,7 +157,7 @@ public static class MainMenuScene
 		}
 
 		// Only the messages and the popup system start shown; Start opens the main menu.
-		foreach (Transform t in menus.Cast<Transform>().Concat(popUps.transform.Cast<Transform>()).Concat(new[] { unused, prefabs, roots[3], roots[4] }))
+		foreach (Transform t in menus.Cast<Transform>().Concat(popUps.transform.Cast<Transform>()).Concat(new[] { unused, prefabs, roots[3], roots[4], roots[6] }))
 			t.gameObject.SetActiveRecursively(t == shown);
 	}
 
