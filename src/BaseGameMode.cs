@@ -199,16 +199,22 @@ public class BaseGameMode : MonoBehaviour
 	/// <summary>The one muffin of the round comes back at a spawn point other than its last one.</summary>
 	protected virtual void SpawnNextMuffin()
 	{
+		int index = NextMuffinSpawnPoint();
+		Vector3 pos = ins.muffinSpawnPositions[index].transform.position;
+		ins.SpawnMuffin(0, 0, pos.x, pos.y, pos.z, index);
+	}
+
+	/// <summary>Picks (and keeps as the current one) a random spawn point other than the last one.</summary>
+	protected int NextMuffinSpawnPoint()
+	{
 		int count = ins.muffinSpawnPositions.Items.Count;
 		int index = UnityEngine.Random.Range(0, count);
 		if (count > 1 && ins.muffinSpawnPositions[index] == ins.CurrentMuffinSpawnPoint)
 		{
 			index = (index + 1) % count;
 		}
-		MuffinSpawnPoint spawnPoint = ins.muffinSpawnPositions[index];
-		ins.CurrentMuffinSpawnPoint = spawnPoint;
-		Vector3 pos = spawnPoint.transform.position;
-		ins.SpawnMuffin(0, 0, pos.x, pos.y, pos.z, index);
+		ins.CurrentMuffinSpawnPoint = ins.muffinSpawnPositions[index];
+		return index;
 	}
 
 	/// <summary>

@@ -302,13 +302,7 @@ public class MultiPlayerVersus : BaseGameMode
 		{
 			return;
 		}
-		int count = ins.muffinSpawnPositions.Items.Count;
-		int index = UnityEngine.Random.Range(0, count);
-		if (count > 1 && ins.muffinSpawnPositions[index] == ins.CurrentMuffinSpawnPoint)
-		{
-			index = (index + 1) % count;
-		}
-		ins.CurrentMuffinSpawnPoint = ins.muffinSpawnPositions[index];
+		int index = NextMuffinSpawnPoint();
 		SpawnMuffin(MuffinType, index);
 		Send("SpawnMuffinGC", MuffinType, index);
 	}
