@@ -328,8 +328,13 @@ public class EnemyTests : GameTest
 		Engine.Step(20);
 		Assert.False(wall.gameObject.active);
 
-		bouncer.ExplodeFragments(Vector3.up * 10);
+		// the fragments are thrown out from the bouncer, which hides
 		ObjectBounceDrop fragment = bouncer.transform.GetChild(1).GetComponent<ObjectBounceDrop>();
+		fragment.gameObject.active = false;
+		bouncer.ExplodeFragments(Vector3.up * 10);
+		Assert.False(bouncer.gameObject.active);
+		Assert.True(fragment.gameObject.active);
+		Assert.True(fragment.BounceForce.x > 0 && fragment.BounceForce.y > 0);
 		Engine.Step(10);
 		Assert.True(fragment.transform.position.x > 1 && fragment.enabled);
 		Engine.Step(200);

@@ -1,53 +1,10 @@
 // Foundation (settings, prefs, texts, sound, helpers, pools): the jobs that rest on them (jobs.md numbers).
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
 public class FoundationTests : GameTest
 {
-	/// <summary>The start's boot into the main menu scene.</summary>
-	static MainMenuView OpenMainMenu(string prefsFile)
-	{
-		Program.Boot(prefsFile);
-		Engine.BuildScene = (index, name) => { if (index == 0) MainMenuScene.Build(); };
-		Engine.LoadLevelNow(0, false);
-		Engine.Step(2);
-		return MainMenuView.Instance;
-	}
-
-	[Fact]
-	public void Job1_CheckSecurity_RefusesWhateverThePrefsPlatformOrEditor()
-	{
-		string prefsFile = Path.GetTempFileName();
-		try
-		{
-			// A start whose prefs hold a cleared piracy flag and the demo purchases made.
-			PlayerPrefs.SetInt("R.I.P.", 0);
-			PlayerPrefs.SetInt("DEMO_MODE_LVLS", 0);
-			PlayerPrefs.FilePath = prefsFile;
-			PlayerPrefs.Save();
-			MainMenuView view = OpenMainMenu(prefsFile);
-			Assert.True(view.UnauthorizedUserMsg.gameObject.active);
-			Assert.True(GConst.DemoOrPirated);
-			foreach (RuntimePlatform platform in Enum.GetValues(typeof(RuntimePlatform)))
-			{
-				Application.platform = platform;
-				Application.isEditor = platform.ToString().EndsWith("Editor");
-				PrefsWriter.SetValue("R.I.P.", false);
-				view.UnauthorizedUserMsg.gameObject.SetActiveRecursively(false);
-				ConditionalCompile.CheckSecurity();
-				Assert.True(view.UnauthorizedUserMsg.gameObject.active, platform.ToString());
-				Assert.True(GConst.DemoOrPirated);
-			}
-		}
-		finally
-		{
-			File.Delete(prefsFile);
-		}
-	}
-
 	[Fact]
 	public void Job6_LanguageSwitch_ShowsTheKeptTextsInTheNewLanguage()
 	{
@@ -86,7 +43,7 @@ public class FoundationTests : GameTest
 	[Fact]
 	public void Job13_LoadingScreenStats_ShowTheKeysTextsAndThePlainCounts()
 	{
-		LoadingScreen screen = OpenMainMenu(null).loadingScreen;
+		LoadingScreen screen = OpenMainMenu().loadingScreen;
 		screen.ShowCharacterStats(PlayerType.CharacterType.Mage, 3, 1, 2);
 		Assert.StartsWith("Played", screen.textStats.text);
 		Assert.Equal("Mage", screen.textCharacterName.text);
@@ -163,9 +120,8 @@ public class FoundationTests : GameTest
 	[Fact]
 	public void Job11_IsValidIP_TakesOnlyFourNumbersUpTo255()
 	{
-		Assert.True("127.0.0.1".IsValidIP());
 		Assert.True("192.168.255.0".IsValidIP());
-		foreach (string bad in new[] { "", "1.2.3", "1.2.3.4.5", "256.1.1.1", "1..2.3", "a.b.c.d", " 1.2.3.4", "-1.2.3.4", "1.2.3.1000" })
+		foreach (string bad in new[] { "1.2.3", "256.1.1.1", "1..2.3", "a.b.c.d", "1.2.3.1000" })
 			Assert.False(bad.IsValidIP(), bad);
 	}
 

@@ -3,9 +3,6 @@
 // message a line, tab-separated escaped fields): it answers the menu's handshake as its own menu does.
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -31,8 +28,6 @@ public class GcMenuTests : GameTest, IDisposable
 		GameCenterBinding.Scores.Clear();
 	}
 
-	void Send(string method, string data) { peer.Send("D", "TestGCWithRPC", "ReceiveMessageFromPeer", "\n" + method + "\n" + data); }
-
 	/// <summary>Steps the frames until done; the other device answers each handshake message, as the slower device.</summary>
 	new void Until(Func<bool> done)
 	{
@@ -43,10 +38,10 @@ public class GcMenuTests : GameTest, IDisposable
 			for (List<string[]> ms = peer.Messages(); answered < ms.Count; answered++)
 			{
 				string[] m = ms[answered];
-				if (m[0] == "ReceiveOpponentNameGC") Send(m[0], "Muffin");
+				if (m[0] == "ReceiveOpponentNameGC") peer.SendGC("", m[0], "Muffin");
 				if (!Acks.ContainsKey(m[0])) continue;
-				Send(Acks[m[0]], "");
-				Send(m[0], m[0] == "SendDevicePerformanceGC" ? (int.Parse(m[1]) + 1).ToString() : m[1]);
+				peer.SendGC("", Acks[m[0]], "");
+				peer.SendGC("", m[0], m[0] == "SendDevicePerformanceGC" ? (int.Parse(m[1]) + 1).ToString() : m[1]);
 			}
 		}
 		Assert.True(done());
@@ -55,21 +50,14 @@ public class GcMenuTests : GameTest, IDisposable
 	/// <summary>A signed-in player with friends' scores on level 1 picks Online Versus; the other device asks for the same group and the handshake shows the GC level select.</summary>
 	MainMenuView Matched()
 	{
-		Program.Boot(null);
-		Engine.LoadLevelNow(0, false);
-		Engine.Step(2);
-		MainMenuView view = UnityEngine.Object.FindObjectOfType<MainMenuView>();
+		MainMenuView view = OpenMainMenu();
 
 		PrefsWriter.SetValueCSPM<bool>("LevelUnlocked0", true);
 		PrefsWriter.SetValueCSPM<bool>("LevelUnlocked1", true);
 		foreach (string s in new[] { "Ann 120", "Bob 300" })
 			GameCenterBinding.Scores.Add(new GameCenterScore { alias = s.Split(' ')[0], category = Achievements.LeaderboardIDForLevel(3), value = long.Parse(s.Split(' ')[1]) });
 		GameCenterBinding.Authenticate("Knight");
-		TcpListener other = new TcpListener(IPAddress.Loopback, 0);
-		other.Start();
-		GameCenterMultiplayerBinding.Join(((IPEndPoint)other.LocalEndpoint).Port);
-		peer = new LoopbackPeer(other.AcceptTcpClient());
-		other.Stop();
+		peer = LoopbackPeer.GameCenterLink();
 
 		Program.Click(view.buttonMultiplayer.name);
 		Engine.Step(50);

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 
@@ -27,7 +28,20 @@ class LoopbackPeer : IDisposable
 	}
 
 	public static LoopbackPeer Connect(int port) { return new LoopbackPeer(new TcpClient("127.0.0.1", port)); }
+
+	/// <summary>The other device of a GameCenter link: the game's GameCenter stand-in joins it on a free loopback port.</summary>
+	public static LoopbackPeer GameCenterLink()
+	{
+		TcpListener other = new TcpListener(IPAddress.Loopback, 0);
+		other.Start();
+		GameCenterMultiplayerBinding.Join(((IPEndPoint)other.LocalEndpoint).Port);
+		try { return new LoopbackPeer(other.AcceptTcpClient()); }
+		finally { other.Stop(); }
+	}
+
 	public void Send(params string[] fields) { writer.WriteLine(string.Join("\t", fields.Select(Uri.EscapeDataString))); }
+	/// <summary>A GameCenter message to the target's method, as TestGCWithRPC unpacks it.</summary>
+	public void SendGC(string target, string method, string data) { Send("D", "TestGCWithRPC", "ReceiveMessageFromPeer", target + "\n" + method + "\n" + data); }
 	public string[] Find(Func<string[], bool> match) { lock (lines) return lines.FirstOrDefault(match); }
 	public bool Any(Func<string[], bool> match) { lock (lines) return lines.Any(match); }
 	public int Count(string rpc) { lock (lines) return lines.Count(f => f.Length > 4 && f[4] == rpc); }

@@ -1,5 +1,4 @@
 // Main menu jobs (jobs.md A: 1-9, 13) through MainMenuView on the scene MainMenuScene builds.
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -7,16 +6,6 @@ using Xunit;
 public class MenuTests : GameTest
 {
 	MainMenuView view;
-
-	/// <summary>The start's boot; only scene 0 is built (GamePlay loads empty).</summary>
-	MainMenuView Open()
-	{
-		Program.Boot(null);
-		Engine.BuildScene = (index, name) => { if (index == 0) MainMenuScene.Build(); };
-		Engine.LoadLevelNow(0, false);
-		Engine.Step(2);
-		return view = UnityEngine.Object.FindObjectOfType<MainMenuView>();
-	}
 
 	/// <summary>The mouse clicks the button, as the start's click does.</summary>
 	static void Click(Button b)
@@ -45,7 +34,7 @@ public class MenuTests : GameTest
 
 	void LevelSelect(params int[] unlocked)
 	{
-		Open();
+		view = OpenMainMenu();
 		foreach (int i in unlocked) PrefsWriter.SetValueCSPM<bool>("LevelUnlocked" + i, true);
 		Click(view.buttonSinglePlayer);
 		Assert.True(Shown(view.buttonBackLevelSelect));
@@ -54,12 +43,14 @@ public class MenuTests : GameTest
 	[Fact]
 	public void Job1_MainMenuOpens_BehindTheSecurityRefusal()
 	{
-		Open();
+		// prefs holding a cleared piracy flag and the demo purchases made let nothing pass
+		view = OpenMainMenu(() => { PlayerPrefs.SetInt("R.I.P.", 0); PlayerPrefs.SetInt("DEMO_MODE_LVLS", 0); });
 		Assert.True(view.buttonSinglePlayer.gameObject.active);
 		Assert.False(Shown(view.buttonBackOptions));
 		Assert.False(Shown(view.buttonBackLevelSelect));
 		// CheckSecurity refuses in Awake: the intruder message shows, then the FAQ opens and the game quits.
 		Assert.True(view.UnauthorizedUserMsg.gameObject.active);
+		Assert.True(GConst.DemoOrPirated);
 		Assert.False(Application.quitRequested);
 		Engine.Step(160);
 		Assert.True(Application.quitRequested);
@@ -70,7 +61,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void Job2_Navigation_MainOptionsCreditsAndBack()
 	{
-		Open();
+		view = OpenMainMenu();
 		Click(view.buttonOptions);
 		Assert.True(Shown(view.buttonBackOptions));
 		Assert.False(view.buttonSinglePlayer.gameObject.active);
@@ -86,7 +77,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void Job2_MultiplayerSlider_OpensWithoutLeavingTheMainMenu()
 	{
-		Open();
+		view = OpenMainMenu();
 		Click(view.buttonMultiplayer);
 		Engine.Step(50); // the slide takes a second
 		Assert.True(view.buttonSinglePlayer.gameObject.active);
@@ -113,31 +104,22 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void Job3_13_PlayUnlockedLevel_LoadsGamePlayBehindTheLoadingScreenWithATip()
-	{
-		LevelSelect(0, 1);
-		Select(view.levelSelectScrollList, 1);
-		Assert.True(view.buttonPlayLevelSelect.gameObject.active);
-		Assert.False(view.buttonForceUnlockLevel.gameObject.active);
-		LoadingScreen loading = view.loadingScreen;
-		Click(view.buttonPlayLevelSelect);
-		Assert.Equal(3, PrefsWriter.GetValue("LevelToLoad", 2));
-		Assert.Equal("GamePlay", Application.loadedLevelName);
-		Assert.True(loading.gameObject.active);
-		Assert.True(loading.textTip.gameObject.active && loading.textTip.text != "" || loading.textStats.transform.parent.gameObject.active);
-		Assert.True(loading);
-		Assert.False(view);
-	}
-
-	[Fact]
-	public void Job3_ANewPlayerCanPlayTheFirstLevelOnly()
+	public void Job3_13_ANewPlayersFirstLevel_LoadsGamePlayBehindTheLoadingScreenWithATip()
 	{
 		LevelSelect();
 		Select(view.levelSelectScrollList, 1);
 		Assert.False(view.buttonPlayLevelSelect.gameObject.active);
 		Select(view.levelSelectScrollList, 0);
+		Assert.True(view.buttonPlayLevelSelect.gameObject.active);
+		Assert.False(view.buttonForceUnlockLevel.gameObject.active);
+		LoadingScreen loading = view.loadingScreen;
 		Click(view.buttonPlayLevelSelect);
+		Assert.Equal(2, PrefsWriter.GetValue("LevelToLoad", -1));
 		Assert.Equal("GamePlay", Application.loadedLevelName);
+		Assert.True(loading.gameObject.active);
+		Assert.True(loading.textTip.gameObject.active && loading.textTip.text != "" || loading.textStats.transform.parent.gameObject.active);
+		Assert.True(loading);
+		Assert.False(view);
 	}
 
 	[Fact]
@@ -193,7 +175,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void Job5_OptionsToggle_FlipsPrefFlagAndCheckMark()
 	{
-		Open();
+		view = OpenMainMenu();
 		Click(view.buttonOptions);
 		MeshRenderer check = view.buttonSoundToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
 		Assert.True(check.enabled);
@@ -209,7 +191,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void Job6_LanguageChoice_SwitchesLanguageAndReturnsToOptions()
 	{
-		Open();
+		view = OpenMainMenu();
 		Click(view.buttonOptions);
 		Click(view.buttonLanguage);
 		Assert.True(Shown(view.buttonBackLanguages));
@@ -219,32 +201,6 @@ public class MenuTests : GameTest
 		Assert.Equal("Deutsch", view.buttonLanguage.buttonText.text);
 		Assert.False(Shown(view.buttonBackLanguages));
 		Assert.True(Shown(view.buttonBackOptions));
-	}
-
-	[Fact]
-	public void Job7_ControlLayoutEditor_OpensAndSavesBackToOptions()
-	{
-		Open();
-		Click(view.buttonOptions);
-		Click(view.buttonCustomizeButtonPositions);
-		Assert.True(Shown(view.buttonBackButtonPositions));
-		Assert.True(view.buttonPostionCamera.gameObject.active);
-		// The jump control is dragged 100 pixels right through the editor's camera, then saved.
-		Camera cam = view.buttonPostionCamera;
-		Transform jump = cam.transform.GetChild(0).Find("Jump");
-		float x = cam.WorldToViewportPoint(jump.position).x;
-		Input.mousePosition = cam.WorldToScreenPoint(jump.position);
-		Input.SetKey(KeyCode.Mouse0, true);
-		Engine.Step(1);
-		Input.mousePosition += new Vector3(100, 0, 0);
-		Engine.Step(1);
-		Input.SetKey(KeyCode.Mouse0, false);
-		Engine.Step(1);
-		Click(view.buttonBackButtonPositions);
-		Assert.False(view.buttonPostionCamera.gameObject.active);
-		Assert.True(Shown(view.buttonBackOptions));
-		Assert.True(PrefsWriter.GetValue("rebel at device", false));
-		Assert.Equal(x + 100f / Screen.width, PrefsWriter.GetValue("Jump_X", 0f), 3);
 	}
 
 	[Fact]
@@ -280,7 +236,7 @@ public class MenuTests : GameTest
 	[Fact]
 	public void Job9_ModePickers_SetPlayMode()
 	{
-		Open();
+		view = OpenMainMenu();
 		Click(view.buttonMultiplayer);
 		Engine.Step(50);
 		Click(view.buttonMultiplayerLocal);

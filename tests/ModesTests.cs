@@ -1,6 +1,5 @@
 // The single-player game modes through GamePlayController on the start's gameplay scene: one test per
 // job of jobs.md (14-17, 20-23, 25), then the rules the round rests on.
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -46,23 +45,6 @@ public class ModesTests : GameTest
 		CountDown();
 	}
 
-	void StepUntil(System.Func<bool> condition, int maxFrames)
-	{
-		for (int i = 0; i < maxFrames && !condition(); i++) Engine.Step(1);
-		Assert.True(condition(), "not within " + maxFrames + " frames");
-	}
-
-	/// <summary>Puts the player on the muffin, which its trigger counts.</summary>
-	void CollectMuffin()
-	{
-		MuffinScript muffin = ins.muffinPools[0][0];
-		StepUntil(() => muffin.gameObject.active, 100);
-		Engine.Step(2);
-		int before = mode.MuffinsGathered;
-		player.XForm.position = muffin.transform.position + Vector3.up * 0.6f;
-		StepUntil(() => mode.MuffinsGathered > before, 10);
-	}
-
 	void FallIntoPit()
 	{
 		player.XForm.position = new Vector3(0, -4, 0);
@@ -71,7 +53,7 @@ public class ModesTests : GameTest
 
 	EnemyModel FirstEnemy()
 	{
-		StepUntil(() => ins.activeEnemies.Count > 0, 600);
+		Until(() => ins.activeEnemies.Count > 0, 600);
 		return ins.activeEnemies[0];
 	}
 
@@ -114,7 +96,7 @@ public class ModesTests : GameTest
 	{
 		Play(3);
 		MuffinSpawnPoint first = ins.CurrentMuffinSpawnPoint;
-		CollectMuffin();
+		CollectMuffin(player);
 		Assert.Equal(1, mode.MuffinsGathered);
 		Assert.Equal("1", gpc.inGameMuffinCount.text);
 		Assert.True(mode.XpGathered > 0);
@@ -126,7 +108,7 @@ public class ModesTests : GameTest
 		EnemyModel enemy = FirstEnemy();
 		enemy.transform.position = player.XForm.position + new Vector3(4 * player.Direction, 0, 0);
 		Input.SetKey(KeyCode.Z, true);
-		StepUntil(() => !enemy.gameObject.active, 30);
+		Until(() => !enemy.gameObject.active, 30);
 		Input.SetKey(KeyCode.Z, false);
 		Assert.DoesNotContain(enemy, ins.activeEnemies);
 		Assert.True(mode.XpGathered > xp);
@@ -155,13 +137,6 @@ public class ModesTests : GameTest
 		Assert.True(player.Alive);
 		Assert.True(player.XForm.position.y > 5);
 		Assert.False(gpc.pauseMenuController.groupAfterDeathMenu.active);
-
-		// moving: the held arrow key runs the player
-		float x = player.XForm.position.x;
-		Input.SetKey(KeyCode.RightArrow, true);
-		Engine.Step(20);
-		Input.SetKey(KeyCode.RightArrow, false);
-		Assert.True(player.XForm.position.x > x + 1);
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -234,7 +209,7 @@ public class ModesTests : GameTest
 		Assert.True(player.controllable);
 
 		// quitting saves the round's muffins and opens the main menu
-		CollectMuffin();
+		CollectMuffin(player);
 		Input.PressKey(KeyCode.Escape);
 		Engine.Step(2);
 		pmc.buttonQuitToMenu.ButtonClicked();
@@ -251,8 +226,8 @@ public class ModesTests : GameTest
 	{
 		new PrefsKeeper().SetValueCSPM<int>("TOTAL_COUNT", 13);
 		Play(3);
-		CollectMuffin();
-		CollectMuffin();
+		CollectMuffin(player);
+		CollectMuffin(player);
 		FallIntoPit();
 		Engine.Step(60);
 
@@ -368,15 +343,15 @@ public class ModesTests : GameTest
 	{
 		Play(8);
 		SantaGiftScript gift = (SantaGiftScript)ins.muffinPools[0][0];
-		StepUntil(() => gift.gameObject.active, 100);
+		Until(() => gift.gameObject.active, 100);
 		Engine.Step(2);
 		player.XForm.position = gift.transform.position + Vector3.up * 0.6f;
-		StepUntil(() => gift.PickedUp, 10);
+		Until(() => gift.PickedUp, 10);
 		Assert.Equal(player, gift.Carrier);
 		Assert.Equal(0, mode.MuffinsGathered);
 
 		player.XForm.position = GameObject.FindGameObjectWithTag("Finish").transform.position;
-		StepUntil(() => mode.MuffinsGathered == 1, 10);
+		Until(() => mode.MuffinsGathered == 1, 10);
 		Assert.False(gift.PickedUp);
 		Assert.Empty(Engine.Exceptions);
 	}

@@ -3,12 +3,9 @@
 // tab-separated escaped fields), GameCenter ("D" lines to TestGCWithRPC) or the local network ("R" lines, the
 // modes' MessageRPC).
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -37,11 +34,7 @@ public class MpTests : GameTest, IDisposable
 		online = playMode == PlayMode.MultiplayerVSOnline || playMode == PlayMode.MultiplayerCOOPOnline;
 		if (online)
 		{
-			TcpListener other = new TcpListener(IPAddress.Loopback, 0);
-			other.Start();
-			GameCenterMultiplayerBinding.Join(((IPEndPoint)other.LocalEndpoint).Port);
-			peer = new LoopbackPeer(other.AcceptTcpClient());
-			other.Stop();
+			peer = LoopbackPeer.GameCenterLink();
 			GameCenterBinding.Authenticate("Knight");
 			GameCenterMultiplayerBinding.showMatchmakerWithFilters(2, 2, 0, 0);
 			Until(() => peer.Any(f => f[0] == "M"));
@@ -81,7 +74,7 @@ public class MpTests : GameTest, IDisposable
 	void Send(string method, params object[] parameters)
 	{
 		string data = StringUtils.GetCommaSeparatedParams(parameters);
-		if (online) peer.Send("D", "TestGCWithRPC", "ReceiveMessageFromPeer", "GamePlayController\n" + method + "\n" + data);
+		if (online) peer.SendGC("GamePlayController", method, data);
 		else peer.Send("R", "", "1", "GamePlayController", "MessageRPC", "s" + method, "s" + data);
 	}
 
@@ -96,15 +89,6 @@ public class MpTests : GameTest, IDisposable
 
 	PlayerController Copy { get { return UnityEngine.Object.FindObjectsOfType<PlayerController>().Single(p => p != player); } }
 
-	void CollectOwnMuffin()
-	{
-		MuffinScript muffin = Instantiator.Instance.muffinPools[player.PlayerID][0];
-		Until(() => muffin.gameObject.active);
-		int before = mode.MuffinsGathered;
-		player.XForm.position = muffin.transform.position + Vector3.up * 0.6f;
-		Until(() => mode.MuffinsGathered > before);
-	}
-
 	[Fact]
 	public void Job24_OnlineVersus_TheServersWeaponChangeAndAStunReachTheClientThroughGamePlayController()
 	{
@@ -112,7 +96,7 @@ public class MpTests : GameTest, IDisposable
 		Assert.IsType<MultiPlayerGC>(mode);
 		Assert.Equal(0, player.PlayerID);
 		Assert.Equal(1, Count("CountDownAndStartGameGC"));
-		CollectOwnMuffin();
+		CollectMuffin(player);
 		Until(() => Count("PlayerChangeWeaponGC") == 2);
 		string weapon = Wait("PlayerChangeWeaponGC");
 		Assert.Equal(((int)player.CurrentPlayerType.PlayerCharacterType).ToString(), weapon);
@@ -214,7 +198,7 @@ public class MpTests : GameTest, IDisposable
 		// The client is out: this player's muffin brings him back.
 		Send("PlayerDiedGC", 1);
 		Engine.Step(5);
-		CollectOwnMuffin();
+		CollectMuffin(player);
 		Wait("ReviveDeadPlayerGC");
 
 		// Both out: the round is over; the next starts when both have asked for it.

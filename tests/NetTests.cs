@@ -1,9 +1,7 @@
-// Local-network and GameCenter jobs (jobs.md 10-12) through MainMenuView on the scene MainMenuScene builds. The
-// other instance is played by the test over loopback: UDP for the announcements, and the stand-ins' line
-// protocol on TCP (one message a line, tab-separated escaped fields).
+// Local-network jobs (jobs.md 10-11) through MainMenuView on the scene MainMenuScene builds. The
+// other instance is played by the test over loopback: UDP for the announcements, and the network stand-in's
+// line protocol on TCP (one message a line, tab-separated escaped fields).
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -23,14 +21,6 @@ public class NetTests : GameTest, IDisposable
 		return peer.Find(f => f.Length > 4 && f[4] == rpc);
 	}
 
-	static MainMenuView Open()
-	{
-		Engine.BuildScene = (index, name) => { if (index == 0) MainMenuScene.Build(); };
-		Engine.LoadLevelNow(0, false);
-		Engine.Step(2);
-		return (MainMenuView)UnityEngine.Object.FindObjectOfType(typeof(MainMenuView));
-	}
-
 	static void Announce(UdpClient udp, int port, string text)
 	{
 		byte[] data = Encoding.UTF8.GetBytes(text);
@@ -40,14 +30,12 @@ public class NetTests : GameTest, IDisposable
 	public void Dispose()
 	{
 		foreach (LanBroadcastService s in UnityEngine.Object.FindObjectsOfType<LanBroadcastService>()) s.StopBroadCasting();
-		GameCenterMultiplayerBinding.Unlink();
-		GameCenterBinding.Authenticate(null);
 	}
 
 	[Fact]
 	public void Job10_LanHost_AnnouncesVersion8_TakesOneClient_SendsTheNextAway_AnnouncesAgainWhenItsClientLeaves()
 	{
-		MainMenuView view = Open();
+		MainMenuView view = OpenMainMenu();
 		using (UdpClient searcher = new UdpClient(new IPEndPoint(IPAddress.Loopback, view.GetComponent<LanBroadcastService>().broadcastPort)))
 		{
 			view.buttonCreateWifiServer.ButtonClicked();
@@ -83,7 +71,7 @@ public class NetTests : GameTest, IDisposable
 	[Fact]
 	public void Job11_LanJoin_RefusesAnOtherVersion_ConnectsToVersion8_AndLoadsTheHostsLevel()
 	{
-		MainMenuView view = Open();
+		MainMenuView view = OpenMainMenu();
 		int port = view.GetComponent<LanBroadcastService>().broadcastPort;
 		TcpListener host = new TcpListener(IPAddress.Loopback, LanPort);
 		host.Start();
@@ -122,36 +110,5 @@ public class NetTests : GameTest, IDisposable
 			}
 		}
 		finally { host.Stop(); }
-	}
-
-	[Fact]
-	public void Job12_GameCenterMatch_OnlyForASignedInPlayer_ThenEachInstanceReachesTheOthersReceivers()
-	{
-		MainMenuView view = Open();
-		// The scene's TestGCWithRPC, which receives what the other instance sends.
-		TestGCWithRPC.Instance.ToString();
-		TcpListener other = new TcpListener(IPAddress.Loopback, 0);
-		other.Start();
-		GameCenterMultiplayerBinding.Join(((IPEndPoint)other.LocalEndpoint).Port);
-		using (LoopbackPeer peer = new LoopbackPeer(other.AcceptTcpClient()))
-		{
-			other.Stop();
-			view.buttonOnlineVersus.ButtonClicked();
-			Engine.Step(10);
-			Assert.True(peer.Empty);
-
-			GameCenterBinding.Authenticate("Knight");
-			view.buttonOnlineCoop.ButtonClicked();
-			Until(() => peer.Find(f => f[0] == "M") != null);
-			Assert.Equal(new[] { "M", "1", "Knight" }, peer.Find(f => f[0] == "M"));
-
-			// The other player asks for the same group: the match is made and the menu's handshake starts.
-			peer.Send("M", "1", "Muffin");
-			Until(() => peer.Message("SendDevicePerformanceGC") != null);
-			Assert.Equal(ConditionalCompile.DevicePerformanceRank.ToString(), peer.Message("SendDevicePerformanceGC")[2]);
-
-			peer.Send("D", "TestGCWithRPC", "ReceiveMessageFromPeer", "\nSendDevicePerformanceGC\n" + (ConditionalCompile.DevicePerformanceRank + 1));
-			Until(() => peer.Message("SentDevicePerformanceGC") != null);
-		}
 	}
 }

@@ -1,4 +1,4 @@
-// The player, its characters and their weapons (jobs 17-19), on a small level built here: a floor,
+// The player, its characters and their weapons (jobs 18-19), on a small level built here: a floor,
 // the camera rig, the player with one character per CharacterType, input, the spawner and the
 // gameplay controller with its single-player mode.
 using System;
@@ -140,40 +140,10 @@ public class PlayerTests : GameTest
 		Engine.Step(frames);
 	}
 
-	// ------------------------------------------------------------------ job 17
-
-	[Fact]
-	public void Job17_ArrowKeysRunAndJumpAndZShootsTheWayThePlayerFaces()
-	{
-		ArrowScript[] arrows = null;
-		Build(() => arrows = Arm<ArrowScript>(CT.Knight, 1, typeof(BoxCollider), typeof(ArrowScript)));
-		Spawn(CT.Knight);
-		input.PlayerControllerRef = player;
-
-		Input.SetKey(KeyCode.RightArrow, true);
-		Engine.Step(25);
-		Input.SetKey(KeyCode.RightArrow, false);
-		Assert.InRange(player.transform.position.x, 2.5f, 3.5f);
-		Input.PressKey(KeyCode.UpArrow);
-		Engine.Step(10);
-		Assert.True(player.transform.position.y > 2);
-		Engine.Step(50);
-		Assert.InRange(player.transform.position.y, 0.9f, 1.1f);
-
-		Input.PressKey(KeyCode.LeftArrow);
-		Engine.Step(1);
-		Input.PressKey(KeyCode.Z);
-		Engine.Step(10);
-		Assert.True(Character(CT.Knight).LookingLeft());
-		Assert.True(arrows[0].gameObject.active);
-		Assert.True(arrows[0].transform.position.x < player.transform.position.x - 2);
-		Assert.Empty(Engine.Exceptions);
-	}
-
 	// ------------------------------------------------------------------ job 18
 
 	[Fact]
-	public void Job18_ArrowHitLowersEnemyHealthByTheKnightsDamage()
+	public void Job18_ArrowHitLowersEnemyHealthByTheKnightsDamage_TheEnemyDiesOnlyWhenItIsSpent()
 	{
 		ArrowScript[] arrows = null;
 		EnemyModel enemy = null;
@@ -181,9 +151,13 @@ public class PlayerTests : GameTest
 		{
 			arrows = Arm<ArrowScript>(CT.Knight, 1, typeof(BoxCollider), typeof(ArrowScript));
 			SceneKit.Make("Mesh", arrows[0].transform, typeof(MeshRenderer));
-			enemy = Enemy(5, 20);
+			enemy = Enemy(5, 30);
 		});
+		Character(CT.Knight).WeaponReloadTime = 0;
 		Spawn(CT.Knight);
+		Shoot(25);
+		Assert.False(enemy.IsDead);
+		Assert.True(ins.stickyArrows[0].gameObject.active);
 		Shoot(25);
 		Assert.True(enemy.IsDead);
 		Assert.False(arrows[0].gameObject.active);
@@ -526,24 +500,6 @@ public class PlayerTests : GameTest
 	}
 
 	// ------------------------------------------------------------------ rules
-
-	[Fact]
-	public void Rule_AnEnemyDiesOnlyWhenItsHealthIsSpent()
-	{
-		EnemyModel enemy = null;
-		Build(() =>
-		{
-			SceneKit.Make("Mesh", Arm<ArrowScript>(CT.Knight, 1, typeof(BoxCollider), typeof(ArrowScript))[0].transform, typeof(MeshRenderer));
-			enemy = Enemy(5, 30);
-		});
-		Character(CT.Knight).WeaponReloadTime = 0;
-		Spawn(CT.Knight);
-		Shoot(25);
-		Assert.False(enemy.IsDead);
-		Assert.True(ins.stickyArrows[0].gameObject.active);
-		Shoot(25);
-		Assert.True(enemy.IsDead);
-	}
 
 	[Fact]
 	public void Rule_HeldFireShootsOncePerReloadTimeWhileThePoolLasts()

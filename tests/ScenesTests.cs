@@ -8,14 +8,15 @@ public class ScenesTests : GameTest
 	[Fact]
 	public void Job7_AControlDraggedInTheMenusLayoutEditorShowsThereInPlay()
 	{
-		Program.Boot(null);
-		Engine.LoadLevelNow(0, false);
-		Engine.Step(2);
-		MainMenuView view = Object.FindObjectOfType<MainMenuView>();
+		MainMenuView view = OpenMainMenu();
 		Program.Click(view.buttonOptions.name);
 		Program.Click(view.buttonCustomizeButtonPositions.name);
+		Assert.True(view.buttonBackButtonPositions.transform.parent.gameObject.active);
 		Camera cam = view.buttonPostionCamera;
+		Assert.True(cam.gameObject.active);
+		// The jump control is dragged 100 pixels left and 50 up through the editor's camera, then saved.
 		Transform jump = cam.GetComponentsInChildren<DraggButton>().Single(b => b.name == "Jump").transform;
+		float x = cam.WorldToViewportPoint(jump.position).x;
 		Input.mousePosition = cam.WorldToScreenPoint(jump.position);
 		Input.SetKey(KeyCode.Mouse0, true);
 		Engine.Step(1);
@@ -25,10 +26,13 @@ public class ScenesTests : GameTest
 		Engine.Step(1);
 		Vector3 dragged = cam.WorldToViewportPoint(jump.position);
 		Program.Click(view.buttonBackButtonPositions.name);
+		Assert.False(cam.gameObject.active);
+		Assert.True(view.buttonBackOptions.transform.parent.gameObject.active);
+		Assert.True(PrefsWriter.GetValue("rebel at device", false));
+		Assert.Equal(x - 100f / Screen.width, PrefsWriter.GetValue("Jump_X", 0f), 3);
 
 		Engine.LoadLevelNow("GamePlay", false);
-		GamePlayController gpc = GamePlayController.Instance;
-		for (int i = 0; i < 500 && !(gpc.playerController.Alive && Time.timeScale > 0); i++) Engine.Step(1);
+		GamePlayController gpc = UntilPlaying();
 		Vector3 shown = Camera.main.WorldToViewportPoint(gpc.inputController.buttonJump.position);
 		Assert.Equal(dragged.x, shown.x, 3);
 		Assert.Equal(dragged.y, shown.y, 3);

@@ -6,16 +6,6 @@ using Xunit;
 
 public class SdkTests : GameTest
 {
-	/// <summary>The start's boot, with only scene 0 built.</summary>
-	static MainMenuView BootMenu()
-	{
-		Program.Boot(null);
-		Engine.BuildScene = (index, name) => { if (index == 0) MainMenuScene.Build(); };
-		Engine.LoadLevelNow(0, false);
-		Engine.Step(2);
-		return MainMenuView.Instance;
-	}
-
 	/// <summary>A notifier whose count sits on a badge of its own.</summary>
 	static PlayHavenNotifierView Notifier(out GameObject badge)
 	{
@@ -38,7 +28,7 @@ public class SdkTests : GameTest
 	[Fact]
 	public void Job31_PlayHavenBadge_ShowsTheCountWhileItsButtonIsShown()
 	{
-		MainMenuView menu = BootMenu();
+		MainMenuView menu = OpenMainMenu();
 		GameObject badge;
 		PlayHavenNotifierView view = Notifier(out badge);
 		GameObject host = menu.buttonSinglePlayer.gameObject;
@@ -65,7 +55,7 @@ public class SdkTests : GameTest
 	[Fact]
 	public void PlayHavenBadge_OtherOrBrokenResponsesHideIt()
 	{
-		MainMenuView menu = BootMenu();
+		MainMenuView menu = OpenMainMenu();
 		GameObject badge;
 		PlayHavenNotifierView view = Notifier(out badge);
 		menu.buttonSinglePlayer.gameObject.active = true;
@@ -89,7 +79,7 @@ public class SdkTests : GameTest
 	[Fact]
 	public void Job31_LmMobOfferWall_PointsOnlyFromTheWallsOwnReport()
 	{
-		MainMenuView menu = BootMenu();
+		MainMenuView menu = OpenMainMenu();
 		LmMobAndroidConnector wall = SceneKit.Add<LmMobAndroidConnector>("LmMob");
 		LmmobAdapter adapter = SceneKit.Add<LmmobAdapter>("LmmobAdapter");
 		menu.popUpWindow.gameObject.SetActiveRecursively(false);
@@ -114,7 +104,7 @@ public class SdkTests : GameTest
 	[Fact]
 	public void LmMobScoreReport_OneOrLessOrUnreadableCreditsNothing()
 	{
-		BootMenu();
+		OpenMainMenu();
 		LmmobAdapter adapter = SceneKit.Add<LmmobAdapter>("LmmobAdapter");
 		int before = Points();
 		adapter.ImmobViewQueryScore("1");

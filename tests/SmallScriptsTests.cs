@@ -12,14 +12,6 @@ public class SmallScriptsTests : GameTest
 		return go.AddComponent<T>();
 	}
 
-	static Camera MakeCamera()
-	{
-		Camera cam = SceneKit.Add<Camera>("Main Camera");
-		cam.tag = "MainCamera";
-		cam.transform.position = new Vector3(0, 0, -10);
-		return cam;
-	}
-
 	[Fact]
 	public void Job32_AutoAnimationPlayer_PlaysOnEnableAndHidesAtTheClipsEnd()
 	{
@@ -101,19 +93,6 @@ public class SmallScriptsTests : GameTest
 		Engine.Step(65);
 		Assert.False(r.gameObject.active);
 		Assert.False(r.CloudAnimation[0].gameObject.active);
-	}
-
-	[Fact]
-	public void Job32_FragmentsBouncer_ThrowsItsFragmentsAndHides()
-	{
-		FragmentsBouncer f = Make<FragmentsBouncer>("Rock");
-		ObjectBounceDrop piece = SceneKit.Make("Piece", f.transform, typeof(BoxCollider)).AddComponent<ObjectBounceDrop>();
-		piece.transform.localPosition = new Vector3(1, 0, 0);
-		piece.gameObject.active = false;
-		f.ExplodeFragments(Vector3.zero);
-		Assert.False(f.gameObject.active);
-		Assert.True(piece.gameObject.active);
-		Assert.True(piece.BounceForce.x > 0 && piece.BounceForce.y > 0);
 	}
 
 	[Fact]

@@ -5,13 +5,6 @@ using Xunit;
 
 public class WidgetTests : GameTest
 {
-	static void MakeCamera()
-	{
-		GameObject cam = SceneKit.Make("Camera", null, typeof(Camera));
-		cam.tag = "MainCamera";
-		cam.transform.position = new Vector3(0, 0, -10);
-	}
-
 	static T MakeButton<T>(string name, Vector3 position, Transform parent = null) where T : Component
 	{
 		GameObject go = SceneKit.Make(name, parent, typeof(BoxCollider), typeof(T));
@@ -42,8 +35,7 @@ public class WidgetTests : GameTest
 	{
 		Program.Boot(null);
 		Engine.LoadLevelNow(1, false);
-		GamePlayController gpc = GamePlayController.Instance;
-		for (int i = 0; i < 500 && !(gpc.playerController.Alive && Time.timeScale > 0); i++) Engine.Step(1);
+		GamePlayController gpc = UntilPlaying();
 		Engine.Step(10);
 		return gpc;
 	}
@@ -201,23 +193,33 @@ public class WidgetTests : GameTest
 	}
 
 	[Fact]
-	public void Job26_KeysDriveRunJumpShotAndPause_RightWinsAndJumpIsAnEdge()
+	public void Job26_17_KeysDriveRunJumpShotAndPause_RightWinsAndJumpIsAnEdge()
 	{
 		GamePlayController gpc = OpenGamePlay();
 		PlayerController player = gpc.playerController;
 		int pauses = 0;
 		gpc.inputController.onPauseButtonPressed += (s, e) => pauses++;
 
+		float x = player.transform.position.x;
 		Input.SetKey(KeyCode.RightArrow, true);
 		Input.SetKey(KeyCode.LeftArrow, true);
 		Engine.Step(10);
 		Assert.Equal(1f, player.movementVector.x);
+		Assert.True(player.transform.position.x > x);
 		Input.SetKey(KeyCode.RightArrow, false);
 		Engine.Step(2);
 		Assert.Equal(-1f, player.movementVector.x);
 		Input.SetKey(KeyCode.LeftArrow, false);
 		Engine.Step(2);
 		Assert.Equal(0f, player.movementVector.x);
+
+		// The shot goes the way the player faces: left, where he last ran.
+		Input.SetKey(KeyCode.Z, true);
+		Engine.Step(2);
+		Assert.True(player.CurrentPlayerType.IsShooting);
+		Assert.True(player.CurrentPlayerType.LookingLeft());
+		Assert.Contains(player.CurrentPlayerType.weaponProjectilesPool.GetComponentsInChildren<BaseWeapon>(), w => w.transform.position.x < player.transform.position.x);
+		Input.SetKey(KeyCode.Z, false);
 
 		// Holding the jump key jumps once; only a new press jumps again.
 		float ground = player.transform.position.y;
@@ -234,10 +236,6 @@ public class WidgetTests : GameTest
 		Engine.Step(8);
 		Assert.True(player.transform.position.y > ground + 0.5f);
 
-		Input.SetKey(KeyCode.Z, true);
-		Engine.Step(2);
-		Assert.True(player.CurrentPlayerType.IsShooting);
-		Input.SetKey(KeyCode.Z, false);
 		Press(KeyCode.Escape);
 		Assert.Equal(1, pauses);
 	}
