@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
@@ -17,7 +16,7 @@ public static class Program
 	{
 		string prefs = "prefs.txt", scene = "0";
 		bool realtime = false;
-		Boot(null);
+		Boot();
 		for (int i = 0; i < args.Length; i++)
 		{
 			string v = i + 1 < args.Length ? args[i + 1] : null;
@@ -62,11 +61,10 @@ public static class Program
 		return 0;
 	}
 
-	/// <summary>What Unity's player does before the first scene: the build's scenes, input axes, prefs.</summary>
-	public static void Boot(string prefsFile)
+	/// <summary>What Unity's player does before the first scene: the build's scenes and input axes.</summary>
+	public static void Boot()
 	{
 		Engine.Reset();
-		if (prefsFile != null) PlayerPrefs.Load(prefsFile);
 		Engine.SceneNames = Scenes.Names;
 		Engine.BuildScene = Scenes.Build;
 		Input.MapButton("Left", KeyCode.LeftArrow);
@@ -82,6 +80,8 @@ public static class Program
 		return int.TryParse(s, out i) ? (object)i : s;
 	}
 
+	static KeyCode Key(string s) { return (KeyCode)Enum.Parse(typeof(KeyCode), s, true); }
+
 	static void Run(string[] w)
 	{
 		switch (w[0])
@@ -93,14 +93,14 @@ public static class Program
 			case "key":
 				{
 					// keys held together: key LeftArrow+X 20
-					KeyCode[] keys = w[1].Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray();
+					KeyCode[] keys = w[1].Split('+').Select(Key).ToArray();
 					foreach (KeyCode k in keys) Input.SetKey(k, true);
 					Engine.Step(w.Length > 2 ? int.Parse(w[2]) : 1);
 					foreach (KeyCode k in keys) Input.SetKey(k, false);
 					Engine.Step(1);
 					break;
 				}
-			case "press": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); Engine.Step(2); break;
+			case "press": Input.PressKey(Key(w[1])); Engine.Step(2); break;
 			case "click": Click(string.Join(" ", w.Skip(1))); break;
 			case "touch":
 				{

@@ -2,9 +2,7 @@
 // Make() creates an object with the game's scripts; Fill() gives every inspector reference a script reads
 // a blank placeholder of the field's type (no art), reusing the scene's own object where one exists.
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -34,19 +32,9 @@ public static class SceneKit
 	}
 
 	/// <summary>Fills the null inspector references of every script under root (fields that are public or [SerializeField]).</summary>
-	public static void FillAll(GameObject root, int depth = 2)
+	public static void FillAll(GameObject root)
 	{
-		foreach (MonoBehaviour b in root.GetComponentsInChildren<MonoBehaviour>(true)) Fill(b, depth);
-	}
-
-	/// <summary>Sizes an array field explicitly (where the code indexes it) and fills its elements.</summary>
-	public static void Size(Component c, string field, int n, int depth = 1)
-	{
-		FieldInfo f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-		Type et = f.FieldType.GetElementType();
-		Array a = Array.CreateInstance(et, n);
-		for (int i = 0; i < n; i++) a.SetValue(Blank(et, c.transform, field + i, depth), i);
-		f.SetValue(c, a);
+		foreach (MonoBehaviour b in root.GetComponentsInChildren<MonoBehaviour>(true)) Fill(b);
 	}
 
 	public static void Fill(Component c, int depth = 2)

@@ -26,7 +26,7 @@ public abstract class GameTest
 	/// <summary>The start's boot into the main menu (scene 0); prefs, if given, go in before the menu wakes.</summary>
 	protected static MainMenuView OpenMainMenu(System.Action prefs = null)
 	{
-		Program.Boot(null);
+		Program.Boot();
 		if (prefs != null) prefs();
 		Engine.LoadLevelNow(0, false);
 		Engine.Step(2);

@@ -13,7 +13,7 @@ public class ModesTests : GameTest
 	/// <summary>Boots as the start does; a test's prefs go in after this.</summary>
 	public ModesTests()
 	{
-		Program.Boot(null);
+		Program.Boot();
 	}
 
 	/// <summary>Opens the gameplay scene on a level (scene 2..10), past the tutorial unless asked.</summary>

@@ -30,7 +30,7 @@ public class MpTests : GameTest, IDisposable
 	/// <summary>Plays a level in the mode: the device linked to the test's peer (in a GameCenter match, or as the local network's server), its round started.</summary>
 	void Play(PlayMode playMode, int scene, bool server = true)
 	{
-		Program.Boot(null);
+		Program.Boot();
 		online = playMode == PlayMode.MultiplayerVSOnline || playMode == PlayMode.MultiplayerCOOPOnline;
 		if (online)
 		{

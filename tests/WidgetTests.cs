@@ -33,7 +33,7 @@ public class WidgetTests : GameTest
 	/// <summary>The start's gameplay scene, stepped until the level runs and the player lives.</summary>
 	static GamePlayController OpenGamePlay()
 	{
-		Program.Boot(null);
+		Program.Boot();
 		Engine.LoadLevelNow(1, false);
 		GamePlayController gpc = UntilPlaying();
 		Engine.Step(10);
