@@ -8,21 +8,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public class Texture : Object
-	{
-		public int width = 1, height = 1;
-		public FilterMode filterMode;
-		public TextureWrapMode wrapMode;
-	}
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
-	public class Texture2D : Texture
-	{
-		public Texture2D(int w, int h) { width = w; height = h; }
-		public Texture2D() { }
-		public void LoadImage(byte[] data) { }
-		public void Apply() { }
-	}
+	public class Texture : Object { }
+	public class Texture2D : Texture { }
 	public class Shader : Object
 	{
 		public static Shader Find(string name) { return new Shader { name = name }; }
@@ -37,19 +24,13 @@ namespace UnityEngine
 		public Material(Shader shader) { this.shader = shader; }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-		public bool HasProperty(string n) { return true; }
 		public Color GetColor(string n) { object v; return props.TryGetValue(n, out v) ? (Color)v : Color.white; }
 		public void SetColor(string n, Color c) { props[n] = c; }
 		public Texture GetTexture(string n) { object v; return props.TryGetValue(n, out v) ? (Texture)v : null; }
 		public void SetTexture(string n, Texture t) { props[n] = t; }
-		public float GetFloat(string n) { object v; return props.TryGetValue(n, out v) ? (float)v : 0; }
 		public void SetFloat(string n, float f) { props[n] = f; }
 		public Vector2 GetTextureOffset(string n) { object v; return props.TryGetValue(n + "_ST_O", out v) ? (Vector2)v : Vector2.zero; }
 		public void SetTextureOffset(string n, Vector2 o) { props[n + "_ST_O"] = o; }
-		public Vector2 GetTextureScale(string n) { object v; return props.TryGetValue(n + "_ST_S", out v) ? (Vector2)v : Vector2.one; }
-		public void SetTextureScale(string n, Vector2 s) { props[n + "_ST_S"] = s; }
 		internal override Object CloneShallow() { return new Material(this); }
 	}
 
@@ -57,11 +38,8 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		Material shared;
-		Material[] sharedArray;
 		bool instanced;
-		public bool castShadows, receiveShadows;
 		internal bool wasVisible;
-		public bool isVisible { get { return wasVisible; } }
 		/// <summary>Reading material makes it this renderer's own copy, as in Unity.</summary>
 		public Material material
 		{
@@ -74,100 +52,34 @@ namespace UnityEngine
 			set { shared = value; instanced = false; }
 		}
 		public Material sharedMaterial { get { return shared; } set { shared = value; instanced = false; } }
-		public Material[] materials { get { return sharedArray ?? (sharedArray = new[] { material }); } set { sharedArray = value; if (value != null && value.Length > 0) material = value[0]; } }
-		public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
-		internal override Object CloneShallow() { Renderer r = (Renderer)base.CloneShallow(); r.instanced = false; r.sharedArray = null; r.wasVisible = false; return r; }
+		internal override Object CloneShallow() { Renderer r = (Renderer)base.CloneShallow(); r.instanced = false; r.wasVisible = false; return r; }
 	}
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer { }
-	public class ParticleRenderer : Renderer { }
 	public class LineRenderer : Renderer
 	{
 		public Vector3[] positions = new Vector3[2];
-		public bool useWorldSpace = true;
-		public float startWidth, endWidth;
-		public Color startColor = Color.white, endColor = Color.white;
-		public void SetVertexCount(int n) { Array.Resize(ref positions, n); }
 		public void SetPosition(int i, Vector3 p) { positions[i] = p; }
-		public void SetWidth(float a, float b) { startWidth = a; endWidth = b; }
-		public void SetColors(Color a, Color b) { startColor = a; endColor = b; }
 	}
 	public class TrailRenderer : Renderer
 	{
-		public float time = 1, startWidth = 1, endWidth;
-		public bool autodestruct;
+		public float time = 1;
 	}
-
-	public class Mesh : Object
-	{
-		public Vector3[] vertices = new Vector3[0];
-		public Vector2[] uv = new Vector2[0];
-		public int[] triangles = new int[0];
-		public Color[] colors = new Color[0];
-		public Bounds bounds;
-		public void RecalculateBounds() { }
-	}
-	public class MeshFilter : Component
-	{
-		public Mesh mesh = new Mesh();
-		public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
-	}
-
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum TextAlignment { Left, Center, Right }
-	public class Font : Object { public Material material; }
 
 	public class TextMesh : Component
 	{
 		public string text = "";
-		public Font font;
-		public int fontSize;
-		public float characterSize = 1, lineSpacing = 1, offsetZ;
-		public TextAnchor anchor;
-		public TextAlignment alignment;
-		public Color color = Color.white;
 	}
 
-	public class GUIText : Behaviour
-	{
-		public string text = "";
-		public Material material = new Material();
-		public Vector2 pixelOffset;
-	}
+	public class GUIElement : Behaviour { }
 
-	public class GUIElement : Behaviour
-	{
-		public bool HitTest(Vector3 screenPosition) { return GetScreenRect().Contains(screenPosition); }
-		public virtual Rect GetScreenRect() { return new Rect(); }
-	}
-
-	public class GUITexture : GUIElement
-	{
-		public Texture texture;
-		public Color color = Color.gray;
-		public Rect pixelInset;
-		/// <summary>Screen rect from the transform's viewport position plus the pixel inset, as Unity places GUI textures.</summary>
-		public override Rect GetScreenRect()
-		{
-			Vector3 p = transform.position;
-			return new Rect(p.x * Screen.width + pixelInset.x, p.y * Screen.height + pixelInset.y, pixelInset.width, pixelInset.height);
-		}
-	}
-
-	public class Light : Behaviour
-	{
-		public Color color = Color.white;
-		public float intensity = 1, range = 10;
-	}
+	public class GUITexture : GUIElement { }
 
 	// ---------------------------------------------------------------- audio
 
 	public class AudioClip : Object
 	{
 		public float length = 1;
-		public int samples, channels = 1, frequency = 44100;
-		public bool isReadyToPlay = true;
 		public static AudioClip Create(string name, float length) { return new AudioClip { name = name, length = length }; }
 	}
 	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
@@ -175,10 +87,9 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1, pitch = 1, minDistance = 1, maxDistance = 500, panLevel = 1, spread, dopplerLevel = 1;
-		public bool loop, mute, playOnAwake = true, bypassEffects, ignoreListenerVolume, ignoreListenerPause;
+		public float volume = 1, pitch = 1, maxDistance = 500;
+		public bool loop, bypassEffects;
 		public AudioRolloffMode rolloffMode;
-		public int priority = 128;
 		float startedAt = -1;
 		AudioClip playingClip;
 		/// <summary>Clips started, oldest first (what a listener would have heard).</summary>
@@ -193,11 +104,8 @@ namespace UnityEngine
 				return Time.realtimeSinceStartup - startedAt < playingClip.length / Math.Max(Math.Abs(pitch), 0.01f);
 			}
 		}
-		public float time { get { return startedAt < 0 ? 0 : Time.realtimeSinceStartup - startedAt; } set { } }
 		public void Play() { if (clip == null) return; playingClip = clip; startedAt = Time.realtimeSinceStartup; played.Add(clip); }
-		public void Play(ulong delay) { Play(); }
 		public void Stop() { startedAt = -1; playingClip = null; }
-		public void Pause() { startedAt = -1; }
 		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1); }
 		public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null) played.Add(c); }
 		public static void PlayClipAtPoint(AudioClip c, Vector3 position) { PlayClipAtPoint(c, position, 1); }
@@ -212,22 +120,16 @@ namespace UnityEngine
 		}
 		internal override Object CloneShallow() { AudioSource a = (AudioSource)base.CloneShallow(); a.startedAt = -1; a.playingClip = null; return a; }
 	}
-	public class AudioListener : Behaviour
-	{
-		public static float volume = 1;
-		public static bool pause;
-	}
+	public class AudioListener : Behaviour { }
 
 	// ---------------------------------------------------------------- animation
 
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum AnimationBlendMode { Blend, Additive }
 
 	public class AnimationClip : Object
 	{
 		public float length = 1;
-		public float frameRate = 30;
 		public WrapMode wrapMode;
 	}
 
@@ -241,17 +143,14 @@ namespace UnityEngine
 		internal readonly Animation owner;
 		public AnimationClip clip;
 		public string name;
-		public float speed = 1, weight, normalizedSpeed = 1;
+		public float speed = 1, weight;
 		public int layer;
 		public bool enabled;
 		public WrapMode wrapMode;
-		public AnimationBlendMode blendMode;
 		internal float time_;
 		public float time { get { return time_; } set { time_ = value; } }
 		public float length { get { return clip == null ? 0 : clip.length; } }
-		public float normalizedTime { get { return length > 0 ? time_ / length : 0; } set { time_ = value * length; } }
 		internal AnimationState(Animation owner, string name, AnimationClip clip) { this.owner = owner; this.name = name; this.clip = clip; wrapMode = clip == null ? WrapMode.Default : clip.wrapMode; }
-		public void AddMixingTransform(Transform t) { }
 	}
 
 	/// <summary>Legacy Animation: states by clip name, advanced each frame while enabled; a Once clip stops at its end.</summary>
@@ -259,9 +158,7 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		public WrapMode wrapMode;
-		public bool animatePhysics;
 		public IEnumerator GetEnumerator() { return states.Values.ToList().GetEnumerator(); }
 
 		public AnimationState this[string name]
@@ -274,14 +171,10 @@ namespace UnityEngine
 			}
 		}
 		public void AddClip(AnimationClip c, string name) { states[name] = new AnimationState(this, name, c); }
-		public void RemoveClip(string name) { states.Remove(name); }
-		public int GetClipCount() { return states.Count; }
-		public AnimationClip GetClip(string name) { AnimationState s; return states.TryGetValue(name, out s) ? s.clip : null; }
 
 		public bool isPlaying { get { Advance(); return states.Values.Any(s => s.enabled); } }
 		public bool IsPlaying(string name) { Advance(); AnimationState s; return states.TryGetValue(name, out s) && s.enabled; }
 		public bool Play() { return clip != null && Play(clip.name); }
-		public bool Play(PlayMode mode) { return Play(); }
 		public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
 		public bool Play(string name, PlayMode mode)
 		{
@@ -291,20 +184,9 @@ namespace UnityEngine
 			s.enabled = true; s.time_ = 0; s.weight = 1;
 			return true;
 		}
-		public void CrossFade(string name) { Play(name); }
 		public void CrossFade(string name, float fade) { Play(name); }
-		public void CrossFade(string name, float fade, PlayMode mode) { Play(name, mode); }
-		public AnimationState PlayQueued(string name) { if (!isPlaying) Play(name); return this[name]; }
-		public AnimationState PlayQueued(string name, QueueMode mode) { return PlayQueued(name); }
-		public AnimationState CrossFadeQueued(string name) { return PlayQueued(name); }
-		public AnimationState CrossFadeQueued(string name, float fade, QueueMode mode) { return PlayQueued(name); }
-		public void Blend(string name) { this[name].enabled = true; }
-		public void Blend(string name, float weight, float fade) { this[name].enabled = true; this[name].weight = weight; }
-		public void Stop() { foreach (AnimationState s in states.Values) { s.enabled = false; s.time_ = 0; } }
 		public void Stop(string name) { AnimationState s; if (states.TryGetValue(name, out s)) { s.enabled = false; s.time_ = 0; } }
 		public void Rewind() { foreach (AnimationState s in states.Values) s.time_ = 0; }
-		public void Rewind(string name) { this[name].time_ = 0; }
-		public void Sample() { }
 
 		int lastFrame = -1; float lastTime;
 		void Advance()
@@ -329,35 +211,28 @@ namespace UnityEngine
 			return a;
 		}
 	}
-	public enum QueueMode { CompleteOthers, PlayNow }
 
 	// ---------------------------------------------------------------- particles
 
 	public struct Particle
 	{
 		public Vector3 position, velocity;
-		public float energy, startEnergy, size, rotation, angularVelocity;
+		public float energy, startEnergy, size;
 		public Color color;
 	}
 
 	/// <summary>Legacy particle emitter: while emit is on it spawns particles at its rate; particles move and expire.</summary>
 	public class ParticleEmitter : Component
 	{
-		public bool enabled = true;
 		public bool emit = true;
 		public float minSize = 0.1f, maxSize = 0.1f, minEnergy = 3, maxEnergy = 3, minEmission = 50, maxEmission = 50;
-		public float emitterVelocityScale, angularVelocity, rndAngularVelocity;
-		public Vector3 worldVelocity, localVelocity, rndVelocity;
-		public bool useWorldSpace = true, rndRotation;
-		public Vector3 spawnOffset;
+		public Vector3 worldVelocity, localVelocity;
 		List<Particle> alive = new List<Particle>();
 		int lastFrame = -1; float lastTime; float toEmit;
 
-		public int particleCount { get { Simulate(); return alive.Count; } }
 		public Particle[] particles { get { Simulate(); return alive.ToArray(); } set { alive = value == null ? new List<Particle>() : value.ToList(); } }
 		public void Emit() { Emit((int)Math.Round(Random.Range(minEmission, maxEmission))); }
 		public void Emit(int count) { Simulate(); for (int i = 0; i < count; i++) Spawn(transform.position, worldVelocity + transform.TransformDirection(localVelocity), Random.Range(minSize, maxSize), Random.Range(minEnergy, maxEnergy), Color.white); }
-		public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color) { Simulate(); Spawn(pos, velocity, size, energy, color); }
 		public void ClearParticles() { alive.Clear(); }
 		void Spawn(Vector3 pos, Vector3 vel, float size, float energy, Color color)
 		{
@@ -374,31 +249,23 @@ namespace UnityEngine
 				p.energy -= dt; p.position += p.velocity * dt;
 				if (p.energy <= 0) alive.RemoveAt(i); else alive[i] = p;
 			}
-			if (emit && enabled && gameObject.active)
+			if (emit && gameObject.active)
 			{
 				toEmit += Random.Range(minEmission, maxEmission) * dt;
 				Vector3 v = worldVelocity + transform.TransformDirection(localVelocity);
-				for (; toEmit >= 1; toEmit--) Spawn(transform.position + spawnOffset, v, Random.Range(minSize, maxSize), Random.Range(minEnergy, maxEnergy), Color.white);
+				for (; toEmit >= 1; toEmit--) Spawn(transform.position, v, Random.Range(minSize, maxSize), Random.Range(minEnergy, maxEnergy), Color.white);
 			}
 		}
 		internal override Object CloneShallow() { ParticleEmitter e = (ParticleEmitter)base.CloneShallow(); e.alive = new List<Particle>(); return e; }
 	}
-	public class ParticleAnimator : Component { public bool autodestruct; }
-	public class EllipsoidParticleEmitter : ParticleEmitter { public Vector3 ellipsoid; }
 
 	// ---------------------------------------------------------------- camera
 
+	/// <summary>An orthographic camera: the view is orthographicSize high on each side of its axis.</summary>
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
-		public float orthographicSize = 5, fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000, depth;
-		public Color backgroundColor = Color.black;
-		public int cullingMask = -1;
-		public Rect rect = new Rect(0, 0, 1, 1);
+		public float orthographicSize = 5, nearClipPlane = 0.3f;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
-		public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
 
 		/// <summary>The first enabled camera tagged MainCamera.</summary>
 		public static Camera main
@@ -410,19 +277,16 @@ namespace UnityEngine
 				return null;
 			}
 		}
-		public static Camera[] allCameras { get { return FindObjectsOfType<Camera>(); } }
-
-		float HalfHeightAt(float distance) { return orthographic ? orthographicSize : distance * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2); }
 
 		public Vector3 WorldToViewportPoint(Vector3 p)
 		{
 			Vector3 local = transform.InverseTransformDirection(p - transform.position);
-			float h = HalfHeightAt(local.z), w = h * aspect;
+			float h = orthographicSize, w = h * aspect;
 			return new Vector3(0.5f + local.x / (2 * w), 0.5f + local.y / (2 * h), local.z);
 		}
 		public Vector3 ViewportToWorldPoint(Vector3 v)
 		{
-			float h = HalfHeightAt(v.z), w = h * aspect;
+			float h = orthographicSize, w = h * aspect;
 			return transform.position + transform.TransformDirection(new Vector3((v.x - 0.5f) * 2 * w, (v.y - 0.5f) * 2 * h, v.z));
 		}
 		internal bool Sees(Bounds b)
@@ -433,16 +297,7 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 v = WorldToViewportPoint(p); return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
 		public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z)); }
 		public Vector3 ScreenToViewportPoint(Vector3 s) { return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-		public Vector3 ViewportToScreenPoint(Vector3 v) { return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
 		public Ray ScreenPointToRay(Vector3 s) { return ViewportPointToRay(ScreenToViewportPoint(s)); }
-		public Ray ViewportPointToRay(Vector3 v)
-		{
-			if (orthographic) return new Ray(ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane)), transform.forward);
-			Vector3 far = ViewportToWorldPoint(new Vector3(v.x, v.y, 1));
-			return new Ray(transform.position, far - transform.position);
-		}
+		public Ray ViewportPointToRay(Vector3 v) { return new Ray(ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane)), transform.forward); }
 	}
-
-	public class Projector : Behaviour { public Material material; }
-	public class Skybox : Behaviour { public Material material; }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the host's part. Keeps the scene's objects, runs the frame loop
-// (Awake/OnEnable/Start, FixedUpdate, Update, LateUpdate, OnGUI, coroutines, Invoke, trigger messages),
+// (Awake/OnEnable/Start, FixedUpdate, Update, LateUpdate, OnGUI, coroutines, trigger messages),
 // destroys objects at the end of the frame and loads levels through the scene builder the host gives it.
 // The start (the host program) and the tests drive it; scripts never call it directly.
 using System;
@@ -16,7 +16,6 @@ namespace UnityEngine
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
-		static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 		static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
 		static readonly List<GameObject> loadingObjects = new List<GameObject>();
 		static int loading;
@@ -47,7 +46,7 @@ namespace UnityEngine
 			// (an OnDestroy that makes a new object gets it destroyed too)
 			for (int pass = 0; pass < 3 && objects.Any(o => !o.destroyed); pass++)
 				foreach (GameObject go in objects.ToArray()) if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
-			objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear(); invokes.Clear();
+			objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear();
 			loadingObjects.Clear(); loading = 0; pendingLevel = null; fixedAccumulator = 0;
 			Exceptions.Clear();
 			Time.Reset();
@@ -97,7 +96,6 @@ namespace UnityEngine
 				Physics.SendTriggerMessages();
 			}
 			foreach (MonoBehaviour b in Live()) if (Runs(b) && b.started) Call(b, "Update", null, false);
-			RunInvokes();
 			StepCoroutines(false);
 			foreach (MonoBehaviour b in Live()) if (Runs(b) && b.started) Call(b, "LateUpdate", null, false);
 			SendVisibility();
@@ -226,17 +224,7 @@ namespace UnityEngine
 			return found;
 		}
 
-		internal static Type FindType(string name)
-		{
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type t = a.GetType(name);
-				if (t != null) return t;
-			}
-			return null;
-		}
-
-		// ---------------------------------------------------------------- coroutines and Invoke
+		// ---------------------------------------------------------------- coroutines
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
 		{
@@ -290,37 +278,6 @@ namespace UnityEngine
 				if (c.owner == (object)owner && (methodName == null || c.methodName == methodName)) Finish(c);
 		}
 
-		internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (Coroutine c in coroutines.ToArray())
-				if (c.owner == (object)owner && c.routine == routine) Finish(c);
-		}
-
-		class InvokeEntry { public MonoBehaviour owner; public string method; public float at, repeat; }
-
-		internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat)
-		{
-			invokes.Add(new InvokeEntry { owner = owner, method = method, at = Time.time + time, repeat = repeat });
-		}
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return invokes.Any(i => i.owner == (object)owner && i.method == method);
-		}
-		static void RunInvokes()
-		{
-			foreach (InvokeEntry i in invokes.ToArray())
-			{
-				if (i.owner.destroyed) { invokes.Remove(i); continue; }
-				if (Time.time < i.at || !i.owner.go.active) continue;
-				if (i.repeat < 0) invokes.Remove(i); else i.at += Math.Max(i.repeat, 1e-4f);
-				Call(i.owner, i.method, null, true);
-			}
-		}
-
 		// ---------------------------------------------------------------- destroy and clone
 
 		internal static void QueueDestroy(Object o, float t) { destroyQueue.Add(new KeyValuePair<Object, float>(o, Time.time + t)); }
@@ -347,7 +304,6 @@ namespace UnityEngine
 				if (b != null)
 				{
 					StopCoroutines(b, null);
-					CancelInvoke(b, null);
 					if (b.enableSent) { b.enableSent = false; Call(b, "OnDisable", null, true); }
 					if (b.awoken) Call(b, "OnDestroy", null, true);
 					behaviours.Remove(b);

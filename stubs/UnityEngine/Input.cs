@@ -29,8 +29,6 @@ namespace UnityEngine
 		public int fingerId;
 		public Vector2 position;
 		public Vector2 deltaPosition;
-		public float deltaTime;
-		public int tapCount;
 		public TouchPhase phase;
 	}
 
@@ -45,8 +43,6 @@ namespace UnityEngine
 		static Touch[] frameTouches = new Touch[0];
 
 		public static Vector3 mousePosition;
-		public static bool multiTouchEnabled = true;
-		public static Vector3 acceleration;
 
 		// ------------------------------------------------ fed by the host
 		/// <summary>Holds (or releases) a key from the next frame on.</summary>
@@ -80,8 +76,6 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key) { return !held.Contains(key) && wasHeld.Contains(key); }
 		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
 		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-		public static bool anyKey { get { return held.Count > 0; } }
-		public static bool anyKeyDown { get { return held.Any(k => !wasHeld.Contains(k)); } }
 
 		public static bool GetMouseButton(int b) { return GetKey(KeyCode.Mouse0 + b); }
 		public static bool GetMouseButtonDown(int b) { return GetKeyDown(KeyCode.Mouse0 + b); }
@@ -90,9 +84,7 @@ namespace UnityEngine
 		static KeyCode[] Keys(string button) { KeyCode[] k; return buttons.TryGetValue(button, out k) ? k : new KeyCode[0]; }
 		public static bool GetButton(string name) { return Keys(name).Any(GetKey); }
 		public static bool GetButtonDown(string name) { return Keys(name).Any(GetKeyDown); }
-		public static bool GetButtonUp(string name) { return Keys(name).Any(GetKeyUp); }
 		public static float GetAxisRaw(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0; }
-		public static float GetAxis(string name) { return GetAxisRaw(name); }
 
 		public static int touchCount { get { return frameTouches.Length; } }
 		public static Touch[] touches { get { return (Touch[])frameTouches.Clone(); } }

@@ -21,7 +21,6 @@ namespace UnityEngine
 	public enum NetworkPeerType { Disconnected, Server, Client, Connecting }
 	public enum NetworkDisconnection { LostConnection = 20, Disconnected = 19 }
 	public enum NetworkConnectionError { NoError = 0, ConnectionFailed = 15, CreateSocketOrThreadFailure = -1 }
-	public enum NetworkStateSynchronization { Off, ReliableDeltaCompressed, Unreliable }
 
 	/// <summary>A peer: the server is 0, clients are numbered from 1 as they connect.</summary>
 	public struct NetworkPlayer
@@ -39,8 +38,6 @@ namespace UnityEngine
 	{
 		internal int id;
 		public static NetworkViewID unassigned { get { return new NetworkViewID(); } }
-		public bool isMine { get { return true; } }
-		public NetworkPlayer owner { get { return Network.player; } }
 		public static bool operator ==(NetworkViewID a, NetworkViewID b) { return a.id == b.id; }
 		public static bool operator !=(NetworkViewID a, NetworkViewID b) { return a.id != b.id; }
 		public override bool Equals(object o) { return o is NetworkViewID && ((NetworkViewID)o).id == id; }
@@ -51,7 +48,6 @@ namespace UnityEngine
 	public struct NetworkMessageInfo
 	{
 		public NetworkPlayer sender;
-		public double timestamp;
 		public NetworkView networkView;
 	}
 
@@ -59,10 +55,6 @@ namespace UnityEngine
 	{
 		public NetworkViewID viewID;
 		public int group;
-		public Component observed;
-		public NetworkStateSynchronization stateSynchronization;
-		public bool isMine { get { return true; } }
-		public NetworkPlayer owner { get { return Network.player; } }
 
 		public void RPC(string name, RPCMode mode, params object[] args)
 		{
@@ -115,13 +107,9 @@ namespace UnityEngine
 		public static string LocalAddress = "127.0.0.1";
 		public static NetworkPeerType peerType { get; private set; }
 		public static bool isServer { get { return peerType == NetworkPeerType.Server; } }
-		public static bool isClient { get { return peerType == NetworkPeerType.Client; } }
 		public static NetworkPlayer player { get { return new NetworkPlayer { id = playerId }; } }
 		/// <summary>The server's clients; a client's one connection is the server.</summary>
 		public static NetworkPlayer[] connections { get { return links.Select(l => l.player).ToArray(); } }
-		public static bool isMessageQueueRunning = true;
-		public static int sendRate = 15;
-		public static double time { get { return Time.realtimeSinceStartup; } }
 
 		class Link
 		{
@@ -178,7 +166,6 @@ namespace UnityEngine
 			});
 			return NetworkConnectionError.NoError;
 		}
-		public static NetworkConnectionError InitializeServer(int connections, int listenPort) { return InitializeServer(connections, listenPort, false); }
 
 		/// <summary>Connects to the server on this machine's port; the address the scripts give is not dialled.</summary>
 		public static NetworkConnectionError Connect(string ip, int remotePort)
@@ -200,27 +187,17 @@ namespace UnityEngine
 			return NetworkConnectionError.NoError;
 		}
 
-		public static void Disconnect() { Disconnect(200); }
-		public static void Disconnect(int timeout)
+		public static void Disconnect()
 		{
 			if (peerType == NetworkPeerType.Disconnected) return;
 			Close();
 			SendToAll("OnDisconnectedFromServer", NetworkDisconnection.Disconnected);
 		}
 
-		/// <summary>The server drops a client (the client is told by its link closing); a client drops the server.</summary>
-		public static void CloseConnection(NetworkPlayer target, bool sendDisconnectionNotification)
-		{
-			if (!isServer) { Disconnect(); return; }
-			foreach (Link l in links) if (l.player == target) l.tcp.Close();
-		}
 		public static NetworkViewID AllocateViewID() { return new NetworkViewID { id = nextViewId++ }; }
 		// No RPC is buffered and no object is network-instantiated, so there is nothing to remove.
 		public static void RemoveRPCs(NetworkPlayer p) { }
-		public static void RemoveRPCs(NetworkViewID id) { }
 		public static void DestroyPlayerObjects(NetworkPlayer p) { }
-		public static void SetSendingEnabled(int group, bool enabled) { }
-		public static void SetReceivingEnabled(NetworkPlayer p, int group, bool enabled) { }
 
 		/// <summary>Sends an RPC to player <paramref name="to"/> (-1: every other peer); a client sends all through the server.</summary>
 		internal static void Send(NetworkView view, string name, object[] args, int to)
@@ -322,7 +299,7 @@ namespace UnityEngine
 		static void Pump()
 		{
 			KeyValuePair<int, Action> m;
-			while (isMessageQueueRunning && inbox.TryDequeue(out m)) if (m.Key == session) m.Value();
+			while (inbox.TryDequeue(out m)) if (m.Key == session) m.Value();
 		}
 
 		internal static void SendToAll(string message, object arg)
@@ -344,6 +321,6 @@ namespace UnityEngine
 			playerId = 0;
 		}
 
-		internal static void Reset() { Close(); nextViewId = 1; isMessageQueueRunning = true; }
+		internal static void Reset() { Close(); nextViewId = 1; }
 	}
 }

@@ -18,21 +18,16 @@ namespace UnityEngine
 
 	public struct RaycastHit
 	{
-		public Vector3 point, normal;
+		public Vector3 point;
 		public float distance;
 		public Collider collider;
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
-
-	public class PhysicMaterial : Object { public float bounciness, dynamicFriction, staticFriction; }
 
 	public class Collider : Component
 	{
 		public bool enabled = true;
 		public bool isTrigger;
-		public PhysicMaterial material, sharedMaterial;
-		public Rigidbody attachedRigidbody { get { for (Transform t = transform; t != null; t = t.parent) { Rigidbody r = t.GetComponent<Rigidbody>(); if (r) return r; } return null; } }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Abs(transform.lossyScale)); } }
 		internal bool Live { get { return enabled && !destroyed && gameObject.active; } }
 		internal virtual bool Sphere(out Vector3 c, out float r) { c = Vector3.zero; r = 0; return false; }
@@ -49,8 +44,6 @@ namespace UnityEngine
 			Bounds b = new Bounds(); b.center = (min + max) * 0.5f; b.extents = (max - min) * 0.5f;
 			return b;
 		}
-		public Vector3 ClosestPointOnBounds(Vector3 p) { return bounds.ClosestPoint(p); }
-		public bool Raycast(Ray ray, out RaycastHit hit, float distance) { return Physics.RayHits(this, ray, distance, out hit); }
 	}
 
 	public class BoxCollider : Collider
@@ -77,11 +70,8 @@ namespace UnityEngine
 	{
 		public Vector3 center = Vector3.zero;
 		public float radius = 0.5f, height = 2;
-		public int direction = 1;
 		public override Bounds bounds { get { return BoxAround(center, new Vector3(2 * radius, Math.Max(height, 2 * radius), 2 * radius)); } }
 	}
-
-	public class MeshCollider : Collider { public Mesh sharedMesh; }
 
 	[Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
@@ -89,11 +79,10 @@ namespace UnityEngine
 	public class CharacterController : Collider
 	{
 		public Vector3 center = Vector3.zero;
-		public float radius = 0.5f, height = 2, slopeLimit = 45, stepOffset = 0.3f;
+		public float radius = 0.5f, height = 2;
 		public Vector3 velocity { get; private set; }
 		public bool isGrounded { get; private set; }
 		public CollisionFlags collisionFlags { get; private set; }
-		public bool detectCollisions = true;
 		public override Bounds bounds { get { return BoxAround(center, new Vector3(2 * radius, Math.Max(height, 2 * radius), 2 * radius)); } }
 
 		public CollisionFlags Move(Vector3 motion)
@@ -121,46 +110,17 @@ namespace UnityEngine
 			collisionFlags = flags;
 			return flags;
 		}
-		public bool SimpleMove(Vector3 speed) { Move((speed + Physics.gravity) * Time.deltaTime); return isGrounded; }
 	}
 
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-	public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-	[Flags] public enum RigidbodyConstraints { None = 0, FreezePositionZ = 8, FreezeRotation = 112, FreezeAll = 126 }
-
-	/// <summary>Falls with gravity in the fixed step and stops against solid colliders (a bounce loses speed).</summary>
+	/// <summary>Falls with gravity in the fixed step and stops against solid colliders.</summary>
 	public class Rigidbody : Component
 	{
-		public Vector3 velocity, angularVelocity;
-		public bool useGravity = true, isKinematic, detectCollisions = true, freezeRotation;
-		public float mass = 1, drag, angularDrag = 0.05f;
-		public RigidbodyConstraints constraints;
-		public RigidbodyInterpolation interpolation;
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
-		public void AddForce(Vector3 f, ForceMode mode)
-		{
-			switch (mode)
-			{
-				case ForceMode.Force: velocity += f / mass * Time.fixedDeltaTime; break;
-				case ForceMode.Acceleration: velocity += f * Time.fixedDeltaTime; break;
-				case ForceMode.Impulse: velocity += f / mass; break;
-				default: velocity += f; break;
-			}
-		}
-		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
-		public void AddRelativeForce(Vector3 f) { AddForce(transform.TransformDirection(f)); }
-		public void AddTorque(Vector3 t) { angularVelocity += t * Time.fixedDeltaTime; }
-		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void Sleep() { velocity = Vector3.zero; }
-		public void WakeUp() { }
+		public Vector3 velocity;
 
 		internal void Integrate(float dt)
 		{
-			if (isKinematic || !gameObject.active) return;
-			if (useGravity) velocity += Physics.gravity * dt;
-			if (drag > 0) velocity *= Math.Max(0, 1 - drag * dt);
-			if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) velocity.z = 0;
+			if (!gameObject.active) return;
+			velocity += Physics.gravity * dt;
 			Collider own = GetComponent<Collider>();
 			for (int axis = 0; axis < 3; axis++)
 			{
@@ -171,8 +131,7 @@ namespace UnityEngine
 				if (own != null && !own.isTrigger && Physics.SolidOverlap(own) != null)
 				{
 					transform.position -= step;
-					float bounce = own.sharedMaterial != null ? own.sharedMaterial.bounciness : 0;
-					Vector3 v = velocity; v[axis] = -v[axis] * bounce;
+					Vector3 v = velocity; v[axis] = 0;
 					if (axis == 1) { v.x *= 0.9f; v.z *= 0.9f; }
 					velocity = v;
 				}
@@ -188,12 +147,7 @@ namespace UnityEngine
 		static readonly HashSet<long> ignoredLayers = new HashSet<long>();
 		static Dictionary<long, KeyValuePair<Collider, Collider>> touching = new Dictionary<long, KeyValuePair<Collider, Collider>>();
 
-		public static void IgnoreLayerCollision(int a, int b) { IgnoreLayerCollision(a, b, true); }
-		public static void IgnoreLayerCollision(int a, int b, bool ignore)
-		{
-			long k1 = a * 64L + b, k2 = b * 64L + a;
-			if (ignore) { ignoredLayers.Add(k1); ignoredLayers.Add(k2); } else { ignoredLayers.Remove(k1); ignoredLayers.Remove(k2); }
-		}
+		public static void IgnoreLayerCollision(int a, int b) { ignoredLayers.Add(a * 64L + b); ignoredLayers.Add(b * 64L + a); }
 		public static bool GetIgnoreLayerCollision(int a, int b) { return ignoredLayers.Contains(a * 64L + b); }
 
 		static List<Collider> All()
@@ -311,7 +265,6 @@ namespace UnityEngine
 			hit = new RaycastHit();
 			Vector3 center; float radius;
 			float t;
-			Vector3 normal;
 			if (c.Sphere(out center, out radius))
 			{
 				Vector3 m = ray.origin - center;
@@ -320,28 +273,25 @@ namespace UnityEngine
 				float disc = b * b - cc;
 				if (disc < 0) return false;
 				t = Math.Max(0, -b - (float)Math.Sqrt(disc));
-				normal = (ray.GetPoint(t) - center).normalized;
 			}
 			else
 			{
 				Bounds bx = c.bounds;
-				float tmin = 0, tmax = float.MaxValue; int hitAxis = -1; float sign = 0;
+				float tmin = 0, tmax = float.MaxValue;
 				for (int a = 0; a < 3; a++)
 				{
 					float o = ray.origin[a], d = ray.direction[a], lo = bx.min[a], hi = bx.max[a];
 					if (Math.Abs(d) < 1e-8f) { if (o < lo || o > hi) return false; continue; }
-					float t1 = (lo - o) / d, t2 = (hi - o) / d, s = -1;
-					if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; s = 1; }
-					if (t1 > tmin) { tmin = t1; hitAxis = a; sign = s; }
+					float t1 = (lo - o) / d, t2 = (hi - o) / d;
+					if (t1 > t2) { float tmp = t1; t1 = t2; t2 = tmp; }
+					if (t1 > tmin) tmin = t1;
 					tmax = Math.Min(tmax, t2);
 					if (tmin > tmax) return false;
 				}
 				t = tmin;
-				normal = Vector3.zero;
-				if (hitAxis >= 0) normal[hitAxis] = sign;
 			}
 			if (t > maxDistance) return false;
-			hit.collider = c; hit.distance = t; hit.point = ray.GetPoint(t); hit.normal = normal;
+			hit.collider = c; hit.distance = t; hit.point = ray.GetPoint(t);
 			return true;
 		}
 
@@ -365,7 +315,6 @@ namespace UnityEngine
 			hit = hits.Length > 0 ? hits[0] : new RaycastHit();
 			return hits.Length > 0;
 		}
-		public static bool Raycast(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { RaycastHit h; return Raycast(ray, out h, distance, layerMask); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			return Raycast(new Ray(origin, direction), out hit, distance, layerMask);
@@ -393,7 +342,6 @@ namespace UnityEngine
 			}
 			return found.ToArray();
 		}
-		public static bool CheckSphere(Vector3 position, float radius, int layerMask = AllLayers) { return OverlapSphere(position, radius, layerMask).Length > 0; }
 
 		internal static void Reset() { touching.Clear(); ignoredLayers.Clear(); }
 	}

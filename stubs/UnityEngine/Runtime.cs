@@ -19,8 +19,6 @@ namespace UnityEngine
 		public static float time { get { return Engine.inFixedStep ? fixedTime : scaledTime; } }
 		public static float deltaTime { get { return Engine.inFixedStep ? fixedDeltaTime : frameDelta * timeScale; } }
 		public static float unscaledDeltaTime { get { return frameDelta; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float timeSinceLevelLoad { get { return scaledTime; } }
 		/// <summary>Real time as the loop stands for it (frames x frame time), not the wall clock.</summary>
 		public static float realtimeSinceStartup { get { return realTime; } }
 
@@ -39,26 +37,18 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
 		public static void Log(object message) { Engine.LogSink(LogType.Log, Convert.ToString(message, CultureInfo.InvariantCulture)); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Engine.LogSink(LogType.Warning, Convert.ToString(message, CultureInfo.InvariantCulture)); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Engine.LogSink(LogType.Error, Convert.ToString(message, CultureInfo.InvariantCulture)); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception e) { Engine.LogSink(LogType.Exception, e.ToString()); }
 		public static void DrawLine(Vector3 a, Vector3 b) { }
 		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawRay(Vector3 a, Vector3 d) { }
-		public static void Break() { }
 	}
 
 	public static class Gizmos
 	{
 		public static Color color;
 		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawLine(Vector3 a, Vector3 b) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
 	}
 
 	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
@@ -69,16 +59,11 @@ namespace UnityEngine
 	{
 		public static int loadedLevel { get; internal set; }
 		public static string loadedLevelName { get; internal set; }
-		public static int levelCount { get { return Engine.SceneNames.Length; } }
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
 		public static bool isEditor;
-		public static bool isPlaying { get { return true; } }
-		public static bool runInBackground;
 		public static int targetFrameRate = -1;
 		static readonly string baseDataPath = Path.Combine(AppContext.BaseDirectory, "Data");
 		public static string dataPath = baseDataPath;
-		public static string persistentDataPath = Path.Combine(AppContext.BaseDirectory, "Data");
-		public static string unityVersion = "3.5.7";
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 		/// <summary>Set by Quit; the host stops its loop.</summary>
@@ -88,7 +73,6 @@ namespace UnityEngine
 
 		public static void LoadLevel(int index) { Engine.RequestLevel(index, false); }
 		public static void LoadLevel(string name) { Engine.RequestLevel(name, false); }
-		public static void LoadLevelAdditive(int index) { Engine.RequestLevel(index, true); }
 		public static void LoadLevelAdditive(string name) { Engine.RequestLevel(name, true); }
 		public static void OpenURL(string url) { openedUrls.Add(url); Debug.Log("OpenURL " + url); }
 		public static void Quit() { quitRequested = true; Debug.Log("Application.Quit"); }
@@ -108,13 +92,8 @@ namespace UnityEngine
 		public static string FilePath;
 
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { values.Remove(key); }
-		public static void DeleteAll() { values.Clear(); }
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int def) { object v; return values.TryGetValue(key, out v) && v is int ? (int)v : def; }
-		public static float GetFloat(string key) { return GetFloat(key, 0); }
 		public static float GetFloat(string key, float def) { object v; return values.TryGetValue(key, out v) && v is float ? (float)v : def; }
-		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string def) { object v; return values.TryGetValue(key, out v) && v is string ? (string)v : def; }
 		public static void SetInt(string key, int v) { values[key] = v; }
 		public static void SetFloat(string key, float v) { values[key] = v; }
@@ -152,8 +131,6 @@ namespace UnityEngine
 		public static int width = 1024;
 		public static int height = 768;
 		public static bool showCursor = true;
-		public static bool fullScreen;
-		public static float dpi = 132;
 		public static int sleepTimeout;
 		public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
 	}
@@ -162,10 +139,7 @@ namespace UnityEngine
 
 	public static class SystemInfo
 	{
-		public static string deviceModel = "PC";
 		public static string deviceName = "PC";
 		public static string deviceUniqueIdentifier = "0000000000000000";
-		public static string operatingSystem = "Linux";
-		public static int systemMemorySize = 4096;
 	}
 }

@@ -1,6 +1,5 @@
 // Stand-in for the Moga game controller plugin (MogaController, MogaButtonState). No controller is connected
 // until the host feeds one a state (Feed); UpdateInput then reads the state fed.
-using UnityEngine;
 
 public struct MogaButtonState
 {

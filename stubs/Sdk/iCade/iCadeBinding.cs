@@ -1,6 +1,5 @@
 // Stand-in for Prime31's iCade plugin (iCadeBinding, iCadeState: an arcade cabinet that types its buttons as
 // keys). Not active until the host feeds it a state (Feed); updateState then reads the state fed.
-using UnityEngine;
 
 public struct iCadeState
 {
