@@ -14,8 +14,9 @@ public static class Program
 
 	public static int Main(string[] args)
 	{
-		string prefs = "prefs.txt", scene = "0";
+		string prefs = "prefs.txt", scene = "0", mode = null;
 		bool realtime = false;
+		int role = 0; // 1 hosts, -1 joins
 		Boot();
 		for (int i = 0; i < args.Length; i++)
 		{
@@ -25,16 +26,25 @@ public static class Program
 				case "--prefs": prefs = v; i++; break;
 				case "--scene": scene = v; i++; break;
 				case "--realtime": realtime = true; break;
+				// multiplayer behind the menu's licence check: the play mode and the link the menu would make
+				case "--mode": mode = v; i++; break;
+				case "--host": role = 1; realtime = true; break;
+				case "--join": role = -1; realtime = true; break;
 				// GameCenter stand-in: sign in, and link two instances on loopback
 				case "--gc-player": GameCenterBinding.Authenticate(v); i++; break;
-				case "--gc-host": GameCenterMultiplayerBinding.Listen(int.Parse(v)); realtime = true; i++; break;
-				case "--gc-join": GameCenterMultiplayerBinding.Join(int.Parse(v)); realtime = true; i++; break;
+				case "--gc-host": GameCenterMultiplayerBinding.Listen(int.Parse(v)); role = 2; realtime = true; i++; break;
+				case "--gc-join": GameCenterMultiplayerBinding.Join(int.Parse(v)); role = -2; realtime = true; i++; break;
 				default:
-					Console.WriteLine("Start [--prefs file] [--scene name|index] [--realtime] [--gc-player alias] [--gc-host port | --gc-join port]\n" + Help);
+					Console.WriteLine("Start [--prefs file] [--scene name|index] [--realtime] [--mode PlayMode] [--host | --join] [--gc-player alias] [--gc-host port | --gc-join port]\n" + Help);
 					return args[i] == "--help" ? 0 : 2;
 			}
 		}
 		if (prefs != null) PlayerPrefs.Load(prefs);
+		UnityEngine.Random.seed = Environment.TickCount;
+		if (mode != null) PrefsWriter.PlayMode = (PlayMode)Enum.Parse(typeof(PlayMode), mode, true);
+		if (role != 0) PrefsWriter.SetValue("OnlineMultiplayerServer", role > 0);
+		if (role == 1) Network.InitializeServer(32, 25000, false);
+		if (role == -1) Network.Connect(Network.LocalAddress, 25000);
 		Engine.LoadLevelNow(Level(scene), false);
 		Engine.Step(1);
 		Console.WriteLine(Help);

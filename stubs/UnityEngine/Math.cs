@@ -209,6 +209,8 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random rng = new System.Random(1);
+		/// <summary>The host seeds it (fixed for tests, from the clock for a run), as the player does at start.</summary>
+		public static int seed { set { rng = new System.Random(value); } }
 		/// <summary>Max exclusive for ints, as in Unity.</summary>
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
 		public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }

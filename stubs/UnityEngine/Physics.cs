@@ -89,12 +89,14 @@ namespace UnityEngine
 		{
 			CollisionFlags flags = CollisionFlags.None;
 			Vector3 start = transform.position;
+			// another controller it already stands in (two players spawned on one point) lets it walk out
+			List<Collider> inside = Physics.SolidOverlaps(this).Where(c => c is CharacterController).ToList();
 			for (int axis = 0; axis < 3; axis++)
 			{
 				if (motion[axis] == 0) continue;
 				Vector3 step = Vector3.zero; step[axis] = motion[axis];
 				transform.position += step;
-				Collider blocker = Physics.SolidOverlap(this);
+				Collider blocker = Physics.SolidOverlap(this, inside);
 				if (blocker == null) continue;
 				// back out to the blocker's face
 				Bounds mine = bounds, other = blocker.bounds;
@@ -169,13 +171,17 @@ namespace UnityEngine
 			return a.bounds.Intersects(b.bounds);
 		}
 
-		internal static Collider SolidOverlap(Collider self)
+		internal static IEnumerable<Collider> SolidOverlaps(Collider self)
 		{
 			foreach (Collider c in All())
 				if (c != self && !c.isTrigger && !c.transform.IsChildOf(self.transform) && !self.transform.IsChildOf(c.transform)
 					&& !GetIgnoreLayerCollision(self.gameObject.layer, c.gameObject.layer) && Overlaps(self, c))
-					return c;
-			return null;
+					yield return c;
+		}
+
+		internal static Collider SolidOverlap(Collider self, ICollection<Collider> ignore = null)
+		{
+			return SolidOverlaps(self).FirstOrDefault(c => ignore == null || !ignore.Contains(c));
 		}
 
 		/// <summary>The fixed step's physics: rigidbodies move, then trigger messages for the overlaps that began, stayed or ended.</summary>
