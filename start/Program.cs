@@ -45,6 +45,7 @@ public static class Program
 		if (role != 0) PrefsWriter.SetValue("OnlineMultiplayerServer", role > 0);
 		if (role == 1) Network.InitializeServer(32, 25000, false);
 		if (role == -1) Network.Connect(Network.LocalAddress, 25000);
+		if (Math.Abs(role) == 2) Match();
 		Engine.LoadLevelNow(Level(scene), false);
 		Engine.Step(1);
 		Console.WriteLine(Help);
@@ -69,6 +70,19 @@ public static class Program
 		}
 		PlayerPrefs.Save();
 		return 0;
+	}
+
+	/// <summary>Linked GameCenter instances ask the matchmaker and wait for the match before the first scene.</summary>
+	static void Match()
+	{
+		bool found = false;
+		Action<int> onFound = n => found = true;
+		GameCenterMultiplayerManager.matchmakerFoundMatch += onFound;
+		GameCenterMultiplayerBinding.showMatchmakerWithFilters(2, 2, 0, 0);
+		Console.WriteLine("waiting for the other instance's match request");
+		while (!found) { Engine.Step(1); Thread.Sleep((int)(Engine.FrameTime * 1000)); }
+		GameCenterMultiplayerManager.matchmakerFoundMatch -= onFound;
+		_ = TestGCWithRPC.Instance; // the object the other instance's messages go to, kept across levels
 	}
 
 	/// <summary>What Unity's player does before the first scene: the build's scenes and input axes.</summary>
