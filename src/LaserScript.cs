@@ -185,7 +185,7 @@ public class LaserScript : BaseWeapon
 				{
 					if(!enemiesHit.Contains(someHit.transform))
 					{Stats_Kill_In_One ++;
-						someHit.transform.SendMessage("ApplyDamage", new WeaponTable.AttackInfo(DAMAGE, owner, Mathf.Sign(dir.x), PlayerType.CharacterType.Frog), SendMessageOptions.DontRequireReceiver);
+						someHit.transform.SendMessage("ApplyDamage", new WeaponTable.AttackInfo(DAMAGE, owner, dir.x, PlayerType.CharacterType.Frog), SendMessageOptions.DontRequireReceiver);
 						enemiesHit.Add(someHit.transform);
 					}
 				}

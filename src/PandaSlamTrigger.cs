@@ -136,7 +136,7 @@ public class PandaSlamTrigger : BaseWeapon
 							
 					enemiesHit.Add(col);
 					EnemyModel victim = col.transform.GetComponent<EnemyModel>();
-					if(victim && !victim.IsDead && owner.Alive)
+					if(victim && !victim.isDead && owner.Alive)
 					{	
 						// The pushback vector holds a strength of 50 and the side, not an x/y
 						// direction.
@@ -182,7 +182,7 @@ public class PandaSlamTrigger : BaseWeapon
 							
 					enemiesHit.Add(hit.collider);
 					EnemyModel victim = hit.transform.GetComponent<EnemyModel>();
-					if(victim && !victim.IsDead  && owner.Alive)
+					if(victim && !victim.isDead  && owner.Alive)
 					{	
 						victim.ForcePushback(new Vector2(50,dir));
 						// Only right-side hits fall off with distance: at range 4 and distance 1,
@@ -208,7 +208,7 @@ public class PandaSlamTrigger : BaseWeapon
 							
 					enemiesHit.Add(hit.collider);
 					EnemyModel victim = hit.transform.GetComponent<EnemyModel>();
-					if(victim && !victim.IsDead && owner.Alive)
+					if(victim && !victim.isDead && owner.Alive)
 					{	
 						victim.ForcePushback(new Vector2(50,dir));
 						victim.ApplyDamage(new WeaponTable.AttackInfo(DAMAGE, owner, dir, PlayerType.CharacterType.Panda));
