@@ -13,12 +13,10 @@ using UnityEngine;
 public static class PrefsWriter {
 	
 	/// <summary>
-	/// What the LAN peers told about themselves, by connection index (0 is the server).
+	/// The names the LAN peers told, by connection index (0 is the server).
 	/// </summary>
 	public struct NetworkPlayerInfo {
 		public string serverName;
-		public bool prestigeMode;
-		public int multiplayerVersion;
 	}
 	
 	/// <summary>
@@ -38,8 +36,6 @@ public static class PrefsWriter {
 	
 	public static void SetPlayerIDAndName(int id, string playerName, bool prestigeMode, int multiplayerVersion) {
 		networkPlayersInfo[id].serverName = playerName;
-		networkPlayersInfo[id].prestigeMode = prestigeMode;
-		networkPlayersInfo[id].multiplayerVersion = multiplayerVersion;
 	}
 	
 	/// <summary>
