@@ -709,16 +709,16 @@ public class BaseGameMode : MonoBehaviour
 		gpc.HideAllExtraLives();
 
 		int score = MuffinsGathered;
-		int oldTotal = gpc.PrefKeeper.MuffinCount;
 		if (pmc.MuffinCountSet(score))
 		{
 			gpc.popUpSystem.AddHighScoreMessage(Mathf.Clamp(score / 10, 0, 5), score, "HighScore", score.ToString(), OnPopUpHideOnClickClicked, gpc.popUpSystem.popupHighScore, gpc.popUpSystem.soundUnlock);
 		}
-		int newTotal = gpc.PrefKeeper.MuffinCount;
-		foreach (PlayerType.CharacterType type in GConst.UNLOCK_ORDER)
+		// The round began with the characters the old total unlocked; the new total may add some.
+		List<PlayerType.CharacterType> unlockedBefore = new List<PlayerType.CharacterType>(player.unlockedCharacters);
+		gpc.SetPrefsForLocalUnlockedCharacters();
+		foreach (PlayerType.CharacterType type in player.unlockedCharacters)
 		{
-			int required = pmc.characterUpgradeMenus[(int)type].muffinsRequiredToUnlock;
-			if (oldTotal < required && required <= newTotal && type != PlayerType.CharacterType.Bull && type != PlayerType.CharacterType.Health && type != PlayerType.CharacterType.PerkSlots && type != PlayerType.CharacterType.Unknown)
+			if (!unlockedBefore.Contains(type))
 			{
 				gpc.UnlockedCharacterIndex = (int)type;
 				gpc.popUpSystem.AddCharacterUnlockWithDescriptionMessage(ResourceLoader.LoadCharacterTexture(type, false), (int)type, ResourceLoader.LoadCharacterTexture(type, true),
@@ -726,8 +726,7 @@ public class BaseGameMode : MonoBehaviour
 					OnPopUpHideOnClickClicked, gpc.popUpSystem.popupWithThumbAndDescription, gpc.popUpSystem.soundUnlock);
 			}
 		}
-		gpc.SetPrefsForLocalUnlockedCharacters();
-		gpc.CheckIfBullUnlocked(newTotal);
+		gpc.CheckIfBullUnlocked(gpc.PrefKeeper.MuffinCount);
 
 		ShowPerkSelectionMenu();
 		pmc.XpSet(XpGathered);
