@@ -76,23 +76,15 @@ public static class AchievementManager
 	}
 
 	/// <summary>
-	/// Characters are the player's characters[] by CharacterType.
-	/// </summary>
-	static int TypeIndex(PlayerType character)
-	{
-		return System.Array.IndexOf(GamePlayController.Instance.playerController.characters, character);
-	}
-
-	/// <summary>
 	/// Run when the player leaves a character; its STATS_KILL_COUNT holds the kills made with it.
 	/// </summary>
 	public static void AchCharacterKillCheck(PlayerType character)
 	{
 		int kills = character.STATS_KILL_COUNT;
-		int type = TypeIndex(character);
+		int type = (int)character.PlayerCharacterType;
 		if (kills > 0)
 		{
-			if (type >= 0 && type < KILL_IDS.Length)
+			if (type < KILL_IDS.Length)
 			{
 				PostProgress(KILL_IDS[type], Count("AchKills" + type, kills), KILLS_PER_CHARACTER);
 			}
@@ -116,7 +108,7 @@ public static class AchievementManager
 
 	static void AddToStat(string stat, PlayerType character, int add)
 	{
-		string key = stat + (PlayerType.CharacterType)TypeIndex(character);
+		string key = stat + character.PlayerCharacterType;
 		PrefsKeeper prefs = GamePlayController.Instance.PrefKeeper;
 		prefs.SetValueCSPM<int>(key, prefs.GetValueCSPM<int>(key, 0) + add);
 	}

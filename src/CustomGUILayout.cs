@@ -14,21 +14,15 @@ public class CustomGUILayout : MainGUILayout
 	
 	public void ReadPostionFromPrefs()
 	{
-		ReadPosition( arrowLeft );
-		ReadPosition( arrowRight );
-		ReadPosition( attackButton );
-		ReadPosition( jumpButton );
-		ReadPosition( perkButton );
-		ReadPosition( pauseButton );
+		DraggButton.ReadPosition( arrowLeft, Camera.main );
+		DraggButton.ReadPosition( arrowRight, Camera.main );
+		DraggButton.ReadPosition( attackButton, Camera.main );
+		DraggButton.ReadPosition( jumpButton, Camera.main );
+		DraggButton.ReadPosition( perkButton, Camera.main );
+		DraggButton.ReadPosition( pauseButton, Camera.main );
 		SetPropertyValues();
 		topLeftUILocalScale = topLeftUI.localScale;
 		tempGUIParent.SetActiveRecursively( false );
 		initialized = true;
-	}
-	
-	void ReadPosition( Transform control )
-	{
-		Vector3 pos = Camera.main.WorldToViewportPoint( control.position );
-		control.position = Camera.main.ViewportToWorldPoint( new Vector3( PrefsWriter.GetValue( control.name + "_X", pos.x ), PrefsWriter.GetValue( control.name + "_Y", pos.y ), pos.z ) );
 	}
 }

@@ -24,10 +24,13 @@ public class DraggButton : MonoBehaviour
 		xForm.position = cam.ScreenToWorldPoint( new Vector3( screenPosition.x, screenPosition.y, cam.WorldToScreenPoint( xForm.position ).z ) );
 	}
 	
-	public void ReadPosition( Camera cam )
+	/// <summary>
+	/// Puts a control where it was saved under its name, as seen through cam (kept if nothing is saved).
+	/// </summary>
+	public static void ReadPosition( Transform control, Camera cam )
 	{
-		Vector3 pos = cam.WorldToViewportPoint( xForm.position );
-		xForm.position = cam.ViewportToWorldPoint( new Vector3( PrefsWriter.GetValue( name + "_X", pos.x ), PrefsWriter.GetValue( name + "_Y", pos.y ), pos.z ) );
+		Vector3 pos = cam.WorldToViewportPoint( control.position );
+		control.position = cam.ViewportToWorldPoint( new Vector3( PrefsWriter.GetValue( control.name + "_X", pos.x ), PrefsWriter.GetValue( control.name + "_Y", pos.y ), pos.z ) );
 	}
 	
 	public void SavePosition( Camera cam )

@@ -32,7 +32,7 @@ public class GUILayoutCreator : MonoBehaviour
 	{
 		foreach ( DraggButton button in Buttons )
 		{
-			button.ReadPosition( layoutCamera );
+			DraggButton.ReadPosition( button.transform, layoutCamera );
 		}
 	}
 	

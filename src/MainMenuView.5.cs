@@ -198,21 +198,17 @@ public partial class MainMenuView : MonoBehaviour
 	
 	void TweenMainMenu()
 	{
-		Transform knightRedPos = OpenFeintController.GameFeedVisible ? knightRedPosMainEndOpenfeint : knightRedPosMainEnd;
-		iTween.StopByName(knightRed, "knightRedTween");
-		knightRed.MoveTo(knightRedPos.position, 0.5f, 0f, EaseType.easeOutExpo, "knightRedTween");
-		iTween.StopByName(knightRed, "knightRedScaleTween");
-		knightRed.ScaleTo(knightRedPos.lossyScale, 0.5f, 0f, EaseType.easeOutExpo, "knightRedScaleTween");
-		iTween.StopByName(knightBlue, "knightBlueTween");
-		knightBlue.MoveTo(knightBluePosOutside.position, 0.5f, 0f, EaseType.easeOutExpo, "knightBlueTween");
-		iTween.StopByName(muffinLarge, "muffinLargeTween");
-		muffinLarge.MoveTo(muffinPosMain.position, 0.5f, 0f, EaseType.easeOutExpo, "muffinLargeTween");
+		TweenKnightsAndMuffin(OpenFeintController.GameFeedVisible ? knightRedPosMainEndOpenfeint : knightRedPosMainEnd, knightBluePosOutside, muffinPosMain);
 	}
 	
 	void TweenMultiplayer()
 	{
-		Transform knightRedPos = OpenFeintController.GameFeedVisible ? knightRedPosMultiOpenfeint : knightRedPosMulti;
-		Transform knightBluePos = OpenFeintController.GameFeedVisible ? knightBluePosMultiOpenfeint : knightBluePosMulti;
+		bool feed = OpenFeintController.GameFeedVisible;
+		TweenKnightsAndMuffin(feed ? knightRedPosMultiOpenfeint : knightRedPosMulti, feed ? knightBluePosMultiOpenfeint : knightBluePosMulti, muffinPosMulti);
+	}
+	
+	void TweenKnightsAndMuffin(Transform knightRedPos, Transform knightBluePos, Transform muffinPos)
+	{
 		iTween.StopByName(knightRed, "knightRedTween");
 		knightRed.MoveTo(knightRedPos.position, 0.5f, 0f, EaseType.easeOutExpo, "knightRedTween");
 		iTween.StopByName(knightRed, "knightRedScaleTween");
@@ -220,7 +216,7 @@ public partial class MainMenuView : MonoBehaviour
 		iTween.StopByName(knightBlue, "knightBlueTween");
 		knightBlue.MoveTo(knightBluePos.position, 0.5f, 0f, EaseType.easeOutExpo, "knightBlueTween");
 		iTween.StopByName(muffinLarge, "muffinLargeTween");
-		muffinLarge.MoveTo(muffinPosMulti.position, 0.5f, 0f, EaseType.easeOutExpo, "muffinLargeTween");
+		muffinLarge.MoveTo(muffinPos.position, 0.5f, 0f, EaseType.easeOutExpo, "muffinLargeTween");
 	}
 
 	void OnbuttonVoiceFXTogglePressed (object sender,System.EventArgs ea)

@@ -5,11 +5,4 @@
 public class MultiPlayerCOOPGC : MultiPlayerGC
 {
 	protected override bool Coop { get { return true; } }
-
-	/// <summary>The shared muffin count, as the server has it.</summary>
-	public void ConfigureMuffinsGC(byte[] bytes)
-	{
-		MuffinsGathered = Ints(bytes)[0];
-		UpdateInGameMuffinCount();
-	}
 }

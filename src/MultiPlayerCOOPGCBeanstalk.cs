@@ -2,10 +2,4 @@
 public class MultiPlayerCOOPGCBeanstalk : MultiPlayerGCBeanstalk
 {
 	protected override bool Coop { get { return true; } }
-
-	public void ConfigureMuffinsGC(byte[] bytes)
-	{
-		MuffinsGathered = Ints(bytes)[0];
-		UpdateInGameMuffinCount();
-	}
 }

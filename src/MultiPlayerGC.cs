@@ -226,6 +226,13 @@ public class MultiPlayerGC : MultiPlayerVersus
 		SpawnNextMuffin();
 	}
 
+	/// <summary>Co-op: the shared muffin count, as the server has it.</summary>
+	public void ConfigureMuffinsGC(byte[] bytes)
+	{
+		MuffinsGathered = Ints(bytes)[0];
+		UpdateInGameMuffinCount();
+	}
+
 	public void RestoreTimeScaleGC(byte[] bytes)
 	{
 		gpc.popUpSystem.HideStatusMessage(true);

@@ -17,8 +17,7 @@ public class StickyArrow : MonoBehaviour {
 	{
 		target = targetEnemy;
 		offset = fullArrowBeforeImpact.position - targetEnemy.position;
-		transform.rotation = fullArrowBeforeImpact.rotation;
-		transform.localScale = fullArrowBeforeImpact.localScale;
+		transform.CopyTransform(fullArrowBeforeImpact);
 		arrowRenderer.material = arrowBeforeImpactMaterial;
 		gameObject.SetActiveRecursively(true);
 		StopCoroutine("Unstick");
