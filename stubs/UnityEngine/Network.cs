@@ -143,7 +143,13 @@ namespace UnityEngine
 		public static void InitializeSecurity() { }
 		public static NetworkConnectionError InitializeServer(int connections, int listenPort, bool useNat)
 		{
-			try { listener = new TcpListener(IPAddress.Parse(LocalAddress), listenPort); listener.Start(); }
+			try
+			{
+				listener = new TcpListener(IPAddress.Parse(LocalAddress), listenPort);
+				// a port the last run closed a moment ago is free again, as the engine's own sockets allow
+				listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+				listener.Start();
+			}
 			catch (SocketException e)
 			{
 				Debug.LogError("Failed to initialize network interface. Is the listen port already in use? " + e.Message);
