@@ -106,7 +106,7 @@ public static class Program
 
 	static KeyCode Key(string s) { return (KeyCode)Enum.Parse(typeof(KeyCode), s, true); }
 
-	static void Run(string[] w)
+	public static void Run(string[] w)
 	{
 		switch (w[0])
 		{
@@ -178,6 +178,22 @@ public static class Program
 			MainMenuView menu = UnityEngine.Object.FindObjectOfType<MainMenuView>();
 			if (menu) s += " screen " + MainMenuScene.Screen(menu);
 		}
+		return s + Widgets();
+	}
+
+	/// <summary>What the menus' widgets show: the button selected for keys, each list's item and place.</summary>
+	static string Widgets()
+	{
+		string s = "";
+		if (Button.focusedButton && Button.focusedButton.Selected && Button.focusedButton.gameObject.active) s += " focus " + Button.focusedButton.name;
+		foreach (UIScrollList list in UnityEngine.Object.FindObjectsOfType<UIScrollList>().Where(l => l.SelectedItem))
+			s += " " + list.name + " " + list.SelectedItem.Index + " " + Pixels(list.transform.position, Camera.main);
 		return s;
+	}
+
+	static string Pixels(Vector3 p, Camera cam)
+	{
+		p = cam.WorldToScreenPoint(p);
+		return string.Format(CultureInfo.InvariantCulture, "({0:F0}, {1:F0})", p.x, p.y);
 	}
 }

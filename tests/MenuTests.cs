@@ -173,6 +173,36 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
+	public void Job27_KeysWalkTheLevelSelectPastHiddenButtons_AndTheConfirmKeyPlaysTheListsLevel()
+	{
+		LevelSelect(0);
+		ScrollListNavElement list = view.levelSelectScrollList.GetComponent<ScrollListNavElement>();
+		// The list has the keys the first time level select opens; the intruder message never had them.
+		Assert.True(list.Selected);
+		Assert.False(view.UnauthorizedUserMsg.Selected);
+		Press("RightArrow");
+		Assert.Equal(1, view.levelSelectScrollList.SelectedItem.Index);
+		Press("LeftArrow");
+		// Up passes the hidden Force Unlock on its way to Play, Down comes back.
+		Assert.False(view.buttonForceUnlockLevel.gameObject.active);
+		Press("UpArrow", "UpArrow", "UpArrow");
+		Assert.True(view.buttonPlayLevelSelect.Selected);
+		Assert.False(list.Selected);
+		Press("DownArrow", "DownArrow", "DownArrow");
+		Assert.True(list.Selected);
+		Press("JoystickButton0");
+		Engine.Step(5);
+		Assert.Equal("GamePlay", Application.loadedLevelName);
+		Assert.Equal(2, PrefsWriter.GetValue("LevelToLoad", 0));
+	}
+
+	/// <summary>The start's press command, one key after the other.</summary>
+	static void Press(params string[] keys)
+	{
+		foreach (string key in keys) Program.Run(new[] { "press", key });
+	}
+
+	[Fact]
 	public void Job5_OptionsToggle_FlipsPrefFlagAndCheckMark()
 	{
 		view = OpenMainMenu();

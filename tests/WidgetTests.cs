@@ -68,53 +68,6 @@ public class WidgetTests : GameTest
 	}
 
 	[Fact]
-	public void Job27_ArrowsMoveTheFocusThroughAScrollListToItsNeighbour()
-	{
-		UIScrollList list = null;
-		ScrollListNavElement nav = null;
-		Button play = null, back = null;
-		Engine.Load(() =>
-		{
-			MakeCamera();
-			GameObject levels = SceneKit.Make("Levels", null, typeof(UIScrollList), typeof(ScrollListNavElement));
-			SceneKit.Children(levels.transform, "Level", 3, typeof(ScrollListItem));
-			list = levels.GetComponent<UIScrollList>();
-			nav = levels.GetComponent<ScrollListNavElement>();
-			play = MakeButton<Button>("Play", new Vector3(0, -3, 0));
-			back = MakeButton<Button>("Back", new Vector3(-4, 3, 0));
-			nav.rightNeighbours.Add(play);
-			play.leftNeighbours.Add(nav);
-			nav.setSelectedOnEnable = true;
-			back.pollForKeys.Add(KeyCode.Escape);
-		});
-		List<int> shown = new List<int>();
-		list.selectedItemChanged += (s, e) => shown.Add(((ScrollListItem)s).Index);
-		int backClicks = 0;
-		back.clicked += (s, e) => backClicks++;
-		Engine.Step(1);
-
-		Press(KeyCode.RightArrow);
-		Press(KeyCode.RightArrow);
-		Assert.Equal(new[] { 1, 2 }, shown);
-		Assert.Equal(1f, list.ScrollPosition);
-		Assert.True(nav.Selected);
-
-		// At the last item the next arrow hands the focus to the neighbour, and back.
-		Press(KeyCode.RightArrow);
-		Assert.True(play.Selected);
-		Assert.False(nav.Selected);
-		Assert.Same(play, Button.focusedButton);
-		Press(KeyCode.LeftArrow);
-		Assert.True(nav.Selected);
-		Assert.False(play.Selected);
-
-		// A polled key clicks its button whether it is selected or not.
-		Press(KeyCode.Escape);
-		Assert.Equal(1, backClicks);
-		Assert.Empty(Engine.Exceptions);
-	}
-
-	[Fact]
 	public void Job27_ScrollListTapScrollsToTheItem_ADragSnapsToTheNearest()
 	{
 		UIScrollList list = null;

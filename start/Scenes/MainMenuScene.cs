@@ -142,18 +142,23 @@ public static class MainMenuScene
 		foreach (Transform root in roots) SceneKit.FillAll(root.gameObject);
 		view.loadingScreen.friendsHighScores = null;
 
-		// Keys and the controller walk each screen's buttons in order, from the first, selected when shown.
+		// Keys and the controller walk each screen's buttons in order (a sliding menu's after the button that
+		// opens it), the hidden ones skipped; a screen's first button, or its level list, is selected when shown.
+		SliderMenu[] sliders = menus.GetComponentsInChildren<SliderMenu>(true);
 		foreach (Transform group in menus)
 		{
-			Button[] buttons = group.GetComponentsInChildren<Button>(true);
-			for (int i = 1; i < buttons.Length; i++)
+			if (group.GetComponent<SliderMenu>()) continue;
+			Button[] buttons = group.GetComponentsInChildren<Button>(true)
+				.SelectMany(b => new[] { b }.Concat(sliders.Where(m => m.activationButton == b).SelectMany(m => m.buttons))).ToArray();
+			for (int i = 0; i < buttons.Length; i++)
 			{
-				buttons[i - 1].rightNeighbours.Add(buttons[i]);
-				buttons[i - 1].downNeighbours.Add(buttons[i]);
-				buttons[i].leftNeighbours.Add(buttons[i - 1]);
-				buttons[i].upNeighbours.Add(buttons[i - 1]);
+				buttons[i].rightNeighbours.AddRange(buttons.Skip(i + 1));
+				buttons[i].downNeighbours.AddRange(buttons.Skip(i + 1));
+				buttons[i].leftNeighbours.AddRange(buttons.Take(i).Reverse());
+				buttons[i].upNeighbours.AddRange(buttons.Take(i).Reverse());
 			}
-			if (buttons.Length > 0) buttons[0].setSelectedOnEnable = true;
+			ScrollListNavElement list = buttons.OfType<ScrollListNavElement>().FirstOrDefault();
+			if (Screens.Any(screen => screen[0] == group.name)) (list ?? buttons[0]).setSelectedOnEnable = true;
 		}
 
 		// Only the messages and the popup system start shown; Start opens the main menu.
@@ -217,7 +222,10 @@ public static class MainMenuScene
 	{
 		GameObject go = Box(SceneKit.Make(name, parent, typeof(UIScrollList), typeof(ScrollListNavElement)));
 		go.transform.position = new Vector3(0, -1, 0);
-		go.GetComponent<ScrollListNavElement>().doTheActionOfThisButtonWhenPressed = (Button)typeof(MainMenuView).GetField(name.Replace("levelSelectScrollList", "buttonPlayLevelSelect")).GetValue(view);
+		ScrollListNavElement nav = go.GetComponent<ScrollListNavElement>();
+		nav.doTheActionOfThisButtonWhenPressed = (Button)typeof(MainMenuView).GetField(name.Replace("levelSelectScrollList", "buttonPlayLevelSelect")).GetValue(view);
+		// the confirm key (read as the controller's first button) plays the level shown
+		nav.pollForKeys.Add(KeyCode.Return);
 		for (int i = 0; i < Levels; i++) SceneKit.Make("level" + i, go.transform, typeof(LevelScrollListitem), typeof(BoxCollider), typeof(MeshRenderer));
 		return go.GetComponent<UIScrollList>();
 	}
