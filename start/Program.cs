@@ -10,7 +10,8 @@ using UnityEngine;
 
 public static class Program
 {
-	const string Help = "commands: frames N | wait seconds | key <KeyCode>[+<KeyCode>...] [frames] | press <KeyCode> | click <button> | touch x y | scene <name|index> | state | quit";
+	const string Help = "commands: frames N | wait seconds | key <KeyCode>[+<KeyCode>...] [frames] | press <KeyCode> | click <button> | touch x y | drag x y x2 y2 [frames]"
+		+ " | scene <name|index> | state | quit";
 
 	public static int Main(string[] args)
 	{
@@ -135,25 +136,55 @@ public static class Program
 					Engine.Step(2);
 					break;
 				}
+			case "drag":
+				{
+					float[] v = w.Skip(1).Take(4).Select(a => float.Parse(a, CultureInfo.InvariantCulture)).ToArray();
+					Drag(new Vector2(v[0], v[1]), new Vector2(v[2], v[3]), w.Length > 5 ? int.Parse(w[5]) : 10);
+					break;
+				}
 			case "scene": Engine.LoadLevelNow(Level(w[1]), false); Engine.Step(1); break;
 			case "state": break;
 			default: Console.WriteLine(Help); break;
 		}
 	}
 
-	/// <summary>Clicks a button by its object's name: the mouse goes over it, presses and releases.</summary>
+	/// <summary>Clicks a button by its object's name: the pointer goes over it, presses and releases.</summary>
 	public static void Click(string name)
 	{
 		GameObject go = Engine.Objects.FirstOrDefault(g => g.active && g.name == name && g.GetComponent<Collider>() != null);
 		if (go == null) { Console.WriteLine("? no active button " + name); return; }
 		Button button = go.GetComponent<Button>();
 		Camera cam = Camera.main;
-		Input.mousePosition = button != null && button.ButtonPixelBoundaries.width > 0 ? (Vector3)button.ButtonPixelBoundaries.center
-			: cam != null ? cam.WorldToScreenPoint(go.collider.bounds.center) : Vector3.zero;
-		Input.SetKey(KeyCode.Mouse0, true);
+		Vector2 p = button != null && button.ButtonPixelBoundaries.width > 0 ? button.ButtonPixelBoundaries.center
+			: cam != null ? (Vector2)cam.WorldToScreenPoint(go.collider.bounds.center) : Vector2.zero;
+		Drag(p, p, 0);
+	}
+
+	/// <summary>
+	/// The pointer the build reads (the mouse, or a finger in a touch build) presses at from, moves to to over
+	/// the frames and releases there.
+	/// </summary>
+	public static void Drag(Vector2 from, Vector2 to, int frames)
+	{
+		Pointer(from, from, TouchPhase.Began);
 		Engine.Step(1);
-		Input.SetKey(KeyCode.Mouse0, false);
+		for (int i = 1; i <= frames; i++)
+		{
+			Pointer(Vector3.Lerp(from, to, (i - 1) / (float)frames), Vector3.Lerp(from, to, i / (float)frames), TouchPhase.Moved);
+			Engine.Step(1);
+		}
+		Pointer(to, to, TouchPhase.Ended);
 		Engine.Step(2);
+	}
+
+	static void Pointer(Vector2 last, Vector2 p, TouchPhase phase)
+	{
+		if (GConst.IsTouch) Input.AddTouch(new Touch { position = p, deltaPosition = p - last, phase = phase });
+		else
+		{
+			Input.mousePosition = p;
+			Input.SetKey(KeyCode.Mouse0, phase != TouchPhase.Ended);
+		}
 	}
 
 	static string At(Transform t) { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", t.position.x, t.position.y); }
@@ -181,13 +212,20 @@ public static class Program
 		return s + Widgets();
 	}
 
-	/// <summary>What the menus' widgets show: the button selected for keys, each list's item and place.</summary>
+	/// <summary>
+	/// What the menus' widgets show: the pause menu's screens, the button selected for keys, each list's item
+	/// and place and, while the layout editor is open, its controls' places (pixels).
+	/// </summary>
 	static string Widgets()
 	{
 		string s = "";
+		PauseMenuController pause = UnityEngine.Object.FindObjectOfType<PauseMenuController>();
+		if (pause) s += string.Concat(pause.transform.Cast<Transform>().Where(t => t.gameObject.active && t.GetComponentInChildren<Button>()).Select(t => " menu " + t.name));
 		if (Button.focusedButton && Button.focusedButton.Selected && Button.focusedButton.gameObject.active) s += " focus " + Button.focusedButton.name;
 		foreach (UIScrollList list in UnityEngine.Object.FindObjectsOfType<UIScrollList>().Where(l => l.SelectedItem))
 			s += " " + list.name + " " + list.SelectedItem.Index + " " + Pixels(list.transform.position, Camera.main);
+		foreach (GUILayoutCreator editor in UnityEngine.Object.FindObjectsOfType<GUILayoutCreator>())
+			s += " controls" + string.Concat(editor.GetComponentsInChildren<DraggButton>().Select(b => " " + b.name + " " + Pixels(b.transform.position, editor.layoutCamera)));
 		return s;
 	}
 

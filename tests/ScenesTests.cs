@@ -17,13 +17,8 @@ public class ScenesTests : GameTest
 		// The jump control is dragged 100 pixels left and 50 up through the editor's camera, then saved.
 		Transform jump = cam.GetComponentsInChildren<DraggButton>().Single(b => b.name == "Jump").transform;
 		float x = cam.WorldToViewportPoint(jump.position).x;
-		Input.mousePosition = cam.WorldToScreenPoint(jump.position);
-		Input.SetKey(KeyCode.Mouse0, true);
-		Engine.Step(1);
-		Input.mousePosition += new Vector3(-100, 50, 0);
-		Engine.Step(1);
-		Input.SetKey(KeyCode.Mouse0, false);
-		Engine.Step(1);
+		Vector3 from = cam.WorldToScreenPoint(jump.position);
+		Program.Drag(from, from + new Vector3(-100, 50, 0), 5);
 		Vector3 dragged = cam.WorldToViewportPoint(jump.position);
 		Program.Click(view.buttonBackButtonPositions.name);
 		Assert.False(cam.gameObject.active);

@@ -12,16 +12,10 @@ public class WidgetTests : GameTest
 		return go.GetComponent<T>();
 	}
 
-	/// <summary>The mouse is pressed at from, held one frame, and released at to.</summary>
+	/// <summary>The start's drag: the mouse is pressed at from, moved to to in one frame, and released there.</summary>
 	static void Drag(Vector3 from, Vector3 to)
 	{
-		Input.mousePosition = Camera.main.WorldToScreenPoint(from);
-		Input.SetKey(KeyCode.Mouse0, true);
-		Engine.Step(1);
-		Input.mousePosition = Camera.main.WorldToScreenPoint(to);
-		Engine.Step(1);
-		Input.SetKey(KeyCode.Mouse0, false);
-		Engine.Step(1);
+		Program.Drag(Camera.main.WorldToScreenPoint(from), Camera.main.WorldToScreenPoint(to), 1);
 	}
 
 	static void Press(KeyCode key)
