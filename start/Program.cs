@@ -5,13 +5,14 @@ using System;
 using System.Collections.Concurrent;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 
 public static class Program
 {
 	const string Help = "commands: frames N | wait seconds | key <KeyCode>[+<KeyCode>...] [frames] | press <KeyCode> | click <button> | touch x y | drag x y x2 y2 [frames]"
-		+ " | scene <name|index> | state | quit";
+		+ " | moga <button>[+<button>...] [frames] | icade <button>[+<button>...] [frames] | scene <name|index> | state | quit";
 
 	public static int Main(string[] args)
 	{
@@ -27,6 +28,8 @@ public static class Program
 				case "--prefs": prefs = v; i++; break;
 				case "--scene": scene = v; i++; break;
 				case "--realtime": realtime = true; break;
+				// the build of a touch device
+				case "--touch": GConst.IsTouch = true; GConst.IsPcMac = false; break;
 				// multiplayer behind the menu's licence check: the play mode and the link the menu would make
 				case "--mode": mode = v; i++; break;
 				case "--host": role = 1; realtime = true; break;
@@ -36,7 +39,7 @@ public static class Program
 				case "--gc-host": GameCenterMultiplayerBinding.Listen(int.Parse(v)); role = 2; realtime = true; i++; break;
 				case "--gc-join": GameCenterMultiplayerBinding.Join(int.Parse(v)); role = -2; realtime = true; i++; break;
 				default:
-					Console.WriteLine("Start [--prefs file] [--scene name|index] [--realtime] [--mode PlayMode] [--host | --join] [--gc-player alias] [--gc-host port | --gc-join port]\n" + Help);
+					Console.WriteLine("Start [--prefs file] [--scene name|index] [--realtime] [--touch] [--mode PlayMode] [--host | --join] [--gc-player alias] [--gc-host port | --gc-join port]\n" + Help);
 					return args[i] == "--help" ? 0 : 2;
 			}
 		}
@@ -125,6 +128,19 @@ public static class Program
 					Engine.Step(1);
 					break;
 				}
+			// a controller's buttons held together, then released: moga leftJoystick+buttonB 20, icade ButtonF 5
+			case "moga":
+				MogaController.Feed(Buttons<MogaButtonState>(w[1]));
+				Engine.Step(w.Length > 2 ? int.Parse(w[2]) : 1);
+				MogaController.Feed(default(MogaButtonState));
+				Engine.Step(1);
+				break;
+			case "icade":
+				iCadeBinding.Feed(Buttons<iCadeState>(w[1]));
+				Engine.Step(w.Length > 2 ? int.Parse(w[2]) : 1);
+				iCadeBinding.Feed(default(iCadeState));
+				Engine.Step(1);
+				break;
 			case "press": Input.PressKey(Key(w[1])); Engine.Step(2); break;
 			case "click": Click(string.Join(" ", w.Skip(1))); break;
 			case "touch":
@@ -146,6 +162,19 @@ public static class Program
 			case "state": break;
 			default: Console.WriteLine(Help); break;
 		}
+	}
+
+	/// <summary>A controller state with the named buttons (its fields) down.</summary>
+	static T Buttons<T>(string names) where T : struct
+	{
+		object state = default(T);
+		foreach (string n in names.Split('+'))
+		{
+			FieldInfo f = typeof(T).GetFields().FirstOrDefault(x => string.Equals(x.Name, n, StringComparison.OrdinalIgnoreCase));
+			if (f == null) throw new ArgumentException("buttons: " + string.Join(" ", typeof(T).GetFields().Select(x => x.Name)));
+			f.SetValue(state, true);
+		}
+		return (T)state;
 	}
 
 	/// <summary>Clicks a button by its object's name: the pointer goes over it, presses and releases.</summary>
@@ -200,6 +229,7 @@ public static class Program
 			BaseGameMode h = GamePlayController.Handler;
 			if (pc) s += " player " + At(pc.XForm) + " lives " + pc.ExtraLifesAvailable + (pc.Alive ? "" : " dead");
 			if (h) s += " muffins " + h.MuffinsGathered + " kills " + h.KillCount;
+			if (gpc.GlobalEnemyPerkSlowdown < 1) s += " slowdown";
 			foreach (MuffinScript m in UnityEngine.Object.FindObjectsOfType<MuffinScript>()) s += " muffin " + At(m.transform);
 			EnemyModel[] enemies = UnityEngine.Object.FindObjectsOfType<EnemyModel>().Where(e => !e.IsDead).ToArray();
 			s += " enemies " + enemies.Length + string.Concat(enemies.Select(e => " " + At(e.transform)));

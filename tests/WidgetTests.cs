@@ -188,6 +188,37 @@ public class WidgetTests : GameTest
 	}
 
 	[Fact]
+	public void Job26_TheStartsTouchesOnTheControls_MogaAndICadeStatesDriveThePlayer()
+	{
+		GamePlayController gpc = OpenGamePlay();
+		PlayerController player = gpc.playerController;
+		InputController input = gpc.inputController;
+		int pauses = 0;
+		input.onPauseButtonPressed += (s, e) => pauses++;
+		float x = player.transform.position.x, ground = player.transform.position.y;
+
+		// A finger held on the left arrow runs left (a touch build, as the start's --touch).
+		GConst.IsTouch = true;
+		try
+		{
+			Vector2 left = Camera.main.WorldToScreenPoint(input.buttonLeft.position);
+			Program.Drag(left, left, 10);
+			Assert.True(player.transform.position.x < x - 0.5f);
+		}
+		finally { GConst.IsTouch = false; }
+
+		x = player.transform.position.x;
+		Program.Run("moga rightJoystick 10".Split(' '));
+		Assert.True(player.transform.position.x > x + 0.5f);
+		Program.Run("moga buttonA 2".Split(' '));
+		Assert.Contains(player.CurrentPlayerType.weaponProjectilesPool.GetComponentsInChildren<BaseWeapon>(), w => w.transform.position.x > player.transform.position.x);
+		Program.Run("icade ButtonH 8".Split(' '));
+		Assert.True(player.transform.position.y > ground + 0.5f);
+		Program.Run("icade ButtonA".Split(' '));
+		Assert.Equal(1, pauses);
+	}
+
+	[Fact]
 	public void Job28_PopUpQueueShowsOneMessageAfterTheOtherAndAConfirmButtonRunsItsAction()
 	{
 		PopUpSystem popups = OpenGamePlay().popUpSystem;
