@@ -28,7 +28,8 @@ public static class Program
 				case "--prefs": prefs = v; i++; break;
 				case "--scene": scene = v; i++; break;
 				case "--realtime": realtime = true; break;
-				// the build of a touch device
+				// other builds of the game: the demo, a touch device
+				case "--demo": GConst.DemoBuild = true; break;
 				case "--touch": GConst.IsTouch = true; GConst.IsPcMac = false; break;
 				// multiplayer behind the menu's licence check: the play mode and the link the menu would make
 				case "--mode": mode = v; i++; break;
@@ -39,7 +40,7 @@ public static class Program
 				case "--gc-host": GameCenterMultiplayerBinding.Listen(int.Parse(v)); role = 2; realtime = true; i++; break;
 				case "--gc-join": GameCenterMultiplayerBinding.Join(int.Parse(v)); role = -2; realtime = true; i++; break;
 				default:
-					Console.WriteLine("Start [--prefs file] [--scene name|index] [--realtime] [--touch] [--mode PlayMode] [--host | --join] [--gc-player alias] [--gc-host port | --gc-join port]\n" + Help);
+					Console.WriteLine("Start [--prefs file] [--scene name|index] [--realtime] [--demo] [--touch] [--mode PlayMode] [--host | --join] [--gc-player alias] [--gc-host port | --gc-join port]\n" + Help);
 					return args[i] == "--help" ? 0 : 2;
 			}
 		}
@@ -244,7 +245,7 @@ public static class Program
 
 	/// <summary>
 	/// What the menus' widgets show: the pause menu's screens, the button selected for keys, each list's item
-	/// and place and, while the layout editor is open, its controls' places (pixels).
+	/// and place, the demo upsell's screenshot and, while the layout editor is open, its controls' places (pixels).
 	/// </summary>
 	static string Widgets()
 	{
@@ -254,6 +255,8 @@ public static class Program
 		if (Button.focusedButton && Button.focusedButton.Selected && Button.focusedButton.gameObject.active) s += " focus " + Button.focusedButton.name;
 		foreach (UIScrollList list in UnityEngine.Object.FindObjectsOfType<UIScrollList>().Where(l => l.SelectedItem))
 			s += " " + list.name + " " + list.SelectedItem.Index + " " + Pixels(list.transform.position, Camera.main);
+		foreach (PopUpScreenshotsLevels upsell in UnityEngine.Object.FindObjectsOfType<PopUpScreenshotsLevels>())
+			s += " upsell" + string.Concat(upsell.transform.Cast<Transform>().Where(t => t.gameObject.active && t.name.StartsWith("screenShot")).Select(t => " " + t.name));
 		foreach (GUILayoutCreator editor in UnityEngine.Object.FindObjectsOfType<GUILayoutCreator>())
 			s += " controls" + string.Concat(editor.GetComponentsInChildren<DraggButton>().Select(b => " " + b.name + " " + Pixels(b.transform.position, editor.layoutCamera)));
 		return s;

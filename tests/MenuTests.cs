@@ -173,6 +173,24 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
+	public void Job4_29_TheDemoBuildOffersTheUpsellForLevelsFromIndex3()
+	{
+		GConst.DemoBuild = true; // as the start's --demo
+		try
+		{
+			LevelSelect(0);
+			PrefsWriter.SetValueCS("L.U.P.", 100);
+			Select(view.levelSelectScrollList, 3);
+			Click(view.buttonForceUnlockLevel);
+			Assert.False(view.popupWithDescriptionAndConfirmButtons.gameObject.active);
+			Assert.Single(Engine.Objects, g => g.GetComponent<PopUpScreenshotsLevels>() && g.transform.parent == null);
+			Assert.False(PrefsWriter.GetValueCSPM<bool>("LevelUnlocked3", false));
+			Assert.Equal(100, PrefsWriter.GetValueCS("L.U.P.", 0));
+		}
+		finally { GConst.DemoBuild = false; }
+	}
+
+	[Fact]
 	public void Job27_KeysWalkTheLevelSelectPastHiddenButtons_AndTheConfirmKeyPlaysTheListsLevel()
 	{
 		LevelSelect(0);
