@@ -5,12 +5,14 @@ using System;
 using System.Collections.Concurrent;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 
 public static class Program
 {
-	const string Help = "commands: frames N | wait seconds | key <KeyCode>[+<KeyCode>...] [frames] | press <KeyCode> | click <button> | touch x y | scene <name|index> | state | quit";
+	const string Help = "commands: frames N | wait seconds | key <KeyCode>[+<KeyCode>...] [frames] | press <KeyCode> | click <button> | touch x y | drag x y x2 y2 [frames]"
+		+ " | moga <button>[+<button>...] [frames] | icade <button>[+<button>...] [frames] | scene <name|index> | state | quit";
 
 	public static int Main(string[] args)
 	{
@@ -26,6 +28,9 @@ public static class Program
 				case "--prefs": prefs = v; i++; break;
 				case "--scene": scene = v; i++; break;
 				case "--realtime": realtime = true; break;
+				// other builds of the game: the demo, a touch device
+				case "--demo": GConst.DemoBuild = true; break;
+				case "--touch": GConst.IsTouch = true; GConst.IsPcMac = false; break;
 				// multiplayer behind the menu's licence check: the play mode and the link the menu would make
 				case "--mode": mode = v; i++; break;
 				case "--host": role = 1; realtime = true; break;
@@ -35,7 +40,7 @@ public static class Program
 				case "--gc-host": GameCenterMultiplayerBinding.Listen(int.Parse(v)); role = 2; realtime = true; i++; break;
 				case "--gc-join": GameCenterMultiplayerBinding.Join(int.Parse(v)); role = -2; realtime = true; i++; break;
 				default:
-					Console.WriteLine("Start [--prefs file] [--scene name|index] [--realtime] [--mode PlayMode] [--host | --join] [--gc-player alias] [--gc-host port | --gc-join port]\n" + Help);
+					Console.WriteLine("Start [--prefs file] [--scene name|index] [--realtime] [--demo] [--touch] [--mode PlayMode] [--host | --join] [--gc-player alias] [--gc-host port | --gc-join port]\n" + Help);
 					return args[i] == "--help" ? 0 : 2;
 			}
 		}
@@ -106,7 +111,7 @@ public static class Program
 
 	static KeyCode Key(string s) { return (KeyCode)Enum.Parse(typeof(KeyCode), s, true); }
 
-	static void Run(string[] w)
+	public static void Run(string[] w)
 	{
 		switch (w[0])
 		{
@@ -124,6 +129,19 @@ public static class Program
 					Engine.Step(1);
 					break;
 				}
+			// a controller's buttons held together, then released: moga leftJoystick+buttonB 20, icade ButtonF 5
+			case "moga":
+				MogaController.Feed(Buttons<MogaButtonState>(w[1]));
+				Engine.Step(w.Length > 2 ? int.Parse(w[2]) : 1);
+				MogaController.Feed(default(MogaButtonState));
+				Engine.Step(1);
+				break;
+			case "icade":
+				iCadeBinding.Feed(Buttons<iCadeState>(w[1]));
+				Engine.Step(w.Length > 2 ? int.Parse(w[2]) : 1);
+				iCadeBinding.Feed(default(iCadeState));
+				Engine.Step(1);
+				break;
 			case "press": Input.PressKey(Key(w[1])); Engine.Step(2); break;
 			case "click": Click(string.Join(" ", w.Skip(1))); break;
 			case "touch":
@@ -135,25 +153,68 @@ public static class Program
 					Engine.Step(2);
 					break;
 				}
+			case "drag":
+				{
+					float[] v = w.Skip(1).Take(4).Select(a => float.Parse(a, CultureInfo.InvariantCulture)).ToArray();
+					Drag(new Vector2(v[0], v[1]), new Vector2(v[2], v[3]), w.Length > 5 ? int.Parse(w[5]) : 10);
+					break;
+				}
 			case "scene": Engine.LoadLevelNow(Level(w[1]), false); Engine.Step(1); break;
 			case "state": break;
 			default: Console.WriteLine(Help); break;
 		}
 	}
 
-	/// <summary>Clicks a button by its object's name: the mouse goes over it, presses and releases.</summary>
+	/// <summary>A controller state with the named buttons (its fields) down.</summary>
+	static T Buttons<T>(string names) where T : struct
+	{
+		object state = default(T);
+		foreach (string n in names.Split('+'))
+		{
+			FieldInfo f = typeof(T).GetFields().FirstOrDefault(x => string.Equals(x.Name, n, StringComparison.OrdinalIgnoreCase));
+			if (f == null) throw new ArgumentException("buttons: " + string.Join(" ", typeof(T).GetFields().Select(x => x.Name)));
+			f.SetValue(state, true);
+		}
+		return (T)state;
+	}
+
+	/// <summary>Clicks a button by its object's name: the pointer goes over it, presses and releases.</summary>
 	public static void Click(string name)
 	{
 		GameObject go = Engine.Objects.FirstOrDefault(g => g.active && g.name == name && g.GetComponent<Collider>() != null);
 		if (go == null) { Console.WriteLine("? no active button " + name); return; }
 		Button button = go.GetComponent<Button>();
 		Camera cam = Camera.main;
-		Input.mousePosition = button != null && button.ButtonPixelBoundaries.width > 0 ? (Vector3)button.ButtonPixelBoundaries.center
-			: cam != null ? cam.WorldToScreenPoint(go.collider.bounds.center) : Vector3.zero;
-		Input.SetKey(KeyCode.Mouse0, true);
+		Vector2 p = button != null && button.ButtonPixelBoundaries.width > 0 ? button.ButtonPixelBoundaries.center
+			: cam != null ? (Vector2)cam.WorldToScreenPoint(go.collider.bounds.center) : Vector2.zero;
+		Drag(p, p, 0);
+	}
+
+	/// <summary>
+	/// The pointer the build reads (the mouse, or a finger in a touch build) presses at from, moves to to over
+	/// the frames and releases there.
+	/// </summary>
+	public static void Drag(Vector2 from, Vector2 to, int frames)
+	{
+		Pointer(from, from, TouchPhase.Began);
 		Engine.Step(1);
-		Input.SetKey(KeyCode.Mouse0, false);
+		for (int i = 1; i <= frames; i++)
+		{
+			Pointer(Vector3.Lerp(from, to, (i - 1) / (float)frames), Vector3.Lerp(from, to, i / (float)frames), TouchPhase.Moved);
+			Engine.Step(1);
+		}
+		Pointer(to, to, TouchPhase.Ended);
 		Engine.Step(2);
+	}
+
+	static void Pointer(Vector2 last, Vector2 p, TouchPhase phase)
+	{
+		if (GConst.IsTouch) Input.AddTouch(new Touch { position = p, deltaPosition = p - last, phase = phase });
+		else
+		{
+			Input.mousePosition = p;
+			Input.SetKey(KeyCode.Mouse0, phase != TouchPhase.Ended);
+		}
 	}
 
 	static string At(Transform t) { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", t.position.x, t.position.y); }
@@ -169,6 +230,7 @@ public static class Program
 			BaseGameMode h = GamePlayController.Handler;
 			if (pc) s += " player " + At(pc.XForm) + " lives " + pc.ExtraLifesAvailable + (pc.Alive ? "" : " dead");
 			if (h) s += " muffins " + h.MuffinsGathered + " kills " + h.KillCount;
+			if (gpc.GlobalEnemyPerkSlowdown < 1) s += " slowdown";
 			foreach (MuffinScript m in UnityEngine.Object.FindObjectsOfType<MuffinScript>()) s += " muffin " + At(m.transform);
 			EnemyModel[] enemies = UnityEngine.Object.FindObjectsOfType<EnemyModel>().Where(e => !e.IsDead).ToArray();
 			s += " enemies " + enemies.Length + string.Concat(enemies.Select(e => " " + At(e.transform)));
@@ -178,6 +240,31 @@ public static class Program
 			MainMenuView menu = UnityEngine.Object.FindObjectOfType<MainMenuView>();
 			if (menu) s += " screen " + MainMenuScene.Screen(menu);
 		}
+		return s + Widgets();
+	}
+
+	/// <summary>
+	/// What the menus' widgets show: the pause menu's screens, the button selected for keys, each list's item
+	/// and place, the demo upsell's screenshot and, while the layout editor is open, its controls' places (pixels).
+	/// </summary>
+	static string Widgets()
+	{
+		string s = "";
+		PauseMenuController pause = UnityEngine.Object.FindObjectOfType<PauseMenuController>();
+		if (pause) s += string.Concat(pause.transform.Cast<Transform>().Where(t => t.gameObject.active && t.GetComponentInChildren<Button>()).Select(t => " menu " + t.name));
+		if (Button.focusedButton && Button.focusedButton.Selected && Button.focusedButton.gameObject.active) s += " focus " + Button.focusedButton.name;
+		foreach (UIScrollList list in UnityEngine.Object.FindObjectsOfType<UIScrollList>().Where(l => l.SelectedItem))
+			s += " " + list.name + " " + list.SelectedItem.Index + " " + Pixels(list.transform.position, Camera.main);
+		foreach (PopUpScreenshotsLevels upsell in UnityEngine.Object.FindObjectsOfType<PopUpScreenshotsLevels>())
+			s += " upsell" + string.Concat(upsell.transform.Cast<Transform>().Where(t => t.gameObject.active && t.name.StartsWith("screenShot")).Select(t => " " + t.name));
+		foreach (GUILayoutCreator editor in UnityEngine.Object.FindObjectsOfType<GUILayoutCreator>())
+			s += " controls" + string.Concat(editor.GetComponentsInChildren<DraggButton>().Select(b => " " + b.name + " " + Pixels(b.transform.position, editor.layoutCamera)));
 		return s;
+	}
+
+	static string Pixels(Vector3 p, Camera cam)
+	{
+		p = cam.WorldToScreenPoint(p);
+		return string.Format(CultureInfo.InvariantCulture, "({0:F0}, {1:F0})", p.x, p.y);
 	}
 }

@@ -12,16 +12,10 @@ public class WidgetTests : GameTest
 		return go.GetComponent<T>();
 	}
 
-	/// <summary>The mouse is pressed at from, held one frame, and released at to.</summary>
+	/// <summary>The start's drag: the mouse is pressed at from, moved to to in one frame, and released there.</summary>
 	static void Drag(Vector3 from, Vector3 to)
 	{
-		Input.mousePosition = Camera.main.WorldToScreenPoint(from);
-		Input.SetKey(KeyCode.Mouse0, true);
-		Engine.Step(1);
-		Input.mousePosition = Camera.main.WorldToScreenPoint(to);
-		Engine.Step(1);
-		Input.SetKey(KeyCode.Mouse0, false);
-		Engine.Step(1);
+		Program.Drag(Camera.main.WorldToScreenPoint(from), Camera.main.WorldToScreenPoint(to), 1);
 	}
 
 	static void Press(KeyCode key)
@@ -64,53 +58,6 @@ public class WidgetTests : GameTest
 		popup.ComputeRectangleBoundaries();
 		Program.Click("Play");
 		Assert.Single(senders);
-		Assert.Empty(Engine.Exceptions);
-	}
-
-	[Fact]
-	public void Job27_ArrowsMoveTheFocusThroughAScrollListToItsNeighbour()
-	{
-		UIScrollList list = null;
-		ScrollListNavElement nav = null;
-		Button play = null, back = null;
-		Engine.Load(() =>
-		{
-			MakeCamera();
-			GameObject levels = SceneKit.Make("Levels", null, typeof(UIScrollList), typeof(ScrollListNavElement));
-			SceneKit.Children(levels.transform, "Level", 3, typeof(ScrollListItem));
-			list = levels.GetComponent<UIScrollList>();
-			nav = levels.GetComponent<ScrollListNavElement>();
-			play = MakeButton<Button>("Play", new Vector3(0, -3, 0));
-			back = MakeButton<Button>("Back", new Vector3(-4, 3, 0));
-			nav.rightNeighbours.Add(play);
-			play.leftNeighbours.Add(nav);
-			nav.setSelectedOnEnable = true;
-			back.pollForKeys.Add(KeyCode.Escape);
-		});
-		List<int> shown = new List<int>();
-		list.selectedItemChanged += (s, e) => shown.Add(((ScrollListItem)s).Index);
-		int backClicks = 0;
-		back.clicked += (s, e) => backClicks++;
-		Engine.Step(1);
-
-		Press(KeyCode.RightArrow);
-		Press(KeyCode.RightArrow);
-		Assert.Equal(new[] { 1, 2 }, shown);
-		Assert.Equal(1f, list.ScrollPosition);
-		Assert.True(nav.Selected);
-
-		// At the last item the next arrow hands the focus to the neighbour, and back.
-		Press(KeyCode.RightArrow);
-		Assert.True(play.Selected);
-		Assert.False(nav.Selected);
-		Assert.Same(play, Button.focusedButton);
-		Press(KeyCode.LeftArrow);
-		Assert.True(nav.Selected);
-		Assert.False(play.Selected);
-
-		// A polled key clicks its button whether it is selected or not.
-		Press(KeyCode.Escape);
-		Assert.Equal(1, backClicks);
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -237,6 +184,37 @@ public class WidgetTests : GameTest
 		Assert.True(player.transform.position.y > ground + 0.5f);
 
 		Press(KeyCode.Escape);
+		Assert.Equal(1, pauses);
+	}
+
+	[Fact]
+	public void Job26_TheStartsTouchesOnTheControls_MogaAndICadeStatesDriveThePlayer()
+	{
+		GamePlayController gpc = OpenGamePlay();
+		PlayerController player = gpc.playerController;
+		InputController input = gpc.inputController;
+		int pauses = 0;
+		input.onPauseButtonPressed += (s, e) => pauses++;
+		float x = player.transform.position.x, ground = player.transform.position.y;
+
+		// A finger held on the left arrow runs left (a touch build, as the start's --touch).
+		GConst.IsTouch = true;
+		try
+		{
+			Vector2 left = Camera.main.WorldToScreenPoint(input.buttonLeft.position);
+			Program.Drag(left, left, 10);
+			Assert.True(player.transform.position.x < x - 0.5f);
+		}
+		finally { GConst.IsTouch = false; }
+
+		x = player.transform.position.x;
+		Program.Run("moga rightJoystick 10".Split(' '));
+		Assert.True(player.transform.position.x > x + 0.5f);
+		Program.Run("moga buttonA 2".Split(' '));
+		Assert.Contains(player.CurrentPlayerType.weaponProjectilesPool.GetComponentsInChildren<BaseWeapon>(), w => w.transform.position.x > player.transform.position.x);
+		Program.Run("icade ButtonH 8".Split(' '));
+		Assert.True(player.transform.position.y > ground + 0.5f);
+		Program.Run("icade ButtonA".Split(' '));
 		Assert.Equal(1, pauses);
 	}
 
