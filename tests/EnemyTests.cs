@@ -144,7 +144,8 @@ public class EnemyTests : GameTest
 
 	static MuffinScript Muffin(string name, Vector3 position)
 	{
-		MuffinScript muffin = Box(name, position, Vector3.one, 13, true, typeof(ObjectDrop), typeof(MuffinScript)).GetComponent<MuffinScript>();
+		MuffinScript muffin = Box(name, position, Vector3.one, 13, true, typeof(Rigidbody), typeof(ObjectDrop), typeof(MuffinScript)).GetComponent<MuffinScript>();
+		muffin.rigidbody.isKinematic = true;
 		SceneKit.Fill(muffin);
 		return muffin;
 	}
@@ -159,8 +160,9 @@ public class EnemyTests : GameTest
 		EnemyModel enemy = Spawn(0, 0, 1);
 		Engine.Load(() =>
 		{
-			ice = Box("ice", new Vector3(-10, 8, 0), Vector3.one, 25, true, typeof(IceCube)).GetComponent<IceCube>();
-			crate = Box("crate", new Vector3(-10, 8, 0), Vector3.one, 0, false);
+			ice = Box("ice", new Vector3(-10, 8, 0), Vector3.one, 25, true, typeof(Rigidbody), typeof(IceCube)).GetComponent<IceCube>();
+			ice.rigidbody.isKinematic = true;
+			crate = Box("crate", new Vector3(-10, 8, 0), Vector3.one, 0, false, typeof(Rigidbody));
 			wall = Box("wall", new Vector3(-10, 8, 0), Vector3.one, 8, false);
 			Box("pit", new Vector3(-10, 8, 0), new Vector3(1, 1, 1), 0, true, typeof(FallOffTrigger));
 			platform = SceneKit.Add<PlatformMover>("platform");

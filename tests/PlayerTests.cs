@@ -59,6 +59,7 @@ public class PlayerTests : GameTest
 		bool carried = typeof(BaseWeaponEmitter).IsAssignableFrom(typeof(T));
 		T[] weapons = Pool<T>(type + "Weapons", carried ? Character(type).transform : null, n, types);
 		foreach (T weapon in weapons) foreach (Collider col in weapon.GetComponents<Collider>()) col.isTrigger = !weapon.rigidbody;
+		foreach (T weapon in weapons) if (weapon.collider && weapon.collider.isTrigger) weapon.gameObject.AddComponent<Rigidbody>().isKinematic = true;
 		Character(type).weaponProjectilesPool = weapons[0].transform.parent;
 		return weapons;
 	}

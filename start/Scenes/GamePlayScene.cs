@@ -357,6 +357,8 @@ public static class GamePlayScene
 					// a mesh first (an arrow's sticky copy takes its material); colliders small enough to leave the player's at the muzzle
 					SceneKit.Make("Mesh", w, typeof(MeshRenderer));
 					foreach (Collider col in w.GetComponents<Collider>()) col.isTrigger = !w.rigidbody;
+					// a trigger its script moves has a kinematic rigidbody, or it would meet no wall (Unity's trigger rule)
+					if (w.collider && w.collider.isTrigger) w.gameObject.AddComponent<Rigidbody>().isKinematic = true;
 					if (w.GetComponent<BoxCollider>()) w.GetComponent<BoxCollider>().size = Vector3.one * 0.4f;
 					if (w.GetComponent<SphereCollider>()) w.GetComponent<SphereCollider>().radius = 0.2f;
 					if (type == PlayerType.CharacterType.Archer || type == PlayerType.CharacterType.NinjaKitty) w.GetComponent<ArrowScript>().arrowType = ArrowScript.ArrowType.ArcherArrow;
@@ -622,13 +624,18 @@ public static class GamePlayScene
 		return button;
 	}
 
-	/// <summary>n inactive children of a new parent, each with the components, on layer (a pool the code builds an ObjectPool from).</summary>
+	/// <summary>
+	/// n inactive children of a new parent, each with the components, on layer (a pool the code builds an ObjectPool
+	/// from). Muffins, gifts and ice cubes, moved by their scripts, have a kinematic rigidbody to meet the pit's and
+	/// the chimney's triggers.
+	/// </summary>
 	static Transform Pool(string name, Transform parent, int n, int layer, params Type[] components)
 	{
 		Transform pool = SceneKit.Make(name, parent).transform;
 		foreach (Transform item in SceneKit.Children(pool, name, n, components))
 		{
 			item.gameObject.layer = layer;
+			if (layer == MUFFIN || layer == ICE) item.gameObject.AddComponent<Rigidbody>().isKinematic = true;
 			Hidden.Add(item.gameObject);
 		}
 		return pool;

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: colliders, rigidbodies, character controllers and the queries on them.
 // Shapes are world-space boxes (axis-aligned) and spheres; triggers send OnTriggerEnter/Stay/Exit when
-// their bounds start, keep and stop overlapping another collider (trigger on either side).
+// their bounds start, keep and stop overlapping another collider, as Unity does: a trigger on either side
+// and a rigidbody (kinematic or not) or a character controller on either side.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,6 +31,8 @@ namespace UnityEngine
 		public bool isTrigger;
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Abs(transform.lossyScale)); } }
 		internal bool Live { get { return enabled && !destroyed && gameObject.active; } }
+		/// <summary>Moved by physics: a character controller, or a collider with a rigidbody on its object.</summary>
+		internal bool Body { get { return this is CharacterController || gameObject.rigidbody; } }
 		internal virtual bool Sphere(out Vector3 c, out float r) { c = Vector3.zero; r = 0; return false; }
 		internal static Vector3 Abs(Vector3 v) { return new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z)); }
 		internal Bounds BoxAround(Vector3 localCenter, Vector3 localSize)
@@ -114,14 +117,15 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Falls with gravity in the fixed step and stops against solid colliders.</summary>
+	/// <summary>Falls with gravity in the fixed step and stops against solid colliders; a kinematic one only moves when a script moves it.</summary>
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
+		public bool isKinematic;
 
 		internal void Integrate(float dt)
 		{
-			if (!gameObject.active) return;
+			if (!gameObject.active || isKinematic) return;
 			velocity += Physics.gravity * dt;
 			Collider own = GetComponent<Collider>();
 			for (int axis = 0; axis < 3; axis++)
@@ -199,7 +203,7 @@ namespace UnityEngine
 				for (int j = i + 1; j < all.Count && bounds[j].min.x <= bounds[i].max.x; j++)
 				{
 					Collider a = all[i], b = all[j];
-					if (!a.isTrigger && !b.isTrigger) continue;
+					if (!a.isTrigger && !b.isTrigger || !a.Body && !b.Body) continue;
 					if (a.gameObject == b.gameObject || GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer)) continue;
 					if (!bounds[i].Intersects(bounds[j]) || !Overlaps(a, b)) continue;
 					long key = Key(a, b);
