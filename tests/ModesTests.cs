@@ -165,7 +165,7 @@ public class ModesTests : GameTest
 	}
 
 	[Fact]
-	public void Job20_ACharacterLevelUpWithPointsRaisesItsStats()
+	public void Job20_ACharacterLevelUpWithPointsRaisesItsStats_ALockedOneOffersNone()
 	{
 		new PrefsKeeper().SetValueCS<int>("L.U.P.", 5);
 		Play(3);
@@ -173,12 +173,18 @@ public class ModesTests : GameTest
 		Engine.Step(60);
 		PauseMenuController pmc = gpc.pauseMenuController;
 		float damage = player.characters[0].WeaponDamage;
-		pmc.buttonLevelUpCharacters.ButtonClicked();
-		Engine.Step(1);
+		Program.Click(pmc.buttonLevelUpCharacters.name);
 		Assert.True(pmc.buttonBackFromLvlUpCharacters.transform.parent.gameObject.active);
 		Assert.False(pmc.groupAfterDeathMenu.active);
 
-		pmc.characterUpgradeMenus[0].buttonUpgrade.ButtonClicked();
+		// the locked Gnome's card only shakes; a card offers its upgrade once zoomed in
+		Program.Click("GnomeSlot");
+		Engine.Step(60);
+		Assert.DoesNotContain(Engine.Objects, o => o.active && o.name == "Upgrade");
+		Program.Click("KnightSlot");
+		Engine.Step(60);
+		Program.Click("Upgrade");
+		Assert.Equal(0, gpc.GetCharacterLevel(PlayerType.CharacterType.Gnome));
 		Assert.Equal(1, gpc.GetCharacterLevel(PlayerType.CharacterType.Knight));
 		Assert.True(player.characters[0].WeaponDamage > damage);
 		Assert.Equal(4, gpc.PrefKeeper.LevelUpPoints);

@@ -91,7 +91,7 @@ namespace UnityEngine
 		public NetworkView networkView { get { return GetComponent<NetworkView>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 
-		/// <summary>Unity 3 semantics: each object has its own flag; SetActiveRecursively sets the whole tree.</summary>
+		/// <summary>Unity 3 semantics: each object has its own flag; SetActiveRecursively sets the whole tree, then its scripts hear of it (an OnEnable sees its children active).</summary>
 		public bool active
 		{
 			get { return activeSelf && !destroyed; }
@@ -104,8 +104,14 @@ namespace UnityEngine
 		}
 		public void SetActiveRecursively(bool value)
 		{
-			active = value;
-			foreach (Transform child in transform.children.ToArray()) child.gameObject.SetActiveRecursively(value);
+			List<GameObject> changed = new List<GameObject>();
+			SetTree(value, changed);
+			foreach (GameObject go in changed) Engine.ActiveChanged(go);
+		}
+		void SetTree(bool value, List<GameObject> changed)
+		{
+			if (activeSelf != value) { activeSelf = value; changed.Add(this); }
+			foreach (Transform child in transform.children) child.gameObject.SetTree(value, changed);
 		}
 
 		internal void Attach(Component c)
