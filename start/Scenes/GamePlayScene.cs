@@ -117,7 +117,8 @@ public static class GamePlayScene
 		{
 			SceneKit.FillAll(root);
 		}
-		Hidden.Add(gpc.pauseMenuController.popupBuyAllCharactersPrefab.gameObject);
+		PauseMenuController pmc = gpc.pauseMenuController;
+		Templates.AddRange(new[] { pmc.scrollListItemPrefab, pmc.popupBuyAllCharactersPrefab.gameObject, pmc.mouseCursorPrefab.gameObject });
 		// the game mode is GamePlayController's to add, not the scene's
 		Object.DestroyImmediate(gpc.eventsHandler.gameObject);
 		HideAll();
@@ -125,9 +126,16 @@ public static class GamePlayScene
 
 	/// <summary>Objects the scene holds inactive (menus, popups, pool items), with all they hold: an object's active is its own.</summary>
 	static readonly List<GameObject> Hidden = new List<GameObject>();
+	/// <summary>Objects built for the scripts to copy: prefab assets, out of the scene.</summary>
+	static readonly List<GameObject> Templates = new List<GameObject>();
 
 	static void HideAll()
 	{
+		foreach (GameObject go in Templates)
+		{
+			Engine.MakePrefab(go);
+		}
+		Templates.Clear();
 		foreach (GameObject go in Hidden)
 		{
 			go.SetActiveRecursively(false);
@@ -315,7 +323,7 @@ public static class GamePlayScene
 				button.transform.localPosition = new Vector3((k % 2 == 0 ? -3 : 3) * (k / 2 + 1), 0, 0);
 				k++;
 			}
-			Hidden.Add(window.gameObject);
+			(f.Name.EndsWith("Prefab") ? Templates : Hidden).Add(window.gameObject);
 			f.SetValue(popUps, window);
 		}
 		LevelStars stars = popUps.popupHighScore.levelStars;

@@ -141,6 +141,8 @@ public static class MainMenuScene
 			}
 		foreach (Transform root in roots) SceneKit.FillAll(root.gameObject);
 		view.loadingScreen.friendsHighScores = null;
+		// what the menu copies are prefab assets, out of the scene
+		foreach (Transform t in prefabs) Engine.MakePrefab(t.gameObject);
 
 		// Keys and the controller walk each screen's buttons in order, from the first, selected when shown.
 		foreach (Transform group in menus)

@@ -280,6 +280,21 @@ namespace UnityEngine
 
 		// ---------------------------------------------------------------- destroy and clone
 
+		/// <summary>
+		/// Makes a built object (with its children) a prefab asset: out of the scene (no messages, no physics, not
+		/// found), held by no parent, its active flags its own; Instantiate copies it into the scene as it is.
+		/// </summary>
+		public static void MakePrefab(GameObject go)
+		{
+			go.transform.SetParent(null, true);
+			foreach (GameObject o in go.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject))
+			{
+				objects.Remove(o);
+				loadingObjects.Remove(o);
+				foreach (Component c in o.components) if (c is MonoBehaviour) behaviours.Remove((MonoBehaviour)c);
+			}
+		}
+
 		internal static void QueueDestroy(Object o, float t) { destroyQueue.Add(new KeyValuePair<Object, float>(o, Time.time + t)); }
 
 		internal static void DestroyNow(Object o)
