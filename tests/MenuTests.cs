@@ -116,10 +116,16 @@ public class MenuTests : GameTest
 		Click(view.buttonPlayLevelSelect);
 		Assert.Equal(2, PrefsWriter.GetValue("LevelToLoad", -1));
 		Assert.Equal("GamePlay", Application.loadedLevelName);
+		Assert.False(view);
+		Engine.Step(10);
 		Assert.True(loading.gameObject.active);
 		Assert.True(loading.textTip.gameObject.active && loading.textTip.text != "" || loading.textStats.transform.parent.gameObject.active);
-		Assert.True(loading);
-		Assert.False(view);
+
+		// the tap starts the count down and the round, the player at a spawn point
+		Program.Click(loading.name);
+		PlayerController player = UntilPlaying().playerController;
+		Assert.False(loading);
+		Assert.Equal(6, Mathf.Abs(player.XForm.position.x), 1);
 	}
 
 	[Fact]

@@ -45,10 +45,15 @@ public class ModesTests : GameTest
 		CountDown();
 	}
 
+	/// <summary>From the ground on his side the player walks toward the middle, off the edge into the pit.</summary>
 	void FallIntoPit()
 	{
-		player.XForm.position = new Vector3(0, -4, 0);
-		Engine.Step(2);
+		bool left = player.XForm.position.x < 0;
+		player.XForm.position = new Vector3(left ? -4 : 4, 1.5f, 0);
+		KeyCode toward = left ? KeyCode.RightArrow : KeyCode.LeftArrow;
+		Input.SetKey(toward, true);
+		Until(() => !player.Alive, 200);
+		Input.SetKey(toward, false);
 	}
 
 	EnemyModel FirstEnemy()
@@ -128,7 +133,10 @@ public class ModesTests : GameTest
 	{
 		Play(3);
 		player.ExtraLifesAvailable = 1;
+		float from = player.XForm.position.x;
 		FallIntoPit();
+		// nothing of the GUI stops him on the way: he falls past the middle
+		Assert.True(player.XForm.position.x * from < 0);
 		Assert.False(player.Alive);
 		Assert.Equal(0, player.ExtraLifesAvailable);
 		Assert.Empty(ins.activeEnemies);
@@ -151,7 +159,12 @@ public class ModesTests : GameTest
 		Assert.True(pmc.groupAfterDeathMenu.active);
 		Assert.True(pmc.perkScrollList1.gameObject.active);
 
-		pmc.perkScrollList1.ScrollToItemNumber(2);
+		// a tap on the third perk, where the camera shows it
+		Vector2 at = Camera.main.WorldToScreenPoint(pmc.perkScrollList1.Items[2].transform.position);
+		Input.AddTouch(new Touch { position = at, phase = TouchPhase.Began });
+		Engine.Step(1);
+		Input.AddTouch(new Touch { position = at, phase = TouchPhase.Ended });
+		Engine.Step(2);
 		pmc.buttonRestart.ButtonClicked();
 		Assert.True(player.ActivePerk[3]);
 		CountDown();

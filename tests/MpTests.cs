@@ -171,6 +171,7 @@ public class MpTests : GameTest, IDisposable
 		Until(() => int.Parse(Wait("SetRemoteHeightGC")) > 0);
 		Assert.Equal((int)mode.HeightReached + "m", gpc.inGameMuffinCount.text);
 
+		Assert.False(gpc.suppedDeathIcon.gameObject.active);
 		Send("PlayerDiedBSGC", 1);
 		Until(() => gpc.suppedDeathIcon.gameObject.active);
 		Assert.Equal(0, player.ExtraLifesAvailable);

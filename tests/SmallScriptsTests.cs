@@ -61,22 +61,22 @@ public class SmallScriptsTests : GameTest
 	}
 
 	[Fact]
-	public void Job32_RadarDot_ShowsAtTheBorderOnlyWhileTheTargetIsOffScreen()
+	public void Job32_RadarDot_ShowsTheMuffinOffScreenAtTheBorderOnItsSide()
 	{
-		Camera cam = MakeCamera();
-		Transform target = SceneKit.Make("Enemy", null).transform;
-		RadarDot dot = Make<RadarDot>("Dot", typeof(MeshRenderer));
-		dot.transform.localPosition = new Vector3(-4, -3, 0);
-		dot.target = target; dot.theCamera = cam;
-		dot.Initialize();
-		Engine.Step(1);
-		Assert.False(dot.renderer.enabled);
-		target.position = new Vector3(100, 0, 0);
-		Engine.Step(1);
+		Program.Boot();
+		new PrefsKeeper().SetValueCS<bool>("noob at device", false);
+		Engine.LoadLevelNow(3, false);
+		UntilPlaying();
+		Transform muffin = Instantiator.Instance.muffinPools[0][0].transform;
+		Until(() => muffin.gameObject.active);
+		RadarDot dot = UnityEngine.Object.FindObjectsOfType<RadarDot>().Single(d => d.target == muffin);
+		Camera cam = Camera.main;
+		muffin.position = cam.transform.position + new Vector3(20, 0, 20);
+		Engine.Step(2);
 		Assert.True(dot.renderer.enabled);
-		Assert.Equal(4, dot.transform.localPosition.x, 2);
-		target.gameObject.active = false;
-		Engine.Step(1);
+		Assert.True(cam.WorldToViewportPoint(dot.transform.position).x > 0.9f);
+		muffin.position = cam.transform.position + new Vector3(0, 0, 20);
+		Engine.Step(2);
 		Assert.False(dot.renderer.enabled);
 	}
 

@@ -148,10 +148,18 @@ public static class GamePlayScene
 	/// control's place is saved in prefs under its name), with their places in front of the camera.
 	/// </summary>
 	public static readonly string[] Controls = { "ArrowLeft", "ArrowRight", "Attack", "Jump", "Perk", "Pause" };
-	public static readonly Vector3[] Places = { new Vector3(-6, -4, 10), new Vector3(-4, -4, 10), new Vector3(4, -4, 10), new Vector3(6, -4, 10), new Vector3(6, -2, 10), new Vector3(6, 4, 10) };
+	public static readonly Vector3[] Places = { new Vector3(-6, -4, 4), new Vector3(-4, -4, 4), new Vector3(4, -4, 4), new Vector3(6, -4, 4), new Vector3(6, -2, 4), new Vector3(6, 4, 4) };
 
 	/// <summary>
-	/// The HUD: the on-screen controls (all under one parent the game shows and hides), lives, counters and bars.
+	/// The GUI hangs in front of the main camera (its scripts measure and raycast with Camera.main), less than 6
+	/// ahead: the level's plane (z -2 to 2) stays farther even when the camera zooms in to z -8, so the GUI never
+	/// touches the level's physics nor lies behind it. Popups nearest, then the pause menu, the layout editor, the HUD.
+	/// </summary>
+	const float POPUPS = 1, PAUSE = 2;
+
+	/// <summary>
+	/// The HUD: the on-screen controls (all under one parent the game shows and hides), lives, counters and bars;
+	/// the sudden-death icon beside it (shown only by the round), the radar dot's corner and its template.
 	/// The InputController's layouts are under the camera too, so their templates are in the controls' frame.
 	/// </summary>
 	static InputController BuildInput(GamePlayController gpc)
@@ -177,9 +185,14 @@ public static class GamePlayScene
 		gpc.inGameMuffinCount = Text("MuffinCount", input.topLeftUI);
 		gpc.inGameMessageTextCentered = Text("CenteredMessage", hud);
 		gpc.textMultiplayerNotifications = Text("MultiplayerNotifications", hud);
-		gpc.suppedDeathIcon = SceneKit.Make("SuddenDeathIcon", hud, typeof(MeshRenderer)).transform;
+		gpc.suppedDeathIcon = SceneKit.Make("SuddenDeathIcon", Camera.main.transform, typeof(MeshRenderer)).transform;
+		gpc.suppedDeathIcon.localPosition = new Vector3(0, 3, 4);
+		Hidden.Add(gpc.suppedDeathIcon.gameObject);
+		// a dot goes to the border by its corner's reach: the bottom left corner of the view, a little inside
 		gpc.muffinRadarDotTransform = SceneKit.Make("MuffinRadarDotPosition", hud).transform;
-		gpc.muffinRadarDot = SceneKit.Make("MuffinRadarDot", hud, typeof(MeshRenderer), typeof(RadarDot)).GetComponent<RadarDot>();
+		gpc.muffinRadarDotTransform.localPosition = new Vector3(-6, -4.5f, 4);
+		gpc.muffinRadarDot = SceneKit.Make("MuffinRadarDot", null, typeof(MeshRenderer), typeof(RadarDot)).GetComponent<RadarDot>();
+		Engine.MakePrefab(gpc.muffinRadarDot.gameObject);
 		return input;
 	}
 
@@ -214,7 +227,8 @@ public static class GamePlayScene
 	/// <summary>The pause menu with its screens (inactive until shown) and one upgrade card per character, in CharacterType order.</summary>
 	static PauseMenuController BuildPauseMenu()
 	{
-		PauseMenuController pmc = SceneKit.Make("PauseMenu", null, typeof(PauseMenuController), typeof(AudioSource)).GetComponent<PauseMenuController>();
+		PauseMenuController pmc = SceneKit.Make("PauseMenu", Camera.main.transform, typeof(PauseMenuController), typeof(AudioSource)).GetComponent<PauseMenuController>();
+		pmc.transform.localPosition = new Vector3(0, 0, PAUSE);
 		Dictionary<string, Transform> groups = new Dictionary<string, Transform>();
 		foreach (string[] group in PauseGroups)
 		{
@@ -243,8 +257,11 @@ public static class GamePlayScene
 		pmc.pauseNextLevelUnlockMuffinCount = Text("Count", SceneKit.Make("Panel", SceneKit.Make("NextLevelUnlock", pause).transform).transform);
 
 		Transform afterDeath = groups["AfterDeath"];
+		// the perk lists below the buttons, side by side (with one perk slot the first moves to the middle)
 		pmc.perkScrollList1 = SceneKit.Make("PerkList1", afterDeath, typeof(BoxCollider), typeof(UIScrollList), typeof(ScrollListNavElement)).GetComponent<UIScrollList>();
 		pmc.perkScrollList2 = SceneKit.Make("PerkList2", afterDeath, typeof(BoxCollider), typeof(UIScrollList), typeof(ScrollListNavElement)).GetComponent<UIScrollList>();
+		pmc.perkScrollList1.transform.localPosition = new Vector3(-3, -2, 0);
+		pmc.perkScrollList2.transform.localPosition = new Vector3(3, -2, 0);
 		pmc.XpProgressBar = SceneKit.Add<ProgressBarXP>("XpProgressBar", afterDeath);
 		pmc.nextUnlockText = new[] { Text("Text", SceneKit.Make("NextUnlockSmall", afterDeath).transform), Text("Text", SceneKit.Make("NextUnlockLarge", afterDeath).transform) };
 		pmc.nextUnlockThumb = new Renderer[] { SceneKit.Add<MeshRenderer>("Thumb", pmc.nextUnlockText[0].transform.parent), SceneKit.Add<MeshRenderer>("Thumb", pmc.nextUnlockText[1].transform.parent) };
@@ -299,7 +316,8 @@ public static class GamePlayScene
 
 	static PopUpSystem BuildPopUps()
 	{
-		PopUpSystem popUps = SceneKit.Add<PopUpSystem>("PopUpSystem");
+		PopUpSystem popUps = SceneKit.Add<PopUpSystem>("PopUpSystem", Camera.main.transform);
+		popUps.transform.localPosition = new Vector3(0, 0, POPUPS);
 		popUps.fadeTime = 0.3f;
 		popUps.backgroundGrey = SceneKit.Make("BackgroundGrey", popUps.transform, typeof(MeshRenderer)).transform;
 		popUps.tutorialGranny = SceneKit.Make("TutorialGranny", popUps.transform, typeof(MeshRenderer));

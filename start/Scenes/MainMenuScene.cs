@@ -234,13 +234,19 @@ public static class MainMenuScene
 		return slider;
 	}
 
-	/// <summary>A root that survives the level load it covers, tapped anywhere; its panels are the parents the screen switches.</summary>
+	/// <summary>
+	/// A root that survives the level load it covers, tapped anywhere; its panels are the parents the screen switches.
+	/// It lies in front of the menu and of a level's camera (z -20 to -8), clear of the level's plane (z -2 to 2).
+	/// </summary>
 	static LoadingScreen LoadingScreen()
 	{
 		GameObject go = SceneKit.Make("LoadingScreen", null, typeof(Button), typeof(MeshRenderer));
+		go.transform.position = new Vector3(0, 0, -5);
 		go.tag = "LoadingScreen";
-		go.AddComponent<BoxCollider>().size = new Vector3(14, 10, 1);
+		go.GetComponent<BoxCollider>().size = new Vector3(14, 10, 1);
 		LoadingScreen screen = go.AddComponent<LoadingScreen>();
+		screen.forceDisconnectButton = Btn("forceDisconnectButton", go.transform, typeof(Button));
+		screen.forceDisconnectButton.transform.localPosition = new Vector3(5, 4, 0);
 		Transform stats = SceneKit.Make("Stats", go.transform).transform;
 		Put(screen, "textLoading", SceneKit.Make("Loading", go.transform).transform);
 		Put(screen, "textTip", go.transform);
