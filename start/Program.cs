@@ -40,7 +40,8 @@ public static class Program
 			}
 		}
 		if (prefs != null) PlayerPrefs.Load(prefs);
-		UnityEngine.Random.seed = Environment.TickCount;
+		// networked instances draw apart; a lone run plays the same each time (README's example)
+		if (role != 0) UnityEngine.Random.seed = Environment.TickCount;
 		if (mode != null) PrefsWriter.PlayMode = (PlayMode)Enum.Parse(typeof(PlayMode), mode, true);
 		if (role != 0) PrefsWriter.SetValue("OnlineMultiplayerServer", role > 0);
 		if (role == 1) Network.InitializeServer(32, 25000, false);
@@ -172,6 +173,20 @@ public static class Program
 			foreach (MuffinScript m in UnityEngine.Object.FindObjectsOfType<MuffinScript>()) s += " muffin " + At(m.transform);
 			EnemyModel[] enemies = UnityEngine.Object.FindObjectsOfType<EnemyModel>().Where(e => !e.IsDead).ToArray();
 			s += " enemies " + enemies.Length + string.Concat(enemies.Select(e => " " + At(e.transform)));
+			// what the GUI shows over the level: the perk control, the radar dot (screen pixels), the sudden-death icon, the
+			// centred message (the count down), the status window's text, the loading screen's text
+			if (gpc.inputController.buttonPerk.gameObject.active) s += " perk";
+			foreach (RadarDot dot in UnityEngine.Object.FindObjectsOfType<RadarDot>().Where(d => d.renderer && d.renderer.enabled && d.theCamera))
+			{
+				Vector3 p = dot.theCamera.WorldToScreenPoint(dot.transform.position);
+				s += string.Format(CultureInfo.InvariantCulture, " radar ({0:F0}, {1:F0})", p.x, p.y);
+			}
+			if (gpc.suppedDeathIcon.gameObject.active) s += " sudden death";
+			if (gpc.inGameMessageTextCentered.gameObject.active) s += " message: " + gpc.inGameMessageTextCentered.text;
+			PopUpStatusWindow status = gpc.popUpSystem.popupStatusMessage;
+			if (status.gameObject.active) s += " status: " + status.description.text;
+			LoadingScreen loading = gpc.LoadingScreenObject;
+			if (loading) s += " loading: " + (loading.textTip.gameObject.active ? loading.textTip : loading.textStats).text.Replace("\n", " ").Trim();
 		}
 		else
 		{
