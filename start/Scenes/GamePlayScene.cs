@@ -117,7 +117,8 @@ public static class GamePlayScene
 		{
 			SceneKit.FillAll(root);
 		}
-		Hidden.Add(gpc.pauseMenuController.popupBuyAllCharactersPrefab.gameObject);
+		PauseMenuController pmc = gpc.pauseMenuController;
+		Templates.AddRange(new[] { pmc.scrollListItemPrefab, pmc.popupBuyAllCharactersPrefab.gameObject, pmc.mouseCursorPrefab.gameObject });
 		// the game mode is GamePlayController's to add, not the scene's
 		Object.DestroyImmediate(gpc.eventsHandler.gameObject);
 		HideAll();
@@ -125,9 +126,16 @@ public static class GamePlayScene
 
 	/// <summary>Objects the scene holds inactive (menus, popups, pool items), with all they hold: an object's active is its own.</summary>
 	static readonly List<GameObject> Hidden = new List<GameObject>();
+	/// <summary>Objects built for the scripts to copy: prefab assets, out of the scene.</summary>
+	static readonly List<GameObject> Templates = new List<GameObject>();
 
 	static void HideAll()
 	{
+		foreach (GameObject go in Templates)
+		{
+			Engine.MakePrefab(go);
+		}
+		Templates.Clear();
 		foreach (GameObject go in Hidden)
 		{
 			go.SetActiveRecursively(false);
@@ -140,10 +148,18 @@ public static class GamePlayScene
 	/// control's place is saved in prefs under its name), with their places in front of the camera.
 	/// </summary>
 	public static readonly string[] Controls = { "ArrowLeft", "ArrowRight", "Attack", "Jump", "Perk", "Pause" };
-	public static readonly Vector3[] Places = { new Vector3(-6, -4, 10), new Vector3(-4, -4, 10), new Vector3(4, -4, 10), new Vector3(6, -4, 10), new Vector3(6, -2, 10), new Vector3(6, 4, 10) };
+	public static readonly Vector3[] Places = { new Vector3(-6, -4, 4), new Vector3(-4, -4, 4), new Vector3(4, -4, 4), new Vector3(6, -4, 4), new Vector3(6, -2, 4), new Vector3(6, 4, 4) };
 
 	/// <summary>
-	/// The HUD: the on-screen controls (all under one parent the game shows and hides), lives, counters and bars.
+	/// The GUI hangs in front of the main camera (its scripts measure and raycast with Camera.main), less than 6
+	/// ahead: the level's plane (z -2 to 2) stays farther even when the camera zooms in to z -8, so the GUI never
+	/// touches the level's physics nor lies behind it. Popups nearest, then the pause menu, the layout editor, the HUD.
+	/// </summary>
+	const float POPUPS = 1, PAUSE = 2;
+
+	/// <summary>
+	/// The HUD: the on-screen controls (all under one parent the game shows and hides), lives, counters and bars;
+	/// the sudden-death icon beside it (shown only by the round), the radar dot's corner and its template.
 	/// The InputController's layouts are under the camera too, so their templates are in the controls' frame.
 	/// </summary>
 	static InputController BuildInput(GamePlayController gpc)
@@ -169,9 +185,14 @@ public static class GamePlayScene
 		gpc.inGameMuffinCount = Text("MuffinCount", input.topLeftUI);
 		gpc.inGameMessageTextCentered = Text("CenteredMessage", hud);
 		gpc.textMultiplayerNotifications = Text("MultiplayerNotifications", hud);
-		gpc.suppedDeathIcon = SceneKit.Make("SuddenDeathIcon", hud, typeof(MeshRenderer)).transform;
+		gpc.suppedDeathIcon = SceneKit.Make("SuddenDeathIcon", Camera.main.transform, typeof(MeshRenderer)).transform;
+		gpc.suppedDeathIcon.localPosition = new Vector3(0, 3, 4);
+		Hidden.Add(gpc.suppedDeathIcon.gameObject);
+		// a dot goes to the border by its corner's reach: the bottom left corner of the view, a little inside
 		gpc.muffinRadarDotTransform = SceneKit.Make("MuffinRadarDotPosition", hud).transform;
-		gpc.muffinRadarDot = SceneKit.Make("MuffinRadarDot", hud, typeof(MeshRenderer), typeof(RadarDot)).GetComponent<RadarDot>();
+		gpc.muffinRadarDotTransform.localPosition = new Vector3(-6, -4.5f, 4);
+		gpc.muffinRadarDot = SceneKit.Make("MuffinRadarDot", null, typeof(MeshRenderer), typeof(RadarDot)).GetComponent<RadarDot>();
+		Engine.MakePrefab(gpc.muffinRadarDot.gameObject);
 		return input;
 	}
 
@@ -206,7 +227,8 @@ public static class GamePlayScene
 	/// <summary>The pause menu with its screens (inactive until shown) and one upgrade card per character, in CharacterType order.</summary>
 	static PauseMenuController BuildPauseMenu()
 	{
-		PauseMenuController pmc = SceneKit.Make("PauseMenu", null, typeof(PauseMenuController), typeof(AudioSource)).GetComponent<PauseMenuController>();
+		PauseMenuController pmc = SceneKit.Make("PauseMenu", Camera.main.transform, typeof(PauseMenuController), typeof(AudioSource)).GetComponent<PauseMenuController>();
+		pmc.transform.localPosition = new Vector3(0, 0, PAUSE);
 		Dictionary<string, Transform> groups = new Dictionary<string, Transform>();
 		foreach (string[] group in PauseGroups)
 		{
@@ -235,8 +257,11 @@ public static class GamePlayScene
 		pmc.pauseNextLevelUnlockMuffinCount = Text("Count", SceneKit.Make("Panel", SceneKit.Make("NextLevelUnlock", pause).transform).transform);
 
 		Transform afterDeath = groups["AfterDeath"];
+		// the perk lists below the buttons, side by side (with one perk slot the first moves to the middle)
 		pmc.perkScrollList1 = SceneKit.Make("PerkList1", afterDeath, typeof(BoxCollider), typeof(UIScrollList), typeof(ScrollListNavElement)).GetComponent<UIScrollList>();
 		pmc.perkScrollList2 = SceneKit.Make("PerkList2", afterDeath, typeof(BoxCollider), typeof(UIScrollList), typeof(ScrollListNavElement)).GetComponent<UIScrollList>();
+		pmc.perkScrollList1.transform.localPosition = new Vector3(-3, -2, 0);
+		pmc.perkScrollList2.transform.localPosition = new Vector3(3, -2, 0);
 		pmc.XpProgressBar = SceneKit.Add<ProgressBarXP>("XpProgressBar", afterDeath);
 		pmc.nextUnlockText = new[] { Text("Text", SceneKit.Make("NextUnlockSmall", afterDeath).transform), Text("Text", SceneKit.Make("NextUnlockLarge", afterDeath).transform) };
 		pmc.nextUnlockThumb = new Renderer[] { SceneKit.Add<MeshRenderer>("Thumb", pmc.nextUnlockText[0].transform.parent), SceneKit.Add<MeshRenderer>("Thumb", pmc.nextUnlockText[1].transform.parent) };
@@ -291,7 +316,8 @@ public static class GamePlayScene
 
 	static PopUpSystem BuildPopUps()
 	{
-		PopUpSystem popUps = SceneKit.Add<PopUpSystem>("PopUpSystem");
+		PopUpSystem popUps = SceneKit.Add<PopUpSystem>("PopUpSystem", Camera.main.transform);
+		popUps.transform.localPosition = new Vector3(0, 0, POPUPS);
 		popUps.fadeTime = 0.3f;
 		popUps.backgroundGrey = SceneKit.Make("BackgroundGrey", popUps.transform, typeof(MeshRenderer)).transform;
 		popUps.tutorialGranny = SceneKit.Make("TutorialGranny", popUps.transform, typeof(MeshRenderer));
@@ -315,7 +341,7 @@ public static class GamePlayScene
 				button.transform.localPosition = new Vector3((k % 2 == 0 ? -3 : 3) * (k / 2 + 1), 0, 0);
 				k++;
 			}
-			Hidden.Add(window.gameObject);
+			(f.Name.EndsWith("Prefab") ? Templates : Hidden).Add(window.gameObject);
 			f.SetValue(popUps, window);
 		}
 		LevelStars stars = popUps.popupHighScore.levelStars;
@@ -357,6 +383,8 @@ public static class GamePlayScene
 					// a mesh first (an arrow's sticky copy takes its material); colliders small enough to leave the player's at the muzzle
 					SceneKit.Make("Mesh", w, typeof(MeshRenderer));
 					foreach (Collider col in w.GetComponents<Collider>()) col.isTrigger = !w.rigidbody;
+					// a trigger its script moves has a kinematic rigidbody, or it would meet no wall (Unity's trigger rule)
+					if (w.collider && w.collider.isTrigger) w.gameObject.AddComponent<Rigidbody>().isKinematic = true;
 					if (w.GetComponent<BoxCollider>()) w.GetComponent<BoxCollider>().size = Vector3.one * 0.4f;
 					if (w.GetComponent<SphereCollider>()) w.GetComponent<SphereCollider>().radius = 0.2f;
 					if (type == PlayerType.CharacterType.Archer || type == PlayerType.CharacterType.NinjaKitty) w.GetComponent<ArrowScript>().arrowType = ArrowScript.ArrowType.ArcherArrow;
@@ -622,13 +650,18 @@ public static class GamePlayScene
 		return button;
 	}
 
-	/// <summary>n inactive children of a new parent, each with the components, on layer (a pool the code builds an ObjectPool from).</summary>
+	/// <summary>
+	/// n inactive children of a new parent, each with the components, on layer (a pool the code builds an ObjectPool
+	/// from). Muffins, gifts and ice cubes, moved by their scripts, have a kinematic rigidbody to meet the pit's and
+	/// the chimney's triggers.
+	/// </summary>
 	static Transform Pool(string name, Transform parent, int n, int layer, params Type[] components)
 	{
 		Transform pool = SceneKit.Make(name, parent).transform;
 		foreach (Transform item in SceneKit.Children(pool, name, n, components))
 		{
 			item.gameObject.layer = layer;
+			if (layer == MUFFIN || layer == ICE) item.gameObject.AddComponent<Rigidbody>().isKinematic = true;
 			Hidden.Add(item.gameObject);
 		}
 		return pool;
