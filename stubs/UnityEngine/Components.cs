@@ -131,6 +131,15 @@ namespace UnityEngine
 	{
 		public float length = 1;
 		public WrapMode wrapMode;
+		internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+		public void AddEvent(AnimationEvent e) { events.Add(e); }
+	}
+
+	/// <summary>A clip's event: the function the Animation sends to its object when the clip's time passes time.</summary>
+	public class AnimationEvent
+	{
+		public float time;
+		public string functionName;
 	}
 
 	public class TrackedReference
@@ -147,15 +156,18 @@ namespace UnityEngine
 		public int layer;
 		public bool enabled;
 		public WrapMode wrapMode;
-		internal float time_;
-		public float time { get { return time_; } set { time_ = value; } }
+		internal float time_, eventsSentTo = -1;
+		public float time { get { return time_; } set { time_ = value; eventsSentTo = value - 1e-4f; } }
 		public float length { get { return clip == null ? 0 : clip.length; } }
 		internal AnimationState(Animation owner, string name, AnimationClip clip) { this.owner = owner; this.name = name; this.clip = clip; wrapMode = clip == null ? WrapMode.Default : clip.wrapMode; }
 	}
 
-	/// <summary>Legacy Animation: states by clip name, advanced each frame while enabled; a Once clip stops at its end.</summary>
+	/// <summary>Legacy Animation: states by clip name, advanced each frame while enabled; a Once clip stops at its end.
+	/// A playing clip with events is advanced every frame and sends each event's function to the object as its time passes.</summary>
 	public class Animation : Behaviour, IEnumerable
 	{
+		static readonly HashSet<Animation> withEvents = new HashSet<Animation>();
+		static Animation() { Engine.BeforeUpdate += () => { foreach (Animation a in withEvents.ToArray()) a.Advance(); }; }
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		public AnimationClip clip;
 		public WrapMode wrapMode;
@@ -181,7 +193,8 @@ namespace UnityEngine
 			Advance();
 			AnimationState s = this[name];
 			foreach (AnimationState o in states.Values) if (o != s && (mode == PlayMode.StopAll || o.layer == s.layer)) o.enabled = false;
-			s.enabled = true; s.time_ = 0; s.weight = 1;
+			s.enabled = true; s.time = 0; s.weight = 1;
+			if (s.clip != null && s.clip.events.Count > 0) withEvents.Add(this);
 			return true;
 		}
 		public void CrossFade(string name, float fade) { Play(name); }
@@ -194,13 +207,19 @@ namespace UnityEngine
 			if (lastFrame == Time.frameCount) return;
 			float dt = Time.time - lastTime;
 			lastFrame = Time.frameCount; lastTime = Time.time;
-			if (!enabled || !gameObject.active) return;
-			foreach (AnimationState s in states.Values)
+			if (destroyed || !states.Values.Any(s => s.enabled)) withEvents.Remove(this);
+			if (destroyed || !enabled || !gameObject.active) return;
+			foreach (AnimationState s in states.Values.ToArray())
 			{
 				if (!s.enabled) continue;
 				s.time_ += dt * s.speed;
 				WrapMode w = s.wrapMode == WrapMode.Default ? wrapMode : s.wrapMode;
-				if ((w == WrapMode.Default || w == WrapMode.Once) && s.time_ >= s.length) { s.enabled = false; s.time_ = 0; }
+				bool ends = (w == WrapMode.Default || w == WrapMode.Once) && s.time_ >= s.length;
+				float from = s.eventsSentTo, to = ends ? s.length : s.time_;
+				s.eventsSentTo = to;
+				if (s.clip != null)
+					foreach (AnimationEvent e in s.clip.events.ToArray()) if (e.time > from && e.time <= to) gameObject.SendMessage(e.functionName, SendMessageOptions.RequireReceiver);
+				if (ends) { s.enabled = false; s.time_ = 0; }
 			}
 		}
 		internal override Object CloneShallow()
