@@ -101,8 +101,12 @@ public static class GamePlayScene
 		gpc.popUpSystem = BuildPopUps();
 		gpc.playerController = BuildPlayer();
 		BuildInstantiator();
-		gpc.levelThumbsMaterials = GConst.LEVEL_NAMES.Select(level => new Material(Shader.Find("Diffuse")) { name = level }).ToList();
+		// level i's unlock shows thumbnail i-1: the list starts with the second level (the first is open from the start)
+		gpc.levelThumbsMaterials = GConst.LEVEL_NAMES.Skip(1).Select(level => new Material(Shader.Find("Diffuse")) { name = level, mainTexture = new Texture2D { name = level } }).ToList();
 		TutorialGUI tutorial = gpc.GetComponent<TutorialGUI>();
+		Transform prefabs = SceneKit.Make("Prefabs", null).transform;
+		tutorial.psButtonsPrefab = Prompt("PSButtons", prefabs);
+		tutorial.keyboardButtonsPrefab = Prompt("KeyboardButtons", prefabs, typeof(TutorialKeyboardGUI));
 		SceneKit.Fill(tutorial);
 		foreach (GameObject prompt in new[] { tutorial.tutorialMove, tutorial.tutorialShoot, tutorial.tutorialJump, tutorial.tutorialMuffins })
 		{
@@ -121,6 +125,37 @@ public static class GamePlayScene
 		// the game mode is GamePlayController's to add, not the scene's
 		Object.DestroyImmediate(gpc.eventsHandler.gameObject);
 		HideAll();
+	}
+
+	/// <summary>The prompt groups: each parent a PSButtonsGUI (and TutorialKeyboardGUI) hides, with its text and buttons.</summary>
+	static readonly string[][] PromptGroups =
+	{
+		new[] { "Move", "textMove", "buttonRight", "buttonLeft", "buttonRightOff", "buttonLeftOff" },
+		new[] { "Jump", "textJump", "buttonX", "buttonXOff" },
+		new[] { "Shoot", "textShoot", "buttonSquare", "buttonSquareOff" },
+	};
+
+	/// <summary>
+	/// A tutorial prompt the TutorialGUI copies: move, jump and shoot each under a parent of its own (a Hide method
+	/// hides its button's parent), texts and buttons hidden until the copy shows them. Its scripts share the parts.
+	/// </summary>
+	static PSButtonsGUI Prompt(string name, Transform parent, params Type[] more)
+	{
+		GameObject prompt = SceneKit.Make(name, parent, new[] { typeof(PSButtonsGUI) }.Concat(more).ToArray());
+		foreach (string[] group in PromptGroups)
+		{
+			Transform g = SceneKit.Make(group[0], prompt.transform).transform;
+			foreach (string part in group.Skip(1))
+			{
+				Component made = part.StartsWith("text") ? (Component)Text(part, g) : SceneKit.Make(part, g, typeof(MeshRenderer)).transform;
+				Hidden.Add(made.gameObject);
+				foreach (MonoBehaviour script in prompt.GetComponents<MonoBehaviour>())
+				{
+					Set(script, part, made is TextMesh ? (object)made : made.gameObject);
+				}
+			}
+		}
+		return prompt.GetComponent<PSButtonsGUI>();
 	}
 
 	/// <summary>Objects the scene holds inactive (menus, popups, pool items), with all they hold: an object's active is its own.</summary>
@@ -355,11 +390,18 @@ public static class GamePlayScene
 				foreach (Transform w in character.weaponProjectilesPool)
 				{
 					// a mesh first (an arrow's sticky copy takes its material); colliders small enough to leave the player's at the muzzle
-					SceneKit.Make("Mesh", w, typeof(MeshRenderer));
+					GameObject mesh = SceneKit.Make(type == PlayerType.CharacterType.Monkey ? "Banana" : "Mesh", w, typeof(MeshRenderer));
 					foreach (Collider col in w.GetComponents<Collider>()) col.isTrigger = !w.rigidbody;
 					if (w.GetComponent<BoxCollider>()) w.GetComponent<BoxCollider>().size = Vector3.one * 0.4f;
 					if (w.GetComponent<SphereCollider>()) w.GetComponent<SphereCollider>().radius = 0.2f;
 					if (type == PlayerType.CharacterType.Archer || type == PlayerType.CharacterType.NinjaKitty) w.GetComponent<ArrowScript>().arrowType = ArrowScript.ArrowType.ArcherArrow;
+					if (type == PlayerType.CharacterType.Monkey)
+					{
+						// the banana spins; its shine keeps its own turn
+						w.GetComponent<BoomerangScript>().rotatorr = mesh.AddComponent<ObjectRotator>();
+						SceneKit.Make("Shine", mesh.transform, typeof(MeshRenderer), typeof(ConstantWorldRotation));
+					}
+					if (carried) Aim(type, w);
 				}
 			}
 			if (character is PumpKing)
@@ -381,6 +423,53 @@ public static class GamePlayScene
 		return pc;
 	}
 
+	/// <summary>
+	/// Points a carried emitter ahead of the player as he starts, facing right: a character looks left at a positive
+	/// x scale and the player turns it by its scale, so ahead is its local -x, and the emitters sit there. A
+	/// particle's velocity turns with the emitter's rotation only, so the lightning and the flames fly along
+	/// +x, and the puke and the frost, which their scripts send along local y, are turned to it. Each particle
+	/// flies a few units; the flames hit and light the ground within their attack distance, the frost freezes
+	/// within its own. Nothing emits until the weapon does.
+	/// </summary>
+	static void Aim(PlayerType.CharacterType type, Transform weapon)
+	{
+		weapon.localPosition = new Vector3(-0.8f, 0, 0);
+		if (type == PlayerType.CharacterType.Mage)
+		{
+			weapon.particleEmitter.localVelocity = new Vector3(12, 0, 0);
+			weapon.GetComponent<ElectricityEmitter>().energySparks = SceneKit.Add<ParticleEmitter>("EnergySparks", weapon);
+		}
+		else if (type == PlayerType.CharacterType.Zombie)
+		{
+			weapon.localRotation = Quaternion.Euler(0, 0, -90);
+		}
+		else if (type == PlayerType.CharacterType.Dragon)
+		{
+			// low, so that the flames lick the ground
+			weapon.localPosition = new Vector3(-1, -0.5f, 0);
+			FlamethrowerEmitter flames = weapon.GetComponent<FlamethrowerEmitter>();
+			flames.fireAttackDistance = 0.6f;
+			flames.roundFlamesEmitter = SceneKit.Add<ParticleEmitter>("RoundFlames", weapon);
+			flames.burningFlamesEmitter = SceneKit.Add<ParticleEmitter>("BurningFlames", weapon);
+			flames.glowBackgroundEmitter = SceneKit.Add<ParticleEmitter>("GlowBackground", weapon);
+			flames.jetStartFlamesEmitter = SceneKit.Add<ParticleEmitter>("JetStartFlames", weapon);
+			flames.roundFlamesEmitter.localVelocity = flames.burningFlamesEmitter.localVelocity = new Vector3(8, 0, 0);
+			flames.jetStartFlamesEmitter.localVelocity = new Vector3(4, 0, 0);
+		}
+		else if (type == PlayerType.CharacterType.Yeti)
+		{
+			weapon.localRotation = Quaternion.Euler(0, 0, -90);
+			FrostBreath frost = weapon.GetComponent<FrostBreath>();
+			frost.frostAttackDistance = 0.5f;
+			frost.mainEmitter = SceneKit.Add<ParticleEmitter>("MainEmitter", weapon);
+		}
+		foreach (ParticleEmitter emitter in weapon.GetComponentsInChildren<ParticleEmitter>(true))
+		{
+			emitter.emit = false;
+			emitter.minEnergy = emitter.maxEnergy = 0.6f;
+		}
+	}
+
 	/// <summary>The Instantiator with its muffin and effect pools and the enemy formations, one tier per difficulty.</summary>
 	static void BuildInstantiator()
 	{
@@ -394,7 +483,8 @@ public static class GamePlayScene
 		{
 			foreach (Transform muffin in pool) muffin.GetComponent<SphereCollider>().isTrigger = true;
 		}
-		ins.groundFlamesPool = Pool("GroundFlames", t, 3, 0, typeof(GroundFlames));
+		// a flame lasts 2.5 s and the Dragon's breath lights one every 0.2 s
+		ins.groundFlamesPool = Pool("GroundFlames", t, 13, 0, typeof(GroundFlames), typeof(ParticleSystemActivator));
 		ins.pandaSlamSmokePool = Pool("PandaSlamSmokes", t, 2, 0, typeof(ParticleEmitter), typeof(MeshRenderer));
 		ins.pumpkinExplosionsPool = Pool("PumpkinExplosions", t, 2, 0, typeof(ParticleSystemActivator));
 		ins.eggExplosionsPool = Pool("EggExplosions", t, 2, 0, typeof(ParticleSystemActivator));
@@ -418,13 +508,16 @@ public static class GamePlayScene
 		ins.stickyFireTrailsPool = Pool("StickyFireTrails", t, 3, 0, typeof(StickyFireTrails));
 		ins.scoreTextsPool = Pool("ScoreTexts", t, 3, 0, typeof(TextMesh), typeof(MeshRenderer), typeof(Score3DText));
 		ins.floatingTextsPool = Pool("FloatingTexts", t, 3, 0, typeof(TextMesh), typeof(MeshRenderer), typeof(Score3DText));
-		ins.starsHitL = SceneKit.Add<ParticleEmitter>("StarsHitLeft", t);
-		ins.starsHitR = SceneKit.Add<ParticleEmitter>("StarsHitRight", t);
+		ins.starsHitL = Stars("StarsHitLeft", t);
+		ins.starsHitR = Stars("StarsHitRight", t);
 		ins.activeEnemies = new List<EnemyModel>();
+		// the debug cap (1 in the code) no tighter than the per-difficulty caps, so those and the level's apply
+		ins.debugMaxEnemiesOnScreen = GConst.MAX_ENEMIES_ON_SCREEN_PER_DIFFICULTY.Max();
 
 		// A formation is triples (enemy type, spawn point: -1 left, 0 either, 1 right, seconds to the next; -1 ends it).
-		float[][] easy = { new float[] { 0, -1, 2, 0, 1, -1 }, new float[] { 0, 0, -1 } };
-		float[][] hard = { new float[] { 0, -1, 1, 1, 1, -1 }, new float[] { 2, 0, 1, 0, -1, -1 }, new float[] { 1, 0, -1 } };
+		// One enemy each: the spawner checks the caps before a formation, so the enemies on screen stay within them.
+		float[][] easy = { new float[] { 0, -1, -1 }, new float[] { 0, 1, -1 } };
+		float[][] hard = { new float[] { 0, 0, -1 }, new float[] { 1, 0, -1 }, new float[] { 2, 0, -1 } };
 		ins.formationsTree = Enumerable.Range(0, GConst.MAX_ENEMIES_ON_SCREEN_PER_DIFFICULTY.Length).Select(d => new Instantiator.FormationPool
 		{
 			difficulty = d,
@@ -433,12 +526,23 @@ public static class GamePlayScene
 		}).ToArray();
 	}
 
+	/// <summary>A hit's stars (emitted by the code): they play their clip each time they are shown, then hide.</summary>
+	static ParticleEmitter Stars(string name, Transform parent)
+	{
+		ParticleEmitter stars = SceneKit.Make(name, parent, typeof(ParticleEmitter), typeof(Animation), typeof(AutoAnimationPlayer)).GetComponent<ParticleEmitter>();
+		stars.emit = false;
+		stars.animation.clip = Clip(stars.animation, "StarsHit", 0.5f);
+		return stars;
+	}
+
 	// ------------------------------------------------------------------ level scenes
 
 	/// <summary>
 	/// A level: ground with a pit in the middle (the fall-off trigger below it), ledges, side walls, two
 	/// enemy spawn points at the top, muffin and player spawn points on the platforms, a pair of portals
-	/// at the ends of the top floor, and the enemy pools. The lava pit (9) has its boss and rock pool, and no walls.
+	/// at the ends of the top floor, and the enemy pools. The lava pit (9) has its boss and rock pool, and no walls;
+	/// the graveyard (4) its Dracula; Christmas (8) its gifts and chimney; the castle (6) a drawbridge over the
+	/// hole, mud on the right ground and torches.
 	/// </summary>
 	static void BuildLevel(int scene)
 	{
@@ -475,17 +579,51 @@ public static class GamePlayScene
 			setUp.XmasGiftPool = Pool("XmasGifts", level, 1, MUFFIN, typeof(SphereCollider), typeof(ObjectDrop), typeof(SantaGiftScript));
 			setUp.SilverXmasGiftPool = Pool("SilverXmasGifts", level, 1, MUFFIN, typeof(SphereCollider), typeof(ObjectDrop), typeof(SantaGiftScript));
 			setUp.GoldXmasGiftPool = Pool("GoldXmasGifts", level, 1, MUFFIN, typeof(SphereCollider), typeof(ObjectDrop), typeof(SantaGiftScript));
+			// a gift is picked up as a muffin is, by walking into it
+			foreach (Transform pool in new[] { setUp.XmasGiftPool, setUp.SilverXmasGiftPool, setUp.GoldXmasGiftPool })
+			{
+				foreach (Transform gift in pool) gift.GetComponent<SphereCollider>().isTrigger = true;
+			}
 			setUp.ChimneyON = SceneKit.Make("ChimneyOn", level);
 			setUp.ChimneyOFF = SceneKit.Make("ChimneyOff", level);
 			Box("Chimney", level, new Vector3(12, 6, 0), new Vector3(1, 2, 2), 0, true).tag = "Finish";
+		}
+		if (scene == 4)
+		{
+			// Dracula, shown by the mode every fifth muffin: his clip sends the bats as it plays, his
+			// thunderstrike's clip its flash
+			Dracula dracula = SceneKit.Make("Dracula", level, typeof(Animation), typeof(Dracula)).GetComponent<Dracula>();
+			Clip(dracula.animation, "Dracula_spawn_bats", 2, (0.8f, "SpawnBats"), (1.6f, "SpawnBats"));
+			dracula.thunderStrike = SceneKit.Make("Thunderstrike", level, typeof(Animation), typeof(Thunderstrike)).GetComponent<Thunderstrike>();
+			Clip(dracula.thunderStrike.animation, "Lightning", 1, (0.1f, "ShowLightningEffect"));
+			dracula.thunderStrike.materials2Darken = new[] { new Material(Shader.Find("Diffuse")) { name = "Sky" } };
+			dracula.thunderStrike.materials2Lighten = new[] { new Material(Shader.Find("Diffuse")) { name = "Graves" } };
+			dracula.thunderStrike.targetDarkColor = new Color(0.2f, 0.2f, 0.3f);
+			dracula.thunderStrike.targetLightColor = Color.white;
+		}
+		if (scene == 6)
+		{
+			// the drawbridge closes the hole, then slides under the left ground and opens it (10 s a round trip)
+			PlatformMover bridge = Box("Drawbridge", level, Vector3.zero, new Vector3(4, 1, 2), LEVEL, false).gameObject.AddComponent<PlatformMover>();
+			bridge.targetA = SceneKit.Make("DrawbridgeClosed", level).transform;
+			bridge.targetB = SceneKit.Make("DrawbridgeOpen", level).transform;
+			bridge.targetB.position = new Vector3(-4, 0, 0);
+			// an enemy walking into the mud slows down to a halt and dies
+			SphereCollider mud = SceneKit.Make("Mud", level, typeof(SphereCollider), typeof(SlowDownTrigger)).GetComponent<SphereCollider>();
+			mud.transform.position = new Vector3(11, 1.5f, 0);
+			mud.isTrigger = true;
+			// eye candy, dropped on low and mid devices
+			SceneKit.Make("Torches", level, typeof(ParticleEmitter), typeof(DestroyOnLowEndDevice)).transform.position = new Vector3(0, 10, 1);
 		}
 		Finish(level);
 	}
 
 	/// <summary>
-	/// The Beanstalk: three stackable modules (each a floor with a ledge), every module compatible with
-	/// every other; the module controller moves the level's spawn points, camera limits, side and upper
-	/// colliders and the pit along as it stacks them.
+	/// The Beanstalk: three stackable modules, every module compatible with every other, each a floor on the
+	/// left and a ledge on the right 3.75 above it; LevelModuleController stacks the next module its height
+	/// and 3 above, so the next floor is 3.75 above the ledge: each a jump (about 4.3) from the last, the gap
+	/// between them open down to the pit. The module controller moves the level's spawn points, camera
+	/// limits, side and upper colliders and the pit along as it stacks them.
 	/// </summary>
 	static void BuildBeanstalk()
 	{
@@ -495,17 +633,18 @@ public static class GamePlayScene
 		for (int m = 0; m < 3; m++)
 		{
 			LevelModule module = SceneKit.Add<LevelModule>("Module" + m, level);
-			module.height = 8;
-			module.transform.position = new Vector3(0, m * 11, 0);
-			Box("Floor", module.transform, Vector3.zero, new Vector3(m == 0 ? 28 : 8, 1, 2), LEVEL, false).transform.localPosition = new Vector3(m == 1 ? -8 : m == 2 ? 8 : 0, 0, 0);
-			Box("Ledge", module.transform, new Vector3(m == 1 ? 6 : -6, 4, 0), new Vector3(6, 0.5f, 2), LEVEL, false);
+			module.height = 4.5f;
+			module.transform.position = new Vector3(0, m * 7.5f, 0);
+			Box("Floor", module.transform, new Vector3(-7.5f, 0, 0), new Vector3(13, 0.5f, 2), LEVEL, false);
+			Box("Ledge", module.transform, new Vector3(7.5f, 3.75f, 0), new Vector3(13, 0.5f, 2), LEVEL, false);
 			module.muffinSpawnPoints = new[] { SceneKit.Add<MuffinSpawnPoint>("MuffinSpawnPoint", module.transform), SceneKit.Add<MuffinSpawnPoint>("MuffinSpawnPoint", module.transform) };
-			module.muffinSpawnPoints[0].transform.localPosition = new Vector3(-6, 5.5f, 0);
-			module.muffinSpawnPoints[1].transform.localPosition = new Vector3(6, 5.5f, 0);
+			// the muffins lead the climb (a module is stacked only while one is above the player), where a jump lands
+			module.muffinSpawnPoints[0].transform.localPosition = new Vector3(-2, 1.5f, 0);
+			module.muffinSpawnPoints[1].transform.localPosition = new Vector3(2, 5.25f, 0);
 			module.playerSpawnPoints = new[] { SceneKit.Make("PlayerSpawnPoint", module.transform).transform };
-			module.playerSpawnPoints[0].localPosition = new Vector3(0, 1.6f, 0);
+			module.playerSpawnPoints[0].localPosition = new Vector3(-7, 1.6f, 0);
 			module.enemySpawnPoint = SceneKit.Make("EnemySpawnPoint", module.transform).transform;
-			module.enemySpawnPoint.localPosition = new Vector3(0, 7, 0);
+			module.enemySpawnPoint.localPosition = new Vector3(-7, 4, 0);
 			module.CameraLeftLimit = SceneKit.Make("CameraLeftLimit", module.transform).transform;
 			lmc.modules.Add(module);
 		}
@@ -517,7 +656,7 @@ public static class GamePlayScene
 		Box("WallRight", lmc.sideColliderParent, new Vector3(14.5f, 0, 0), new Vector3(1, 40, 2), LEVEL, false);
 		lmc.upperCollider = Box("UpperCollider", level, new Vector3(0, 16, 0), new Vector3(30, 1, 2), LEVEL, false).transform;
 		lmc.playerHoldBackCollider = SceneKit.Make("PlayerHoldBack", level).transform;
-		FallOffTrigger pit = Pit(level, new Vector3(0, -2.5f, 0), new Vector3(0, 2, 0));
+		FallOffTrigger pit = Pit(level, new Vector3(0, -2.5f, 0), new Vector3(-7, 2, 0));
 		lmc.fallOffTrigger = pit.transform;
 		lmc.highScoreMesh = Text("HighScore", level);
 
@@ -527,14 +666,19 @@ public static class GamePlayScene
 		lmc.cameraLowerLimitTransform = setUp.cameraLimitDown;
 		lmc.cameraLeftLimitTransform = setUp.cameraLimitLeft;
 		lmc.cameraZoomOutPoint = setUp.cameraZoomOutPoint;
-		setUp.enemySpawnPositionsPool = Points("EnemySpawnPositions", level, typeof(Transform), new Vector3(0, 7, 0));
+		setUp.enemySpawnPositionsPool = Points("EnemySpawnPositions", level, typeof(Transform), new Vector3(-7, 4, 0));
 		lmc.enemySpawnPoint = setUp.enemySpawnPositionsPool.GetChild(0);
-		setUp.muffinSpawnPointsPool = Points("MuffinSpawnPoints", level, typeof(MuffinSpawnPoint), new Vector3(-6, 5.5f, 0), new Vector3(6, 5.5f, 0));
+		setUp.muffinSpawnPointsPool = Points("MuffinSpawnPoints", level, typeof(MuffinSpawnPoint), new Vector3(-2, 1.5f, 0), new Vector3(2, 5.25f, 0));
 		lmc.muffinSpawnPoints = setUp.muffinSpawnPointsPool.GetComponentsInChildren<MuffinSpawnPoint>(true);
-		setUp.playerSpawnPointsPool = Points("PlayerSpawnPoints", level, typeof(Transform), new Vector3(0, 1.6f, 0));
+		setUp.playerSpawnPointsPool = Points("PlayerSpawnPoints", level, typeof(Transform), new Vector3(-7, 1.6f, 0));
 		lmc.playerSpawnPoints = new[] { setUp.playerSpawnPointsPool.GetChild(0) };
-		lmc.scrollingBackground = SceneKit.Make("ScrollingBackground", level).transform;
+		// the background scrolls its texture while seen, and sinks a tenth of the height climbed, down to -10
+		lmc.scrollingBackground = SceneKit.Make("ScrollingBackground", level, typeof(MeshRenderer), typeof(UVoffset)).transform;
+		lmc.scrollingBackground.GetComponent<UVoffset>().verticalOffset = true;
+		lmc.scrollingBackgroundMoveScale = 0.1f;
+		lmc.scrollingBackgroundMinLocalYPos = -10;
 		lmc.doubleRainbows = SceneKit.Make("DoubleRainbows", level).transform;
+		setUp.doubleRainbow.transform.parent = lmc.doubleRainbows;
 		Finish(level);
 	}
 
@@ -542,14 +686,18 @@ public static class GamePlayScene
 	static LevelSetUp LevelSetUpFor(Transform level, int scene)
 	{
 		LevelSetUp setUp = SceneKit.Add<LevelSetUp>("LevelSetUp", level);
-		setUp.smallEnemiesPool = Pool("SmallEnemies", level, 4, ENEMY, Enemy(typeof(EnemyModel)));
-		setUp.bigEnemiesPool = Pool("BigEnemies", level, 3, ENEMY, Enemy(typeof(EnemyModel)));
-		setUp.flyingEnemiesPool = Pool("FlyingEnemies", level, 3, ENEMY, Enemy(typeof(EnemyFlying)));
+		// as many of each as the level lets on screen (the Graveyard's bats are flying ones)
+		setUp.maxEnemiesAtATime = 6;
+		setUp.smallEnemiesPool = Pool("SmallEnemies", level, setUp.maxEnemiesAtATime, ENEMY, Enemy(typeof(EnemyModel)));
+		setUp.bigEnemiesPool = Pool("BigEnemies", level, setUp.maxEnemiesAtATime, ENEMY, Enemy(typeof(EnemyModel)));
+		setUp.flyingEnemiesPool = Pool("FlyingEnemies", level, setUp.maxEnemiesAtATime, ENEMY, Enemy(typeof(EnemyFlying)));
 		foreach (EnemyModel big in setUp.bigEnemiesPool.GetComponentsInChildren<EnemyModel>(true)) { big.enemyType = 1; big.maxHealth = 300; }
 		foreach (EnemyModel bird in setUp.flyingEnemiesPool.GetComponentsInChildren<EnemyModel>(true)) bird.enemyType = 2;
-		setUp.spawnerParticleEmitter1 = SceneKit.Add<ParticleEmitter>("Spawner1", level);
-		setUp.spawnerParticleEmitter2 = SceneKit.Add<ParticleEmitter>("Spawner2", level);
-		setUp.maxEnemiesAtATime = 6;
+		// the spawners' particles thin out on weaker devices and while many enemies are about
+		setUp.spawnerParticleEmitter1 = SceneKit.Make("Spawner1", level, typeof(ParticleEmitter), typeof(ParticlesLOD)).GetComponent<ParticleEmitter>();
+		setUp.spawnerParticleEmitter2 = SceneKit.Make("Spawner2", level, typeof(ParticleEmitter), typeof(ParticlesLOD)).GetComponent<ParticleEmitter>();
+		setUp.spawnerParticleEmitter1.emit = setUp.spawnerParticleEmitter2.emit = false;
+		setUp.doubleRainbow = Rainbow(level);
 		setUp.cameraLimitDown = SceneKit.Make("CameraLimitDown", level).transform;
 		setUp.cameraLimitUp = SceneKit.Make("CameraLimitUp", level).transform;
 		setUp.cameraLimitLeft = SceneKit.Make("CameraLimitLeft", level).transform;
@@ -559,6 +707,32 @@ public static class GamePlayScene
 		setUp.cameraLimitLeft.position = new Vector3(-14, 0, 0);
 		setUp.cameraZoomOutPoint.position = new Vector3(0, 6, -20);
 		return setUp;
+	}
+
+	/// <summary>The nuke's double rainbow, hidden until shown: two clouds, each with its rainbow, which it shows in turn.</summary>
+	static DoubleRainbow Rainbow(Transform level)
+	{
+		DoubleRainbow rainbow = SceneKit.Add<DoubleRainbow>("DoubleRainbow", level);
+		rainbow.CloudAnimation = SceneKit.Children(rainbow.transform, "Cloud", 2, typeof(Animation)).Select(cloud => cloud.animation).ToArray();
+		rainbow.RainbowRenderer = rainbow.CloudAnimation.Select(cloud => (Renderer)SceneKit.Add<MeshRenderer>("Rainbow", cloud.transform)).ToArray();
+		foreach (Animation cloud in rainbow.CloudAnimation)
+		{
+			cloud.clip = Clip(cloud, "CloudPuff", 1);
+		}
+		Hidden.Add(rainbow.gameObject);
+		return rainbow;
+	}
+
+	/// <summary>A clip of anim, with its events: each a time and the function it sends to the object.</summary>
+	static AnimationClip Clip(Animation anim, string name, float length, params (float time, string function)[] events)
+	{
+		AnimationClip clip = new AnimationClip { name = name, length = length };
+		foreach (var e in events)
+		{
+			clip.AddEvent(new AnimationEvent { time = e.time, functionName = e.function });
+		}
+		anim.AddClip(clip, name);
+		return clip;
 	}
 
 	/// <summary>An enemy's parts: its script, its controller and what keeps it in step over the network (wifi and GameCenter).</summary>
