@@ -10,7 +10,7 @@ using UnityEngine;
 
 public static class Program
 {
-	const string Help = "commands: frames N | wait seconds | key <KeyCode>[+<KeyCode>...] [frames] | press <KeyCode> | click <button> | touch x y | scene <name|index> | state | quit";
+	const string Help = "commands: frames N | wait seconds | key <KeyCode>[+<KeyCode>...] [frames] | press <KeyCode> | click <button> | touch x y | scene <name|index> | state | show <object> | quit";
 
 	public static int Main(string[] args)
 	{
@@ -26,6 +26,8 @@ public static class Program
 				case "--prefs": prefs = v; i++; break;
 				case "--scene": scene = v; i++; break;
 				case "--realtime": realtime = true; break;
+				// the device's performance tier the scripts read (DestroyOnLowEndDevice, ParticlesLOD, Thunderstrike)
+				case "--device": ConditionalCompile.DeviceRange = (DevicePerformance)Enum.Parse(typeof(DevicePerformance), v, true); i++; break;
 				// multiplayer behind the menu's licence check: the play mode and the link the menu would make
 				case "--mode": mode = v; i++; break;
 				case "--host": role = 1; realtime = true; break;
@@ -35,7 +37,7 @@ public static class Program
 				case "--gc-host": GameCenterMultiplayerBinding.Listen(int.Parse(v)); role = 2; realtime = true; i++; break;
 				case "--gc-join": GameCenterMultiplayerBinding.Join(int.Parse(v)); role = -2; realtime = true; i++; break;
 				default:
-					Console.WriteLine("Start [--prefs file] [--scene name|index] [--realtime] [--mode PlayMode] [--host | --join] [--gc-player alias] [--gc-host port | --gc-join port]\n" + Help);
+					Console.WriteLine("Start [--prefs file] [--scene name|index] [--realtime] [--device Low|Mid|High] [--mode PlayMode] [--host | --join] [--gc-player alias] [--gc-host port | --gc-join port]\n" + Help);
 					return args[i] == "--help" ? 0 : 2;
 			}
 		}
@@ -137,6 +139,7 @@ public static class Program
 				}
 			case "scene": Engine.LoadLevelNow(Level(w[1]), false); Engine.Step(1); break;
 			case "state": break;
+			case "show": Show(string.Join(" ", w.Skip(1))); break;
 			default: Console.WriteLine(Help); break;
 		}
 	}
@@ -158,6 +161,29 @@ public static class Program
 
 	static string At(Transform t) { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", t.position.x, t.position.y); }
 
+	/// <summary>A line for each object of that name: shown or not, place and turn, and what it has of texture, particles, clips and sound.</summary>
+	static void Show(string name)
+	{
+		GameObject[] found = Engine.Objects.Where(g => g.name == name).ToArray();
+		if (found.Length == 0) Console.WriteLine("? no object " + name);
+		foreach (GameObject go in found)
+		{
+			Vector3 turn = go.transform.eulerAngles;
+			string s = string.Format(CultureInfo.InvariantCulture, "{0} {1} at {2} turned ({3:F0}, {4:F0}, {5:F0})", name, go.active ? "shown" : "hidden", At(go.transform), turn.x, turn.y, turn.z);
+			Renderer r = go.renderer;
+			Material m = r ? r.sharedMaterial : null;
+			if (m != null) s += (m.mainTexture ? " texture " + m.mainTexture.name : "") + string.Format(CultureInfo.InvariantCulture, " uv ({0:F2}, {1:F2})", m.GetTextureOffset("_MainTex").x, m.GetTextureOffset("_MainTex").y);
+			ParticleEmitter e = go.particleEmitter;
+			if (e) s += string.Format(CultureInfo.InvariantCulture, " emission {0:0.#} particles {1}{2}", e.maxEmission, e.particles.Length, e.emit ? " emitting" : "");
+			Animation a = go.animation;
+			string clips = a && go.active ? string.Join(",", a.Cast<AnimationState>().Where(c => a.IsPlaying(c.name)).Select(c => c.name)) : "";
+			if (a) s += " playing " + (clips == "" ? "nothing" : clips);
+			AudioSource au = go.audio;
+			if (au && au.clip != null) s += " sound " + au.clip.name + (au.isPlaying ? " playing" : "");
+			Console.WriteLine(s);
+		}
+	}
+
 	/// <summary>One line read from the game's own objects.</summary>
 	public static string State()
 	{
@@ -167,7 +193,7 @@ public static class Program
 			GamePlayController gpc = GamePlayController.Instance;
 			PlayerController pc = gpc.playerController;
 			BaseGameMode h = GamePlayController.Handler;
-			if (pc) s += " player " + At(pc.XForm) + " lives " + pc.ExtraLifesAvailable + (pc.Alive ? "" : " dead");
+			if (pc) s += " player " + pc.CurrentPlayerType.PlayerCharacterType + " " + At(pc.XForm) + " lives " + pc.ExtraLifesAvailable + (pc.Alive ? "" : " dead");
 			if (h) s += " muffins " + h.MuffinsGathered + " kills " + h.KillCount;
 			foreach (MuffinScript m in UnityEngine.Object.FindObjectsOfType<MuffinScript>()) s += " muffin " + At(m.transform);
 			EnemyModel[] enemies = UnityEngine.Object.FindObjectsOfType<EnemyModel>().Where(e => !e.IsDead).ToArray();
