@@ -159,6 +159,9 @@ public static class MainMenuScene
 		// Only the messages and the popup system start shown; Start opens the main menu.
 		foreach (Transform t in menus.Cast<Transform>().Concat(popUps.transform.Cast<Transform>()).Concat(new[] { unused, prefabs, roots[3], roots[4], roots[6] }))
 			t.gameObject.SetActiveRecursively(t == shown);
+
+		// the menu's theme, which LoadWWWAudioClip loads from the game's data folder and plays
+		SceneKit.Make("MenuTheme", null, typeof(AudioSource), typeof(LoadWWWAudioClip));
 	}
 
 	/// <summary>The screens shown (the groups under Menus), with the popups and the loading screen over them.</summary>
