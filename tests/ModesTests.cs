@@ -1,5 +1,6 @@
 // The single-player game modes through GamePlayController on the start's gameplay scene: one test per
 // job of jobs.md (14-17, 20-23, 25), then the rules the round rests on.
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -57,6 +58,15 @@ public class ModesTests : GameTest
 		return ins.activeEnemies[0];
 	}
 
+	/// <summary>Holds the keys for some frames, then lets go.</summary>
+	static void Hold(int frames, params KeyCode[] keys)
+	{
+		foreach (KeyCode key in keys) Input.SetKey(key, true);
+		Engine.Step(frames);
+		foreach (KeyCode key in keys) Input.SetKey(key, false);
+		Engine.Step(1);
+	}
+
 	[Fact]
 	public void Job14_LevelStartsWithTheModeTheSetUpAndTheCountDown()
 	{
@@ -85,9 +95,14 @@ public class ModesTests : GameTest
 		EnemyModel enemy = FirstEnemy();
 		Assert.True(enemy.gameObject.active);
 		Assert.True(enemy.XForm.position.y > 8);
-		// the debug cap of one enemy holds the next formation (of at most two) back until the screen is clear
-		Engine.Step(300);
-		Assert.True(ins.activeEnemies.Count <= 2);
+		// formations of one enemy come until the level's and the difficulty's caps hold the next back
+		int cap = Mathf.Min(gpc.MaxEnemiesAtATime, GConst.MAX_ENEMIES_ON_SCREEN_PER_DIFFICULTY[0]), most = 0;
+		for (int i = 0; i < 600; i++)
+		{
+			Engine.Step(1);
+			most = Mathf.Max(most, ins.activeEnemies.Count);
+		}
+		Assert.InRange(most, 2, cap);
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -265,12 +280,24 @@ public class ModesTests : GameTest
 		Assert.Equal(3, modules.PlatformCount);
 		Assert.Equal("0m", gpc.inGameMuffinCount.text);
 
-		LevelModule next = modules.currentModule;
-		player.XForm.position = next.playerSpawnPoints[0].position;
-		Engine.Step(5);
-		Assert.True(mode.HeightReached > 10);
+		// from the floor's right end, jumps from ledge to ledge, right and left, taking the muffins on the way, each
+		// landing followed by a shot along the platform at the enemies coming
+		Input.SetKey(KeyCode.RightArrow, true);
+		Until(() => player.XForm.position.x > -1.6f, 100);
+		Input.SetKey(KeyCode.RightArrow, false);
+		for (int i = 0; i < 6; i++)
+		{
+			Hold(25, i % 2 == 0 ? KeyCode.RightArrow : KeyCode.LeftArrow, KeyCode.X);
+			Hold(20, KeyCode.Z);
+		}
+		// three modules passed, a fourth stacked on the way
+		Assert.True(modules.PlatformCount > 3);
+		Assert.True(mode.HeightReached > 20);
 		Assert.Equal((int)mode.HeightReached + "m", gpc.inGameMuffinCount.text);
-		Assert.Equal((int)mode.HeightReached, mode.MuffinsGathered);
+		// the last life lost, the height is the level's high score
+		player.XForm.position = modules.fallOffTrigger.position;
+		Engine.Step(60);
+		Assert.Equal((int)mode.HeightReached, gpc.PrefKeeper.LevelHighScore);
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -284,13 +311,14 @@ public class ModesTests : GameTest
 		Assert.False(ins.StartedSpawningEnemies);
 		Assert.False(ins.muffinPools[0][0].gameObject.active);
 
-		foreach (KeyCode key in new[] { KeyCode.RightArrow, KeyCode.UpArrow, KeyCode.Z })
-		{
-			Input.SetKey(key, true);
-			Engine.Step(5);
-			Input.SetKey(key, false);
-			Engine.Step(5);
-		}
+		// moving alone brings nothing yet
+		Hold(5, KeyCode.RightArrow);
+		Engine.Step(200);
+		Assert.False(ins.StartedSpawningEnemies);
+		Assert.False(ins.muffinPools[0][0].gameObject.active);
+
+		Hold(5, KeyCode.UpArrow);
+		Hold(5, KeyCode.Z);
 		Engine.Step(2);
 		Assert.True(ins.StartedSpawningEnemies);
 		Assert.True(ins.muffinPools[0][0].gameObject.active);
@@ -344,15 +372,30 @@ public class ModesTests : GameTest
 		Play(8);
 		SantaGiftScript gift = (SantaGiftScript)ins.muffinPools[0][0];
 		Until(() => gift.gameObject.active, 100);
-		Engine.Step(2);
-		player.XForm.position = gift.transform.position + Vector3.up * 0.6f;
-		Until(() => gift.PickedUp, 10);
+		Engine.Step(60);
+		// on the gift's floor, two steps towards the middle, the player walks into it
+		float side = gift.transform.position.x > 0 ? -1 : 1;
+		player.XForm.position = gift.transform.position + new Vector3(2 * side, 1, 0);
+		Input.SetKey(side > 0 ? KeyCode.LeftArrow : KeyCode.RightArrow, true);
+		Until(() => gift.PickedUp, 30);
+		Input.SetKey(side > 0 ? KeyCode.LeftArrow : KeyCode.RightArrow, false);
 		Assert.Equal(player, gift.Carrier);
 		Assert.Equal(0, mode.MuffinsGathered);
 
 		player.XForm.position = GameObject.FindGameObjectWithTag("Finish").transform.position;
 		Until(() => mode.MuffinsGathered == 1, 10);
 		Assert.False(gift.PickedUp);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void Job19_OnTheGraveyardTheFifthMuffinBringsDraculasThunderstrikeAndBats()
+	{
+		Play(4);
+		for (int i = 0; i < 5; i++) CollectMuffin(player);
+		Assert.True(gpc.Dracula.thunderStrike.animation.IsPlaying("Lightning"));
+		Transform bats = ins.flyingEnemiesPool;
+		Until(() => bats.Cast<Transform>().Any(bat => bat.gameObject.active), 100);
 		Assert.Empty(Engine.Exceptions);
 	}
 

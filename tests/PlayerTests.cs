@@ -275,65 +275,53 @@ public class PlayerTests : GameTest
 		Assert.True(shake > 0.001f);
 	}
 
-	/// <summary>The stand-in has no particle collisions: the test sends the engine's message for a particle that reached the enemy.</summary>
+	/// <summary>
+	/// The start's level (Forest) past its count down, the player (facing right, as he starts) as this character,
+	/// and a small enemy standing on his floor 2.5 ahead of him.
+	/// </summary>
+	EnemyModel OnTheStartsLevelAs(CT type)
+	{
+		Program.Boot();
+		PrefsWriter.PlayMode = PlayMode.SinglePlayer;
+		PrefsWriter.SetValue<int>("LevelToLoad", 3);
+		Engine.LoadLevelNow("GamePlay", false);
+		Engine.Step(160);
+		gpc = GamePlayController.Instance;
+		player = gpc.playerController;
+		ins = Instantiator.Instance;
+		player.ChangeWeaponLocal(type);
+		EnemyModel enemy = ins.enemyPools[0].GetNextObject();
+		enemy.walkSpeed = 0;
+		enemy.transform.position = player.XForm.position + new Vector3(2.5f, 0, 0);
+		enemy.gameObject.SetActiveRecursively(true);
+		return enemy;
+	}
+
 	[Fact]
 	public void Job18_LightningDamagesWhatItsParticlesHit()
 	{
-		ElectricityEmitter emitter = null;
-		EnemyModel enemy = null;
-		Build(() =>
-		{
-			emitter = Arm<ElectricityEmitter>(CT.Mage, 1, typeof(ParticleEmitter), typeof(ElectricityEmitter))[0];
-			emitter.particleEmitter.emit = false;
-			enemy = Enemy(3, 20);
-		});
-		Spawn(CT.Mage);
+		EnemyModel enemy = OnTheStartsLevelAs(CT.Mage);
 		player.ShootButton = true;
 		Engine.Step(10);
-		Assert.True(emitter.particleEmitter.emit);
-		emitter.SendMessage("OnParticleCollision", enemy.gameObject);
 		Assert.True(enemy.IsDead);
 		player.ShootButton = false;
-		Assert.False(emitter.particleEmitter.emit);
+		Assert.False(player.CurrentPlayerType.GetComponentInChildren<ElectricityEmitter>().particleEmitter.emit);
 	}
 
 	[Fact]
 	public void Job18_PukeEmissionFollowsTheZombiesSpeedAndHurtsWhatItHits()
 	{
-		PukeEmitter puke = null;
-		EnemyModel enemy = null;
-		Build(() =>
-		{
-			puke = Arm<PukeEmitter>(CT.Zombie, 1, typeof(ParticleEmitter), typeof(PukeEmitter))[0];
-			enemy = Enemy(3, 20);
-		});
-		Spawn(CT.Zombie);
-		Shoot(5);
-		// speed 10 at level 0: 20 * 10 / 6
-		Assert.Equal(33f, puke.particleEmitter.maxEmission);
-		puke.SendMessage("OnParticleCollision", enemy.gameObject);
+		EnemyModel enemy = OnTheStartsLevelAs(CT.Zombie);
+		Shoot(10);
+		// speed 15 at level 0: 20 * 15 / 6
+		Assert.Equal(50f, player.CurrentPlayerType.GetComponentInChildren<PukeEmitter>().particleEmitter.maxEmission);
 		Assert.True(enemy.IsDead);
 	}
 
 	[Fact]
 	public void Job18_FlamesBurnTheEnemyAheadAndSetTheGroundOnFire()
 	{
-		EnemyModel enemy = null;
-		Build(() =>
-		{
-			FlamethrowerEmitter flames = Arm<FlamethrowerEmitter>(CT.Dragon, 1, typeof(FlamethrowerEmitter))[0];
-			flames.transform.localPosition = new Vector3(1, -0.7f, 0);
-			flames.fireAttackDistance = 0.5f;
-			SceneKit.Fill(flames);
-			foreach (ParticleEmitter emitter in flames.GetComponentsInChildren<ParticleEmitter>(true))
-			{
-				emitter.emit = false;
-				emitter.localVelocity = new Vector3(8, 0, 0);
-				emitter.minEnergy = emitter.maxEnergy = 1;
-			}
-			enemy = Enemy(5, 200);
-		});
-		Spawn(CT.Dragon);
+		EnemyModel enemy = OnTheStartsLevelAs(CT.Dragon);
 		player.ShootButton = true;
 		Engine.Step(40);
 		Assert.True(enemy.IsDead);
@@ -343,23 +331,11 @@ public class PlayerTests : GameTest
 	[Fact]
 	public void Job18_FrostBreathFreezesTheEnemyInAnIceCube()
 	{
-		EnemyModel enemy = null;
-		IceCube cube = null;
-		Build(() =>
-		{
-			FrostBreath frost = Arm<FrostBreath>(CT.Yeti, 1, typeof(FrostBreath))[0];
-			frost.transform.localRotation = Quaternion.Euler(0, 0, -90);
-			frost.frostAttackDistance = 0.5f;
-			SnowMan yeti = (SnowMan)Character(CT.Yeti);
-			cube = Pool<IceCube>("IceCubes", null, 1, typeof(IceCube))[0];
-			yeti.smallIceCubesPool = cube.transform.parent;
-			enemy = Enemy(4, 200);
-		});
-		Spawn(CT.Yeti);
+		EnemyModel enemy = OnTheStartsLevelAs(CT.Yeti);
 		Shoot(40);
 		Assert.True(enemy.Frozen);
-		Assert.True(cube.gameObject.active);
-		Assert.Equal(1, Character(CT.Yeti).STATS_KILL_COUNT);
+		Assert.Contains(((SnowMan)player.CurrentPlayerType).smallIceCubesPool.GetComponentsInChildren<IceCube>(true), cube => cube.gameObject.active);
+		Assert.Equal(1, player.CurrentPlayerType.STATS_KILL_COUNT);
 	}
 
 	[Fact]
@@ -477,26 +453,6 @@ public class PlayerTests : GameTest
 		Engine.Step(90);
 		Assert.True(wall.gameObject.active);
 		Assert.Equal(1.5f, wall.transform.position.x - player.transform.position.x, 2);
-	}
-
-	[Fact]
-	public void Job19_DraculaSendsMoreBatsOnceManyMuffinsAreGathered()
-	{
-		EnemyFlying[] bats = null;
-		Build(() =>
-		{
-			bats = Pool<EnemyFlying>("Bats", null, 3, typeof(CharacterController), typeof(EnemyFlying));
-			foreach (EnemyFlying bat in bats) bat.enemyType = 2;
-			ins.flyingEnemiesPool = bats[0].transform.parent;
-			ins.enemySpawnPositionsPool = SceneKit.Make("EnemySpawns", null).transform;
-			SceneKit.Children(ins.enemySpawnPositionsPool, "Spawn", 2);
-			SceneKit.Make("Dracula", null, typeof(Animation), typeof(Dracula));
-		});
-		GamePlayController.Handler.MuffinsGathered = 25;
-		gpc.Dracula.SpawnBats();
-		gpc.Dracula.SpawnBats();
-		Engine.Step(15);
-		Assert.Equal(3, bats.Count(bat => bat.gameObject.active));
 	}
 
 	// ------------------------------------------------------------------ rules
