@@ -277,10 +277,10 @@ public class PlayerTests : GameTest
 	}
 
 	/// <summary>
-	/// The start's level (Forest) past its count down, the player (facing right, as he starts) as this character,
-	/// and a small enemy standing on his floor 2.5 ahead of him.
+	/// The start's level (Forest) past its count down, the player as this character (facing right, as he starts,
+	/// or turned left by the arrow key), and a small enemy standing on his floor 2.5 ahead of him.
 	/// </summary>
-	EnemyModel OnTheStartsLevelAs(CT type)
+	EnemyModel OnTheStartsLevelAs(CT type, bool left = false)
 	{
 		Program.Boot();
 		PrefsWriter.PlayMode = PlayMode.SinglePlayer;
@@ -291,17 +291,20 @@ public class PlayerTests : GameTest
 		player = gpc.playerController;
 		ins = Instantiator.Instance;
 		player.ChangeWeaponLocal(type);
+		Input.SetKey(KeyCode.LeftArrow, left);
+		Engine.Step(1);
+		Input.SetKey(KeyCode.LeftArrow, false);
 		EnemyModel enemy = ins.enemyPools[0].GetNextObject();
 		enemy.walkSpeed = 0;
-		enemy.transform.position = player.XForm.position + new Vector3(2.5f, 0, 0);
+		enemy.transform.position = player.XForm.position + new Vector3(left ? -2.5f : 2.5f, 0, 0);
 		enemy.gameObject.SetActiveRecursively(true);
 		return enemy;
 	}
 
 	[Fact]
-	public void Job18_LightningDamagesWhatItsParticlesHit()
+	public void Job18_LightningDamagesWhatItsParticlesHitAheadOfTheTurnedMage()
 	{
-		EnemyModel enemy = OnTheStartsLevelAs(CT.Mage);
+		EnemyModel enemy = OnTheStartsLevelAs(CT.Mage, true);
 		player.ShootButton = true;
 		Engine.Step(10);
 		Assert.True(enemy.IsDead);

@@ -454,8 +454,8 @@ public static class GamePlayScene
 	/// <summary>
 	/// Points a carried emitter ahead of the player as he starts, facing right: a character looks left at a positive
 	/// x scale and the player turns it by its scale, so ahead is its local -x, and the emitters sit there. A
-	/// particle's velocity turns with the emitter's rotation only, so the lightning and the flames fly along
-	/// +x, and the puke and the frost, which their scripts send along local y, are turned to it. Each particle
+	/// particle's velocity turns and mirrors with the character, so the lightning and the flames fly along local
+	/// -x, and the puke and the frost, which their scripts send along local y, are turned to it. Each particle
 	/// flies a few units; the flames hit and light the ground within their attack distance, the frost freezes
 	/// within its own. Nothing emits until the weapon does.
 	/// </summary>
@@ -464,12 +464,12 @@ public static class GamePlayScene
 		weapon.localPosition = new Vector3(-0.8f, 0, 0);
 		if (type == PlayerType.CharacterType.Mage)
 		{
-			weapon.particleEmitter.localVelocity = new Vector3(12, 0, 0);
+			weapon.particleEmitter.localVelocity = new Vector3(-12, 0, 0);
 			weapon.GetComponent<ElectricityEmitter>().energySparks = SceneKit.Add<ParticleEmitter>("EnergySparks", weapon);
 		}
 		else if (type == PlayerType.CharacterType.Zombie)
 		{
-			weapon.localRotation = Quaternion.Euler(0, 0, -90);
+			weapon.localRotation = Quaternion.Euler(0, 0, 90);
 		}
 		else if (type == PlayerType.CharacterType.Dragon)
 		{
@@ -481,12 +481,12 @@ public static class GamePlayScene
 			flames.burningFlamesEmitter = SceneKit.Add<ParticleEmitter>("BurningFlames", weapon);
 			flames.glowBackgroundEmitter = SceneKit.Add<ParticleEmitter>("GlowBackground", weapon);
 			flames.jetStartFlamesEmitter = SceneKit.Add<ParticleEmitter>("JetStartFlames", weapon);
-			flames.roundFlamesEmitter.localVelocity = flames.burningFlamesEmitter.localVelocity = new Vector3(8, 0, 0);
-			flames.jetStartFlamesEmitter.localVelocity = new Vector3(4, 0, 0);
+			flames.roundFlamesEmitter.localVelocity = flames.burningFlamesEmitter.localVelocity = new Vector3(-8, 0, 0);
+			flames.jetStartFlamesEmitter.localVelocity = new Vector3(-4, 0, 0);
 		}
 		else if (type == PlayerType.CharacterType.Yeti)
 		{
-			weapon.localRotation = Quaternion.Euler(0, 0, -90);
+			weapon.localRotation = Quaternion.Euler(0, 0, 90);
 			FrostBreath frost = weapon.GetComponent<FrostBreath>();
 			frost.frostAttackDistance = 0.5f;
 			frost.mainEmitter = SceneKit.Add<ParticleEmitter>("MainEmitter", weapon);

@@ -251,8 +251,14 @@ namespace UnityEngine
 
 		public Particle[] particles { get { Simulate(); return alive.ToArray(); } set { alive = value == null ? new List<Particle>() : value.ToList(); } }
 		public void Emit() { Emit((int)Math.Round(Random.Range(minEmission, maxEmission))); }
-		public void Emit(int count) { Simulate(); for (int i = 0; i < count; i++) Spawn(transform.position, worldVelocity + transform.TransformDirection(localVelocity), Random.Range(minSize, maxSize), Random.Range(minEnergy, maxEnergy), Color.white); }
+		public void Emit(int count) { Simulate(); for (int i = 0; i < count; i++) Spawn(transform.position, worldVelocity + Ahead(localVelocity), Random.Range(minSize, maxSize), Random.Range(minEnergy, maxEnergy), Color.white); }
 		public void ClearParticles() { alive.Clear(); }
+		/// <summary>The local velocity in the world: turned by each transform up the hierarchy and mirrored where one's scale is negative.</summary>
+		Vector3 Ahead(Vector3 v)
+		{
+			for (Transform t = transform; t != null; t = t.parent) v = t.localRotation * new Vector3(Math.Sign(t.localScale.x) * v.x, Math.Sign(t.localScale.y) * v.y, Math.Sign(t.localScale.z) * v.z);
+			return v;
+		}
 		void Spawn(Vector3 pos, Vector3 vel, float size, float energy, Color color)
 		{
 			alive.Add(new Particle { position = pos, velocity = vel, size = size, energy = energy, startEnergy = energy, color = color });
@@ -271,7 +277,7 @@ namespace UnityEngine
 			if (emit && gameObject.active)
 			{
 				toEmit += Random.Range(minEmission, maxEmission) * dt;
-				Vector3 v = worldVelocity + transform.TransformDirection(localVelocity);
+				Vector3 v = worldVelocity + Ahead(localVelocity);
 				for (; toEmit >= 1; toEmit--) Spawn(transform.position, v, Random.Range(minSize, maxSize), Random.Range(minEnergy, maxEnergy), Color.white);
 			}
 		}
