@@ -189,7 +189,7 @@ public class MenuTests : GameTest
 			Select(view.levelSelectScrollList, 3);
 			Click(view.buttonForceUnlockLevel);
 			Assert.False(view.popupWithDescriptionAndConfirmButtons.gameObject.active);
-			Assert.Single(Engine.Objects, g => g.GetComponent<PopUpScreenshotsLevels>() && g.transform.parent == null);
+			Assert.Single(Engine.Objects, g => g.active && g.GetComponent<PopUpScreenshotsLevels>() && g.transform.parent == null);
 			Assert.False(PrefsWriter.GetValueCSPM<bool>("LevelUnlocked3", false));
 			Assert.Equal(100, PrefsWriter.GetValueCS("L.U.P.", 0));
 		}
