@@ -107,6 +107,12 @@ public class PlayerType : MonoBehaviour {
 		if (weaponProjectilesPool)
 		{
 			weaponProjectiles = new ObjectPool<BaseWeapon>(weaponProjectilesPool);
+			// A copy of a player (the other player's, in multiplayer) fires from a copy of the player's pool.
+			if (weaponProjectiles.Items.Count > 0 && weaponProjectiles[0].OwnerID && weaponProjectiles[0].OwnerID != owner)
+			{
+				weaponProjectilesPool = (Transform)Instantiate(weaponProjectilesPool);
+				weaponProjectiles = new ObjectPool<BaseWeapon>(weaponProjectilesPool);
+			}
 			// Owned from the start, so each weapon loads its stats in OnEnable when it is fired.
 			foreach (BaseWeapon weapon in weaponProjectiles.Items)
 			{

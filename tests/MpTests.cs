@@ -89,6 +89,18 @@ public class MpTests : GameTest, IDisposable
 
 	PlayerController Copy { get { return UnityEngine.Object.FindObjectsOfType<PlayerController>().Single(p => p != player); } }
 
+	/// <summary>The enemy, set in front of this player, takes his arrows (Z) until it falls: the kill is his, and the other device hears of it.</summary>
+	void Shoot(EnemyModel enemy)
+	{
+		Until(() => enemy.gameObject.active);
+		enemy.transform.position = player.XForm.position + new Vector3(4 * player.Direction, 0, 0);
+		Input.SetKey(KeyCode.Z, true);
+		Until(() => !enemy.gameObject.active, 60);
+		Input.SetKey(KeyCode.Z, false);
+		Assert.Equal(1, mode.KillCount);
+		Assert.Equal(enemy.EnemyType() + "," + enemy.PoolIndex, Wait("DeactivateEnemyGC"));
+	}
+
 	[Fact]
 	public void Job24_OnlineVersus_TheServersWeaponChangeAndAStunReachTheClientThroughGamePlayController()
 	{
@@ -110,6 +122,10 @@ public class MpTests : GameTest, IDisposable
 		Send("PlayerChangeWeaponGC", weapon);
 		Until(() => Copy.Alive && ((int)Copy.CurrentPlayerType.PlayerCharacterType).ToString() == weapon);
 
+		// An enemy the server spawned falls to this player's shot.
+		Send("SpawnEnemyRemoteGC", 0, 0, 0, 1, 0);
+		Shoot(Instantiator.Instance.enemyPools[0][0]);
+
 		Send("OnBananaHitPlayerGC");
 		Until(() => !player.controllable);
 		Wait("StunGC");
@@ -130,9 +146,7 @@ public class MpTests : GameTest, IDisposable
 		EnemyModel enemy = Instantiator.Instance.enemyPools[int.Parse(spawn[0])][int.Parse(spawn[1])];
 		Assert.True(enemy.gameObject.active);
 
-		// The client's kill takes the enemy out here too.
-		Send("DeactivateEnemyGC", spawn[0], spawn[1]);
-		Until(() => !enemy.gameObject.active);
+		Shoot(enemy);
 
 		Send("ActivatePlayerGC", 6f, 1.6f, 0f);
 		Send("UpdatePlayerVariables", 4f, 1.6f, 0f, 0f);
@@ -218,6 +232,8 @@ public class MpTests : GameTest, IDisposable
 	{
 		Play(PlayMode.MultiplayerCOOPOnline, 3);
 		Assert.IsType<MultiPlayerCOOPGC>(mode);
+		Until(() => Instantiator.Instance.activeEnemies.Count > 0, 600);
+		Shoot(Instantiator.Instance.activeEnemies[0]);
 		peer.Dispose();
 		Until(() => gpc.popUpSystem.popupSimple.gameObject.active);
 		Assert.Equal(0f, Time.timeScale);
