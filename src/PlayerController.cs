@@ -131,13 +131,15 @@ public class PlayerController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// A live player shows its character and moves; a dead one stops shooting and hides.
+	/// A live player shows its character and moves; a dead one stops shooting and hides, and neither
+	/// blocks nor is hit until it respawns.
 	/// </summary>
 	public bool Alive {
 		get { return alive; }
 		set {
 			alive = value;
 			verticalSpeed = 0;
+			characterController.enabled = alive;
 			if (alive)
 			{
 				currentPlayerType.ShowMesh();

@@ -156,6 +156,13 @@ public class MpTests : GameTest, IDisposable
 		Engine.Step(2);
 		Assert.True(Copy.Alive);
 		Assert.Equal(0, Count("DeactivatePlayerGC"));
+		// His player died where it last stood: the copy does not hold this player up.
+		Send("UpdatePlayerVariables", 4f, 1.6f, 0f, 0f);
+		Send("DeactivatePlayerGC");
+		Until(() => !Copy.Alive);
+		player.XForm.position = new Vector3(4, 4, 0);
+		Engine.Step(30);
+		Assert.True(player.XForm.position.y < 2);
 
 		// Each player counts only his own muffin: the client's is in the other pool.
 		Send("SpawnMuffinGC", 1, 0);
