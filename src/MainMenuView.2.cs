@@ -743,6 +743,7 @@ public partial class MainMenuView : MonoBehaviour
         }
 
         GameCenterMultiplayerManager.matchmakerFoundMatch += OnMatchmakerFoundMatch;
+        GameCenterMultiplayerManager.matchmakerWasCancelled += OnMatchmakerCancelled;
         GameCenterMultiplayerManager.inviteRequestWasReceived += OnInviteRequestWasReceived;
         GameCenterMultiplayerManager.playerConnected += OnPlayerConnectedGC;
         GameCenterMultiplayerManager.playerDisconnected += OnPlayerDisconnectedGC;

@@ -759,6 +759,7 @@ public partial class MainMenuView : MonoBehaviour
 		lanBroadcastService.StopAllCoroutines();
 
 		GameCenterMultiplayerManager.matchmakerFoundMatch -= OnMatchmakerFoundMatch;
+		GameCenterMultiplayerManager.matchmakerWasCancelled -= OnMatchmakerCancelled;
 		GameCenterMultiplayerManager.inviteRequestWasReceived -= OnInviteRequestWasReceived;
 		GameCenterMultiplayerManager.playerConnected -= OnPlayerConnectedGC;
 		GameCenterMultiplayerManager.playerDisconnected -= OnPlayerDisconnectedGC;

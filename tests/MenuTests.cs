@@ -255,7 +255,8 @@ public class MenuTests : GameTest
 		Assert.True(Shown(view.buttonBackOnlineModeMenu));
 		Click(view.buttonOnlineCoop);
 		Assert.Equal(PlayMode.MultiplayerCOOPOnline, PrefsWriter.PlayMode);
-		Assert.False(Shown(view.buttonBackOnlineModeMenu));
+		// no player signed in: the matchmaker closes without a match and the mode screen comes back
+		Until(() => Shown(view.buttonBackOnlineModeMenu), 5);
 	}
 
 	[Fact]

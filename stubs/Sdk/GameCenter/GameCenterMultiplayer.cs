@@ -2,7 +2,8 @@
 // Game Kit matches). There is no Apple service: a match can be made only between two game instances the host links
 // (the start when told, or a test): Listen(port) on one, Join(port) on the other, TCP on loopback (Address). When the
 // signed-in players ask the matchmaker for the same player group, or one asks while the other is not asking (it is
-// invited and accepts), both hear matchmakerFoundMatch and playerConnected. In a match, sendMessageToAllPeers reaches
+// invited and accepts), both hear matchmakerFoundMatch and playerConnected; a matchmaker that closes without a match (no
+// signed-in player) is heard as matchmakerWasCancelled, a frame later. In a match, sendMessageToAllPeers reaches
 // the script method on the other instance's object of that name, on its main thread, as the plugin's native side does.
 using System;
 using System.IO;
@@ -14,6 +15,7 @@ using UnityEngine;
 
 public static class GameCenterMultiplayerManager
 {
+	public static event Action matchmakerWasCancelled;
 	public static event Action<int> matchmakerFoundMatch;
 	public static event Action inviteRequestWasReceived;
 	public static event Action<string> playerConnected;
@@ -24,6 +26,7 @@ public static class GameCenterMultiplayerManager
 		if (matchmakerFoundMatch != null) matchmakerFoundMatch(1);
 		if (playerConnected != null) playerConnected(peer);
 	}
+	internal static void Cancelled() { if (matchmakerWasCancelled != null) matchmakerWasCancelled(); }
 	internal static void Invited() { if (inviteRequestWasReceived != null) inviteRequestWasReceived(); }
 	internal static void Left(string peer) { if (playerDisconnected != null) playerDisconnected(peer); }
 }
@@ -85,7 +88,13 @@ public static class GameCenterMultiplayerBinding
 
 	public static void showMatchmakerWithFilters(int minPlayers, int maxPlayers, uint playerGroup, uint playerAttributes)
 	{
-		if (!GameCenterBinding.IsAuthenticated) { Debug.Log("GameCenter: the matchmaker needs a signed-in player"); return; }
+		if (!GameCenterBinding.IsAuthenticated)
+		{
+			Debug.Log("GameCenter: the matchmaker needs a signed-in player");
+			GameCenterManager.Wake();
+			GameCenterManager.Post(GameCenterMultiplayerManager.Cancelled);
+			return;
+		}
 		wanted = (int)playerGroup;
 		Send("M", wanted.ToString(), GameCenterBinding.playerAlias());
 		TryMatch();
