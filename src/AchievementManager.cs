@@ -5,7 +5,7 @@ using UnityEngine;
 /// Counts what the achievements need and posts them through Achievements (the local player's only;
 /// the callers check that). Kills per character are cached from InitAchManager on and written to
 /// the prefs by SaveCachedToPrefs; the other checks post as soon as their condition holds. Also
-/// keeps the character stats the loading screen shows.
+/// keeps the character and monster stats the loading screen shows.
 /// </summary>
 public static class AchievementManager
 {
@@ -42,6 +42,11 @@ public static class AchievementManager
 		{ 5, Achievements.ID_COLLECT_NR_MUFFIN_WINDMILL }, { 6, Achievements.ID_COLLECT_NR_MUFFIN_CASTLE },
 		{ 7, Achievements.ID_COLLECT_NR_MUFFIN_GHOSTTOWN }, { 8, Achievements.ID_COLLECT_NR_MUFFIN_CHRISTMAS },
 		{ 10, Achievements.ID_REACH_NIGHTSKY_HEIGHT_BEANSTALK } };
+
+	/// <summary>
+	/// The first part of a MonsterType name, by enemy type.
+	/// </summary>
+	static readonly string[] MONSTER_KINDS = { "Small", "Big", "Flying", "LavaBall" };
 
 	static Dictionary<string, int> cachedCounts = new Dictionary<string, int>();
 
@@ -98,17 +103,46 @@ public static class AchievementManager
 
 	public static void PlayerKillLoadingTipsUpdate(PlayerType character)
 	{
-		AddToStat("KillerOnTheRoad_", character, character.STATS_KILL_COUNT);
+		AddToStat("KillerOnTheRoad_" + character.PlayerCharacterType, character.STATS_KILL_COUNT);
 	}
 
 	public static void PlayerUsedLoadingTipsUpdate(PlayerType character)
 	{
-		AddToStat("UserUsed_", character, 1);
+		AddToStat("UserUsed_" + character.PlayerCharacterType, 1);
 	}
 
-	static void AddToStat(string stat, PlayerType character, int add)
+	public static void PlayerDiedLoadingTipsUpdate(PlayerType character)
 	{
-		string key = stat + character.PlayerCharacterType;
+		AddToStat("deadManWalking_" + character.PlayerCharacterType, 1);
+	}
+
+	/// <summary>
+	/// The player killed the enemy; an angry one counts again as killed angry.
+	/// </summary>
+	public static void MonsterKilledLoadingTipsUpdate(EnemyModel enemy)
+	{
+		AddToStat("KilledBy_" + Monster(enemy), 1);
+		if (enemy.IsInRageMode)
+		{
+			AddToStat("DyingWithAnger_" + Monster(enemy), 1);
+		}
+	}
+
+	public static void MonsterKilledPlayerLoadingTipsUpdate(EnemyModel killer)
+	{
+		AddToStat("OwnedIt_" + Monster(killer), 1);
+	}
+
+	/// <summary>
+	/// The enemy as MonsterType names it: its kind and the level played, e.g. SmallBridge.
+	/// </summary>
+	static string Monster(EnemyModel enemy)
+	{
+		return MONSTER_KINDS[enemy.EnemyType()] + GConst.LevelByNumber(GamePlayController.Instance.LEVEL_ACTUALLY_LOADED);
+	}
+
+	static void AddToStat(string key, int add)
+	{
 		PrefsKeeper prefs = GamePlayController.Instance.PrefKeeper;
 		prefs.SetValueCSPM<int>(key, prefs.GetValueCSPM<int>(key, 0) + add);
 	}

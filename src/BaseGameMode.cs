@@ -314,8 +314,9 @@ public class BaseGameMode : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A kill gives XP (shown as a score text), counts for the character's stats and the round
-	/// and, once rage mode is enabled, fills the rage bar; a full bar turns the player into the Bull.
+	/// A kill gives XP (shown as a score text), counts for the character's and the monster's stats
+	/// and the round and, once rage mode is enabled, fills the rage bar; a full bar turns the player
+	/// into the Bull.
 	/// </summary>
 	public virtual void OnEnemyKilled(bool showScore, PlayerController pc, EnemyModel enemy)
 	{
@@ -326,6 +327,7 @@ public class BaseGameMode : MonoBehaviour
 			ins.SpawnScoreText(enemy.XForm.position, xp);
 		}
 		pc.CurrentPlayerType.STATS_KILL_COUNT++;
+		AchievementManager.MonsterKilledLoadingTipsUpdate(enemy);
 		if (!(pc.CurrentPlayerType is Bull))
 		{
 			KillCount++;
@@ -411,8 +413,13 @@ public class BaseGameMode : MonoBehaviour
 		pc.controllable = true;
 	}
 
+	/// <summary>The player's death counts for the character's stats (the other player's copy is his device's to count).</summary>
 	protected virtual void KillPlayer(PlayerController pc)
 	{
+		if (pc == player)
+		{
+			AchievementManager.PlayerDiedLoadingTipsUpdate(pc.CurrentPlayerType);
+		}
 		pc.controllable = false;
 		pc.Alive = false;
 	}
@@ -447,6 +454,7 @@ public class BaseGameMode : MonoBehaviour
 		}
 		else if (!godMode && pc.Alive)
 		{
+			AchievementManager.MonsterKilledPlayerLoadingTipsUpdate(killer);
 			PlayerDied(pc, gpc.GetRndSpawnPosition());
 		}
 	}

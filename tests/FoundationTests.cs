@@ -41,22 +41,6 @@ public class FoundationTests : GameTest
 	}
 
 	[Fact]
-	public void Job13_LoadingScreenStats_ShowTheKeysTextsAndThePlainCounts()
-	{
-		LoadingScreen screen = OpenMainMenu().loadingScreen;
-		screen.ShowCharacterStats(PlayerType.CharacterType.Mage, 3, 1, 2);
-		Assert.StartsWith("Played", screen.textStats.text);
-		Assert.Equal("Mage", screen.textCharacterName.text);
-		Assert.Equal("3\n\n\n\n1\n\n\n\n\n2", screen.textStatsCounts.text);
-		Assert.Equal("Mage", screen.statsTransparentImage.material.mainTexture.name);
-
-		screen.ShowMonsterStats(MonsterType.BigCastle, 4, 5, 6);
-		Assert.StartsWith("Killed", screen.textStats.text);
-		Assert.Equal("Big Castle Monster", screen.textCharacterName.text);
-		Assert.Equal("Paper_BigCastle", screen.statsTransparentImage.material.mainTexture.name);
-	}
-
-	[Fact]
 	public void Job22_Progress_KeptPerSlotAndPlayerMode_SharedByPrefsWriterAndPrefsKeeper()
 	{
 		PrefsWriter.SetValue("CharacterSlot", 1);

@@ -58,6 +58,39 @@ public class ModesTests : GameTest
 	}
 
 	[Fact]
+	public void Job13_ARoundsKillAndDeathShowOnTheMenusNextLoadingScreens()
+	{
+		Play(2);
+		// a small enemy reaches the player, who has a life left; the knight's arrow kills the next one
+		player.ExtraLifesAvailable = 1;
+		FirstEnemy().transform.position = player.XForm.position;
+		Until(() => !player.Alive, 5);
+		Until(() => player.Alive, 100);
+		EnemyModel enemy = FirstEnemy();
+		enemy.transform.position = player.XForm.position + new Vector3(4 * player.Direction, 0, 0);
+		Input.SetKey(KeyCode.Z, true);
+		Until(() => !enemy.gameObject.active, 30);
+		Input.SetKey(KeyCode.Z, false);
+
+		// the menu's loading screens show, among tips, the stats of the monster and of the character
+		Engine.LoadLevelNow(0, false);
+		Engine.Step(2);
+		LoadingScreen screen = MainMenuView.Instance.loadingScreen;
+		PrefsWriter.SetValueCSPM<bool>("LevelUnlocked2", true); // stats come more often than tips
+		System.Reflection.MethodInfo show = typeof(MainMenuView).GetMethod("ShowLoadingScreen", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		string monster = null, knight = null;
+		for (int i = 0; i < 1000 && (monster == null || knight == null); i++)
+		{
+			show.Invoke(MainMenuView.Instance, new object[] { 2 });
+			if (screen.textCharacterName.text == "Small Bridge Monster") monster = screen.textStats.text + screen.textStatsCounts.text;
+			if (screen.textCharacterName.text == "Knight") knight = screen.textStats.text + screen.textStatsCounts.text;
+		}
+		Assert.Equal("Killed\n\n\n\nKilled angry\n\n\n\n\nKilled you" + "1\n\n\n\n0\n\n\n\n\n1", monster);
+		Assert.StartsWith("Played\n\n\n\nKills\n\n\n\n\nDeaths", knight);
+		Assert.EndsWith("\n1", knight);
+	}
+
+	[Fact]
 	public void Job14_LevelStartsWithTheModeTheSetUpAndTheCountDown()
 	{
 		Open(3);
