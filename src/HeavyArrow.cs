@@ -12,8 +12,8 @@ public class HeavyArrow : BaseWeapon
 
 	public override void LoadWeaponProperties ()
 	{
-		// Levels other than L1 and L2 leave DAMAGE at whatever it held before.
-		switch((PlayerType.SpecialWeaponLevel)owner.characters[(int)PlayerType.CharacterType.Bear].CharacterLevel)
+		// Levels above L2 hurt as L2 does.
+		switch((PlayerType.SpecialWeaponLevel)Mathf.Min(owner.characters[(int)PlayerType.CharacterType.Bear].CharacterLevel, (int)PlayerType.SpecialWeaponLevel.L2))
 		{
 			case PlayerType.SpecialWeaponLevel.L1:	DAMAGE = owner.characters[(int)PlayerType.CharacterType.Bear].WeaponDamage * 1.5f;
 				break;

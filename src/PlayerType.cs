@@ -14,7 +14,7 @@ public class PlayerType : MonoBehaviour {
 	public enum CharacterType { Knight, Gnome, Mage, Archer, Cyclops, NinjaKitty, Dragon, Monkey, Unicorn, Zombie, Grizzly, Bird, Frog, RainbowMan, Bull, PumpKing, Panda, Yeti, Bear, Health, PerkSlots, Unknown }
 
 	/// <summary>
-	/// Character levels 0 and 1, as the heavy arrow names them.
+	/// Character levels 0 and 1, as the heavy arrow names them (it takes the levels above for L2).
 	/// </summary>
 	public enum SpecialWeaponLevel { L1, L2 }
 

@@ -165,7 +165,7 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
-	public void Job18_HeavyArrowPiercesEnemiesWithBearDamageAndStopsAtAWall()
+	public void Job18_HeavyArrowPiercesEnemiesWithBearDamageAndStopsAtAWall_AtTheCardsTopLevel()
 	{
 		HeavyArrow[] arrows = null;
 		EnemyModel near = null, far = null;
@@ -176,6 +176,8 @@ public class PlayerTests : GameTest
 			far = Enemy(6, 30);
 			Wall(9);
 		});
+		gpc.PrefKeeper.SetValueCSPM("Bear", 2);
+		player.UpdateCharacterLevelsLocal();
 		Spawn(CT.Bear);
 		Shoot(50);
 		Assert.True(near.IsDead && far.IsDead);
