@@ -331,6 +331,11 @@ public class Achievements
 	/// reads that flag to re-send the unlock.
 	/// </summary>
 	private static void PostAchievementByID(string achievementID, string achievementIDGC, string achievementName, float achievementPercentCompleted, int counter) {
+		// The first unlock on this device shows the achievement's banner in the game.
+		if (achievementPercentCompleted == 100f && EPP.GetInt("PP_AchievementUnlocked_For_Real" + achievementID, 0) == 0 && GamePlayController.Exists()) {
+			GamePlayController.Instance.popUpSystem.AddAchivementMessage(achievementName);
+			GamePlayController.Instance.popUpSystem.ShowAllAchievementMessages();
+		}
 		if (GConst.UseOpenfeint) {
 			if (OpenFeintController.Instance) {
 				// The test is exact float equality with 100f. A value such as 99.999f, produced by

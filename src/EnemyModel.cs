@@ -46,6 +46,7 @@ public class EnemyModel : IndexedPoolItem
 	float initialAnimationSpeed = 1;
 	bool isInRageMode;
 	bool frozen;
+	bool burning;
 
 	void Awake()
 	{
@@ -61,6 +62,7 @@ public class EnemyModel : IndexedPoolItem
 	{
 		isDead = false;
 		frozen = false;
+		burning = false;
 		health = maxHealth;
 		verticalSpeed = 0;
 		pushbackSpeed = 0;
@@ -128,6 +130,12 @@ public class EnemyModel : IndexedPoolItem
 		{
 			// direction points away from the weapon, so a positive one is a hit from the left
 			Instantiator.Instance.SpawnStarsHitEffect(xForm.position, attackInfo.direction > 0);
+			// Flames set it on fire: it burns with a trail until it is out of play
+			if (attackInfo.characterType == PlayerType.CharacterType.Dragon && !burning)
+			{
+				burning = true;
+				Instantiator.Instance.SpawnFireTrail(xForm, characterController.center.y);
+			}
 		}
 	}
 

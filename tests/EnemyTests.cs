@@ -211,7 +211,7 @@ public class EnemyTests : GameTest
 	[Fact]
 	public void Job30_AchievementsAreCountedAndPostedThroughAchievements()
 	{
-		Scene(() => { });
+		Scene(() => SceneKit.Fill(GamePlayController.Instance.popUpSystem = SceneKit.Add<PopUpSystem>("PopUps")));
 		AchievementManager.InitAchManager();
 		List<string> posted = OpenFeintController.Instance.Submitted;
 		PlayerType knight = killer.gameObject.AddComponent<PlayerType>();
@@ -223,6 +223,11 @@ public class EnemyTests : GameTest
 			while (run.MoveNext()) { }
 			Assert.Equal(0, knight.STATS_KILL_COUNT);
 		}
+		// the knight's achievement, completed, shows its banner
+		PopUpWindow banner = GamePlayController.Instance.popUpSystem.popupAchievement;
+		Engine.Step(2);
+		Assert.True(banner.gameObject.active);
+		Assert.Equal(Achievements.NAME_KILL_NR_KNIGHT, banner.description.text);
 		AchievementManager.AchBlackHoleKillsInOneCheck(4);
 		AchievementManager.AchBlackHoleKillsInOneCheck(5);
 		Assert.Equal(new[] { "achievement 1196512 80%", "achievement 1196792 40%", "achievement 1196802 8%", "achievement 1196812 2%",

@@ -110,6 +110,7 @@ public class PlayerTests : GameTest
 			gpc.pauseMenuController = sleeping.AddComponent<PauseMenuController>();
 			gpc.pauseMenuController.characterUpgradeMenus = new ObjectPool<CharacterCard>(cards.transform);
 			gpc.playerController = player;
+			gpc.popUpSystem = SceneKit.Add<PopUpSystem>("PopUps");
 			gpc.currCamera = rig;
 			gpc.inputController = input;
 			gpc.LEVEL_ACTUALLY_LOADED = 2;
@@ -318,11 +319,12 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
-	public void Job18_FlamesBurnTheEnemyAheadAndSetTheGroundOnFire()
+	public void Job18_FlamesBurnTheEnemyAheadWithItsFireTrailAndSetTheGroundOnFire()
 	{
 		EnemyModel enemy = null;
 		Build(() =>
 		{
+			ins.stickyFireTrailsPool = Pool<StickyFireTrails>("FireTrails", null, 1, typeof(ParticleEmitter), typeof(StickyFireTrails))[0].transform.parent;
 			FlamethrowerEmitter flames = Arm<FlamethrowerEmitter>(CT.Dragon, 1, typeof(FlamethrowerEmitter))[0];
 			flames.transform.localPosition = new Vector3(1, -0.7f, 0);
 			flames.fireAttackDistance = 0.5f;
@@ -337,8 +339,13 @@ public class PlayerTests : GameTest
 		});
 		Spawn(CT.Dragon);
 		player.ShootButton = true;
+		StickyFireTrails trail = ins.stickyFireTrails[0];
+		Until(() => trail.gameObject.active, 40);
+		Engine.Step(1);
+		Assert.Equal(enemy.transform.position.x, trail.transform.position.x, 3);
 		Engine.Step(40);
 		Assert.True(enemy.IsDead);
+		Assert.False(trail.gameObject.active);
 		Assert.Contains(ins.groundFlames.Items, flame => flame.gameObject.active);
 	}
 

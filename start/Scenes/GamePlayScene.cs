@@ -415,7 +415,7 @@ public static class GamePlayScene
 		ins.stickyArrowsPool = Pool("StickyArrows", t, 3, 0, typeof(StickyArrow));
 		ins.stickyShurikensPool = Pool("StickyShurikens", t, 3, 0, typeof(StickyArrow));
 		ins.blackHolesPool = Pool("BlackHoles", t, 2, 0, typeof(BlackHole));
-		ins.stickyFireTrailsPool = Pool("StickyFireTrails", t, 3, 0, typeof(StickyFireTrails));
+		ins.stickyFireTrailsPool = Pool("StickyFireTrails", t, 3, 0, typeof(ParticleEmitter), typeof(StickyFireTrails));
 		ins.scoreTextsPool = Pool("ScoreTexts", t, 3, 0, typeof(TextMesh), typeof(MeshRenderer), typeof(Score3DText));
 		ins.floatingTextsPool = Pool("FloatingTexts", t, 3, 0, typeof(TextMesh), typeof(MeshRenderer), typeof(Score3DText));
 		ins.starsHitL = SceneKit.Add<ParticleEmitter>("StarsHitLeft", t);
