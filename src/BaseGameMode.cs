@@ -143,8 +143,8 @@ public class BaseGameMode : MonoBehaviour
 		InitializePerks();
 		gpc.SetPrefsForLocalUnlockedCharacters();
 		player.ExtraLifesAvailable = gpc.GetCharacterLevel(PlayerType.CharacterType.Health);
-		RespawnPlayer(player, gpc.GetRndSpawnPosition());
 		OnPlayerChangeWeapon((int)GConst.UNLOCK_ORDER[0], player.PlayerID);
+		RespawnPlayer(player, gpc.GetRndSpawnPosition());
 		gpc.CheckIfBullUnlocked(gpc.PrefKeeper.MuffinCount);
 		gpc.ShowGamePlayGUI(true);
 		Time.timeScale = 0;
@@ -314,8 +314,9 @@ public class BaseGameMode : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A kill gives XP (shown as a score text), counts for the character's stats and the round
-	/// and, once rage mode is enabled, fills the rage bar; a full bar turns the player into the Bull.
+	/// A kill gives XP (shown as a score text), counts for the character's and the monster's stats
+	/// and the round and, once rage mode is enabled, fills the rage bar; a full bar turns the player
+	/// into the Bull.
 	/// </summary>
 	public virtual void OnEnemyKilled(bool showScore, PlayerController pc, EnemyModel enemy)
 	{
@@ -326,6 +327,7 @@ public class BaseGameMode : MonoBehaviour
 			ins.SpawnScoreText(enemy.XForm.position, xp);
 		}
 		pc.CurrentPlayerType.STATS_KILL_COUNT++;
+		AchievementManager.MonsterKilledLoadingTipsUpdate(enemy);
 		if (!(pc.CurrentPlayerType is Bull))
 		{
 			KillCount++;
@@ -411,17 +413,26 @@ public class BaseGameMode : MonoBehaviour
 		pc.controllable = true;
 	}
 
+	/// <summary>The player's death counts for the character's stats (the other player's copy is his device's to count).</summary>
 	protected virtual void KillPlayer(PlayerController pc)
 	{
+		if (pc == player)
+		{
+			AchievementManager.PlayerDiedLoadingTipsUpdate(pc.CurrentPlayerType);
+		}
 		pc.controllable = false;
 		pc.Alive = false;
 	}
 
+	/// <summary>The character played until now counts for the stats; the one a round ended with was counted then.</summary>
 	public virtual void OnPlayerChangeWeapon(int characterType, int playerID)
 	{
 		PlayerType previous = player.CurrentPlayerType;
 		player.ChangeWeaponLocal((PlayerType.CharacterType)characterType);
-		gpc.StartCoroutine(gpc.PlayerAchievementChecks(previous));
+		if (player.Alive)
+		{
+			gpc.StartCoroutine(gpc.PlayerAchievementChecks(previous));
+		}
 	}
 
 	/// <summary>After the Bull's rage the player cannot be killed for a moment.</summary>
@@ -447,6 +458,7 @@ public class BaseGameMode : MonoBehaviour
 		}
 		else if (!godMode && pc.Alive)
 		{
+			AchievementManager.MonsterKilledPlayerLoadingTipsUpdate(killer);
 			PlayerDied(pc, gpc.GetRndSpawnPosition());
 		}
 	}
@@ -697,13 +709,14 @@ public class BaseGameMode : MonoBehaviour
 	#region end of round
 
 	/// <summary>
-	/// The last life is gone: the muffins go to the total and the high score, newly affordable
+	/// The last life is gone: the character played last counts for the stats, the muffins go to the total and the high score, newly affordable
 	/// characters are unlocked, the after-death menu shows and the XP bar fills (with the level
 	/// unlocks and the popups queued on the way).
 	/// </summary>
 	protected virtual IEnumerator GameOver()
 	{
 		yield return new WaitForSeconds(GAME_OVER_DELAY);
+		gpc.StartCoroutine(gpc.PlayerAchievementChecks(player.CurrentPlayerType));
 		ins.HideLastSpawnedMuffin();
 		gpc.ShowGamePlayGUI(false);
 		gpc.HideAllExtraLives();

@@ -14,7 +14,7 @@ public class PlayerType : MonoBehaviour {
 	public enum CharacterType { Knight, Gnome, Mage, Archer, Cyclops, NinjaKitty, Dragon, Monkey, Unicorn, Zombie, Grizzly, Bird, Frog, RainbowMan, Bull, PumpKing, Panda, Yeti, Bear, Health, PerkSlots, Unknown }
 
 	/// <summary>
-	/// Character levels 0 and 1, as the heavy arrow names them.
+	/// Character levels 0 and 1, as the heavy arrow names them (it takes the levels above for L2).
 	/// </summary>
 	public enum SpecialWeaponLevel { L1, L2 }
 
@@ -107,6 +107,12 @@ public class PlayerType : MonoBehaviour {
 		if (weaponProjectilesPool)
 		{
 			weaponProjectiles = new ObjectPool<BaseWeapon>(weaponProjectilesPool);
+			// A copy of a player (the other player's, in multiplayer) fires from a copy of the player's pool.
+			if (weaponProjectiles.Items.Count > 0 && weaponProjectiles[0].OwnerID && weaponProjectiles[0].OwnerID != owner)
+			{
+				weaponProjectilesPool = (Transform)Instantiate(weaponProjectilesPool);
+				weaponProjectiles = new ObjectPool<BaseWeapon>(weaponProjectilesPool);
+			}
 			// Owned from the start, so each weapon loads its stats in OnEnable when it is fired.
 			foreach (BaseWeapon weapon in weaponProjectiles.Items)
 			{

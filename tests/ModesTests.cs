@@ -73,6 +73,38 @@ public class ModesTests : GameTest
 	}
 
 	[Fact]
+	public void Job13_ARoundsKillAndDeathShowOnTheMenusNextLoadingScreens()
+	{
+		Play(2);
+		// the knight's arrow kills a small enemy, the next one reaches the player, whose round ends
+		EnemyModel enemy = FirstEnemy();
+		enemy.transform.position = player.XForm.position + new Vector3(4 * player.Direction, 0, 0);
+		Input.SetKey(KeyCode.Z, true);
+		Until(() => !enemy.gameObject.active, 30);
+		Input.SetKey(KeyCode.Z, false);
+		FirstEnemy().transform.position = player.XForm.position;
+		Until(() => !player.Alive, 5);
+		Until(() => gpc.pauseMenuController.groupAfterDeathMenu.active, 300);
+		Engine.Step(3);
+
+		// the menu's loading screens show, among tips, the stats of the monster and of the character
+		Engine.LoadLevelNow(0, false);
+		Engine.Step(2);
+		LoadingScreen screen = MainMenuView.Instance.loadingScreen;
+		PrefsWriter.SetValueCSPM<bool>("LevelUnlocked2", true); // stats come more often than tips
+		System.Reflection.MethodInfo show = typeof(MainMenuView).GetMethod("ShowLoadingScreen", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		string monster = null, knight = null;
+		for (int i = 0; i < 1000 && (monster == null || knight == null); i++)
+		{
+			show.Invoke(MainMenuView.Instance, new object[] { 2 });
+			if (screen.textCharacterName.text == "Small Bridge Monster") monster = screen.textStats.text + screen.textStatsCounts.text;
+			if (screen.textCharacterName.text == "Knight") knight = screen.textStats.text + screen.textStatsCounts.text;
+		}
+		Assert.Equal("Killed\n\n\n\nKilled angry\n\n\n\n\nKilled you" + "1\n\n\n\n0\n\n\n\n\n1", monster);
+		Assert.Equal("Played\n\n\n\nKills\n\n\n\n\nDeaths" + "1\n\n\n\n1\n\n\n\n\n1", knight);
+	}
+
+	[Fact]
 	public void Job14_LevelStartsWithTheModeTheSetUpAndTheCountDown()
 	{
 		Open(3);

@@ -111,6 +111,7 @@ public class PlayerTests : GameTest
 			gpc.pauseMenuController = sleeping.AddComponent<PauseMenuController>();
 			gpc.pauseMenuController.characterUpgradeMenus = new ObjectPool<CharacterCard>(cards.transform);
 			gpc.playerController = player;
+			gpc.popUpSystem = SceneKit.Add<PopUpSystem>("PopUps");
 			gpc.currCamera = rig;
 			gpc.inputController = input;
 			gpc.LEVEL_ACTUALLY_LOADED = 2;
@@ -166,7 +167,7 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
-	public void Job18_HeavyArrowPiercesEnemiesWithBearDamageAndStopsAtAWall()
+	public void Job18_HeavyArrowPiercesEnemiesWithBearDamageAndStopsAtAWall_AtTheCardsTopLevel()
 	{
 		HeavyArrow[] arrows = null;
 		EnemyModel near = null, far = null;
@@ -177,6 +178,8 @@ public class PlayerTests : GameTest
 			far = Enemy(6, 30);
 			Wall(9);
 		});
+		gpc.PrefKeeper.SetValueCSPM("Bear", 2);
+		player.UpdateCharacterLevelsLocal();
 		Spawn(CT.Bear);
 		Shoot(50);
 		Assert.True(near.IsDead && far.IsDead);
@@ -278,9 +281,9 @@ public class PlayerTests : GameTest
 
 	/// <summary>
 	/// The start's level (Forest) past its count down, the player as this character (facing right, as he starts,
-	/// or turned left by the arrow key), and a small enemy standing on his floor 2.5 ahead of him.
+	/// or turned left by the arrow key), and an enemy of the pool (0 small, 1 big) standing on his floor 2.5 ahead of him.
 	/// </summary>
-	EnemyModel OnTheStartsLevelAs(CT type, bool left = false)
+	EnemyModel OnTheStartsLevelAs(CT type, bool left = false, int pool = 0)
 	{
 		Program.Boot();
 		PrefsWriter.PlayMode = PlayMode.SinglePlayer;
@@ -294,7 +297,7 @@ public class PlayerTests : GameTest
 		Input.SetKey(KeyCode.LeftArrow, left);
 		Engine.Step(1);
 		Input.SetKey(KeyCode.LeftArrow, false);
-		EnemyModel enemy = ins.enemyPools[0].GetNextObject();
+		EnemyModel enemy = ins.enemyPools[pool].GetNextObject();
 		enemy.walkSpeed = 0;
 		enemy.transform.position = player.XForm.position + new Vector3(left ? -2.5f : 2.5f, 0, 0);
 		enemy.gameObject.SetActiveRecursively(true);
@@ -323,12 +326,18 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
-	public void Job18_FlamesBurnTheEnemyAheadAndSetTheGroundOnFire()
+	public void Job18_FlamesBurnTheEnemyAheadWithItsFireTrailAndSetTheGroundOnFire()
 	{
-		EnemyModel enemy = OnTheStartsLevelAs(CT.Dragon);
+		// a big enemy, which outlasts the first flame
+		EnemyModel enemy = OnTheStartsLevelAs(CT.Dragon, false, 1);
 		player.ShootButton = true;
+		StickyFireTrails trail = ins.stickyFireTrails[0];
+		Until(() => trail.gameObject.active, 40);
+		Engine.Step(1);
+		Assert.Equal(enemy.transform.position.x, trail.transform.position.x, 3);
 		Engine.Step(40);
 		Assert.True(enemy.IsDead);
+		Assert.False(trail.gameObject.active);
 		Assert.Contains(ins.groundFlames.Items, flame => flame.gameObject.active);
 	}
 
