@@ -126,25 +126,22 @@ public static class Program
 				{
 					// keys held together: key LeftArrow+X 20
 					KeyCode[] keys = w[1].Split('+').Select(Key).ToArray();
-					foreach (KeyCode k in keys) Input.SetKey(k, true);
-					Engine.Step(w.Length > 2 ? int.Parse(w[2]) : 1);
-					foreach (KeyCode k in keys) Input.SetKey(k, false);
-					Engine.Step(1);
+					Hold(w, down => { foreach (KeyCode k in keys) Input.SetKey(k, down); });
 					break;
 				}
 			// a controller's buttons held together, then released: moga leftJoystick+buttonB 20, icade ButtonF 5
 			case "moga":
-				MogaController.Feed(Buttons<MogaButtonState>(w[1]));
-				Engine.Step(w.Length > 2 ? int.Parse(w[2]) : 1);
-				MogaController.Feed(default(MogaButtonState));
-				Engine.Step(1);
-				break;
+				{
+					MogaButtonState state = Buttons<MogaButtonState>(w[1]);
+					Hold(w, down => MogaController.Feed(down ? state : default(MogaButtonState)));
+					break;
+				}
 			case "icade":
-				iCadeBinding.Feed(Buttons<iCadeState>(w[1]));
-				Engine.Step(w.Length > 2 ? int.Parse(w[2]) : 1);
-				iCadeBinding.Feed(default(iCadeState));
-				Engine.Step(1);
-				break;
+				{
+					iCadeState state = Buttons<iCadeState>(w[1]);
+					Hold(w, down => iCadeBinding.Feed(down ? state : default(iCadeState)));
+					break;
+				}
 			case "press": Input.PressKey(Key(w[1])); Engine.Step(2); break;
 			case "click": Click(string.Join(" ", w.Skip(1))); break;
 			case "touch":
@@ -167,6 +164,15 @@ public static class Program
 			case "show": Show(string.Join(" ", w.Skip(1))); break;
 			default: Console.WriteLine(Help); break;
 		}
+	}
+
+	/// <summary>Holds an input down for the command's frames (one by default), then lets it go for a frame.</summary>
+	static void Hold(string[] w, Action<bool> set)
+	{
+		set(true);
+		Engine.Step(w.Length > 2 ? int.Parse(w[2]) : 1);
+		set(false);
+		Engine.Step(1);
 	}
 
 	/// <summary>A controller state with the named buttons (its fields) down.</summary>
