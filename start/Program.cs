@@ -16,7 +16,7 @@ public static class Program
 
 	public static int Main(string[] args)
 	{
-		string prefs = "prefs.txt", scene = "0", mode = null;
+		string prefs = "prefs.txt", scene = null, mode = null;
 		bool realtime = false;
 		int role = 0; // 1 hosts, -1 joins
 		Boot();
@@ -47,14 +47,14 @@ public static class Program
 			}
 		}
 		if (prefs != null) PlayerPrefs.Load(prefs);
-		// networked instances draw apart; a lone run plays the same each time (README's example)
-		if (role != 0) UnityEngine.Random.seed = Environment.TickCount;
+		// each run draws its own numbers, as Unity's; only a lone run started in a scene plays the same each time (README's example)
+		if (role != 0 || scene == null) UnityEngine.Random.seed = Environment.TickCount;
 		if (mode != null) PrefsWriter.PlayMode = (PlayMode)Enum.Parse(typeof(PlayMode), mode, true);
 		if (role != 0) PrefsWriter.SetValue("OnlineMultiplayerServer", role > 0);
 		if (role == 1) Network.InitializeServer(32, 25000, false);
 		if (role == -1) Network.Connect(Network.LocalAddress, 25000);
 		if (Math.Abs(role) == 2) Match();
-		Engine.LoadLevelNow(Level(scene), false);
+		Engine.LoadLevelNow(Level(scene ?? "0"), false);
 		Engine.Step(1);
 		Console.WriteLine(Help);
 		Console.WriteLine(State());

@@ -242,23 +242,24 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
-	public void Job18_UnicornMineExplodesWhenAnEnemyTouchesIt()
+	public void Job18_UnicornMineGoesOffForAnEnemyWalkingIntoItFromEitherSide_NotThroughAWall()
 	{
-		EnemyModel touching = null, far = null;
-		MineScript mine = null;
-		Build(() =>
+		// from the left (-1), from the right (1), and touching it from the left through a wall of the level (0)
+		foreach (int from in new[] { -1, 1, 0 })
 		{
-			mine = Arm<MineScript>(CT.Unicorn, 1, typeof(ObjectDrop), typeof(MineScript))[0];
-			mine.gameObject.AddComponent<SphereCollider>().isTrigger = true;
-			touching = Enemy(2.2f, 200);
-			far = Enemy(8, 200);
-		});
-		Character(CT.Unicorn).WeaponRange = 0.4f;
-		Spawn(CT.Unicorn);
-		Shoot(30);
-		Assert.True(touching.IsDead);
-		Assert.False(far.IsDead);
-		Assert.False(mine.gameObject.active);
+			EnemyModel enemy = OnTheStartsLevelAs(CT.Unicorn, from > 0);
+			enemy.gameObject.SetActiveRecursively(false);
+			Shoot(40);
+			MineScript mine = UnityEngine.Object.FindObjectsOfType<MineScript>().First(m => m.gameObject.active);
+			if (from == 0) Obj("Wall", null, mine.transform.position + new Vector3(-0.3f, 1, 0), 8, typeof(BoxCollider)).transform.localScale = new Vector3(0.1f, 2, 2);
+			enemy.transform.position = mine.transform.position + new Vector3(from == 0 ? -0.6f : 2 * from, 1, 0);
+			enemy.gameObject.SetActiveRecursively(true);
+			enemy.walkSpeed = from == 0 ? 0 : 2;
+			enemy.SetInitialMovementDirection(from);
+			Engine.Step(120);
+			Assert.Equal(from != 0, enemy.IsDead);
+			Assert.Equal(from == 0, mine.gameObject.active);
+		}
 	}
 
 	[Fact]
@@ -449,6 +450,18 @@ public class PlayerTests : GameTest
 		Assert.True(enemy.IsDead);
 		Assert.False(head.gameObject.active);
 		Assert.True(king.headTransform.gameObject.active);
+	}
+
+	[Fact]
+	public void Job19_APumpkinFallingIntoThePitExplodes()
+	{
+		OnTheStartsLevelAs(CT.PumpKing).gameObject.SetActiveRecursively(false);
+		Shoot(5);
+		Pumpkin head = UnityEngine.Object.FindObjectsOfType<Pumpkin>().First(p => p.gameObject.active);
+		head.transform.position = UnityEngine.Object.FindObjectOfType<FallOffTrigger>().transform.position;
+		Engine.Step(5);
+		Assert.False(head.gameObject.active);
+		Assert.Contains(ins.pumpkinExplosionsPool.Cast<Transform>(), t => t.gameObject.active && (t.position - head.transform.position).magnitude < 0.1f);
 	}
 
 	[Fact]

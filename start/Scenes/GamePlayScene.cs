@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 
 public static class GamePlayScene
 {
-	const int LEVEL = 8, ENEMY = 9, PLAYER = 10, MUFFIN = 13, ICE = 25;
+	const int LEVEL = 8, ENEMY = 9, PLAYER = 10, MUFFIN = 13, PUMPKIN = 23, ICE = 25;
 
 	/// <summary>
 	/// Each character's weapon with the parts it works with, the weapon last (the Bull charges, the stat cards
@@ -412,7 +412,7 @@ public static class GamePlayScene
 				// emitters are carried by the character, projectiles fly from a pool of their own
 				Type script = weapon[weapon.Length - 1];
 				bool carried = typeof(BaseWeaponEmitter).IsAssignableFrom(script);
-				character.weaponProjectilesPool = Pool(type + "Weapons", carried ? character.transform : null, carried ? 1 : 3, 0, weapon);
+				character.weaponProjectilesPool = Pool(type + "Weapons", carried ? character.transform : null, carried ? 1 : 3, type == PlayerType.CharacterType.PumpKing ? PUMPKIN : 0, weapon);
 				foreach (Transform w in character.weaponProjectilesPool)
 				{
 					// a mesh first (an arrow's sticky copy takes its material); colliders small enough to leave the player's at the muzzle

@@ -279,15 +279,16 @@ namespace UnityEngine
 			{
 				Vector3 m = ray.origin - center;
 				float b = Vector3.Dot(m, ray.direction), cc = m.sqrMagnitude - radius * radius;
-				if (cc > 0 && b > 0) return false;
+				// as Unity's, a ray does not see a collider it starts in or on
+				if (cc <= 0 || b > 0) return false;
 				float disc = b * b - cc;
 				if (disc < 0) return false;
-				t = Math.Max(0, -b - (float)Math.Sqrt(disc));
+				t = -b - (float)Math.Sqrt(disc);
 			}
 			else
 			{
 				Bounds bx = c.bounds;
-				float tmin = 0, tmax = float.MaxValue;
+				float tmin = float.MinValue, tmax = float.MaxValue;
 				for (int a = 0; a < 3; a++)
 				{
 					float o = ray.origin[a], d = ray.direction[a], lo = bx.min[a], hi = bx.max[a];
@@ -298,6 +299,7 @@ namespace UnityEngine
 					tmax = Math.Min(tmax, t2);
 					if (tmin > tmax) return false;
 				}
+				if (tmin <= 0) return false;
 				t = tmin;
 			}
 			if (t > maxDistance) return false;
