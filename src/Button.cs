@@ -105,14 +105,36 @@ public class Button : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Only an active button has a place on screen, so an inactive one keeps its old rect.
+	/// Only an active button has a place on screen, so an inactive one keeps its old rect. It is
+	/// measured with the camera that draws it.
 	/// </summary>
 	public void ComputeRectangleBoundaries()
 	{
 		if ( gameObject.active )
 		{
-			buttonPixelBoundaries = InputManager.TranslateButtonPoz( collider, Camera.main );
+			buttonPixelBoundaries = InputManager.TranslateButtonPoz( collider, CameraDrawing( gameObject ) );
 		}
+	}
+	
+	/// <summary>
+	/// The main camera when it draws the object's layer, else the first camera that does (a menu seen
+	/// through a camera of its own, as the pause menu).
+	/// </summary>
+	public static Camera CameraDrawing( GameObject go )
+	{
+		Camera main = Camera.main;
+		if ( main && ( main.cullingMask & ( 1 << go.layer ) ) != 0 )
+		{
+			return main;
+		}
+		foreach ( Camera cam in FindObjectsOfType( typeof( Camera ) ) )
+		{
+			if ( ( cam.cullingMask & ( 1 << go.layer ) ) != 0 )
+			{
+				return cam;
+			}
+		}
+		return main;
 	}
 	
 	public void SetButtonBoundaries( Rect boundaries )

@@ -145,7 +145,7 @@ public class UIScrollList : MonoBehaviour
 		{
 			if ( touch.phase == TouchPhase.Began )
 			{
-				Collider hit = InputManager.GetHitCollider( touch.position, Camera.main );
+				Collider hit = InputManager.GetHitCollider( touch.position, Button.CameraDrawing( gameObject ) );
 				dragging = hit && ( hit == collider || HitItem( hit ) );
 				dragStart = touch.position;
 				lastDragX = touch.position.x;
@@ -153,7 +153,7 @@ public class UIScrollList : MonoBehaviour
 			else if ( dragging )
 			{
 				// One item's width in pixels scrolls the list by one item.
-				Camera cam = Camera.main;
+				Camera cam = Button.CameraDrawing( gameObject );
 				float itemPixels = cam.WorldToScreenPoint( xForm.TransformPoint( new Vector3( itemSpacing, 0, 0 ) ) ).x - cam.WorldToScreenPoint( xForm.position ).x;
 				ScrollPosition -= ( touch.position.x - lastDragX ) / ( itemPixels * Mathf.Max( 1, items.Count - 1 ) );
 				lastDragX = touch.position.x;

@@ -194,7 +194,7 @@ public static class Program
 		GameObject go = Engine.Objects.FirstOrDefault(g => g.active && g.name == name && g.GetComponent<Collider>() != null);
 		if (go == null) { Console.WriteLine("? no active button " + name); return; }
 		Button button = go.GetComponent<Button>();
-		Camera cam = Camera.main;
+		Camera cam = Button.CameraDrawing(go);
 		Vector2 p = button != null && button.ButtonPixelBoundaries.width > 0 ? button.ButtonPixelBoundaries.center
 			: cam != null ? (Vector2)cam.WorldToScreenPoint(go.collider.bounds.center) : Vector2.zero;
 		Drag(p, p, 0);
@@ -229,7 +229,7 @@ public static class Program
 
 	static string At(Transform t) { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", t.position.x, t.position.y); }
 
-	/// <summary>A line for each object of that name: shown or not, place and turn, and what it has of texture, particles, clips and sound.</summary>
+	/// <summary>A line for each object of that name: shown or not, place and turn, a button's place on screen (pixels), and what it has of texture, particles, clips and sound.</summary>
 	static void Show(string name)
 	{
 		GameObject[] found = Engine.Objects.Where(g => g.name == name).ToArray();
@@ -238,6 +238,7 @@ public static class Program
 		{
 			Vector3 turn = go.transform.eulerAngles;
 			string s = string.Format(CultureInfo.InvariantCulture, "{0} {1} at {2} turned ({3:F0}, {4:F0}, {5:F0})", name, go.active ? "shown" : "hidden", At(go.transform), turn.x, turn.y, turn.z);
+			if (go.GetComponent<Button>()) s += " on screen " + Pixels(go.collider.bounds.center, Button.CameraDrawing(go));
 			Renderer r = go.renderer;
 			Material m = r ? r.sharedMaterial : null;
 			if (m != null) s += (m.mainTexture ? " texture " + m.mainTexture.name : "") + string.Format(CultureInfo.InvariantCulture, " uv ({0:F2}, {1:F2})", m.GetTextureOffset("_MainTex").x, m.GetTextureOffset("_MainTex").y);
@@ -268,7 +269,7 @@ public static class Program
 			EnemyModel[] enemies = UnityEngine.Object.FindObjectsOfType<EnemyModel>().Where(e => !e.IsDead).ToArray();
 			s += " enemies " + enemies.Length + string.Concat(enemies.Select(e => " " + At(e.transform)));
 			// what the GUI shows over the level: the perk control, the radar dot (screen pixels), the sudden-death icon, the
-			// centred message (the count down), the status window's text, the loading screen's text
+			// centred message (the count down), the status window's text, the other popups, the loading screen's text
 			if (gpc.inputController.buttonPerk.gameObject.active) s += " perk";
 			foreach (RadarDot dot in UnityEngine.Object.FindObjectsOfType<RadarDot>().Where(d => d.renderer && d.renderer.enabled && d.theCamera))
 			{
@@ -279,6 +280,7 @@ public static class Program
 			if (gpc.inGameMessageTextCentered.gameObject.active) s += " message: " + gpc.inGameMessageTextCentered.text;
 			PopUpStatusWindow status = gpc.popUpSystem.popupStatusMessage;
 			if (status.gameObject.active) s += " status: " + status.description.text;
+			s += string.Concat(gpc.popUpSystem.transform.Cast<Transform>().Where(t => t.gameObject.active && t != status.transform && t.GetComponentInChildren<Button>()).Select(t => " popup " + t.name));
 			LoadingScreen loading = gpc.LoadingScreenObject;
 			if (loading) s += " loading: " + (loading.textTip.gameObject.active ? loading.textTip : loading.textStats).text.Replace("\n", " ").Trim();
 		}
@@ -301,7 +303,7 @@ public static class Program
 		if (pause) s += string.Concat(pause.transform.Cast<Transform>().Where(t => t.gameObject.active && t.GetComponentInChildren<Button>()).Select(t => " menu " + t.name));
 		if (Button.focusedButton && Button.focusedButton.Selected && Button.focusedButton.gameObject.active) s += " focus " + Button.focusedButton.name;
 		foreach (UIScrollList list in UnityEngine.Object.FindObjectsOfType<UIScrollList>().Where(l => l.SelectedItem))
-			s += " " + list.name + " " + list.SelectedItem.Index + " " + Pixels(list.transform.position, Camera.main);
+			s += " " + list.name + " " + list.SelectedItem.Index + " " + Pixels(list.transform.position, Button.CameraDrawing(list.gameObject));
 		foreach (PopUpScreenshotsLevels upsell in UnityEngine.Object.FindObjectsOfType<PopUpScreenshotsLevels>())
 			s += " upsell" + string.Concat(upsell.transform.Cast<Transform>().Where(t => t.gameObject.active && t.name.StartsWith("screenShot")).Select(t => " " + t.name));
 		foreach (GUILayoutCreator editor in UnityEngine.Object.FindObjectsOfType<GUILayoutCreator>())

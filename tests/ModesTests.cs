@@ -57,6 +57,17 @@ public class ModesTests : GameTest
 		Input.SetKey(toward, false);
 	}
 
+	/// <summary>A finger taps the button at its centre's pixels where its camera shows it, on screen.</summary>
+	static void TapWhereShown(Button button)
+	{
+		Vector2 at = Button.CameraDrawing(button.gameObject).WorldToScreenPoint(button.collider.bounds.center);
+		Assert.True(new Rect(0, 0, Screen.width, Screen.height).Contains(at));
+		Input.AddTouch(new Touch { position = at, phase = TouchPhase.Began });
+		Engine.Step(1);
+		Input.AddTouch(new Touch { position = at, phase = TouchPhase.Ended });
+		Engine.Step(2);
+	}
+
 	EnemyModel FirstEnemy()
 	{
 		Until(() => ins.activeEnemies.Count > 0, 600);
@@ -207,7 +218,7 @@ public class ModesTests : GameTest
 		Assert.True(pmc.perkScrollList1.gameObject.active);
 
 		// a tap on the third perk, where the camera shows it
-		Vector2 at = Camera.main.WorldToScreenPoint(pmc.perkScrollList1.Items[2].transform.position);
+		Vector2 at = pmc.pauseCamera.WorldToScreenPoint(pmc.perkScrollList1.Items[2].transform.position);
 		Input.AddTouch(new Touch { position = at, phase = TouchPhase.Began });
 		Engine.Step(1);
 		Input.AddTouch(new Touch { position = at, phase = TouchPhase.Ended });
@@ -313,7 +324,7 @@ public class ModesTests : GameTest
 		}
 		Assert.False(gpc.popUpSystem.IsShowingMessage);
 
-		gpc.pauseMenuController.buttonRestart.ButtonClicked();
+		TapWhereShown(gpc.pauseMenuController.buttonRestart);
 		Assert.False(gpc.pauseMenuController.groupAfterDeathMenu.active);
 		Assert.True(player.Alive);
 		CountDown();
@@ -349,6 +360,8 @@ public class ModesTests : GameTest
 		player.XForm.position = modules.fallOffTrigger.position;
 		Engine.Step(60);
 		Assert.Equal((int)mode.HeightReached, gpc.PrefKeeper.LevelHighScore);
+		TapWhereShown(gpc.pauseMenuController.buttonRestart);
+		Assert.True(player.Alive);
 		Assert.Empty(Engine.Exceptions);
 	}
 

@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 
 public static class GamePlayScene
 {
-	const int LEVEL = 8, ENEMY = 9, PLAYER = 10, MUFFIN = 13, PUMPKIN = 23, ICE = 25;
+	const int LEVEL = 8, ENEMY = 9, PLAYER = 10, MUFFIN = 13, PUMPKIN = 23, ICE = 25, PAUSE_MENU = 30;
 
 	/// <summary>
 	/// Each character's weapon with the parts it works with, the weapon last (the Bull charges, the stat cards
@@ -88,6 +88,7 @@ public static class GamePlayScene
 		rig.transform.position = new Vector3(0, 4, -20);
 		GameObject camera = SceneKit.Make("Main Camera", rig.transform, typeof(Camera), typeof(AudioListener));
 		camera.tag = "MainCamera";
+		camera.GetComponent<Camera>().cullingMask = ~(1 << PAUSE_MENU);
 
 		GamePlayController gpc = SceneKit.Make("GamePlayController", null, typeof(GamePlayController), typeof(TutorialGUI), typeof(AudioSource)).GetComponent<GamePlayController>();
 		gpc.DebugLoadLevel = debugLevel;
@@ -100,6 +101,7 @@ public static class GamePlayScene
 		gpc.pauseMenuController = BuildPauseMenu();
 		gpc.popUpSystem = BuildPopUps();
 		gpc.playerController = BuildPlayer();
+		gpc.cameraShowingOnlyPlayer.cullingMask = 1 << gpc.playerController.playerOnlyLayer;
 		BuildInstantiator();
 		// level i's unlock shows thumbnail i-1: the list starts with the second level (the first is open from the start)
 		gpc.levelThumbsMaterials = GConst.LEVEL_NAMES.Skip(1).Select(level => new Material(Shader.Find("Diffuse")) { name = level, mainTexture = new Texture2D { name = level } }).ToList();
@@ -122,6 +124,10 @@ public static class GamePlayScene
 			SceneKit.FillAll(root);
 		}
 		PauseMenuController pmc = gpc.pauseMenuController;
+		foreach (Transform t in pmc.GetComponentsInChildren<Transform>(true))
+		{
+			t.gameObject.layer = PAUSE_MENU;
+		}
 		Templates.AddRange(new[] { pmc.scrollListItemPrefab, pmc.popupBuyAllCharactersPrefab.gameObject, pmc.mouseCursorPrefab.gameObject });
 		// the game mode is GamePlayController's to add, not the scene's
 		Object.DestroyImmediate(gpc.eventsHandler.gameObject);
@@ -188,7 +194,8 @@ public static class GamePlayScene
 	/// <summary>
 	/// The GUI hangs in front of the main camera (its scripts measure and raycast with Camera.main), less than 6
 	/// ahead: the level's plane (z -2 to 2) stays farther even when the camera zooms in to z -8, so the GUI never
-	/// touches the level's physics nor lies behind it. Popups nearest, then the pause menu, the layout editor, the HUD.
+	/// touches the level's physics nor lies behind it. Popups nearest, then the layout editor, the HUD. The pause
+	/// menu stays apart, far from the level, on its own layer, seen through its own camera PAUSE ahead of it.
 	/// </summary>
 	const float POPUPS = 1, PAUSE = 2;
 
@@ -262,8 +269,8 @@ public static class GamePlayScene
 	/// <summary>The pause menu with its screens (inactive until shown) and one upgrade card per character, in CharacterType order.</summary>
 	static PauseMenuController BuildPauseMenu()
 	{
-		PauseMenuController pmc = SceneKit.Make("PauseMenu", Camera.main.transform, typeof(PauseMenuController), typeof(AudioSource)).GetComponent<PauseMenuController>();
-		pmc.transform.localPosition = new Vector3(0, 0, PAUSE);
+		PauseMenuController pmc = SceneKit.Make("PauseMenu", null, typeof(PauseMenuController), typeof(AudioSource)).GetComponent<PauseMenuController>();
+		pmc.transform.position = new Vector3(1000, 0, 0);
 		Dictionary<string, Transform> groups = new Dictionary<string, Transform>();
 		foreach (string[] group in PauseGroups)
 		{
@@ -279,6 +286,8 @@ public static class GamePlayScene
 		pmc.groupAfterDeathMenu = groups["AfterDeath"].gameObject;
 		pmc.groupBuyPointsMenu = groups["BuyPoints"].gameObject;
 		pmc.pauseCamera = SceneKit.Add<Camera>("PauseCamera", pmc.transform);
+		pmc.pauseCamera.transform.localPosition = new Vector3(0, 0, -PAUSE);
+		pmc.pauseCamera.cullingMask = 1 << PAUSE_MENU;
 		// its layout editor, seen through the main camera like the controls, a little nearer than they
 		GUILayoutCreator editor = SceneKit.Add<GUILayoutCreator>("GUILayoutCreator", Camera.main.transform);
 		editor.layoutCamera = Camera.main;
@@ -286,6 +295,8 @@ public static class GamePlayScene
 		pmc.draggButtonsParent = editor.transform;
 		Hidden.Add(editor.gameObject);
 		pmc.scrollListCamera = SceneKit.Add<Camera>("ScrollListCamera", pmc.transform);
+		pmc.scrollListCamera.transform.localPosition = pmc.pauseCamera.transform.localPosition;
+		pmc.scrollListCamera.cullingMask = pmc.pauseCamera.cullingMask;
 
 		Transform pause = groups["PauseButtons"];
 		pmc.pauseNextCharacterUnlockMuffinCount = Text("Count", SceneKit.Make("NextCharacterUnlock", pause).transform);

@@ -290,6 +290,8 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5, nearClipPlane = 0.3f;
+		/// <summary>The layers the camera draws, a bit each.</summary>
+		public int cullingMask = -1;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
 		/// <summary>The first enabled camera tagged MainCamera.</summary>

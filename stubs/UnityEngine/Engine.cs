@@ -104,7 +104,7 @@ namespace UnityEngine
 			EndOfFrame();
 		}
 
-		/// <summary>OnBecameVisible/OnBecameInvisible when a renderer's bounds enter or leave every camera's view.</summary>
+		/// <summary>OnBecameVisible/OnBecameInvisible when a renderer's bounds enter or leave the view of every camera that draws its layer.</summary>
 		static void SendVisibility()
 		{
 			Camera[] cams = objects.Where(o => o.active && !o.destroyed).Select(o => o.GetComponent<Camera>()).Where(c => c != null && c.enabled).ToArray();
@@ -113,7 +113,7 @@ namespace UnityEngine
 				{
 					Renderer r = c as Renderer;
 					if (r == null || r.destroyed) continue;
-					bool seen = r.enabled && go.active && !go.destroyed && cams.Any(cam => cam.Sees(r.bounds));
+					bool seen = r.enabled && go.active && !go.destroyed && cams.Any(cam => (cam.cullingMask & (1 << go.layer)) != 0 && cam.Sees(r.bounds));
 					if (seen == r.wasVisible) continue;
 					r.wasVisible = seen;
 					foreach (Component m in go.components.ToArray()) if (m is MonoBehaviour && !m.destroyed) Call(m, seen ? "OnBecameVisible" : "OnBecameInvisible", null, true);
