@@ -33,6 +33,11 @@ public class Button : MonoBehaviour
 	
 	Rect buttonPixelBoundaries;
 	bool pressedInside;
+	/// <summary>
+	/// The frame the button was last enabled, in which it reads no keys: the key that showed it (the
+	/// confirm that opened its screen, the Escape that paused) does not also press it.
+	/// </summary>
+	int enabledFrame = -1;
 	
 	/// <summary>
 	/// Screen rect in pixels, origin bottom left. It is measured once at Start; whoever moves or
@@ -68,6 +73,7 @@ public class Button : MonoBehaviour
 	
 	void OnEnable()
 	{
+		enabledFrame = Time.frameCount;
 		if ( setSelectedOnEnable )
 		{
 			Selected = true;
@@ -161,6 +167,10 @@ public class Button : MonoBehaviour
 	
 	public virtual void UpdateKeys()
 	{
+		if ( Time.frameCount == enabledFrame )
+		{
+			return;
+		}
 		foreach ( KeyCode key in pollForKeys )
 		{
 			if ( InputPoller.GetKeyDown( key ) )
