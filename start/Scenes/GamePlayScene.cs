@@ -314,6 +314,23 @@ public static class GamePlayScene
 		{
 			Hidden.Add(group.gameObject);
 		}
+		// Keys and the controller walk each screen's buttons in order (its perk lists after them; a card's upgrade
+		// button is the card's to select), the hidden ones skipped; a screen's first button is selected when shown.
+		foreach (Transform group in groups.Values)
+		{
+			Button[] buttons = group.GetComponentsInChildren<Button>(true).Where(b => b.name != "Upgrade").ToArray();
+			for (int i = 0; i < buttons.Length; i++)
+			{
+				buttons[i].rightNeighbours.AddRange(buttons.Skip(i + 1));
+				buttons[i].downNeighbours.AddRange(buttons.Skip(i + 1));
+				buttons[i].leftNeighbours.AddRange(buttons.Take(i).Reverse());
+				buttons[i].upNeighbours.AddRange(buttons.Take(i).Reverse());
+			}
+			buttons[0].setSelectedOnEnable = true;
+		}
+		// Pause and Escape go back from the pause menu and the upgrade menu, as CharacterCard hands them on
+		pmc.buttonResumeGame.pollForKeys.AddRange(new[] { KeyCode.Pause, KeyCode.Escape });
+		pmc.buttonBackFromLvlUpCharacters.pollForKeys.AddRange(new[] { KeyCode.Pause, KeyCode.Escape });
 		return pmc;
 	}
 
