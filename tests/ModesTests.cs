@@ -473,4 +473,63 @@ public class ModesTests : GameTest
 		mode.OnButtonPausePressed(this, System.EventArgs.Empty);
 		Assert.False(gpc.InPauseMenu);
 	}
+
+	[Fact]
+	public void Job27_KeysWalkThePauseMenuAndItsOptions_EscapeResumes()
+	{
+		Play(3);
+		PauseMenuController pmc = gpc.pauseMenuController;
+		Press("Escape");
+		Assert.True(gpc.InPauseMenu);
+		Assert.True(pmc.buttonResumeGame.Selected);
+		// Options is two down; its Back has the keys and comes back to Resume
+		Press("DownArrow", "DownArrow", "JoystickButton0");
+		Assert.True(pmc.buttonOptionsBack.transform.parent.gameObject.active);
+		Assert.True(pmc.buttonOptionsBack.Selected);
+		Press("JoystickButton0");
+		Assert.True(pmc.buttonResumeGame.Selected);
+		Press("Escape");
+		Assert.False(gpc.InPauseMenu);
+		CountDown();
+		// the Escape that pauses again does not resume too
+		Press("Escape");
+		Assert.True(gpc.InPauseMenu);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void Job27_AfterDeathKeysUpgradeACharacter_ChooseAPerk_AndRestart()
+	{
+		PrefsKeeper prefs = new PrefsKeeper();
+		prefs.SetValueCSPM<int>("PerkSlots", 3);
+		prefs.SetValueCS<int>("L.U.P.", 5);
+		Play(3);
+		FallIntoPit();
+		Engine.Step(60);
+		PauseMenuController pmc = gpc.pauseMenuController;
+		Assert.True(pmc.buttonRestart.Selected);
+
+		// the level-up button, two down; the Knight's card, two below Back: zoomed in, its upgrade has the keys
+		Press("DownArrow", "DownArrow", "JoystickButton0", "DownArrow", "DownArrow", "JoystickButton0");
+		Engine.Step(60);
+		Press("JoystickButton0");
+		Assert.Equal(1, gpc.GetCharacterLevel(PlayerType.CharacterType.Knight));
+		// Escape zooms the card out, then leaves the upgrade menu
+		Press("Escape");
+		Engine.Step(60);
+		Press("Escape");
+		Assert.True(pmc.buttonRestart.Selected);
+
+		// down past the buttons to the perk list, left to the third perk, up to Restart
+		Press("DownArrow", "DownArrow", "DownArrow", "DownArrow", "LeftArrow", "UpArrow", "UpArrow", "UpArrow", "UpArrow", "JoystickButton0");
+		Assert.False(pmc.groupAfterDeathMenu.active);
+		Assert.True(player.ActivePerk[3]);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	/// <summary>The start's press command, one key after the other.</summary>
+	static void Press(params string[] keys)
+	{
+		foreach (string key in keys) Program.Run(new[] { "press", key });
+	}
 }
