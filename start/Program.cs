@@ -48,7 +48,7 @@ public static class Program
 		}
 		if (prefs != null) PlayerPrefs.Load(prefs);
 		// each run draws its own numbers, as Unity's; only a lone run started in a scene plays the same each time (README's example)
-		if (role != 0 || scene == null) UnityEngine.Random.seed = Environment.TickCount;
+		if (role != 0 || scene == null) UnityEngine.Random.seed = new System.Random().Next();
 		if (mode != null) PrefsWriter.PlayMode = (PlayMode)Enum.Parse(typeof(PlayMode), mode, true);
 		if (role != 0) PrefsWriter.SetValue("OnlineMultiplayerServer", role > 0);
 		if (role == 1) Network.InitializeServer(32, 25000, false);
