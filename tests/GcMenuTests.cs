@@ -78,7 +78,7 @@ public class GcMenuTests : GameTest, IDisposable
 	}
 
 	[Fact]
-	public void Job12_SignedInOnlineVersus_HandshakeHostsTheGCLevelSelect_PlayLoadsBothBehindFriendsScores()
+	public void Job12_SignedInOnlineVersus_HandshakeHostsTheGCLevelSelect_PlayLoadsBothBehindFriendsScores_AndTheNextLevelAfterTheRound()
 	{
 		MainMenuView view = Matched();
 		LoadingScreen friends = view.loadingScreenFriends;
@@ -90,6 +90,25 @@ public class GcMenuTests : GameTest, IDisposable
 		Assert.IsAssignableFrom<MultiPlayerGC>(GamePlayController.Handler);
 		Assert.Same(friends, GamePlayController.Instance.LoadingScreenObject);
 		Assert.Equal("Bob 300\nAnn 120\n", friends.friendsHighScores.scoresText.text);
+
+		// After the round this player's Level select takes both to the GC level select, where Play loads the
+		// next level on both.
+		Program.Click(friends.name);
+		Until(() => peer.Message("OtherLevelSetupReadyGC") != null);
+		peer.SendGC("GamePlayController", "OtherLevelSetupReadyGC", "");
+		Until(() => Time.timeScale == 1);
+		PauseMenuController pmc = GamePlayController.Instance.pauseMenuController;
+		GamePlayController.Instance.playerController.XForm.position = new Vector3(0, -4, 0);
+		Until(() => pmc.groupAfterDeathMenu.active);
+		Program.Click(pmc.buttonLevelSelect.name);
+		view = MainMenuView.Instance;
+		Assert.True(view.buttonBackLevelSelectGC.transform.parent.gameObject.active);
+		view.levelSelectScrollListGC.ScrollToItemNumber(0);
+		Engine.Step(2);
+		Program.Click(view.buttonPlayLevelSelectGC.name);
+		Until(() => peer.Messages().FindAll(m => m[0] == "LoadLevelAllPlayersGC").Count == 2);
+		Assert.Equal(2, PrefsWriter.GetValue("LevelToLoad", 0));
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]

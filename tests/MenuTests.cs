@@ -104,7 +104,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void Job3_13_ANewPlayersFirstLevel_LoadsGamePlayBehindTheLoadingScreenWithATip()
+	public void Job3_13_ANewPlayersFirstLevel_LoadsGamePlayBehindTheLoadingScreenWithATip_ThenLevelSelectPlaysAnother()
 	{
 		LevelSelect();
 		Select(view.levelSelectScrollList, 1);
@@ -126,6 +126,22 @@ public class MenuTests : GameTest
 		PlayerController player = UntilPlaying().playerController;
 		Assert.False(loading);
 		Assert.Equal(6, Mathf.Abs(player.XForm.position.x), 1);
+
+		// his last life lost in the pit, the after-death menu's Level select opens the menu's level select, where
+		// another level plays
+		player.XForm.position = new Vector3(0, -4, 0);
+		Until(() => GamePlayController.Instance.pauseMenuController.groupAfterDeathMenu.active, 300);
+		Program.Click(GamePlayController.Instance.pauseMenuController.buttonLevelSelect.name);
+		view = MainMenuView.Instance;
+		Assert.True(Shown(view.buttonBackLevelSelect));
+		PrefsWriter.SetValueCSPM<bool>("LevelUnlocked1", true);
+		Program.Click("level1");
+		Click(view.buttonPlayLevelSelect);
+		Assert.Equal(3, PrefsWriter.GetValue("LevelToLoad", -1));
+		Engine.Step(10);
+		Program.Click("LoadingScreen");
+		Assert.Equal(3, UntilPlaying().LEVEL_ACTUALLY_LOADED);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]

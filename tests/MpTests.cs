@@ -138,7 +138,7 @@ public class MpTests : GameTest, IDisposable
 	}
 
 	[Fact]
-	public void Job24_LanVersus_TheServerSpawnsTheEnemiesOfBoth_AndMovesTheClientsCopy()
+	public void Job24_LanVersus_TheServerSpawnsTheEnemiesOfBoth_AndMovesTheClientsCopy_ThenPicksTheNextLevelForBoth()
 	{
 		Play(PlayMode.MultiplayerVSLocal, 3);
 		Assert.IsType<MultiPlayerVersus>(mode);
@@ -177,6 +177,22 @@ public class MpTests : GameTest, IDisposable
 		Until(() => Time.timeScale == 0 && gpc.popUpSystem.popupStatusMessage.gameObject.active);
 		Send("OtherPlayerResumedGameGC");
 		Until(() => Time.timeScale == 1 && !gpc.popUpSystem.popupStatusMessage.gameObject.active);
+
+		// His last life lost, this player's Level select takes both to the menu's level select, where he picks
+		// the next level and Play loads it on both.
+		player.XForm.position = new Vector3(0, -4, 0);
+		Until(() => gpc.pauseMenuController.groupAfterDeathMenu.active);
+		Program.Click(gpc.pauseMenuController.buttonLevelSelect.name);
+		Wait("LoadLevelMainMenuGC");
+		MainMenuView view = MainMenuView.Instance;
+		Assert.True(view.buttonBackLevelSelectWL.transform.parent.gameObject.active);
+		view.levelSelectScrollListWL.ScrollToItemNumber(0);
+		Engine.Step(2);
+		Program.Click(view.buttonPlayLevelSelectWL.name);
+		Until(() => peer.Count("LoadLevelAllPlayersRPC") == 1);
+		Assert.Equal("GamePlay", Application.loadedLevelName);
+		Assert.Equal(2, PrefsWriter.GetValue("LevelToLoad", 0));
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]

@@ -163,9 +163,11 @@ public static class MainMenuScene
 			if (Screens.Any(screen => screen[0] == group.name)) (list ?? buttons[0]).setSelectedOnEnable = true;
 		}
 
-		// Only the messages and the popup system start shown; Start opens the main menu.
+		// The messages, the popup system and the main menu start shown, so the main menu's first button has the
+		// keys as the scene loads (Start hides it again on the way back from a level).
+		Transform mainMenu = view.buttonSinglePlayer.transform.parent;
 		foreach (Transform t in menus.Cast<Transform>().Concat(popUps.transform.Cast<Transform>()).Concat(new[] { unused, prefabs, roots[3], roots[4], roots[6] }))
-			t.gameObject.SetActiveRecursively(t == shown);
+			t.gameObject.SetActiveRecursively(t == shown || t == mainMenu);
 
 		// the menu's theme, which LoadWWWAudioClip loads from the game's data folder and plays
 		SceneKit.Make("MenuTheme", null, typeof(AudioSource), typeof(LoadWWWAudioClip));
