@@ -7,7 +7,9 @@ using System.Collections.Generic;
 /// Menu button. A finger or the mouse pressed and lifted inside its screen rect (and outside every
 /// button in excludeButtons) raises clicked, as does any key in pollForKeys, selected or not. While
 /// selected, the confirm key clicks it and an arrow hands the selection to the first active
-/// neighbour on that side.
+/// neighbour on that side. One button is selected at a time: selecting one deselects the last. A
+/// button shown or selected this frame reads no key until the next, so the key that brought it
+/// there acts only once.
 /// </summary>
 [RequireComponent(typeof(BoxCollider))]
 public class Button : MonoBehaviour
@@ -31,6 +33,17 @@ public class Button : MonoBehaviour
 	
 	protected bool selected;
 	
+	/// <summary>
+	/// The button selected before this one took the keys on being shown, handed on as the arrows
+	/// move the selection; it gets the keys back when the selected button is hidden (a popup's
+	/// button hands them back to the one behind it).
+	/// </summary>
+	Button selectedBeforeShown;
+	/// <summary>
+	/// The frame this button was last shown or selected in.
+	/// </summary>
+	int quietFrame = -1;
+	
 	Rect buttonPixelBoundaries;
 	bool pressedInside;
 	
@@ -49,10 +62,15 @@ public class Button : MonoBehaviour
 		get { return selected; }
 		set
 		{
+			if ( value && focusedButton && focusedButton != this && focusedButton.selected )
+			{
+				focusedButton.Selected = false;
+			}
 			selected = value;
 			if ( selected )
 			{
 				focusedButton = this;
+				quietFrame = Time.frameCount;
 			}
 			UpdateAppearanceBasedOnSelected();
 		}
@@ -68,8 +86,14 @@ public class Button : MonoBehaviour
 	
 	void OnEnable()
 	{
+		quietFrame = Time.frameCount;
 		if ( setSelectedOnEnable )
 		{
+			// A level list selects itself as its items come in, before this.
+			if ( focusedButton != this )
+			{
+				selectedBeforeShown = focusedButton;
+			}
 			Selected = true;
 		}
 	}
@@ -78,6 +102,11 @@ public class Button : MonoBehaviour
 	{
 		selected = false;
 		pressedInside = false;
+		if ( focusedButton == this && selectedBeforeShown && selectedBeforeShown.gameObject.active && selectedBeforeShown.enabled )
+		{
+			selectedBeforeShown.Selected = true;
+		}
+		selectedBeforeShown = null;
 	}
 	
 	protected virtual void Start()
@@ -101,7 +130,23 @@ public class Button : MonoBehaviour
 	void Update()
 	{
 		UpdateTouch();
-		UpdateKeys();
+		if ( quietFrame != Time.frameCount && !Covered )
+		{
+			UpdateKeys();
+		}
+	}
+	
+	/// <summary>
+	/// The keys are with a button shown over this one's screen (a popup's), which took them from a
+	/// button of this screen: until they come back, the screen's buttons read no keys.
+	/// </summary>
+	bool Covered
+	{
+		get
+		{
+			return focusedButton && focusedButton != this && focusedButton.selectedBeforeShown
+				&& focusedButton.selectedBeforeShown.transform.parent == transform.parent;
+		}
 	}
 	
 	/// <summary>
@@ -219,6 +264,7 @@ public class Button : MonoBehaviour
 	{
 		Selected = false;
 		yield return null;
+		next.selectedBeforeShown = selectedBeforeShown;
 		next.Selected = true;
 	}
 	

@@ -236,6 +236,37 @@ public class MenuTests : GameTest
 		Assert.Equal(2, PrefsWriter.GetValue("LevelToLoad", 0));
 	}
 
+	[Fact]
+	public void Job4_8_27_KeysAnswerTheForceUnlockPopupNoThenYes_AndTheBuyPointsPopupOpensTheStore()
+	{
+		LevelSelect(0);
+		PrefsWriter.SetValueCS("L.U.P.", 7);
+		PopUpWithConfirmButtons popup = view.popupWithDescriptionAndConfirmButtons;
+		// Force Unlock on the next level (up from the list, past Buy More Points) asks; the popup has the keys
+		Press("RightArrow", "UpArrow", "UpArrow", "JoystickButton0");
+		Assert.True(popup.positiveButton.Selected);
+		Assert.False(view.buttonForceUnlockLevel.Selected);
+		Press("DownArrow", "JoystickButton0");
+		Assert.False(popup.gameObject.active);
+		Assert.False(PrefsWriter.GetValueCSPM<bool>("LevelUnlocked1", false));
+		Assert.Equal(7, PrefsWriter.GetValueCS("L.U.P.", 0));
+		// the keys are back on Force Unlock, which asks again; Yes unlocks
+		Assert.True(view.buttonForceUnlockLevel.Selected);
+		Press("JoystickButton0");
+		Assert.True(popup.gameObject.active);
+		Press("JoystickButton0");
+		Assert.True(PrefsWriter.GetValueCSPM<bool>("LevelUnlocked1", false));
+		Assert.Equal(2, PrefsWriter.GetValueCS("L.U.P.", 0));
+
+		// the level after costs more than is left: Yes opens the store, its first offer with the keys
+		Press("RightArrow", "UpArrow", "UpArrow", "JoystickButton0", "JoystickButton0");
+		Assert.False(popup.gameObject.active);
+		Assert.True(view.buttonBuyPoints5.Selected);
+		// the level list behind the popup never took the confirm key for its Play
+		Assert.DoesNotContain(Log, m => m.Contains("cannot be touched"));
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	/// <summary>The start's press command, one key after the other.</summary>
 	static void Press(params string[] keys)
 	{

@@ -152,15 +152,18 @@ public static class MainMenuScene
 			if (group.GetComponent<SliderMenu>()) continue;
 			Button[] buttons = group.GetComponentsInChildren<Button>(true)
 				.SelectMany(b => new[] { b }.Concat(sliders.Where(m => m.activationButton == b).SelectMany(m => m.buttons))).ToArray();
-			for (int i = 0; i < buttons.Length; i++)
-			{
-				buttons[i].rightNeighbours.AddRange(buttons.Skip(i + 1));
-				buttons[i].downNeighbours.AddRange(buttons.Skip(i + 1));
-				buttons[i].leftNeighbours.AddRange(buttons.Take(i).Reverse());
-				buttons[i].upNeighbours.AddRange(buttons.Take(i).Reverse());
-			}
+			Walk(buttons);
 			ScrollListNavElement list = buttons.OfType<ScrollListNavElement>().FirstOrDefault();
 			if (Screens.Any(screen => screen[0] == group.name)) (list ?? buttons[0]).setSelectedOnEnable = true;
+		}
+		// A popup's buttons likewise, its background (a tap anywhere) and its share button last; its first button
+		// takes the keys when it shows, and gives them back to the button behind it when it hides.
+		foreach (Component popup in new Component[] { view.popUpWindow, view.popupStatusMessage, view.popupWithDescriptionAndConfirmButtons, view.popupSignIntoFacebook, view.popupBuyAllLevelsPrefab })
+		{
+			PopUpWindow window = popup as PopUpWindow;
+			Button[] buttons = popup.GetComponentsInChildren<Button>(true).OrderBy(b => window && (b == window.backgroundButton || b == window.buttonPost2Facebook)).ToArray();
+			Walk(buttons);
+			buttons[0].setSelectedOnEnable = true;
 		}
 
 		// The messages, the popup system and the main menu start shown, so the main menu's first button has the
@@ -181,6 +184,18 @@ public static class MainMenuScene
 		string s = string.Join(" ", menus.Cast<Transform>().Where(t => t.gameObject.active && t.name != "Messages" && !t.GetComponent<SliderMenu>()).Select(t => t.name)
 			.Concat(over.Where(c => c && c.gameObject.active).Select(c => c.name)));
 		return s == "" ? "none" : s;
+	}
+
+	/// <summary>The arrows walk the buttons in order: right and down to the next, left and up to the one before.</summary>
+	static void Walk(Button[] buttons)
+	{
+		for (int i = 0; i < buttons.Length; i++)
+		{
+			buttons[i].rightNeighbours.AddRange(buttons.Skip(i + 1));
+			buttons[i].downNeighbours.AddRange(buttons.Skip(i + 1));
+			buttons[i].leftNeighbours.AddRange(buttons.Take(i).Reverse());
+			buttons[i].upNeighbours.AddRange(buttons.Take(i).Reverse());
+		}
 	}
 
 	static Camera Cam(string name)
