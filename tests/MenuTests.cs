@@ -104,7 +104,7 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void Job3_13_ANewPlayersFirstLevel_LoadsGamePlayBehindTheLoadingScreenWithATip()
+	public void Job3_13_ANewPlayersFirstLevel_LoadsGamePlayBehindTheLoadingScreenWithATip_ThenLevelSelectPlaysAnother()
 	{
 		LevelSelect();
 		Select(view.levelSelectScrollList, 1);
@@ -126,6 +126,22 @@ public class MenuTests : GameTest
 		PlayerController player = UntilPlaying().playerController;
 		Assert.False(loading);
 		Assert.Equal(6, Mathf.Abs(player.XForm.position.x), 1);
+
+		// his last life lost in the pit, the after-death menu's Level select opens the menu's level select, where
+		// another level plays
+		player.XForm.position = new Vector3(0, -4, 0);
+		Until(() => GamePlayController.Instance.pauseMenuController.groupAfterDeathMenu.active, 300);
+		Program.Click(GamePlayController.Instance.pauseMenuController.buttonLevelSelect.name);
+		view = MainMenuView.Instance;
+		Assert.True(Shown(view.buttonBackLevelSelect));
+		PrefsWriter.SetValueCSPM<bool>("LevelUnlocked1", true);
+		Program.Click("level1");
+		Click(view.buttonPlayLevelSelect);
+		Assert.Equal(3, PrefsWriter.GetValue("LevelToLoad", -1));
+		Engine.Step(10);
+		Program.Click("LoadingScreen");
+		Assert.Equal(3, UntilPlaying().LEVEL_ACTUALLY_LOADED);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]
@@ -218,6 +234,37 @@ public class MenuTests : GameTest
 		Engine.Step(5);
 		Assert.Equal("GamePlay", Application.loadedLevelName);
 		Assert.Equal(2, PrefsWriter.GetValue("LevelToLoad", 0));
+	}
+
+	[Fact]
+	public void Job4_8_27_KeysAnswerTheForceUnlockPopupNoThenYes_AndTheBuyPointsPopupOpensTheStore()
+	{
+		LevelSelect(0);
+		PrefsWriter.SetValueCS("L.U.P.", 7);
+		PopUpWithConfirmButtons popup = view.popupWithDescriptionAndConfirmButtons;
+		// Force Unlock on the next level (up from the list, past Buy More Points) asks; the popup has the keys
+		Press("RightArrow", "UpArrow", "UpArrow", "JoystickButton0");
+		Assert.True(popup.positiveButton.Selected);
+		Assert.False(view.buttonForceUnlockLevel.Selected);
+		Press("DownArrow", "JoystickButton0");
+		Assert.False(popup.gameObject.active);
+		Assert.False(PrefsWriter.GetValueCSPM<bool>("LevelUnlocked1", false));
+		Assert.Equal(7, PrefsWriter.GetValueCS("L.U.P.", 0));
+		// the keys are back on Force Unlock, which asks again; Yes unlocks
+		Assert.True(view.buttonForceUnlockLevel.Selected);
+		Press("JoystickButton0");
+		Assert.True(popup.gameObject.active);
+		Press("JoystickButton0");
+		Assert.True(PrefsWriter.GetValueCSPM<bool>("LevelUnlocked1", false));
+		Assert.Equal(2, PrefsWriter.GetValueCS("L.U.P.", 0));
+
+		// the level after costs more than is left: Yes opens the store, its first offer with the keys
+		Press("RightArrow", "UpArrow", "UpArrow", "JoystickButton0", "JoystickButton0");
+		Assert.False(popup.gameObject.active);
+		Assert.True(view.buttonBuyPoints5.Selected);
+		// the level list behind the popup never took the confirm key for its Play
+		Assert.DoesNotContain(Log, m => m.Contains("cannot be touched"));
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	/// <summary>The start's press command, one key after the other.</summary>
