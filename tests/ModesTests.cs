@@ -520,10 +520,11 @@ public class ModesTests : GameTest
 		FallIntoPit();
 		Engine.Step(60);
 		PauseMenuController pmc = gpc.pauseMenuController;
-		Assert.True(pmc.buttonRestart.Selected);
+		Assert.True(pmc.perkScrollList1.GetComponent<ScrollListNavElement>().Selected);
 
-		// the level-up button, two down; the Knight's card, two below Back: zoomed in, its upgrade has the keys
-		Press("DownArrow", "DownArrow", "JoystickButton0", "DownArrow", "DownArrow", "JoystickButton0");
+		// up past the multiplayer back button to the level-up button; the Knight's card, two below Back: zoomed in,
+		// its upgrade has the keys
+		Press("UpArrow", "UpArrow", "JoystickButton0", "DownArrow", "DownArrow", "JoystickButton0");
 		Engine.Step(60);
 		Press("JoystickButton0");
 		Assert.Equal(1, gpc.GetCharacterLevel(PlayerType.CharacterType.Knight));
@@ -531,10 +532,9 @@ public class ModesTests : GameTest
 		Press("Escape");
 		Engine.Step(60);
 		Press("Escape");
-		Assert.True(pmc.buttonRestart.Selected);
 
-		// down past the buttons to the perk list, left to the third perk, up to Restart
-		Press("DownArrow", "DownArrow", "DownArrow", "DownArrow", "LeftArrow", "UpArrow", "UpArrow", "UpArrow", "UpArrow", "JoystickButton0");
+		// back on the perk list: left to the third perk, up to Restart
+		Press("LeftArrow", "UpArrow", "UpArrow", "UpArrow", "UpArrow", "JoystickButton0");
 		Assert.False(pmc.groupAfterDeathMenu.active);
 		Assert.True(player.ActivePerk[3]);
 		Assert.Empty(Engine.Exceptions);

@@ -326,7 +326,8 @@ public static class GamePlayScene
 			Hidden.Add(group.gameObject);
 		}
 		// Keys and the controller walk each screen's buttons in order (its perk lists after them; a card's upgrade
-		// button is the card's to select), the hidden ones skipped; a screen's first button is selected when shown.
+		// button is the card's to select), the hidden ones skipped; a screen's first button is selected when shown,
+		// then its first perk list if that is shown, as the main menu's level lists.
 		foreach (Transform group in groups.Values)
 		{
 			Button[] buttons = group.GetComponentsInChildren<Button>(true).Where(b => b.name != "Upgrade").ToArray();
@@ -338,6 +339,7 @@ public static class GamePlayScene
 				buttons[i].upNeighbours.AddRange(buttons.Take(i).Reverse());
 			}
 			buttons[0].setSelectedOnEnable = true;
+			foreach (ScrollListNavElement list in buttons.OfType<ScrollListNavElement>().Take(1)) list.setSelectedOnEnable = true;
 		}
 		// Pause and Escape go back from the pause menu and the upgrade menu, as CharacterCard hands them on
 		pmc.buttonResumeGame.pollForKeys.AddRange(new[] { KeyCode.Pause, KeyCode.Escape });
