@@ -3,6 +3,7 @@
 // a blank placeholder of the field's type (no art), reusing the scene's own object where one exists.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -29,6 +30,18 @@ public static class SceneKit
 		Transform[] list = new Transform[n];
 		for (int i = 0; i < n; i++) list[i] = Make(prefix + i, parent, components).transform;
 		return list;
+	}
+
+	/// <summary>The arrows walk the buttons in order: right and down to the next, left and up to the one before.</summary>
+	public static void Walk(Button[] buttons)
+	{
+		for (int i = 0; i < buttons.Length; i++)
+		{
+			buttons[i].rightNeighbours.AddRange(buttons.Skip(i + 1));
+			buttons[i].downNeighbours.AddRange(buttons.Skip(i + 1));
+			buttons[i].leftNeighbours.AddRange(buttons.Take(i).Reverse());
+			buttons[i].upNeighbours.AddRange(buttons.Take(i).Reverse());
+		}
 	}
 
 	/// <summary>Fills the null inspector references of every script under root (fields that are public or [SerializeField]).</summary>

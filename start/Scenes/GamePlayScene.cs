@@ -331,13 +331,7 @@ public static class GamePlayScene
 		foreach (Transform group in groups.Values)
 		{
 			Button[] buttons = group.GetComponentsInChildren<Button>(true).Where(b => b.name != "Upgrade").ToArray();
-			for (int i = 0; i < buttons.Length; i++)
-			{
-				buttons[i].rightNeighbours.AddRange(buttons.Skip(i + 1));
-				buttons[i].downNeighbours.AddRange(buttons.Skip(i + 1));
-				buttons[i].leftNeighbours.AddRange(buttons.Take(i).Reverse());
-				buttons[i].upNeighbours.AddRange(buttons.Take(i).Reverse());
-			}
+			SceneKit.Walk(buttons);
 			buttons[0].setSelectedOnEnable = true;
 			foreach (ScrollListNavElement list in buttons.OfType<ScrollListNavElement>().Take(1)) list.setSelectedOnEnable = true;
 		}

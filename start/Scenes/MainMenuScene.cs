@@ -152,7 +152,7 @@ public static class MainMenuScene
 			if (group.GetComponent<SliderMenu>()) continue;
 			Button[] buttons = group.GetComponentsInChildren<Button>(true)
 				.SelectMany(b => new[] { b }.Concat(sliders.Where(m => m.activationButton == b).SelectMany(m => m.buttons))).ToArray();
-			Walk(buttons);
+			SceneKit.Walk(buttons);
 			ScrollListNavElement list = buttons.OfType<ScrollListNavElement>().FirstOrDefault();
 			if (Screens.Any(screen => screen[0] == group.name)) (list ?? buttons[0]).setSelectedOnEnable = true;
 		}
@@ -162,7 +162,7 @@ public static class MainMenuScene
 		{
 			PopUpWindow window = popup as PopUpWindow;
 			Button[] buttons = popup.GetComponentsInChildren<Button>(true).OrderBy(b => window && (b == window.backgroundButton || b == window.buttonPost2Facebook)).ToArray();
-			Walk(buttons);
+			SceneKit.Walk(buttons);
 			buttons[0].setSelectedOnEnable = true;
 		}
 
@@ -184,18 +184,6 @@ public static class MainMenuScene
 		string s = string.Join(" ", menus.Cast<Transform>().Where(t => t.gameObject.active && t.name != "Messages" && !t.GetComponent<SliderMenu>()).Select(t => t.name)
 			.Concat(over.Where(c => c && c.gameObject.active).Select(c => c.name)));
 		return s == "" ? "none" : s;
-	}
-
-	/// <summary>The arrows walk the buttons in order: right and down to the next, left and up to the one before.</summary>
-	static void Walk(Button[] buttons)
-	{
-		for (int i = 0; i < buttons.Length; i++)
-		{
-			buttons[i].rightNeighbours.AddRange(buttons.Skip(i + 1));
-			buttons[i].downNeighbours.AddRange(buttons.Skip(i + 1));
-			buttons[i].leftNeighbours.AddRange(buttons.Take(i).Reverse());
-			buttons[i].upNeighbours.AddRange(buttons.Take(i).Reverse());
-		}
 	}
 
 	static Camera Cam(string name)
