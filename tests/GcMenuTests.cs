@@ -98,6 +98,8 @@ public class GcMenuTests : GameTest, IDisposable
 		peer.SendGC("GamePlayController", "OtherLevelSetupReadyGC", "");
 		Until(() => Time.timeScale == 1);
 		PauseMenuController pmc = GamePlayController.Instance.pauseMenuController;
+		// a perk slot bought: its list has the keys as he leaves
+		GamePlayController.Instance.PrefKeeper.SetValueCSPM<int>("PerkSlots", 1);
 		GamePlayController.Instance.playerController.XForm.position = new Vector3(0, -4, 0);
 		Until(() => pmc.groupAfterDeathMenu.active);
 		Program.Click(pmc.buttonLevelSelect.name);

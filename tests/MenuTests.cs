@@ -127,8 +127,9 @@ public class MenuTests : GameTest
 		Assert.False(loading);
 		Assert.Equal(6, Mathf.Abs(player.XForm.position.x), 1);
 
-		// his last life lost in the pit, the after-death menu's Level select opens the menu's level select, where
-		// another level plays
+		// his last life lost in the pit (a perk slot bought: its list has the keys as he leaves), the after-death
+		// menu's Level select opens the menu's level select, where another level plays
+		GamePlayController.Instance.PrefKeeper.SetValueCSPM<int>("PerkSlots", 1);
 		player.XForm.position = new Vector3(0, -4, 0);
 		Until(() => GamePlayController.Instance.pauseMenuController.groupAfterDeathMenu.active, 300);
 		Program.Click(GamePlayController.Instance.pauseMenuController.buttonLevelSelect.name);

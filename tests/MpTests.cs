@@ -178,8 +178,9 @@ public class MpTests : GameTest, IDisposable
 		Send("OtherPlayerResumedGameGC");
 		Until(() => Time.timeScale == 1 && !gpc.popUpSystem.popupStatusMessage.gameObject.active);
 
-		// His last life lost, this player's Level select takes both to the menu's level select, where he picks
-		// the next level and Play loads it on both.
+		// His last life lost (a perk slot bought: its list has the keys as he leaves), this player's Level select
+		// takes both to the menu's level select, where he picks the next level and Play loads it on both.
+		gpc.PrefKeeper.SetValueCSPM<int>("PerkSlots", 1);
 		player.XForm.position = new Vector3(0, -4, 0);
 		Until(() => gpc.pauseMenuController.groupAfterDeathMenu.active);
 		Program.Click(gpc.pauseMenuController.buttonLevelSelect.name);
