@@ -62,6 +62,12 @@ public class Button : MonoBehaviour
 		get { return selected; }
 		set
 		{
+			// A button of a screen that a popup covers gets the keys only as the popup gives them back.
+			if ( value && Covered )
+			{
+				focusedButton.selectedBeforeShown = this;
+				return;
+			}
 			if ( value && focusedButton && focusedButton != this && focusedButton.selected )
 			{
 				focusedButton.Selected = false;
@@ -90,7 +96,7 @@ public class Button : MonoBehaviour
 		if ( setSelectedOnEnable )
 		{
 			// A level list selects itself as its items come in, before this.
-			if ( focusedButton != this )
+			if ( focusedButton != this && !Covered )
 			{
 				selectedBeforeShown = focusedButton;
 			}
@@ -144,7 +150,7 @@ public class Button : MonoBehaviour
 	{
 		get
 		{
-			return focusedButton && focusedButton != this && focusedButton.selectedBeforeShown
+			return focusedButton && focusedButton != this && focusedButton.selected && focusedButton.selectedBeforeShown
 				&& focusedButton.selectedBeforeShown.transform.parent == transform.parent;
 		}
 	}

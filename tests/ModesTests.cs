@@ -517,9 +517,18 @@ public class ModesTests : GameTest
 		prefs.SetValueCSPM<int>("PerkSlots", 3);
 		prefs.SetValueCS<int>("L.U.P.", 5);
 		Play(3);
+		CollectMuffin(player);
 		FallIntoPit();
 		Engine.Step(60);
 		PauseMenuController pmc = gpc.pauseMenuController;
+		// the round's popups (its high score first) each have the keys, and give them back as they go
+		Assert.True(gpc.popUpSystem.IsShowingMessage);
+		for (int i = 0; i < 5 && gpc.popUpSystem.IsShowingMessage; i++)
+		{
+			Press("JoystickButton0");
+			Engine.Step(60);
+		}
+		Assert.False(gpc.popUpSystem.IsShowingMessage);
 		Assert.True(pmc.perkScrollList1.GetComponent<ScrollListNavElement>().Selected);
 
 		// up past the multiplayer back button to the level-up button; the Knight's card, two below Back: zoomed in,

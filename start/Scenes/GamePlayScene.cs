@@ -128,6 +128,19 @@ public static class GamePlayScene
 		{
 			t.gameObject.layer = PAUSE_MENU;
 		}
+		// a popup's buttons are walked by keys as a menu screen's, its background (a tap anywhere) and share button
+		// last; its first button takes the keys as it shows and gives them back as it hides
+		foreach (Transform window in gpc.popUpSystem.transform)
+		{
+			PopUpWindow popup = window.GetComponent<PopUpWindow>();
+			Button[] buttons = window.GetComponentsInChildren<Button>(true).OrderBy(b => popup && (b == popup.backgroundButton || b == popup.buttonPost2Facebook)).ToArray();
+			if (buttons.Length == 0)
+			{
+				continue;
+			}
+			SceneKit.Walk(buttons);
+			buttons[0].setSelectedOnEnable = true;
+		}
 		Templates.AddRange(new[] { pmc.scrollListItemPrefab, pmc.popupBuyAllCharactersPrefab.gameObject, pmc.mouseCursorPrefab.gameObject });
 		// the game mode is GamePlayController's to add, not the scene's
 		Object.DestroyImmediate(gpc.eventsHandler.gameObject);
