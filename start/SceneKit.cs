@@ -44,6 +44,19 @@ public static class SceneKit
 		}
 	}
 
+	/// <summary>
+	/// A popup's buttons walked likewise, its background (a tap anywhere) and share button last; its first button takes
+	/// the keys as it shows, and gives them back to the button behind it as it hides.
+	/// </summary>
+	public static void WalkPopUp(Component popup)
+	{
+		PopUpWindow window = popup.GetComponent<PopUpWindow>();
+		Button[] buttons = popup.GetComponentsInChildren<Button>(true).OrderBy(b => window && (b == window.backgroundButton || b == window.buttonPost2Facebook)).ToArray();
+		if (buttons.Length == 0) return;
+		Walk(buttons);
+		buttons[0].setSelectedOnEnable = true;
+	}
+
 	/// <summary>Fills the null inspector references of every script under root (fields that are public or [SerializeField]).</summary>
 	public static void FillAll(GameObject root)
 	{

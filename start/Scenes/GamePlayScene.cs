@@ -128,18 +128,10 @@ public static class GamePlayScene
 		{
 			t.gameObject.layer = PAUSE_MENU;
 		}
-		// a popup's buttons are walked by keys as a menu screen's, its background (a tap anywhere) and share button
-		// last; its first button takes the keys as it shows and gives them back as it hides
+		// the popups are walked by keys as a menu screen is
 		foreach (Transform window in gpc.popUpSystem.transform)
 		{
-			PopUpWindow popup = window.GetComponent<PopUpWindow>();
-			Button[] buttons = window.GetComponentsInChildren<Button>(true).OrderBy(b => popup && (b == popup.backgroundButton || b == popup.buttonPost2Facebook)).ToArray();
-			if (buttons.Length == 0)
-			{
-				continue;
-			}
-			SceneKit.Walk(buttons);
-			buttons[0].setSelectedOnEnable = true;
+			SceneKit.WalkPopUp(window);
 		}
 		Templates.AddRange(new[] { pmc.scrollListItemPrefab, pmc.popupBuyAllCharactersPrefab.gameObject, pmc.mouseCursorPrefab.gameObject });
 		// the game mode is GamePlayController's to add, not the scene's
@@ -346,7 +338,8 @@ public static class GamePlayScene
 			Button[] buttons = group.GetComponentsInChildren<Button>(true).Where(b => b.name != "Upgrade").ToArray();
 			SceneKit.Walk(buttons);
 			buttons[0].setSelectedOnEnable = true;
-			foreach (ScrollListNavElement list in buttons.OfType<ScrollListNavElement>().Take(1)) list.setSelectedOnEnable = true;
+			ScrollListNavElement list = buttons.OfType<ScrollListNavElement>().FirstOrDefault();
+			if (list) list.setSelectedOnEnable = true;
 		}
 		// Pause and Escape go back from the pause menu and the upgrade menu, as CharacterCard hands them on
 		pmc.buttonResumeGame.pollForKeys.AddRange(new[] { KeyCode.Pause, KeyCode.Escape });

@@ -156,15 +156,9 @@ public static class MainMenuScene
 			ScrollListNavElement list = buttons.OfType<ScrollListNavElement>().FirstOrDefault();
 			if (Screens.Any(screen => screen[0] == group.name)) (list ?? buttons[0]).setSelectedOnEnable = true;
 		}
-		// A popup's buttons likewise, its background (a tap anywhere) and its share button last; its first button
-		// takes the keys when it shows, and gives them back to the button behind it when it hides.
+		// the popups likewise
 		foreach (Component popup in new Component[] { view.popUpWindow, view.popupStatusMessage, view.popupWithDescriptionAndConfirmButtons, view.popupSignIntoFacebook, view.popupBuyAllLevelsPrefab })
-		{
-			PopUpWindow window = popup as PopUpWindow;
-			Button[] buttons = popup.GetComponentsInChildren<Button>(true).OrderBy(b => window && (b == window.backgroundButton || b == window.buttonPost2Facebook)).ToArray();
-			SceneKit.Walk(buttons);
-			buttons[0].setSelectedOnEnable = true;
-		}
+			SceneKit.WalkPopUp(popup);
 
 		// The messages, the popup system and the main menu start shown, so the main menu's first button has the
 		// keys as the scene loads (Start hides it again on the way back from a level).
