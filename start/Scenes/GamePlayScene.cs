@@ -562,7 +562,9 @@ public static class GamePlayScene
 		ins.rainbowTrailsPool = Pool("RainbowTrails", t, 3, 0);
 		ins.stickyArrowsPool = Pool("StickyArrows", t, 3, 0, typeof(StickyArrow));
 		ins.stickyShurikensPool = Pool("StickyShurikens", t, 3, 0, typeof(StickyArrow));
-		ins.blackHolesPool = Pool("BlackHoles", t, 2, 0, typeof(BlackHole));
+		// the implosion grows then shrinks, then hides, as a hit's stars
+		ins.blackHolesPool = Pool("BlackHoles", t, 2, 0, typeof(BlackHole), typeof(Animation), typeof(AutoAnimationPlayer));
+		foreach (Animation implosion in ins.blackHolesPool.GetComponentsInChildren<Animation>(true)) implosion.clip = Clip(implosion, "BlackHole", 0.5f);
 		ins.stickyFireTrailsPool = Pool("StickyFireTrails", t, 3, 0, typeof(ParticleEmitter), typeof(StickyFireTrails));
 		ins.scoreTextsPool = Pool("ScoreTexts", t, 3, 0, typeof(TextMesh), typeof(MeshRenderer), typeof(Score3DText));
 		ins.floatingTextsPool = Pool("FloatingTexts", t, 3, 0, typeof(TextMesh), typeof(MeshRenderer), typeof(Score3DText));
