@@ -185,8 +185,8 @@ public class PandaSlamTrigger : BaseWeapon
 					if(victim && !victim.isDead  && owner.Alive)
 					{	
 						victim.ForcePushback(new Vector2(50,dir));
-						// Only right-side hits fall off with distance: at range 4 and distance 1,
-						// 75% of DAMAGE is dealt. Left-side hits take full damage.
+						// Ray hits on either side fall off with distance: at range 4 and distance
+						// 1, 75% of DAMAGE is dealt.
 						victim.ApplyDamage(new WeaponTable.AttackInfo(DAMAGE * (range - hit.distance)/range, owner, dir, PlayerType.CharacterType.Panda));
 					}
 				}
@@ -211,7 +211,7 @@ public class PandaSlamTrigger : BaseWeapon
 					if(victim && !victim.isDead && owner.Alive)
 					{	
 						victim.ForcePushback(new Vector2(50,dir));
-						victim.ApplyDamage(new WeaponTable.AttackInfo(DAMAGE, owner, dir, PlayerType.CharacterType.Panda));
+						victim.ApplyDamage(new WeaponTable.AttackInfo(DAMAGE * (range - hit.distance)/range, owner, dir, PlayerType.CharacterType.Panda));
 					}
 				}
 			}

@@ -388,18 +388,19 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
-	public void Job18_SlamHurtsLessWithDistanceOnTheRightOnly()
+	public void Job18_SlamHurtsLessWithDistanceOnBothSides()
 	{
 		EnemyModel left = null, right = null;
 		Build(() =>
 		{
 			Arm<PandaSlamTrigger>(CT.Panda, 1, typeof(PandaSlamTrigger));
-			left = Enemy(-1, 20);
-			right = Enemy(3, 20);
+			// the slam lands at the muzzle (x 1.2): both stand 2 from it, past its burst, and outlast a hit of 20 that falls off
+			left = Enemy(-0.8f, 15);
+			right = Enemy(3.2f, 15);
 		});
 		Spawn(CT.Panda);
 		Shoot(15);
-		Assert.True(left.IsDead);
+		Assert.False(left.IsDead);
 		Assert.False(right.IsDead);
 	}
 
