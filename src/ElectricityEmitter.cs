@@ -63,6 +63,7 @@ public class ElectricityEmitter : BaseWeaponEmitter {
         StopCoroutine("DelayedEmitStart");
         base.StopEmitting();
         
+        energySparks.emit = false;
         energySparks.ClearParticles();
     }
     
