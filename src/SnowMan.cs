@@ -152,7 +152,8 @@ public class SnowMan : PlayerType {
         if (buildWallSound)
             AudioUtils.PlayLoopingSound(owner.CachedAudioSource, buildWallSound);
 
-        anim[animBuildWall].time = 0;
+        if (anim[animBuildWall])
+            anim[animBuildWall].time = 0;
 
         // Start the emitter
         StartWallEmitter(true);
@@ -229,7 +230,8 @@ public class SnowMan : PlayerType {
         while (timer > 0)
         {
             // The weight goes linearly from 1 to 0 over 0.2 seconds.
-            anim[animBuildWall].weight = Mathf.Lerp(0, 1, timer / 0.2f);
+            if (anim[animBuildWall])
+                anim[animBuildWall].weight = Mathf.Lerp(0, 1, timer / 0.2f);
             timer -= Time.deltaTime;
             yield return null;
         }
