@@ -130,9 +130,6 @@ public class BlackHoleScript : BaseWeapon
         
         foreach (Collider col in collidersList){
             StartCoroutine("SwallowEnemy",col.transform);
-            // This counts each swallowed collider. Enemies killed later in the fallback loop are
-            // counted again.
-            Stats_Kill_In_One++;
         }    
         
         // explosion animation last a little bit ... bandaid to get a bit more realistic feedback to the player 
@@ -199,6 +196,7 @@ public class BlackHoleScript : BaseWeapon
                         // it a second time.
                         tempEmemiesListToSwallow.Remove(em.collider);
 	                    
+	                    Stats_Kill_In_One++;
 	                    GamePlayController.Handler.OnEnemyKilled(true, owner, em);
 	                    GamePlayController.Handler.OnEnemyDeactivated(em);   
 	                }
