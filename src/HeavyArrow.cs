@@ -45,7 +45,7 @@ public class HeavyArrow : BaseWeapon
 
 			// The arrow keeps flying after hitting an enemy, so one arrow can pierce several
 			// enemies; only level geometry stops it.
-			case PhysicsLayer.ENEMY:	col.gameObject.SendMessage("ApplyDamage", new WeaponTable.AttackInfo(DAMAGE, owner, direction, PlayerType.CharacterType.Monkey), SendMessageOptions.DontRequireReceiver);
+			case PhysicsLayer.ENEMY:	col.gameObject.SendMessage("ApplyDamage", new WeaponTable.AttackInfo(DAMAGE, owner, direction, PlayerType.CharacterType.Bear), SendMessageOptions.DontRequireReceiver);
 										if(hitSound) AudioUtils.PlayClipAtPoint(hitSound,xForm.position);
 				break;
 			
