@@ -90,8 +90,9 @@ public class FlamethrowerEmitter : BaseWeaponEmitter {
         glowBackgroundEmitter.emit = true;
         jetStartFlamesEmitter.emit = true;
         
-        // Started by name, so StopCoroutine in StopEmitting does not stop it. It ends only when
-        // the object goes inactive.
+        // Restarted by name, so one burst after another keeps a single copy running; StopEmitting
+        // does not stop it, and it ends only when the object goes inactive.
+        StopCoroutine("ChangeParticleSpeedBasedOnPlayerDirection");
         StartCoroutine("ChangeParticleSpeedBasedOnPlayerDirection");       
     }        
     
