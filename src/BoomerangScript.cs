@@ -72,6 +72,9 @@ public class BoomerangScript : BaseWeapon
     public override void OnEnable(){
         base.OnEnable();
         moving = true;
+        // A boomerang that bounced last time gets its spin back.
+        if (hitWall)
+            rotatorr.rotateSpeed = -rotatorr.rotateSpeed;
         hitWall = false;
         
         AudioUtils.PlayLoopingSound(audioSource, spinSound);
