@@ -223,6 +223,17 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
+	public void Job18_TheStartsImplosionEffectHidesSoEveryBlackHoleFindsOne()
+	{
+		EnemyModel enemy = OnTheStartsLevelAs(CT.Cyclops);
+		// more black holes than the effect pool holds, each imploding on the enemy or the wall ahead
+		for (int i = 0; i < 3; i++) Shoot(80);
+		Assert.True(enemy.IsDead);
+		Assert.Empty(Engine.Exceptions);
+		Assert.All(ins.blackHoles.Items, b => Assert.False(b.gameObject.active));
+	}
+
+	[Fact]
 	public void Job18_EggExplodesOnceItLiesStillAndHurtsAroundIt()
 	{
 		EnemyModel near = null, far = null;
