@@ -480,9 +480,10 @@ public class CharacterCard : MonoBehaviour
     /// </summary>
     public void QuickZoomOut()
     {
-		// Stops every running tween, not only this card's, and snaps the card straight back to its
-		// slot.
+		// Stops every running tween, not only this card's, and the card's own zoom, and snaps the
+		// card straight back to its slot.
 		iTween.Stop();
+		StopAllCoroutines();
 		currentState = UpgradeMenuState.ZoomedOut;
 		buttonSlot.excludeButtons.Clear();
 		

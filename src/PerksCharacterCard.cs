@@ -121,7 +121,7 @@ public class PerksCharacterCard : CharacterCard
         if(currentLevel <= MaxLevel - 1)
         {
             textLevelZoomedIn.SetText(Language.Instance.GetText("NEXT") + ": " + Language.Instance.GetText("PERK_NAME_" + (currentLevel + 1)));
-            textCharacterDescription.SetText("PERK_DESCRIPTION_" + (currentLevel));
+            textCharacterDescription.SetText("PERK_DESCRIPTION_" + (currentLevel + 1));
         }
             
         else

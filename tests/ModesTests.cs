@@ -266,6 +266,33 @@ public class ModesTests : GameTest
 	}
 
 	[Fact]
+	public void Job20_ThePerkCardDescribesTheNextPerk_AndACardSentBackMidZoomStaysInItsSlot()
+	{
+		Play(3);
+		FallIntoPit();
+		Engine.Step(60);
+		PauseMenuController pmc = gpc.pauseMenuController;
+		Program.Click(pmc.buttonLevelUpCharacters.name);
+		CharacterCard perks = pmc.characterUpgradeMenus[(int)PlayerType.CharacterType.PerkSlots];
+		Program.Click("PerkSlotsSlot");
+		Engine.Step(60);
+		Assert.Equal("Next: Perk 1", perks.textLevelZoomedIn.text);
+		Assert.Equal("The first perk.", perks.textCharacterDescription.text);
+		Program.Click("PerkSlotsSlot");
+		Engine.Step(60);
+
+		// the Knight's card, zooming in, is sent back at once
+		Program.Click("KnightSlot");
+		Engine.Step(5);
+		CharacterCard knight = CharacterCard.theMenuThatIsZooming;
+		knight.QuickZoomOut();
+		Engine.Step(60);
+		Assert.Equal(CharacterCard.UpgradeMenuState.ZoomedOut, knight.CurrentState);
+		Assert.Null(CharacterCard.theMenuThatIsZooming);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void Job21_PauseStopsTheGame_ResumeCountsDownBack_QuitSavesAndLeaves()
 	{
 		Play(3);
