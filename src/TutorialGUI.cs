@@ -114,7 +114,7 @@ public class TutorialGUI : MonoBehaviour
 		}
 		if ( psButtons )
 		{
-			Destroy( psButtons );
+			Destroy( psButtons.gameObject );
 		}
 		Destroy( this );
 	}
@@ -147,6 +147,11 @@ public class TutorialGUI : MonoBehaviour
         showingGUI = true;
 		if ( ConditionalCompile.PSPhoneSlided )
 		{
+			// A round played again before every control was tried replaces the prompt it showed.
+			if ( psButtons )
+			{
+				Destroy( psButtons.gameObject );
+			}
 			psButtons = (PSButtonsGUI)Instantiate( psButtonsPrefab );
 			psButtons.ShowButtonsGUI( true, true, true );
 			
@@ -194,7 +199,12 @@ public class TutorialGUI : MonoBehaviour
 	{
         showingGUI = true;
 		
-		// This path always uses the keyboard prefab and removes the world prompts.
+		// This path always uses the keyboard prefab and removes the world prompts. A round played
+		// again before every control was tried replaces the prompt it showed.
+		if ( psButtons )
+		{
+			Destroy( psButtons.gameObject );
+		}
 		psButtons = (PSButtonsGUI)Instantiate( keyboardButtonsPrefab );
 		MonoBehaviourExtensions.AddNewTextMeshesToLanguageUpdates( ((Component)psButtons).gameObject );
 		psButtons.ShowButtonsGUI( true, true, true );

@@ -424,6 +424,26 @@ public class ModesTests : GameTest
 	}
 
 	[Fact]
+	public void Job25_ARestartedTutorialAndItsEndLeaveNoPromptBehind()
+	{
+		Open(2, true);
+		CountDown();
+		// the player moves and jumps, then falls before he shoots, and plays again: the prompts show once
+		Hold(5, KeyCode.RightArrow);
+		Hold(5, KeyCode.UpArrow);
+		FallIntoPit();
+		Engine.Step(60);
+		gpc.pauseMenuController.buttonRestart.ButtonClicked();
+		CountDown();
+		Assert.Single(Engine.Objects, o => o.name == "KeyboardButtons(Clone)");
+		// the tutorial put away with its prompts up takes them along
+		gpc.TutorialGUIManager.DeactivateAndDestroy();
+		Engine.Step(2);
+		Assert.DoesNotContain(Engine.Objects, o => o.name == "KeyboardButtons(Clone)");
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void AnEnemyThatFallsIntoThePitComesBackAngry()
 	{
 		Play(3);
