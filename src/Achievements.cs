@@ -401,6 +401,7 @@ public class Achievements
 			case ID_KILL_NR_CYCLOPS: PostAchievementByID(achievementID, ID_KILL_NR_CYCLOPS_GC, NAME_KILL_NR_CYCLOPS, achievementPercentCompleted, counter); break;
 			case ID_KILL_NR_PUMPKING: PostAchievementByID(achievementID, ID_KILL_NR_PUMPKING_GC, NAME_KILL_NR_PUMPKING, achievementPercentCompleted, counter); break;
 			case ID_KILL_NR_PANDA: PostAchievementByID(achievementID, ID_KILL_NR_PANDA_GC, NAME_KILL_NR_PANDA, achievementPercentCompleted, counter); break;
+			case ID_FREEZE_NR_YETI: PostAchievementByID(achievementID, ID_FREEZE_NR_YETI_GC, NAME_FREEZE_NR_YETI, achievementPercentCompleted, counter); break;
 			case ID_KILL_NR_DRAGON: PostAchievementByID(achievementID, ID_KILL_NR_DRAGON_GC, NAME_KILL_NR_DRAGON, achievementPercentCompleted, counter); break;
 			case ID_KILL_NR_FLYING_MONSTER: PostAchievementByID(achievementID, ID_KILL_NR_FLYING_MONSTER_GC, NAME_KILL_NR_FLYING_MONSTER, achievementPercentCompleted, counter); break;
 			case ID_KILL_NR_FROG: PostAchievementByID(achievementID, ID_KILL_NR_FROG_GC, NAME_KILL_NR_FROG, achievementPercentCompleted, counter); break;

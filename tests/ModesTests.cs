@@ -444,6 +444,18 @@ public class ModesTests : GameTest
 	}
 
 	[Fact]
+	public void Job30_TheYetisFreezesPostItsAchievementAsTheRoundEnds()
+	{
+		Play(3);
+		mode.OnPlayerChangeWeapon((int)PlayerType.CharacterType.Yeti, player.PlayerID);
+		player.CurrentPlayerType.STATS_KILL_COUNT = 500; // the enemies its breath froze
+		FallIntoPit();
+		Engine.Step(60);
+		Assert.Contains("achievement " + Achievements.ID_FREEZE_NR_YETI + " 100%", OpenFeintController.Instance.Submitted);
+		Assert.Equal(1, EPP.GetInt("PP_AchievementUnlocked_For_Real" + Achievements.ID_FREEZE_NR_YETI, 0));
+	}
+
+	[Fact]
 	public void AnEnemyThatFallsIntoThePitComesBackAngry()
 	{
 		Play(3);
