@@ -47,11 +47,10 @@ public class ParticlesLOD : MonoBehaviour {
     IEnumerator CheckMaxEnemiesOnScreen() {
         while (true) {
             if (Instantiator.Instance.activeEnemies.Count > reduceParticleCountWhenEnemiesAreMoreThen) {
-                // This multiplies the current value each tick, so it compounds. On mid tier, 0.2
-                // leaves 0.04 of the baseline after two crowded seconds. On low tier, 0 stops
-                // emission.
-                particleEmitter.minEmission *= reduceWhenManyEnemiesMultiplier;
-                particleEmitter.maxEmission *= reduceWhenManyEnemiesMultiplier;
+                // A fixed share of the baseline, however long it stays crowded: 0.2 on mid tier.
+                // On low tier, 0 stops emission.
+                particleEmitter.minEmission = originalMinEmission * reduceWhenManyEnemiesMultiplier;
+                particleEmitter.maxEmission = originalMaxEmission * reduceWhenManyEnemiesMultiplier;
             } else {
                 particleEmitter.minEmission = originalMinEmission;
                 particleEmitter.maxEmission = originalMaxEmission;

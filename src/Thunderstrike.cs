@@ -77,14 +77,14 @@ public class Thunderstrike : MonoBehaviour {
         // Holds the flash for 0.1 s.
         yield return new WaitForSeconds(0.1f);
 
-        // The return takes half as many frames, scaled by 2N. With N = 10, i runs 4 to 0, giving
-        // 0.2 down to 0 of the difference and ending on the initial colours.
+        // The return takes half as many frames, scaled by N / 2. With N = 10, i runs 4 to 0, giving
+        // 0.8 down to 0 of the difference and ending on the initial colours.
         for (int i = GConst.LIGHTING_HALF_FRAME_COUNT / 2 - 1; i >= 0; i--) {
             for (int j = 0; j < materials2Darken.Length; j++) {
-                materials2Darken[j].color = INITIAL_DARK_COLOR - (i * diffDark / GConst.LIGHTING_HALF_FRAME_COUNT / 2) * new Color(1f, 1f, 1f);
+                materials2Darken[j].color = INITIAL_DARK_COLOR - (i * diffDark / (GConst.LIGHTING_HALF_FRAME_COUNT / 2)) * new Color(1f, 1f, 1f);
             }
             for (int j = 0; j < materials2Lighten.Length; j++) {
-                materials2Lighten[j].color = INITIAL_LIGHT_COLOR + (i * diffLight / GConst.LIGHTING_HALF_FRAME_COUNT / 2) * new Color(1f, 1f, 1f);
+                materials2Lighten[j].color = INITIAL_LIGHT_COLOR + (i * diffLight / (GConst.LIGHTING_HALF_FRAME_COUNT / 2)) * new Color(1f, 1f, 1f);
             }
             yield return null;
         }
