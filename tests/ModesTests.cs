@@ -1,5 +1,5 @@
-// The single-player game modes through GamePlayController on the start's gameplay scene: one test per
-// job of jobs.md (14-17, 20-23, 25), then the rules the round rests on.
+// The single-player game modes through GamePlayController on the start's gameplay scene: tests of the
+// jobs of jobs.md (13-17, 19-23, 25, 27, 30), then the rules the round rests on.
 using System.Linq;
 using UnityEngine;
 using Xunit;
