@@ -1,5 +1,5 @@
-// The single-player game modes through GamePlayController on the start's gameplay scene: one test per
-// job of jobs.md (14-17, 20-23, 25), then the rules the round rests on.
+// The single-player game modes through GamePlayController on the start's gameplay scene: tests of the
+// jobs of jobs.md (13-17, 19-23, 25, 27, 30), then the rules the round rests on.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -266,6 +266,33 @@ public class ModesTests : GameTest
 	}
 
 	[Fact]
+	public void Job20_ThePerkCardDescribesTheNextPerk_AndACardSentBackMidZoomStaysInItsSlot()
+	{
+		Play(3);
+		FallIntoPit();
+		Engine.Step(60);
+		PauseMenuController pmc = gpc.pauseMenuController;
+		Program.Click(pmc.buttonLevelUpCharacters.name);
+		CharacterCard perks = pmc.characterUpgradeMenus[(int)PlayerType.CharacterType.PerkSlots];
+		Program.Click("PerkSlotsSlot");
+		Engine.Step(60);
+		Assert.Equal("Next: Perk 1", perks.textLevelZoomedIn.text);
+		Assert.Equal("The first perk.", perks.textCharacterDescription.text);
+		Program.Click("PerkSlotsSlot");
+		Engine.Step(60);
+
+		// the Knight's card, zooming in, is sent back at once
+		Program.Click("KnightSlot");
+		Engine.Step(5);
+		CharacterCard knight = CharacterCard.theMenuThatIsZooming;
+		knight.QuickZoomOut();
+		Engine.Step(60);
+		Assert.Equal(CharacterCard.UpgradeMenuState.ZoomedOut, knight.CurrentState);
+		Assert.Null(CharacterCard.theMenuThatIsZooming);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void Job21_PauseStopsTheGame_ResumeCountsDownBack_QuitSavesAndLeaves()
 	{
 		Play(3);
@@ -394,6 +421,38 @@ public class ModesTests : GameTest
 		CountDown();
 		Assert.True(ins.muffinPools[0][0].gameObject.active);
 		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void Job25_ARestartedTutorialAndItsEndLeaveNoPromptBehind()
+	{
+		Open(2, true);
+		CountDown();
+		// the player moves and jumps, then falls before he shoots, and plays again: the prompts show once
+		Hold(5, KeyCode.RightArrow);
+		Hold(5, KeyCode.UpArrow);
+		FallIntoPit();
+		Engine.Step(60);
+		gpc.pauseMenuController.buttonRestart.ButtonClicked();
+		CountDown();
+		Assert.Single(Engine.Objects, o => o.name == "KeyboardButtons(Clone)");
+		// the tutorial put away with its prompts up takes them along
+		gpc.TutorialGUIManager.DeactivateAndDestroy();
+		Engine.Step(2);
+		Assert.DoesNotContain(Engine.Objects, o => o.name == "KeyboardButtons(Clone)");
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void Job30_TheYetisFreezesPostItsAchievementAsTheRoundEnds()
+	{
+		Play(3);
+		mode.OnPlayerChangeWeapon((int)PlayerType.CharacterType.Yeti, player.PlayerID);
+		player.CurrentPlayerType.STATS_KILL_COUNT = 500; // the enemies its breath froze
+		FallIntoPit();
+		Engine.Step(60);
+		Assert.Contains("achievement " + Achievements.ID_FREEZE_NR_YETI + " 100%", OpenFeintController.Instance.Submitted);
+		Assert.Equal(1, EPP.GetInt("PP_AchievementUnlocked_For_Real" + Achievements.ID_FREEZE_NR_YETI, 0));
 	}
 
 	[Fact]
