@@ -32,6 +32,7 @@ public class InputPoller{
 			case KeyCode.Dollar:
 			return ((MogaController.buttonState.buttonA && !oldMogaState.buttonA)
 					|| Input.GetKeyDown("joystick button 0")
+					|| Input.GetKeyDown(KeyCode.Return)
 					|| (MogaController.buttonState.buttonSelect && !oldMogaState.buttonSelect));	
 			case KeyCode.UpArrow:
 			return ((MogaController.buttonState.downJoystick && !oldMogaState.downJoystick)

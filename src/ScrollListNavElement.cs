@@ -70,8 +70,8 @@ public class ScrollListNavElement : Button
 		{
 			if ( key == KeyCode.Return )
 			{
-				// Return is polled as gamepad button 0, not as the keyboard key.
-				if ( Input.GetKeyDown( "joystick button 0" ) )
+				// Return is polled as gamepad button 0 as well as the keyboard key.
+				if ( Input.GetKeyDown( "joystick button 0" ) || Input.GetKeyDown( key ) )
 				{
 					if ( doTheActionOfThisButtonWhenPressed && doTheActionOfThisButtonWhenPressed.gameObject.active )
 					{

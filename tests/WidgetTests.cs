@@ -219,6 +219,18 @@ public class WidgetTests : GameTest
 	}
 
 	[Fact]
+	public void Job27_TheKeyboardsReturnConfirmsTheSelectedButtonAndPlaysTheLevelList()
+	{
+		MainMenuView view = OpenMainMenu();
+		Assert.True(view.buttonSinglePlayer.Selected);
+		Press(KeyCode.Return);
+		Assert.True(view.levelSelectScrollList.GetComponent<ScrollListNavElement>().Selected);
+		Press(KeyCode.Return);
+		Engine.Step(5);
+		Assert.Equal("GamePlay", Application.loadedLevelName);
+	}
+
+	[Fact]
 	public void Job28_PopUpQueueShowsOneMessageAfterTheOtherAndAConfirmButtonRunsItsAction()
 	{
 		PopUpSystem popups = OpenGamePlay().popUpSystem;
