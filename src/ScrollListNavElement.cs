@@ -111,9 +111,8 @@ public class ScrollListNavElement : Button
 				switch( arrowKey )
 				{
 				case KeyCode.LeftArrow:
-					// Assumes SelectedItem is set whenever the element is selected and an arrow is
-					// pressed.
-					if ( TheScrollList.SelectedItem.Index == 0 )
+					// A list with no selected item is left at either end.
+					if ( TheScrollList.SelectedItem == null || TheScrollList.SelectedItem.Index == 0 )
 					{
 						if ( neighbour != null )
 						{
@@ -128,7 +127,7 @@ public class ScrollListNavElement : Button
 					}
 					break;
 				case KeyCode.RightArrow:
-					if ( TheScrollList.SelectedItem.Index == TheScrollList.Items.Count - 1 )
+					if ( TheScrollList.SelectedItem == null || TheScrollList.SelectedItem.Index == TheScrollList.Items.Count - 1 )
 					{
 						if ( neighbour != null )
 						{

@@ -231,6 +231,32 @@ public class WidgetTests : GameTest
 	}
 
 	[Fact]
+	public void Job27_ArrowsLeaveAListWithoutItemsForItsNeighbours()
+	{
+		ScrollListNavElement list = null;
+		Button back = null, play = null;
+		Engine.Load(() =>
+		{
+			MakeCamera();
+			list = SceneKit.Make("Perks", null, typeof(BoxCollider), typeof(UIScrollList), typeof(ScrollListNavElement)).GetComponent<ScrollListNavElement>();
+			back = MakeButton<Button>("Back", new Vector3(-3, 0, 0));
+			play = MakeButton<Button>("Play", new Vector3(3, 0, 0));
+			list.leftNeighbours.Add(back);
+			list.rightNeighbours.Add(play);
+		});
+		Engine.Step(1);
+		list.Selected = true;
+		Engine.Step(1);
+		Press(KeyCode.LeftArrow);
+		Assert.True(back.Selected);
+		list.Selected = true;
+		Engine.Step(1);
+		Press(KeyCode.RightArrow);
+		Assert.True(play.Selected);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void Job28_PopUpQueueShowsOneMessageAfterTheOtherAndAConfirmButtonRunsItsAction()
 	{
 		PopUpSystem popups = OpenGamePlay().popUpSystem;
