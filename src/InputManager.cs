@@ -85,7 +85,7 @@ public class InputManager : MonoBehaviour{
 	static public Collider[] GetMultiTouchColliders(Camera camera){
 		// Hits are packed from index 0 in touch order and unused slots stay null, so callers must
 		// skip nulls.
-		Collider[] colliders = new Collider[3];
+		Collider[] colliders = new Collider[Mathf.Max(3, Input.touchCount)];
 		
 		int touchCount = Input.touchCount;
 		int indexCounter = 0;
@@ -102,7 +102,7 @@ public class InputManager : MonoBehaviour{
 	}
 	
 	static public Collider[] GetMultiTouchCollidersBegin(Camera camera){
-		Collider[] colliders = new Collider[3];
+		Collider[] colliders = new Collider[Mathf.Max(3, Input.touchCount)];
 		
 		int touchCount = Input.touchCount;
 		int indexCounter = 0;

@@ -257,6 +257,22 @@ public class WidgetTests : GameTest
 	}
 
 	[Fact]
+	public void Job26_FourFingersOnCollidersAreAllFound()
+	{
+		List<Collider> boxes = new List<Collider>();
+		Engine.Load(() =>
+		{
+			MakeCamera();
+			for (int i = 0; i < 4; i++) boxes.Add(MakeButton<BoxCollider>("Box" + i, new Vector3(i * 2 - 3, 0, 0)));
+		});
+		for (int i = 0; i < 4; i++)
+			Input.AddTouch(new Touch { fingerId = i, position = Camera.main.WorldToScreenPoint(boxes[i].transform.position), phase = TouchPhase.Began });
+		Engine.Step(1);
+		Assert.Equal(boxes, InputManager.GetMultiTouchColliders(Camera.main));
+		Assert.Equal(boxes, InputManager.GetMultiTouchCollidersBegin(Camera.main));
+	}
+
+	[Fact]
 	public void Job28_PopUpQueueShowsOneMessageAfterTheOtherAndAConfirmButtonRunsItsAction()
 	{
 		PopUpSystem popups = OpenGamePlay().popUpSystem;
