@@ -485,8 +485,8 @@ public class PopUpSystem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Resets time scale to 1 without checking the status window, so it resumes play even if a
-	/// status message is still up.
+	/// Outside the pause menu, which manages time scale itself, resets time scale to 1 without
+	/// checking the status window, so it resumes play even if a status message is still up.
 	/// </summary>
 	private void OnCompleteFadeOut()
 	{
@@ -494,9 +494,9 @@ public class PopUpSystem : MonoBehaviour
 		windowCurrentlyShowing.gameObject.SetActiveRecursively(false);
 		showingMessage = false;
 		BlockButtons = false;
-		Time.timeScale = 1f;
 		if (!GamePlayController.Instance.InPauseMenu)
 		{
+			Time.timeScale = 1f;
 			GamePlayController.Instance.playerController.controllable = true;
 		}
 		windowCurrentlyShowing = null;

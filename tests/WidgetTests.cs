@@ -305,6 +305,28 @@ public class WidgetTests : GameTest
 	}
 
 	[Fact]
+	public void Job28_APopUpClosedInThePauseMenuLeavesTheGamePausedUntilResume()
+	{
+		GamePlayController gpc = OpenGamePlay();
+		PopUpSystem popups = gpc.popUpSystem;
+		Press(KeyCode.Escape);
+		Assert.True(gpc.InPauseMenu);
+		popups.AddSimpleMessage("POINTS", gpc.eventsHandler.OnPopUpHideOnClickClicked, popups.popupSimple, false);
+		popups.ShowAllMessages();
+		Engine.Step(30);
+		Program.Click(popups.popupSimple.backgroundButton.name);
+		Engine.Step(60);
+		Assert.False(popups.popupSimple.gameObject.active);
+		Assert.Equal(0f, Time.timeScale);
+
+		// Resume counts down and then lets time run again.
+		Press(KeyCode.Escape);
+		Assert.False(gpc.InPauseMenu);
+		Engine.Step(200);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
 	public void Job28_StatusWindowCountsDownInRealTimeThenOffersTheForceDisconnect()
 	{
 		PopUpStatusWindow status = null;
