@@ -146,9 +146,8 @@ public class PopUpSystem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The character number and share handler are written to the window when the message is queued,
-	/// not when it shows. A second message queued for the same window before this one shows will
-	/// overwrite them.
+	/// The share handler is written to the window when the message is queued; the character number
+	/// when it shows, so each queued message shares its own character.
 	/// </summary>
 	public void AddCharacterUnlockWithDescriptionMessage(Texture colorTex, int characterNr, Texture lineTex, string message, string title, System.EventHandler onBackgroundButtonPressed, System.EventHandler onMessageShow, PopUpWindow window, AudioClip sound, bool fadeToColor)
 	{
@@ -158,11 +157,15 @@ public class PopUpSystem : MonoBehaviour
 		popUpMessageWithDescription.thumbColorTexture = colorTex;
 		popUpMessageWithDescription.thumbLineTexture = lineTex;
 		popUpMessageWithDescription.onBackgroundButtonPressed = onBackgroundButtonPressed;
-		popUpMessageWithDescription.onMessageShow = onMessageShow;
+		popUpMessageWithDescription.onMessageShow = delegate(object sender, EventArgs ea)
+		{
+			window.PopupData = characterNr;
+			if (onMessageShow != null)
+				onMessageShow(sender, ea);
+		};
 		popUpMessageWithDescription.popUpWindow = window;
 		popUpMessageWithDescription.soundAppear = sound;
 		popUpMessageWithDescription.fadeToColor = fadeToColor;
-		window.PopupData = characterNr;
 		window.onPost2FacebookAction = new PopUpWindow.PostMessage2Facebook(GamePlayController.Handler.onShareCharacterUnlocked);
 		messageList.Add(popUpMessageWithDescription);
 	}
@@ -335,8 +338,12 @@ public class PopUpSystem : MonoBehaviour
 	public void HideStatusMessage(bool restoreTimeScale)
 	{
 		popupStatusMessage.SetActive(false);
-		backgroundGrey.gameObject.SetActiveRecursively(false);
-		BlockButtons = false;
+		// The grey background and the block stay while a queued popup is still open.
+		if (!ShowingMessage)
+		{
+			backgroundGrey.gameObject.SetActiveRecursively(false);
+			BlockButtons = false;
+		}
 		// Time and control are restored only if no queued popup is still open and the caller asks
 		// for it; otherwise OnCompleteFadeOut restores them later.
 		if (!ShowingMessage && restoreTimeScale)

@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// Puts the marker on the screen border toward the target while the target is off-screen. It hides
-/// while the target is visible or inactive, and the loop ends once the target is destroyed.
+/// while the target is visible or inactive, and for good once the target is destroyed.
 /// </summary>
 public class RadarDot : MonoBehaviour {
 	public Transform target;
@@ -59,5 +59,6 @@ public class RadarDot : MonoBehaviour {
             }
             yield return null;
         }
+        thisRenderer.enabled = false;
     }
 }
