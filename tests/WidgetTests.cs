@@ -219,6 +219,60 @@ public class WidgetTests : GameTest
 	}
 
 	[Fact]
+	public void Job27_TheKeyboardsReturnConfirmsTheSelectedButtonAndPlaysTheLevelList()
+	{
+		MainMenuView view = OpenMainMenu();
+		Assert.True(view.buttonSinglePlayer.Selected);
+		Press(KeyCode.Return);
+		Assert.True(view.levelSelectScrollList.GetComponent<ScrollListNavElement>().Selected);
+		Press(KeyCode.Return);
+		Engine.Step(5);
+		Assert.Equal("GamePlay", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void Job27_ArrowsLeaveAListWithoutItemsForItsNeighbours()
+	{
+		ScrollListNavElement list = null;
+		Button back = null, play = null;
+		Engine.Load(() =>
+		{
+			MakeCamera();
+			list = SceneKit.Make("Perks", null, typeof(BoxCollider), typeof(UIScrollList), typeof(ScrollListNavElement)).GetComponent<ScrollListNavElement>();
+			back = MakeButton<Button>("Back", new Vector3(-3, 0, 0));
+			play = MakeButton<Button>("Play", new Vector3(3, 0, 0));
+			list.leftNeighbours.Add(back);
+			list.rightNeighbours.Add(play);
+		});
+		Engine.Step(1);
+		list.Selected = true;
+		Engine.Step(1);
+		Press(KeyCode.LeftArrow);
+		Assert.True(back.Selected);
+		list.Selected = true;
+		Engine.Step(1);
+		Press(KeyCode.RightArrow);
+		Assert.True(play.Selected);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void Job26_FourFingersOnCollidersAreAllFound()
+	{
+		List<Collider> boxes = new List<Collider>();
+		Engine.Load(() =>
+		{
+			MakeCamera();
+			for (int i = 0; i < 4; i++) boxes.Add(MakeButton<BoxCollider>("Box" + i, new Vector3(i * 2 - 3, 0, 0)));
+		});
+		for (int i = 0; i < 4; i++)
+			Input.AddTouch(new Touch { fingerId = i, position = Camera.main.WorldToScreenPoint(boxes[i].transform.position), phase = TouchPhase.Began });
+		Engine.Step(1);
+		Assert.Equal(boxes, InputManager.GetMultiTouchColliders(Camera.main));
+		Assert.Equal(boxes, InputManager.GetMultiTouchCollidersBegin(Camera.main));
+	}
+
+	[Fact]
 	public void Job28_PopUpQueueShowsOneMessageAfterTheOtherAndAConfirmButtonRunsItsAction()
 	{
 		PopUpSystem popups = OpenGamePlay().popUpSystem;
@@ -247,6 +301,28 @@ public class WidgetTests : GameTest
 		Assert.Equal(new[] { "first", "yes" }, actions);
 		Assert.False(confirm.gameObject.active);
 		Assert.False(popups.backgroundGrey.gameObject.active);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void Job28_APopUpClosedInThePauseMenuLeavesTheGamePausedUntilResume()
+	{
+		GamePlayController gpc = OpenGamePlay();
+		PopUpSystem popups = gpc.popUpSystem;
+		Press(KeyCode.Escape);
+		Assert.True(gpc.InPauseMenu);
+		popups.AddSimpleMessage("POINTS", gpc.eventsHandler.OnPopUpHideOnClickClicked, popups.popupSimple, false);
+		popups.ShowAllMessages();
+		Engine.Step(30);
+		Program.Click(popups.popupSimple.backgroundButton.name);
+		Engine.Step(60);
+		Assert.False(popups.popupSimple.gameObject.active);
+		Assert.Equal(0f, Time.timeScale);
+
+		// Resume counts down and then lets time run again.
+		Press(KeyCode.Escape);
+		Assert.False(gpc.InPauseMenu);
+		Engine.Step(200);
 		Assert.Equal(1f, Time.timeScale);
 	}
 
