@@ -87,7 +87,8 @@ public partial class MainMenuView : MonoBehaviour
         Time.timeScale = 1;
 
         // Must run before any SetCheckMarkEnabled call; it reads child 0 of every toggle button,
-        // so each toggle referenced there must be assigned in the scene.
+        // so the sound, music and voice toggles must be assigned in the scene (the game-feed,
+        // joystick and bluetooth toggles are optional).
         GetCheckMarkReferences();
 
 
@@ -152,9 +153,6 @@ public partial class MainMenuView : MonoBehaviour
 
         if (buttonGameFeedToggle)
         {
-        	// Guarded on the button, but checkmarkGameFeed was already read through
-        	// buttonGameFeedToggle in GetCheckMarkReferences, so a missing toggle fails there
-        	// first.
         	SetCheckMarkEnabled(checkmarkGameFeed, GameFeedActive());
         }
 
@@ -446,13 +444,10 @@ public partial class MainMenuView : MonoBehaviour
             levelSelectScrollListGC.selectedItemChanged += OnLevelScrollistSelectedItemChangedGC;
         }
 
-        // Character slots were already subscribed to OnCharacterSlotPressed earlier in Awake, so
-        // this adds a second subscription and one click raises the handler twice; this loop's
-        // other job is filling in the slot texts.
+        // Character slots were already subscribed to OnCharacterSlotPressed earlier in Awake; this
+        // loop fills in the slot texts.
         foreach (Button b in characterSlots.Items)
         {
-            b.clicked += OnCharacterSlotPressed;       
-
             SetCharacterSlotText(b);
         }
 
@@ -674,10 +669,14 @@ public partial class MainMenuView : MonoBehaviour
         checkmarkSoundFx = buttonSoundToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
         checkmarkMusic = buttonMusicToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
         checkmarkVoiceFx = buttonVfxToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
-        checkmarkGameFeed = buttonGameFeedToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
-        checkmarkJoystickUp = buttonJoystickUpToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
-        checkmarkJoystickUpMac = buttonJoystickUpToggleMac.transform.GetChild(0).GetComponent<MeshRenderer>();
-        checkmarkBluetoothArcade = buttonBluetoothToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
+        if (buttonGameFeedToggle)
+            checkmarkGameFeed = buttonGameFeedToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
+        if (buttonJoystickUpToggle)
+            checkmarkJoystickUp = buttonJoystickUpToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
+        if (buttonJoystickUpToggleMac)
+            checkmarkJoystickUpMac = buttonJoystickUpToggleMac.transform.GetChild(0).GetComponent<MeshRenderer>();
+        if (buttonBluetoothToggle)
+            checkmarkBluetoothArcade = buttonBluetoothToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
 	}
 
     void Start()

@@ -291,6 +291,34 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
+	public void Job1_5_AMenuWithoutTheGameFeedJoystickAndBluetoothToggles_OpensAndItsOptionsWork()
+	{
+		// a scene variant that leaves out the optional toggles
+		view = OpenMainMenu(() =>
+		{
+			System.Action<int, string> build = Engine.BuildScene;
+			Engine.BuildScene = (i, n) =>
+			{
+				build(i, n);
+				MainMenuView v = Object.FindObjectOfType<MainMenuView>();
+				foreach (string f in new[] { "buttonGameFeedToggle", "buttonJoystickUpToggle", "buttonJoystickUpToggleMac", "buttonBluetoothToggle" })
+				{
+					System.Reflection.FieldInfo field = typeof(MainMenuView).GetField(f);
+					Object.DestroyImmediate(((Button)field.GetValue(v)).gameObject);
+					field.SetValue(v, null);
+				}
+			};
+		});
+		Click(view.buttonOptions);
+		Click(view.buttonSoundToggle);
+		Assert.False(PrefsWriter.GetValue("SoundOn", true));
+		Click(view.buttonBackOptions);
+		Click(view.buttonSinglePlayer);
+		Assert.True(Shown(view.buttonBackLevelSelect));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void Job6_LanguageChoice_SwitchesLanguageAndReturnsToOptions()
 	{
 		view = OpenMainMenu();
