@@ -43,7 +43,7 @@ public class LmmobAdapter : MonoBehaviour
         // granted.
         try
         {
-            float s = float.Parse(adInfo);
+            float s = float.Parse(adInfo, System.Globalization.CultureInfo.InvariantCulture);
 
             // Scores of 1 or less are ignored. The saved points are rounded (2.6 gives 3), but the
             // unrounded score is what gets subtracted from the service.

@@ -111,4 +111,17 @@ public class SdkTests : GameTest
 		adapter.ImmobViewQueryScore("lots");
 		Assert.Equal(before, Points());
 	}
+
+	[Fact]
+	public void LmMobScoreReport_OnADeviceWithCommaDecimals_CreditsTheScoreRounded()
+	{
+		OpenMainMenu();
+		LmmobAdapter adapter = SceneKit.Add<LmmobAdapter>("LmmobAdapter");
+		int before = Points();
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try { adapter.ImmobViewQueryScore("2.6"); }
+		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+		Assert.Equal(before + 3, Points());
+	}
 }
