@@ -12,7 +12,7 @@ public class LoadWWWAudioClip : MonoBehaviour {
 		
 		string file = Application.dataPath + audioFileName;
 		if(!file.StartsWith("file://")){
-			file="file:/"+file;
+			file="file://"+file;
 		}
 		DebugMuffin.Log(file);
 		WWW www = new WWW(file);

@@ -155,6 +155,8 @@ public class SmallScriptsTests : GameTest
 		LoadWWWAudioClip l = Make<LoadWWWAudioClip>("Music", typeof(AudioSource));
 		l.audioFileName = "/MenuTheme.wav";
 		Engine.Step(2);
+		// the data path's first folder stays in the path, not taken for a host
+		Assert.Contains("Log: file://" + dir + "/MenuTheme.wav", Log);
 		Assert.Contains("WWW Ok!", string.Join("\n", Log));
 		Assert.True(l.audio.isPlaying);
 		Assert.Equal(2f, l.audio.clip.length, 2);
