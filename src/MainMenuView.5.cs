@@ -416,8 +416,8 @@ public partial class MainMenuView : MonoBehaviour
 			GameCenterBinding.retrieveScores(true,GameCenterLeaderboardTimeScope.AllTime,1,6,Achievements.LeaderboardIDForLevel(lev + 2,false));
 		}
 		
-		// The handler is added on every call, so repeated authentication adds it again and replies
-		// are handled more than once.
+		// Removed first, so repeated authentication keeps a single subscription.
+		GameCenterManager.scoresLoaded -= OnScoresReceived;
 		GameCenterManager.scoresLoaded += OnScoresReceived;
 		
 	}

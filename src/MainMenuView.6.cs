@@ -764,6 +764,7 @@ public partial class MainMenuView : MonoBehaviour
 		GameCenterMultiplayerManager.playerConnected -= OnPlayerConnectedGC;
 		GameCenterMultiplayerManager.playerDisconnected -= OnPlayerDisconnectedGC;
 		GameCenterManager.playerAuthenticated -= OnPlayerAuthenticated;
+		GameCenterManager.scoresLoaded -= OnScoresReceived;
 
 		// Unity object bool check skips buttons that are unassigned or already destroyed.
 		if(buttonLocalVersus)

@@ -69,8 +69,9 @@ public class SliderMenu : MonoBehaviour
 	
 	void OnActivationButtonClicked( object sender, System.EventArgs eventArgs)
 	{
-		// An active background means the menu is open or opening, so a click closes it.
-		if ( slidingBackground.gameObject.active )
+		// An active background that is not playing its reverse means the menu is open or opening,
+		// so a click closes it; while it closes, a click opens it again.
+		if ( slidingBackground.gameObject.active && !slidingBackground.animation.IsPlaying( "MainMenuScalingButtonReverse" ) )
 		{
 			HideSlidingElements();
 		}
