@@ -51,8 +51,9 @@ public partial class MainMenuView : MonoBehaviour
                 Destroy(buttonTheApps.gameObject);
             }
         }
-        // Only Korean-only builds keep the top-left options button; a Korean demo build instead
-        // drops the regular options button and shifts Quit up by 100 units to fill the gap.
+        // Only a Korean demo build keeps the top-left options button: it drops the regular options
+        // button instead and shifts Quit up by 100 units to fill the gap. Every other build, the
+        // full Korean one too, drops the top-left button and keeps the regular one.
         if (!GConst.KoreanOnlyBuild)
         {
             if (buttonOptionsTopLeft)
