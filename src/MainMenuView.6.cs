@@ -427,11 +427,11 @@ public partial class MainMenuView : MonoBehaviour
 
 		// Both sides start as server; DecideWhoIsServerGC demotes one, and the message is resent
 		// until acknowledged.
-		TestGCWithRPC.Instance.SendMessageToAllPeersWithString("DecideWhoIsServerGC", connectionTime.ToString());
+		TestGCWithRPC.Instance.SendMessageToAllPeersWithString("DecideWhoIsServerGC", connectionTime.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		while (!serverDecided)
 		{
 			yield return new WaitForSeconds(HOST_LIST_REFRESH_RATE);
-			TestGCWithRPC.Instance.SendMessageToAllPeersWithString("DecideWhoIsServerGC", connectionTime.ToString());
+			TestGCWithRPC.Instance.SendMessageToAllPeersWithString("DecideWhoIsServerGC", connectionTime.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		}
 		// Stopped first so a repeated decision does not run two level-select preparations at once.
 		StopCoroutine("PrepareToEnterLevelSelectGC");
@@ -451,7 +451,7 @@ public partial class MainMenuView : MonoBehaviour
 
 	public void DecideWhoIsServerGC(string date)
 	{
-		double otherConnectionTime = double.Parse(date);
+		double otherConnectionTime = double.Parse(date, System.Globalization.CultureInfo.InvariantCulture);
 		// A higher performance rank gives up hosting; on equal rank the later connection time
 		// gives up, so exactly one side hosts unless both times are equal.
 		if (ConditionalCompile.DevicePerformanceRank > otherDevicePerformance)

@@ -19,6 +19,8 @@ public class GcMenuTests : GameTest, IDisposable
 
 	LoopbackPeer peer;
 	int answered;
+	// What the other device answers a handshake message with, where a test sets it.
+	Func<string[], string> answer;
 
 	public void Dispose()
 	{
@@ -41,7 +43,7 @@ public class GcMenuTests : GameTest, IDisposable
 				if (m[0] == "ReceiveOpponentNameGC") peer.SendGC("", m[0], "Muffin");
 				if (!Acks.ContainsKey(m[0])) continue;
 				peer.SendGC("", Acks[m[0]], "");
-				peer.SendGC("", m[0], m[0] == "SendDevicePerformanceGC" ? (int.Parse(m[1]) + 1).ToString() : m[1]);
+				peer.SendGC("", m[0], answer != null ? answer(m) : m[0] == "SendDevicePerformanceGC" ? (int.Parse(m[1]) + 1).ToString() : m[1]);
 			}
 		}
 		Assert.True(done());
@@ -110,6 +112,31 @@ public class GcMenuTests : GameTest, IDisposable
 		Program.Click(view.buttonPlayLevelSelectGC.name);
 		Until(() => peer.Messages().FindAll(m => m[0] == "LoadLevelAllPlayersGC").Count == 2);
 		Assert.Equal(2, PrefsWriter.GetValue("LevelToLoad", 0));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void Job12_DevicesOfOneRankInALocaleWithCommaDecimals_TheLaterConnectionGivesUpHosting()
+	{
+		MainMenuView view = OpenMainMenu();
+		GameCenterBinding.Authenticate("Knight");
+		peer = LoopbackPeer.GameCenterLink();
+		// the other device has this one's rank and connected half a second earlier
+		System.Globalization.CultureInfo invariant = System.Globalization.CultureInfo.InvariantCulture, culture = System.Globalization.CultureInfo.CurrentCulture;
+		answer = m => m[0] == "DecideWhoIsServerGC" ? (double.Parse(m[1], invariant) - 500.5).ToString(invariant) : m[1];
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try
+		{
+			Program.Click(view.buttonMultiplayer.name);
+			Engine.Step(50);
+			Program.Click(view.buttonMultiplayerOnline.name);
+			Program.Click(view.buttonOnlineVersus.name);
+			Until(() => peer.Any(f => f[0] == "M"));
+			peer.Send("M", "0", "Muffin");
+			Until(() => view.buttonBackLevelSelectGC.transform.parent.gameObject.active);
+		}
+		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+		Assert.False(view.IsOnlineMultiPlayerServer);
 		Assert.Empty(Engine.Exceptions);
 	}
 
