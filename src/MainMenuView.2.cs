@@ -51,8 +51,9 @@ public partial class MainMenuView : MonoBehaviour
                 Destroy(buttonTheApps.gameObject);
             }
         }
-        // Only Korean-only builds keep the top-left options button; a Korean demo build instead
-        // drops the regular options button and shifts Quit up by 100 units to fill the gap.
+        // Only a Korean demo build keeps the top-left options button: it drops the regular options
+        // button instead and shifts Quit up by 100 units to fill the gap. Every other build, the
+        // full Korean one too, drops the top-left button and keeps the regular one.
         if (!GConst.KoreanOnlyBuild)
         {
             if (buttonOptionsTopLeft)
@@ -87,7 +88,8 @@ public partial class MainMenuView : MonoBehaviour
         Time.timeScale = 1;
 
         // Must run before any SetCheckMarkEnabled call; it reads child 0 of every toggle button,
-        // so each toggle referenced there must be assigned in the scene.
+        // so the sound, music and voice toggles must be assigned in the scene (the game-feed,
+        // joystick and bluetooth toggles are optional).
         GetCheckMarkReferences();
 
 
@@ -152,9 +154,6 @@ public partial class MainMenuView : MonoBehaviour
 
         if (buttonGameFeedToggle)
         {
-        	// Guarded on the button, but checkmarkGameFeed was already read through
-        	// buttonGameFeedToggle in GetCheckMarkReferences, so a missing toggle fails there
-        	// first.
         	SetCheckMarkEnabled(checkmarkGameFeed, GameFeedActive());
         }
 
@@ -446,13 +445,10 @@ public partial class MainMenuView : MonoBehaviour
             levelSelectScrollListGC.selectedItemChanged += OnLevelScrollistSelectedItemChangedGC;
         }
 
-        // Character slots were already subscribed to OnCharacterSlotPressed earlier in Awake, so
-        // this adds a second subscription and one click raises the handler twice; this loop's
-        // other job is filling in the slot texts.
+        // Character slots were already subscribed to OnCharacterSlotPressed earlier in Awake; this
+        // loop fills in the slot texts.
         foreach (Button b in characterSlots.Items)
         {
-            b.clicked += OnCharacterSlotPressed;       
-
             SetCharacterSlotText(b);
         }
 
@@ -674,10 +670,14 @@ public partial class MainMenuView : MonoBehaviour
         checkmarkSoundFx = buttonSoundToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
         checkmarkMusic = buttonMusicToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
         checkmarkVoiceFx = buttonVfxToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
-        checkmarkGameFeed = buttonGameFeedToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
-        checkmarkJoystickUp = buttonJoystickUpToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
-        checkmarkJoystickUpMac = buttonJoystickUpToggleMac.transform.GetChild(0).GetComponent<MeshRenderer>();
-        checkmarkBluetoothArcade = buttonBluetoothToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
+        if (buttonGameFeedToggle)
+            checkmarkGameFeed = buttonGameFeedToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
+        if (buttonJoystickUpToggle)
+            checkmarkJoystickUp = buttonJoystickUpToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
+        if (buttonJoystickUpToggleMac)
+            checkmarkJoystickUpMac = buttonJoystickUpToggleMac.transform.GetChild(0).GetComponent<MeshRenderer>();
+        if (buttonBluetoothToggle)
+            checkmarkBluetoothArcade = buttonBluetoothToggle.transform.GetChild(0).GetComponent<MeshRenderer>();
 	}
 
     void Start()
