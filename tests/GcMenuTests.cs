@@ -49,6 +49,18 @@ public class GcMenuTests : GameTest, IDisposable
 		Assert.True(done());
 	}
 
+	/// <summary>Online Versus picked; the other device asks for the same group and the handshake shows the GC level select.</summary>
+	void Handshake(MainMenuView view)
+	{
+		Program.Click(view.buttonMultiplayer.name);
+		Engine.Step(50);
+		Program.Click(view.buttonMultiplayerOnline.name);
+		Program.Click(view.buttonOnlineVersus.name);
+		Until(() => peer.Any(f => f[0] == "M"));
+		peer.Send("M", "0", "Muffin");
+		Until(() => view.buttonBackLevelSelectGC.transform.parent.gameObject.active);
+	}
+
 	/// <summary>A signed-in player with friends' scores on level 1 picks Online Versus; the other device asks for the same group and the handshake shows the GC level select.</summary>
 	MainMenuView Matched()
 	{
@@ -61,13 +73,7 @@ public class GcMenuTests : GameTest, IDisposable
 		GameCenterBinding.Authenticate("Knight");
 		peer = LoopbackPeer.GameCenterLink();
 
-		Program.Click(view.buttonMultiplayer.name);
-		Engine.Step(50);
-		Program.Click(view.buttonMultiplayerOnline.name);
-		Program.Click(view.buttonOnlineVersus.name);
-		Until(() => peer.Any(f => f[0] == "M"));
-		peer.Send("M", "0", "Muffin");
-		Until(() => view.buttonBackLevelSelectGC.transform.parent.gameObject.active);
+		Handshake(view);
 		Assert.True(view.IsOnlineMultiPlayerServer);
 		Assert.True(PrefsWriter.GetValue("OnlineMultiplayerServer", false));
 		Assert.Equal("Muffin", GeneralPurposeVariables.GCOpponentName);
@@ -127,13 +133,7 @@ public class GcMenuTests : GameTest, IDisposable
 		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
 		try
 		{
-			Program.Click(view.buttonMultiplayer.name);
-			Engine.Step(50);
-			Program.Click(view.buttonMultiplayerOnline.name);
-			Program.Click(view.buttonOnlineVersus.name);
-			Until(() => peer.Any(f => f[0] == "M"));
-			peer.Send("M", "0", "Muffin");
-			Until(() => view.buttonBackLevelSelectGC.transform.parent.gameObject.active);
+			Handshake(view);
 		}
 		finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
 		Assert.False(view.IsOnlineMultiPlayerServer);
