@@ -357,10 +357,21 @@ public class PlayerTests : GameTest
 	public void Job18_FrostBreathFreezesTheEnemyInAnIceCube()
 	{
 		EnemyModel enemy = OnTheStartsLevelAs(CT.Yeti);
+		// a crowd of the level's small enemies, as many as its first difficulty lets on screen, each in its own cube
+		EnemyModel[] crowd = Enumerable.Range(1, GConst.MAX_ENEMIES_ON_SCREEN_PER_DIFFICULTY[0] - 1).Select(i =>
+		{
+			EnemyModel e = ins.enemyPools[0].GetNextObject();
+			e.walkSpeed = 0;
+			e.transform.position = enemy.transform.position + new Vector3(0.3f * i, 0, 0);
+			e.gameObject.SetActiveRecursively(true);
+			return e;
+		}).ToArray();
 		Shoot(40);
 		Assert.True(enemy.Frozen);
+		Assert.All(crowd, e => Assert.True(e.Frozen));
+		Assert.Empty(Engine.Exceptions);
 		Assert.Contains(((SnowMan)player.CurrentPlayerType).smallIceCubesPool.GetComponentsInChildren<IceCube>(true), cube => cube.gameObject.active);
-		Assert.Equal(1, player.CurrentPlayerType.STATS_KILL_COUNT);
+		Assert.Equal(crowd.Length + 1, player.CurrentPlayerType.STATS_KILL_COUNT);
 	}
 
 	[Fact]

@@ -470,8 +470,10 @@ public static class GamePlayScene
 			if (character is SnowMan)
 			{
 				SnowMan yeti = (SnowMan)character;
-				yeti.smallIceCubesPool = Pool("SmallIceCubes", null, 3, ICE, typeof(BoxCollider), typeof(IceCube));
-				yeti.largeIceCubesPool = Pool("LargeIceCubes", null, 3, ICE, typeof(BoxCollider), typeof(IceCube));
+				// a cube for every enemy the level lets on screen
+				int cubes = GConst.MAX_ENEMIES_ON_SCREEN_PER_DIFFICULTY.Max();
+				yeti.smallIceCubesPool = Pool("SmallIceCubes", null, cubes, ICE, typeof(BoxCollider), typeof(IceCube));
+				yeti.largeIceCubesPool = Pool("LargeIceCubes", null, cubes, ICE, typeof(BoxCollider), typeof(IceCube));
 				foreach (IceCube cube in yeti.largeIceCubesPool.GetComponentsInChildren<IceCube>(true)) cube.large = true;
 				yeti.iceWallsPool = Pool("IceWalls", null, 2, LEVEL, typeof(BoxCollider), typeof(IceWall));
 			}
