@@ -67,7 +67,7 @@ public class PopUpWindow : MonoBehaviour
 		
 	}
 	
-	public void onPost2FacebookPressed(object semder, System.EventArgs args)
+	public void onPost2FacebookPressed(object sender, System.EventArgs args)
 	{
 		// Clicks are ignored while the delay timer runs, to avoid accidental taps right after the
 		// window opens.
