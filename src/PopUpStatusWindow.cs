@@ -5,8 +5,7 @@ using UnityEngine;
 public class PopUpStatusWindow : MonoBehaviour
 {
 	/// <summary>
-	/// Matches the literal 5f used in ShowForceDisconnectButton; the constant itself is not read
-	/// there.
+	/// Seconds of silence after the window shows before the hiding countdown starts.
 	/// </summary>
 	private const float showHidingMessageDelay = 5f;
 	public TextMesh hideTimerText;
@@ -76,11 +75,11 @@ public class PopUpStatusWindow : MonoBehaviour
 	private IEnumerator ShowForceDisconnectButton()
 	{
 		//after 5 seconds START THE COUNTDOWN TO DISCONNECT!
-		yield return base.StartCoroutine("RealTimePause", 5f);
+		yield return base.StartCoroutine("RealTimePause", showHidingMessageDelay);
 		
 		// With the default 15 the countdown shows 10, 9 … 1, one second apart. A delay of 5 or
 		// less skips the countdown and shows the button straight after the pause.
-		float timer = this.showDisconnectDelay - 5f;
+		float timer = this.showDisconnectDelay - showHidingMessageDelay;
 		while (timer > 0f)
 		{
 			// hideTimerText is null-checked in SetActive but not here, so this coroutine needs it
