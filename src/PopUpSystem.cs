@@ -289,8 +289,7 @@ public class PopUpSystem : MonoBehaviour
 		}
 		message.Show();
 		BlockButtons = true;
-		// The same pause rule as ShowMessageInternal: pause play only when the pause menu isn't
-		// open.
+		// Pause play only when the pause menu isn't open.
 		if (!GamePlayController.Instance.InPauseMenu)
 		{
 			Time.timeScale = 0f;
