@@ -392,9 +392,9 @@ public class PauseMenuController : MonoBehaviour
 		ShowPauseMenu(false);
 	}
 	
-	public void ShowConfirmQuitMenu(bool p)
+	public void ShowConfirmQuitMenu(bool aValue)
 	{
-		buttonQuitYes.transform.parent.gameObject.SetActiveRecursively(p);
+		buttonQuitYes.transform.parent.gameObject.SetActiveRecursively(aValue);
 	}
 	
 	private void OnbuttonOptionsPressed(object sender, EventArgs ea)
@@ -415,15 +415,15 @@ public class PauseMenuController : MonoBehaviour
 		ShowHelp(false);
 	}
 	
-	public void ShowHelp(bool p)
+	public void ShowHelp(bool aValue)
 	{
-		buttonHelpBack.transform.parent.gameObject.SetActiveRecursively(p);	
+		buttonHelpBack.transform.parent.gameObject.SetActiveRecursively(aValue);	
 	}
 	
-	public void ShowOptionsMenu(bool p)
+	public void ShowOptionsMenu(bool aValue)
 	{
-		buttonOptionsBack.transform.parent.gameObject.SetActiveRecursively(p);
-		if(p)
+		buttonOptionsBack.transform.parent.gameObject.SetActiveRecursively(aValue);
+		if(aValue)
 		{
 			if(buttonBluetoothToggle)
 			{
@@ -518,11 +518,11 @@ public class PauseMenuController : MonoBehaviour
 		ShowOptionsMenu(false);
 	}
 	
-	public void ShowButtonPositioningMenu(bool p)
+	public void ShowButtonPositioningMenu(bool aValue)
 	{
-		draggButtonsParent.gameObject.SetActiveRecursively(p);
-		buttonBackButtonPositions.transform.parent.gameObject.SetActiveRecursively(p);
-		if (p)
+		draggButtonsParent.gameObject.SetActiveRecursively(aValue);
+		buttonBackButtonPositions.transform.parent.gameObject.SetActiveRecursively(aValue);
+		if (aValue)
 		{
 			GUILayoutCreator layoutCreator = draggButtonsParent.GetComponent<GUILayoutCreator>();
 			if (layoutCreator)
@@ -789,9 +789,9 @@ public class PauseMenuController : MonoBehaviour
 		}
 	}
 	
-	private void ShowConnectionProgressMenu(bool p)
+	private void ShowConnectionProgressMenu(bool aValue)
 	{
-		buyPointsConnectionMessage.gameObject.SetActiveRecursively(p);	
+		buyPointsConnectionMessage.gameObject.SetActiveRecursively(aValue);	
 	}
 	
 	public void ShowBuyPointsMenu(bool b,List<StoreKitProduct> l = null)
