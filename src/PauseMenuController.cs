@@ -1488,7 +1488,7 @@ public class PauseMenuController : MonoBehaviour
 	
 	private void ShowNextUnlockGroup(NextCharacterUnlockThumb nextCharacterUnlockThumb, int totalMuffins)
 	{
-		CharacterCard nextUnlockCharacterID = null;
+		CharacterCard nextUnlockCard = null;
 		
 		for (int i = GConst.UNLOCK_ORDER.Length -1; i >= 0; i--)
 		{
@@ -1496,22 +1496,22 @@ public class PauseMenuController : MonoBehaviour
 			{
 				if ((int)GConst.UNLOCK_ORDER[i + 1] < characterUpgradeMenus.Items.Count)
 				{
-					nextUnlockCharacterID = characterUpgradeMenus[(int)GConst.UNLOCK_ORDER[i + 1]];
+					nextUnlockCard = characterUpgradeMenus[(int)GConst.UNLOCK_ORDER[i + 1]];
 				}
 				break;
 			}
 		}
-		if (nextUnlockCharacterID == null)
+		if (nextUnlockCard == null)
 		{
-			nextUnlockCharacterID = characterUpgradeMenus[0];
+			nextUnlockCard = characterUpgradeMenus[0];
 		}
 		
-		int muffinRequired = nextUnlockCharacterID.muffinsRequiredToUnlock - totalMuffins;
+		int muffinRequired = nextUnlockCard.muffinsRequiredToUnlock - totalMuffins;
 		
 		switch(nextCharacterUnlockThumb)
 		{
 		case NextCharacterUnlockThumb.afterDeathSmall:
-			nextUnlockThumb[(int)NextCharacterUnlockThumb.afterDeathLarge].material.mainTexture = ResourceLoader.LoadCharacterTexture(nextUnlockCharacterID.playerType, true);
+			nextUnlockThumb[(int)NextCharacterUnlockThumb.afterDeathLarge].material.mainTexture = ResourceLoader.LoadCharacterTexture(nextUnlockCard.playerType, true);
 			
 			nextUnlockText[(int)NextCharacterUnlockThumb.afterDeathLarge].SetText(Language.Instance.GetText("NEXT_UNLOCK") + " : ");
 			GConst.SetRequiredText(textMeshRequiredSmall, textMeshUnlockCost, muffinRequired);
@@ -1521,7 +1521,7 @@ public class PauseMenuController : MonoBehaviour
 			break;
 			
 		case NextCharacterUnlockThumb.afterDeathLarge:
-			nextUnlockThumb[(int)NextCharacterUnlockThumb.afterDeathSmall].material.mainTexture = ResourceLoader.LoadCharacterTexture(nextUnlockCharacterID.playerType, true);
+			nextUnlockThumb[(int)NextCharacterUnlockThumb.afterDeathSmall].material.mainTexture = ResourceLoader.LoadCharacterTexture(nextUnlockCard.playerType, true);
 			GConst.SetRequiredTextLarge(nextUnlockText[(int)NextCharacterUnlockThumb.afterDeathSmall], textMeshRequiredLarge, muffinRequired);
 			nextUnlockText[(int)NextCharacterUnlockThumb.afterDeathSmall].transform.parent.gameObject.SetActiveRecursively(true);
 			nextUnlockText[(int)NextCharacterUnlockThumb.afterDeathLarge].transform.parent.gameObject.SetActiveRecursively(false);
@@ -1529,7 +1529,7 @@ public class PauseMenuController : MonoBehaviour
 			
 		case NextCharacterUnlockThumb.pauseThumb:
 			pauseNextCharacterUnlockMuffinCount.SetText(muffinRequired.ToString());
-			pauseNextUnlockThumb.material.mainTexture = ResourceLoader.LoadCharacterTexture(nextUnlockCharacterID.playerType, true);
+			pauseNextUnlockThumb.material.mainTexture = ResourceLoader.LoadCharacterTexture(nextUnlockCard.playerType, true);
 			break;
 		}
 	}
@@ -1866,7 +1866,7 @@ public class PauseMenuController : MonoBehaviour
 				GamePlayController.Handler.OnUpdateRemoteLevelStatus(label, ((byte)1));
 				
 				Texture levelTexture = GamePlayController.Instance.levelThumbsMaterials[i-1].GetTexture("_MainTex");
-				string label2 = Language.Instance.GetText("LEVEL_NAME_" + i) +"\n" + Language.Instance.GetText("LEVEL_UNLOCKED");
+				string unlockedTitle = Language.Instance.GetText("LEVEL_NAME_" + i) +"\n" + Language.Instance.GetText("LEVEL_UNLOCKED");
 				
 				if( (GamePlayController.Instance.eventsHandler is SinglePlayer) )
 				{
@@ -1880,14 +1880,14 @@ public class PauseMenuController : MonoBehaviour
 						GamePlayController.Instance.popUpSystem.AddLevelUnlockWithButtonsMessage(
 							levelTexture,i,
 							Language.Instance.GetText("TUTORIAL_FOREST_UNLOCKED_POPUP"),
-							label2,
+							unlockedTitle,
 							sp.OnVisitLevelForestClicked,OnPopUpHideOnClickClicked,
 							GamePlayController.Instance.popUpSystem.popupWithThumbAndConfirmButtons,
 							GamePlayController.Instance.popUpSystem.soundUnlock);
 					}
 					else
 					{
-						GamePlayController.Instance.popUpSystem.AddLevelUnlockedMessage(levelTexture,i,label2,
+						GamePlayController.Instance.popUpSystem.AddLevelUnlockedMessage(levelTexture,i,unlockedTitle,
 						OnPopUpHideOnClickClicked,
 						GamePlayController.Instance.popUpSystem.popupLevelUnlocked,
 						GamePlayController.Instance.popUpSystem.soundUnlock);
@@ -1897,7 +1897,7 @@ public class PauseMenuController : MonoBehaviour
 				}
 				else
 				{
-					GamePlayController.Instance.popUpSystem.AddLevelUnlockedMessage(levelTexture,i,label2,
+					GamePlayController.Instance.popUpSystem.AddLevelUnlockedMessage(levelTexture,i,unlockedTitle,
 							OnPopUpHideOnClickClicked,
 							GamePlayController.Instance.popUpSystem.popupLevelUnlocked,
 							GamePlayController.Instance.popUpSystem.soundUnlock);
