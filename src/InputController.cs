@@ -431,15 +431,14 @@ public class InputController : MonoBehaviour {
 				// Do a pinch zoom
 				
 				// Current finger positions
-				Vector2 lastPos = touch1.position - touch2.position;
+				Vector2 currentPos = touch1.position - touch2.position;
 				
 				// Previous finger positions
-				Vector2 newPos = touch1.position - touch1.deltaPosition - (touch2.position - touch2.deltaPosition);
+				Vector2 previousPos = touch1.position - touch1.deltaPosition - (touch2.position - touch2.deltaPosition);
 				
-				// Positive when fingers move apart; e.g. a gap growing from 100 to 120 pixels
-				// gives 0.05 times -20, which stays as set here because the names are swapped
-				// relative to the comments.
-				zoomDistance = pinchZoomMoveFactor * (newPos.magnitude - lastPos.magnitude);	
+				// Negative when fingers move apart; e.g. a gap growing from 100 to 120 pixels
+				// gives 0.05 times -20.
+				zoomDistance = pinchZoomMoveFactor * (previousPos.magnitude - currentPos.magnitude);	
 			}
 		}
 	}
