@@ -352,9 +352,7 @@ public class InputController : MonoBehaviour {
 				onPauseButtonPressed(null, null);
 			}
 
-			bool retVal = pressingAttackButton || holdingJumpButton || pressingLeftButton || pressingRightButton;
-			
-			return retVal;
+			return pressingAttackButton || holdingJumpButton || pressingLeftButton || pressingRightButton;
 		}
 		
 		return false;
