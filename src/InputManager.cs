@@ -158,10 +158,10 @@ public class InputManager : MonoBehaviour{
 		Vector3 minB = col.bounds.min;
 		Vector3 maxB = col.bounds.max;
 		
-		Vector3 tDownRect = cam.WorldToScreenPoint(new Vector3(maxB.x,maxB.y, col.bounds.center.z));
-		Vector3 tUpRect   = cam.WorldToScreenPoint(new Vector3(minB.x,minB.y, col.bounds.center.z));
+		Vector3 screenMax = cam.WorldToScreenPoint(new Vector3(maxB.x,maxB.y, col.bounds.center.z));
+		Vector3 screenMin = cam.WorldToScreenPoint(new Vector3(minB.x,minB.y, col.bounds.center.z));
 		
-		Rect rect = new Rect(tUpRect.x, tUpRect.y, tDownRect.x-tUpRect.x, tDownRect.y - tUpRect.y);
+		Rect rect = new Rect(screenMin.x, screenMin.y, screenMax.x-screenMin.x, screenMax.y - screenMin.y);
 
 		return rect;
 		
