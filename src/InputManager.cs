@@ -161,9 +161,7 @@ public class InputManager : MonoBehaviour{
 		Vector3 screenMax = cam.WorldToScreenPoint(new Vector3(maxB.x,maxB.y, col.bounds.center.z));
 		Vector3 screenMin = cam.WorldToScreenPoint(new Vector3(minB.x,minB.y, col.bounds.center.z));
 		
-		Rect rect = new Rect(screenMin.x, screenMin.y, screenMax.x-screenMin.x, screenMax.y - screenMin.y);
-
-		return rect;
+		return new Rect(screenMin.x, screenMin.y, screenMax.x-screenMin.x, screenMax.y - screenMin.y);
 		
 	}
 }
