@@ -206,7 +206,7 @@ public class TutorialGUI : MonoBehaviour
 			Destroy( psButtons.gameObject );
 		}
 		psButtons = (PSButtonsGUI)Instantiate( keyboardButtonsPrefab );
-		MonoBehaviourExtensions.AddNewTextMeshesToLanguageUpdates( ((Component)psButtons).gameObject );
+		MonoBehaviourExtensions.AddNewTextMeshesToLanguageUpdates( psButtons.gameObject );
 		psButtons.ShowButtonsGUI( true, true, true );
 			
 		if ( tutorialMove )
