@@ -313,9 +313,9 @@ public class LevelModuleController : MonoBehaviour {
         {
             // The lower limit follows the previous module, so the camera can look back one
             // section.
-            Vector3 cameraLeftLimit = cameraLowerLimitTransform.position;
-            cameraLeftLimit.y = previousModule.transform.position.y;
-            cameraLowerLimitTransform.position = cameraLeftLimit;
+            Vector3 cameraLowLimit = cameraLowerLimitTransform.position;
+            cameraLowLimit.y = previousModule.transform.position.y;
+            cameraLowerLimitTransform.position = cameraLowLimit;
         }
         Vector3 zOutPoint = cameraZoomOutPoint.position;
         zOutPoint.y = currentModule.transform.position.y + currentModule.height / 2;
