@@ -264,18 +264,18 @@ public class LevelModuleController : MonoBehaviour {
         return nextModuleIndex;
     }
 
-    void PositionbackgroundProps(int nextModule, int prepreModule) {
+    void PositionbackgroundProps(int nextModuleIndex, int prepreModuleIndex) {
         // Chooses a prop group by height band, clamped to the last group; spawnHeight 25 with
         // bands of 10 gives group 2.
         int currIndex = Mathf.FloorToInt(spawnHeight / changePropsAtHeights);
         currIndex = Mathf.Min(currIndex, propGroups.Count - 1);
 
         GameObject propGroup = propGroups[currIndex];
-        //the prepreModule can be either currentModule or previous module
-        if (propGroup.transform.position.y < modules[prepreModule].transform.position.y) {
+        //the prepreModuleIndex can be either currentModule or previous module
+        if (propGroup.transform.position.y < modules[prepreModuleIndex].transform.position.y) {
             propGroup.gameObject.SetActiveRecursively(false);
             Vector3 pos = propGroup.transform.position;
-            pos.y = modules[nextModule].transform.position.y + modules[nextModule].height / 2;
+            pos.y = modules[nextModuleIndex].transform.position.y + modules[nextModuleIndex].height / 2;
             propGroup.transform.position = pos;
             propGroup.gameObject.SetActiveRecursively(true);
         }
