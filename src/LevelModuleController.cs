@@ -42,7 +42,7 @@ public class LevelModuleController : MonoBehaviour {
     private bool suddenDeathDanger = false;
     private int currentModuleIndex;
     private int previousModuleIndex;
-    private float currentheight;
+    private float currentHeight;
     private float spawnHeight;
     private Vector3 firstModulePosition;
     private List<MuffinScript> muffinsInScene;
@@ -75,7 +75,7 @@ public class LevelModuleController : MonoBehaviour {
         Instance = this;
         currentModuleIndex = firstModuleIndex;
         previousModuleIndex = firstModuleIndex;
-        currentheight = modules[currentModuleIndex].transform.position.y + modules[currentModuleIndex].height;
+        currentHeight = modules[currentModuleIndex].transform.position.y + modules[currentModuleIndex].height;
         spawnHeight = modules[currentModuleIndex].height / 2;
         firstModulePosition = modules[currentModuleIndex].transform.position;
         // Parenting the background to the camera makes its local y an offset from the view, which
@@ -198,7 +198,7 @@ public class LevelModuleController : MonoBehaviour {
         fallOffTrigger.transform.position = firstModule.transform.position - Vector3.up * (falloffTriggerHeight / 2 + 1.5f);
         upperCollider.transform.position = firstModule.transform.position + Vector3.up * firstModule.height * 2;
         firstModule.gameObject.SetActiveRecursively(true);
-        currentheight = firstModulePosition.y;
+        currentHeight = firstModulePosition.y;
 
         currentModuleIndex = firstModuleIndex;
         previousModuleIndex = firstModuleIndex;
@@ -256,15 +256,15 @@ public class LevelModuleController : MonoBehaviour {
         nextModule.transform.position = new Vector3(currentModule.transform.position.x,currentModule.transform.position.y + currentModule.height + distanceBetweenPlatforms, 0.0f);
 
         SetupNewModule(nextModule, currentModule, previousModule);
-        PositionbackgroundProps(nextModuleIndex, previousModuleIndex);
-        // The indices shift only after props are placed, because PositionbackgroundProps still
+        PositionBackgroundProps(nextModuleIndex, previousModuleIndex);
+        // The indices shift only after props are placed, because PositionBackgroundProps still
         // needs the old previous index.
         previousModuleIndex = currentModuleIndex;
         currentModuleIndex = nextModuleIndex;
         return nextModuleIndex;
     }
 
-    void PositionbackgroundProps(int nextModuleIndex, int prepreModuleIndex) {
+    void PositionBackgroundProps(int nextModuleIndex, int prepreModuleIndex) {
         // Chooses a prop group by height band, clamped to the last group; spawnHeight 25 with
         // bands of 10 gives group 2.
         int currIndex = Mathf.FloorToInt(spawnHeight / changePropsAtHeights);
