@@ -1859,9 +1859,7 @@ public class GamePlayController : MonoBehaviour
         // percentActiveByLevel = {0, 50, 100}, level 1, min 2, max 6 gives 2 + (50 - 0) * (6 - 2)
         // / (100 - 0) = 4. The first and last percent entries must differ, or the float division
         // yields Infinity or NaN.
-        float calc = minValue + (((currCharPercent - minCharPercent) * (maxValue - minValue)) / (maxCharPercent - minCharPercent));
-
-        return calc;
+        return minValue + (((currCharPercent - minCharPercent) * (maxValue - minValue)) / (maxCharPercent - minCharPercent));
 
         #endregion
     }
