@@ -810,13 +810,13 @@ public class GamePlayController : MonoBehaviour
     }
 
 
-    internal void SetEnableCharCardsInBackground(bool p, CharacterCard except)
+    internal void SetEnableCharCardsInBackground(bool enable, CharacterCard except)
     {
-        foreach (CharacterCard cC in pauseMenuController.characterUpgradeMenus.Items)
+        foreach (CharacterCard card in pauseMenuController.characterUpgradeMenus.Items)
         {
-            if (cC != except)
+            if (card != except)
             {
-                cC.buttonSlot.enabled = p;
+                card.buttonSlot.enabled = enable;
             }
         }
     }
