@@ -736,10 +736,10 @@ public class GamePlayController : MonoBehaviour
         initialPlayerLivesParentPosition = playerLivesUI[0].transform.parent.localPosition;
         tutorialGUI = GetComponent<TutorialGUI>();
 
-        GameObject LoadingScreenObject = GameObject.FindGameObjectWithTag("LoadingScreen");
-        if (LoadingScreenObject)
+        GameObject loadingScreenGameObject = GameObject.FindGameObjectWithTag("LoadingScreen");
+        if (loadingScreenGameObject)
         {
-            loadingScreen = LoadingScreenObject.GetComponent<LoadingScreen>();
+            loadingScreen = loadingScreenGameObject.GetComponent<LoadingScreen>();
         }
         else
         {
@@ -1814,9 +1814,9 @@ public class GamePlayController : MonoBehaviour
     #region Helper Methods
     public void SetAllEnemiesToSpeedPercent(float movementPercent)
     {
-        foreach (EnemyModel a in Instantiator.Instance.activeEnemies)
+        foreach (EnemyModel enemy in Instantiator.Instance.activeEnemies)
         {
-            a.SetEnemySpeedTo(movementPercent);
+            enemy.SetEnemySpeedTo(movementPercent);
         }
     }
 
@@ -2133,15 +2133,15 @@ public class GamePlayController : MonoBehaviour
         popUpSystem.HideStatusMessage(false);
         inGameMessageTextCentered.gameObject.active = true;
 
-        int ii = 3;
-        while (ii > 0)
+        int secondsLeft = 3;
+        while (secondsLeft > 0)
         {
-            inGameMessageTextCentered.SetText(ii.ToString(), true);
+            inGameMessageTextCentered.SetText(secondsLeft.ToString(), true);
             // Started by name so that ResumeGameFromPause can stop it with
             // StopCoroutine("RealTimePause"). The countdown shows 3, 2, 1, one real second each,
             // before the time scale is restored.
             yield return StartCoroutine("RealTimePause",1f);
-            ii--;
+            secondsLeft--;
         }
 
         inGameMessageTextCentered.gameObject.active = false;  //Text disappears
