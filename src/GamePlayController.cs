@@ -736,10 +736,10 @@ public class GamePlayController : MonoBehaviour
         initialPlayerLivesParentPosition = playerLivesUI[0].transform.parent.localPosition;
         tutorialGUI = GetComponent<TutorialGUI>();
 
-        GameObject LoadingScreenObject = GameObject.FindGameObjectWithTag("LoadingScreen");
-        if (LoadingScreenObject)
+        GameObject loadingScreenGameObject = GameObject.FindGameObjectWithTag("LoadingScreen");
+        if (loadingScreenGameObject)
         {
-            loadingScreen = LoadingScreenObject.GetComponent<LoadingScreen>();
+            loadingScreen = loadingScreenGameObject.GetComponent<LoadingScreen>();
         }
         else
         {
@@ -810,13 +810,13 @@ public class GamePlayController : MonoBehaviour
     }
 
 
-    internal void SetEnableCharCardsInBackground(bool p, CharacterCard except)
+    internal void SetEnableCharCardsInBackground(bool enable, CharacterCard except)
     {
-        foreach (CharacterCard cC in pauseMenuController.characterUpgradeMenus.Items)
+        foreach (CharacterCard card in pauseMenuController.characterUpgradeMenus.Items)
         {
-            if (cC != except)
+            if (card != except)
             {
-                cC.buttonSlot.enabled = p;
+                card.buttonSlot.enabled = enable;
             }
         }
     }
@@ -1814,9 +1814,9 @@ public class GamePlayController : MonoBehaviour
     #region Helper Methods
     public void SetAllEnemiesToSpeedPercent(float movementPercent)
     {
-        foreach (EnemyModel a in Instantiator.Instance.activeEnemies)
+        foreach (EnemyModel enemy in Instantiator.Instance.activeEnemies)
         {
-            a.SetEnemySpeedTo(movementPercent);
+            enemy.SetEnemySpeedTo(movementPercent);
         }
     }
 
@@ -1859,9 +1859,7 @@ public class GamePlayController : MonoBehaviour
         // percentActiveByLevel = {0, 50, 100}, level 1, min 2, max 6 gives 2 + (50 - 0) * (6 - 2)
         // / (100 - 0) = 4. The first and last percent entries must differ, or the float division
         // yields Infinity or NaN.
-        float calc = minValue + (((currCharPercent - minCharPercent) * (maxValue - minValue)) / (maxCharPercent - minCharPercent));
-
-        return calc;
+        return minValue + (((currCharPercent - minCharPercent) * (maxValue - minValue)) / (maxCharPercent - minCharPercent));
 
         #endregion
     }
@@ -2135,15 +2133,15 @@ public class GamePlayController : MonoBehaviour
         popUpSystem.HideStatusMessage(false);
         inGameMessageTextCentered.gameObject.active = true;
 
-        int ii = 3;
-        while (ii > 0)
+        int secondsLeft = 3;
+        while (secondsLeft > 0)
         {
-            inGameMessageTextCentered.SetText(ii.ToString(), true);
+            inGameMessageTextCentered.SetText(secondsLeft.ToString(), true);
             // Started by name so that ResumeGameFromPause can stop it with
             // StopCoroutine("RealTimePause"). The countdown shows 3, 2, 1, one real second each,
             // before the time scale is restored.
             yield return StartCoroutine("RealTimePause",1f);
-            ii--;
+            secondsLeft--;
         }
 
         inGameMessageTextCentered.gameObject.active = false;  //Text disappears
