@@ -50,9 +50,8 @@ public class ArrowScript : BaseWeapon {
 
     protected virtual void OnTriggerEnter(Collider col){
 
-        // Layer 9 is the enemy layer. The moving and active checks stop a second trigger in the
-        // same step from hitting twice.
-        if (col.gameObject.layer == 9 && moving && gameObject.active){
+        // The moving and active checks stop a second trigger in the same step from hitting twice.
+        if (col.gameObject.layer == PhysicsLayer.ENEMY && moving && gameObject.active){
             moving = false;
             
             // The sticky arrow takes the child renderer's material, so the prefab needs at least

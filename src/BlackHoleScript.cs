@@ -19,7 +19,7 @@ public class BlackHoleScript : BaseWeapon
     /// </summary>
     const float EFFECT_SCALE_MULTIPLIER = 0.26954177f;
     
-    readonly LayerMask layerMaskEnemies = 1 << 9;
+    readonly LayerMask layerMaskEnemies = 1 << PhysicsLayer.ENEMY;
 
     private int Stats_Kill_In_One = 0;
     
@@ -139,7 +139,7 @@ public class BlackHoleScript : BaseWeapon
         // Fallback for enemies whose swallow animation did not reach the kill threshold. The list
         // still holds only those not removed by SwallowEnemy.
         foreach (Collider col in tempEmemiesListToSwallow){
-            // Assumes every collider on layer 9 carries an EnemyModel.
+            // Assumes every collider on the enemy layer carries an EnemyModel.
             EnemyModel em = col.GetComponent<EnemyModel>();
             if (!em.IsDead && !(em is EnemyLavaBall))
             {

@@ -106,12 +106,12 @@ public class BoomerangScript : BaseWeapon
     /// <param name="col"></param>
     void OnTriggerEnter(Collider col) {
         switch (col.gameObject.layer){
-            case (9): // Enemy 
+            case PhysicsLayer.ENEMY:
                 Instantiator.Instance.SpawnParticleEffect(xForm.position, Instantiator.ParticleSpawnType.EnemyImpactSmall, 1);
                 col.gameObject.SendMessage("ApplyDamage", new WeaponTable.AttackInfo(DAMAGE, owner, direction, PlayerType.CharacterType.Monkey), SendMessageOptions.DontRequireReceiver);                        
                 break;
 
-            case (8): // Wall
+            case PhysicsLayer.LEVEL: // Wall
                 // The first wall hit reverses the boomerang, but only when there is no global
                 // enemy slowdown. Any later wall hit, or any wall hit during a slowdown, removes
                 // it.

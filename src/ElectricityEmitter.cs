@@ -69,7 +69,7 @@ public class ElectricityEmitter : BaseWeaponEmitter {
     
     
     private void OnParticleCollision(GameObject objectHit){
-        if (objectHit.layer == 9) {
+        if (objectHit.layer == PhysicsLayer.ENEMY) {
             // Knockback direction is taken from the emitter's position, not the stored direction.
             if (transform.position.x < objectHit.transform.position.x){
                 direction = 1.0f;

@@ -9,7 +9,7 @@ public class FlamethrowerEmitter : BaseWeaponEmitter {
     private const float AIR_FLAMES_DAMAGE_MULTIPLIER = 1.1f; 
 
     RaycastHit hitInfo;
-    readonly LayerMask layerMaskEnvironment = 1 << 8; 
+    readonly LayerMask layerMaskEnvironment = 1 << PhysicsLayer.LEVEL; 
     
     public ParticleEmitter roundFlamesEmitter;
     public ParticleEmitter burningFlamesEmitter;
@@ -116,7 +116,7 @@ public class FlamethrowerEmitter : BaseWeaponEmitter {
                 Collider[] colls  = Physics.OverlapSphere(particles[i].position, fireAttackDistance);
                 
                 foreach (Collider col in colls){
-                    if (col.gameObject.layer == 9) {                     
+                    if (col.gameObject.layer == PhysicsLayer.ENEMY) {                     
                         float dir = 0.0f;
                         if (col.transform.position.x < xForm.position.x){
                             dir = -1.0f;
@@ -126,7 +126,7 @@ public class FlamethrowerEmitter : BaseWeaponEmitter {
                         
                         col.SendMessage("ApplyDamage", new WeaponTable.AttackInfo(DAMAGE, owner, dir, PlayerType.CharacterType.Dragon), SendMessageOptions.DontRequireReceiver);                        
                     
-                    }else if (col.gameObject.layer == 8) {  
+                    }else if (col.gameObject.layer == PhysicsLayer.LEVEL) {  
                     	// lazy way of verifying if its spawned from a jump ... looks like a hack but shouldnt be too expensive
                         if ((particles[i].position - xForm.position).sqrMagnitude > fireAttackDistance * fireAttackDistance * 4.0f && Physics.Raycast(particles[i].position, Vector3.down, out hitInfo, fireAttackDistance, layerMaskEnvironment)){
                             Instantiator.Instance.SpawnGroundFlame(hitInfo.point, owner);

@@ -70,7 +70,7 @@ public class FrostBreath : BaseWeaponEmitter {
 				Collider[] colls  = Physics.OverlapSphere(particles[i].position, frostAttackDistance);
 				
 				foreach (Collider col in colls){
-					if (col.gameObject.layer == 9){ // enemy			
+					if (col.gameObject.layer == PhysicsLayer.ENEMY){			
 						EnemyModel enemy = col.gameObject.GetComponent<EnemyModel>();
 						if (enemy != null)
 						{
