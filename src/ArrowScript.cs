@@ -89,15 +89,15 @@ public class ArrowScript : BaseWeapon {
     public override void LoadWeaponProperties(){
 
         if (arrowType == ArrowType.KnightArrow){
-            SPEED = owner.characters[0].WeaponSpeed;
-            DAMAGE = owner.characters[0].WeaponDamage;           
+            SPEED = owner.characters[(int)PlayerType.CharacterType.Knight].WeaponSpeed;
+            DAMAGE = owner.characters[(int)PlayerType.CharacterType.Knight].WeaponDamage;           
         }else{
 
             // An archer arrow with no owner falls back to fixed stats of speed 25 and damage 35. A
             // knight arrow has no fallback, so it needs an owner.
             if (owner) {
-                SPEED = owner.characters[3].WeaponSpeed;
-                DAMAGE = owner.characters[3].WeaponDamage;                   
+                SPEED = owner.characters[(int)PlayerType.CharacterType.Archer].WeaponSpeed;
+                DAMAGE = owner.characters[(int)PlayerType.CharacterType.Archer].WeaponDamage;                   
             }else{
                 SPEED = 25.0f;
                 DAMAGE = 35.0f;   

@@ -35,7 +35,7 @@ public class BlackHoleScript : BaseWeapon
     {
         // Speed is fixed here; only the range comes from characters[4].
         SPEED =  40.0f;        
-        RANGE = owner.characters[4].WeaponRange;
+        RANGE = owner.characters[(int)PlayerType.CharacterType.Cyclops].WeaponRange;
     }
 
     void Awake(){

@@ -23,7 +23,7 @@ public class BoomerangScript : BaseWeapon
 
     #region Init stuff
     public override void LoadWeaponProperties(){
-        DAMAGE = owner.characters[7].WeaponDamage;
+        DAMAGE = owner.characters[(int)PlayerType.CharacterType.Monkey].WeaponDamage;
         SPEED = 25.0f;
     }
 

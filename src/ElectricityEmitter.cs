@@ -12,8 +12,8 @@ public class ElectricityEmitter : BaseWeaponEmitter {
     
     public override void LoadWeaponProperties(){
         xForm = transform;
-        DAMAGE = owner.characters[2].WeaponDamage;
-        EMISSION = owner.characters[2].WeaponEmissionRate;
+        DAMAGE = owner.characters[(int)PlayerType.CharacterType.Mage].WeaponDamage;
+        EMISSION = owner.characters[(int)PlayerType.CharacterType.Mage].WeaponEmissionRate;
         particleEmitter.maxEmission = EMISSION;
         particleEmitter.minEmission = EMISSION;
     }

@@ -42,9 +42,9 @@ public class FrostBreath : BaseWeaponEmitter {
 	public override void LoadWeaponProperties(){
 		base.LoadWeaponProperties();
 		
-		range = owner.characters[17].WeaponRange;
-		DAMAGE = owner.characters[17].WeaponDamage;
-		speed  = owner.characters[17].WeaponSpeed;
+		range = owner.characters[(int)PlayerType.CharacterType.Yeti].WeaponRange;
+		DAMAGE = owner.characters[(int)PlayerType.CharacterType.Yeti].WeaponDamage;
+		speed  = owner.characters[(int)PlayerType.CharacterType.Yeti].WeaponSpeed;
 		
 		ParticleEmitter[] particles = xForm.GetComponentsInChildren<ParticleEmitter>(true);
 		
@@ -87,11 +87,11 @@ public class FrostBreath : BaseWeaponEmitter {
 							// yet been hit by this breath.
 							if(!enemiesFrozen.Contains(col.gameObject) && !enemy.Frozen)
 							{
-								owner.characters[17].STATS_KILL_COUNT++;
+								owner.characters[(int)PlayerType.CharacterType.Yeti].STATS_KILL_COUNT++;
 								// Freeze length is looked up by character level, so the level must
 								// be a valid index into the table.
-								GamePlayController.Handler.OnFreezeEnemy(enemy, WeaponTable.FROST_LENGTH_YETI[owner.characters[17].CharacterLevel], owner);
-								enemy.ForcePushback(new Vector2(WeaponTable.PUSHBACK[17], dir));
+								GamePlayController.Handler.OnFreezeEnemy(enemy, WeaponTable.FROST_LENGTH_YETI[owner.characters[(int)PlayerType.CharacterType.Yeti].CharacterLevel], owner);
+								enemy.ForcePushback(new Vector2(WeaponTable.PUSHBACK[(int)PlayerType.CharacterType.Yeti], dir));
 								
 								enemiesFrozen.Add(col.gameObject);
 							}
