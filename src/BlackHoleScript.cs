@@ -28,7 +28,7 @@ public class BlackHoleScript : BaseWeapon
     
     bool moving;
 
-    List<Collider> tempEmemiesListToSwallow;
+    List<Collider> tempEnemiesListToSwallow;
 
     #region Init stuff
     public override void LoadWeaponProperties()
@@ -41,7 +41,7 @@ public class BlackHoleScript : BaseWeapon
     void Awake(){
         xForm = transform;
 		
-        tempEmemiesListToSwallow = new List<Collider>();
+        tempEnemiesListToSwallow = new List<Collider>();
     }
 
     /// <summary>
@@ -125,8 +125,8 @@ public class BlackHoleScript : BaseWeapon
             }
         }
 
-        tempEmemiesListToSwallow.Clear();
-        tempEmemiesListToSwallow.AddRange(collidersList);
+        tempEnemiesListToSwallow.Clear();
+        tempEnemiesListToSwallow.AddRange(collidersList);
         
         foreach (Collider col in collidersList){
             StartCoroutine("SwallowEnemy",col.transform);
@@ -138,7 +138,7 @@ public class BlackHoleScript : BaseWeapon
 
         // Fallback for enemies whose swallow animation did not reach the kill threshold. The list
         // still holds only those not removed by SwallowEnemy.
-        foreach (Collider col in tempEmemiesListToSwallow){
+        foreach (Collider col in tempEnemiesListToSwallow){
             // Assumes every collider on the enemy layer carries an EnemyModel.
             EnemyModel em = col.GetComponent<EnemyModel>();
             if (!em.IsDead && !(em is EnemyLavaBall))
@@ -178,13 +178,13 @@ public class BlackHoleScript : BaseWeapon
 
 	        float timer = SHRINK_TIME;
 
-	        Vector3 initialSuckPostition = target.position;
+	        Vector3 initialSuckPosition = target.position;
 	        Vector3 initialSuckScale = target.localScale;
 	        
 	        while (timer > 0){
 	            target.Rotate(Vector3.forward, rotDirection * 120 * Time.deltaTime);
 	
-	            target.position = Vector3.Lerp(xForm.position, initialSuckPostition, timer/SHRINK_TIME);
+	            target.position = Vector3.Lerp(xForm.position, initialSuckPosition, timer/SHRINK_TIME);
 	            target.localScale = Vector3.Lerp(Vector3.zero, initialSuckScale, timer/SHRINK_TIME);
 	
 	            // The kill fires once the enemy is within 0.1 units or smaller than 0.1 in scale.
@@ -194,7 +194,7 @@ public class BlackHoleScript : BaseWeapon
 	                if (!em.IsDead){
                         // Removing the enemy here keeps the fallback loop in Implode from killing
                         // it a second time.
-                        tempEmemiesListToSwallow.Remove(em.collider);
+                        tempEnemiesListToSwallow.Remove(em.collider);
 	                    
 	                    Stats_Kill_In_One++;
 	                    GamePlayController.Handler.OnEnemyKilled(true, owner, em);
