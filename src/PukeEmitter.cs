@@ -53,7 +53,7 @@ public class PukeEmitter : BaseWeaponEmitter
 		// One particle is emitted at once when emission is off, at most once per 1/minEmission
 		// seconds and only before singleEmitted is set, so the spray starts without delay. A
 		// minEmission of 0 makes the interval infinite and skips it.
-		if(!particleEmitter.emit && (Time.time - lastEmitTime) > (1f / (float)particleEmitter.minEmission) && !singleEmitted)
+		if(!particleEmitter.emit && (Time.time - lastEmitTime) > (1f / particleEmitter.minEmission) && !singleEmitted)
 		{
 			emitterEmissions[emitterEmissions.Length-1] = particleEmitter.minEmission;
 			// Emission is dropped to one particle for the single Emit call, then restored from the
