@@ -16,7 +16,7 @@ public class EggScript : BaseWeapon {
     
     float colliderRadius;
     
-    readonly LayerMask layerMaskEnemies = 1 << 9;
+    readonly LayerMask layerMaskEnemies = 1 << PhysicsLayer.ENEMY;
 
     /// <summary>
     /// Loads the weapon properties.

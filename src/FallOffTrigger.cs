@@ -24,7 +24,7 @@ public class FallOffTrigger : MonoBehaviour {
             }
             
         }
-        else if (col.gameObject.layer == 9)
+        else if (col.gameObject.layer == PhysicsLayer.ENEMY)
         {
             EnemyModel em = col.GetComponent<EnemyModel>();
             if (em && !em.IsDead)
@@ -47,7 +47,7 @@ public class FallOffTrigger : MonoBehaviour {
         {
             col.gameObject.GetComponent<IceCube>().ForceBreake();
         }
-        else if (col.gameObject.layer != 8)
+        else if (col.gameObject.layer != PhysicsLayer.LEVEL)
         {
             col.gameObject.SetActiveRecursively(false);
         }

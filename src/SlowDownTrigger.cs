@@ -3,10 +3,10 @@ using UnityEngine;
 public class SlowDownTrigger : MonoBehaviour {
 	
 	/// <summary>
-	/// Objects on layer 9 get SlowDownAndDie. Receivers without that method are ignored.
+	/// Objects on the enemy layer get SlowDownAndDie. Receivers without that method are ignored.
 	/// </summary>
 	void OnTriggerEnter(Collider col) {
-		if (col.gameObject.layer == 9) {
+		if (col.gameObject.layer == PhysicsLayer.ENEMY) {
 			col.gameObject.SendMessage("SlowDownAndDie", SendMessageOptions.DontRequireReceiver);
 		}
 	}

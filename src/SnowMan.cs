@@ -191,9 +191,9 @@ public class SnowMan : PlayerType {
         {
             // Create the wall in front of the modelPlayer
             float dir = -Mathf.Sign(owner.CurrentPlayerType.transform.localScale.x);
-            // Checks only layer 8 within the spawn offset in the facing direction; when something
+            // Checks only the level layer within the spawn offset in the facing direction; when something
             // is hit, the wall is placed at the player instead of ahead.
-            bool insideLevel = Physics.Raycast(owner.XForm.position, new Vector3(dir, 0, 0), WALL_SPAWN_XOFFSET, 1 << 8);
+            bool insideLevel = Physics.Raycast(owner.XForm.position, new Vector3(dir, 0, 0), WALL_SPAWN_XOFFSET, 1 << PhysicsLayer.LEVEL);
 
             // Spawn the ice wall
             if (!insideLevel)
