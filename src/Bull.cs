@@ -253,7 +253,7 @@ public class Bull : PlayerType {
                     owner.StopCoroutine("HitBack");
                     owner.StartCoroutine("HitBack", pushbackDirection);
                 }
-                killerEnemy.ForcePushback(new Vector2(WeaponTable.PUSHBACK[14], owner.Direction));
+                killerEnemy.ForcePushback(new Vector2(WeaponTable.PUSHBACK[(int)CharacterType.Bull], owner.Direction));
                 lastPushbackAt = Time.time;
             }
         }
