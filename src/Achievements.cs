@@ -495,8 +495,8 @@ public class Achievements
 	/// </summary>
 	public static void PostLeaderboardResult(Leaderboard leaderboard, int score, bool coop = false){
 		switch (leaderboard){
-			case Leaderboard.TotalMuffins: string leaderBoardIDTotalMuffins = ID_LEADERBOARD_TOTAL_MUFFINS; PostLeaderboardResultByID(leaderBoardIDTotalMuffins, score); break;
-            case Leaderboard.TotalOnlineVersusWins: string leaderBoardIDTotalOnlineWins = ID_LEADERBOARD_TOTAL_ONLINE_VERSUS_MATCHES_WON; PostLeaderboardResultByID(leaderBoardIDTotalOnlineWins, score); break;
+			case Leaderboard.TotalMuffins: PostLeaderboardResultByID(ID_LEADERBOARD_TOTAL_MUFFINS, score); break;
+            case Leaderboard.TotalOnlineVersusWins: PostLeaderboardResultByID(ID_LEADERBOARD_TOTAL_ONLINE_VERSUS_MATCHES_WON, score); break;
 			// These level numbers must match the case labels in LeaderboardIDForLevel. For
 			// example, Graveyard is 4 and WindMill is 5, even though WindMill comes first in the
 			// enum.

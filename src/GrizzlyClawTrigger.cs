@@ -30,8 +30,7 @@ public class GrizzlyClawTrigger : BaseWeapon
 		xForm = transform;
 		// The sphere collider only supplies the radius and is disabled, so hits come from the
 		// overlap query and never from trigger callbacks.
-		SphereCollider coll = (SphereCollider)collider;
-		triggerRadius = coll.radius;
+		triggerRadius = ((SphereCollider)collider).radius;
 		collider.enabled = false;		
 	}
 	
