@@ -43,13 +43,13 @@ public class LmmobAdapter : MonoBehaviour
         // granted.
         try
         {
-            float s = float.Parse(adInfo, System.Globalization.CultureInfo.InvariantCulture);
+            float score = float.Parse(adInfo, System.Globalization.CultureInfo.InvariantCulture);
 
             // Scores of 1 or less are ignored. The saved points are rounded (2.6 gives 3), but the
             // unrounded score is what gets subtracted from the service.
-            if (s > 1)
+            if (score > 1)
             {
-                int points = Mathf.RoundToInt(s);
+                int points = Mathf.RoundToInt(score);
                 StartCoroutine(Wait2ShowPoints(points));
                 // The local total is saved and the UI refreshed before the score is subtracted
                 // remotely.
@@ -68,7 +68,7 @@ public class LmmobAdapter : MonoBehaviour
                     MainMenuView.Instance.availablePoints.text = PrefsWriter.GetValueCS<int>("L.U.P.", 0).ToString();
                 }
                 
-                LmmobAdWallManager.LmmobScoreSubstractEx(s);
+                LmmobAdWallManager.LmmobScoreSubstractEx(score);
             }
         }
         catch (System.Exception e)
