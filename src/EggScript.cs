@@ -16,14 +16,14 @@ public class EggScript : BaseWeapon {
     
     float colliderRadius;
     
-    readonly LayerMask layerMaskEnemies = 1 << 9;
+    readonly LayerMask layerMaskEnemies = 1 << PhysicsLayer.ENEMY;
 
     /// <summary>
     /// Loads the weapon properties.
     /// </summary>
     public override void LoadWeaponProperties(){
-        DAMAGE = owner.characters[11].WeaponDamage;
-        RANGE = owner.characters[11].WeaponRange;
+        DAMAGE = owner.characters[(int)PlayerType.CharacterType.Bird].WeaponDamage;
+        RANGE = owner.characters[(int)PlayerType.CharacterType.Bird].WeaponRange;
     }
 
     void Awake(){
