@@ -5,10 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using P31RestKit.OpenFeint;
 using com.zenvavo.cai;
-using System.Collections.Generic;
 using com.zenvavo.logging;
-using System.Collections;
-using UnityEngine;
 
 /// <summary>
 /// handles original view
