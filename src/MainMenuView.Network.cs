@@ -65,12 +65,12 @@ public partial class MainMenuView : MonoBehaviour
 	{
 		multiplayerVersionNumber = -1;
 
-		string[] stemp = originalString.Split('^');
+		string[] nameAndVersion = originalString.Split('^');
 
-		deviceName = stemp[0];
+		deviceName = nameAndVersion[0];
 
 		int parsedVersion;
-		if(stemp.Length > 1 && int.TryParse(stemp[1], out parsedVersion))
+		if(nameAndVersion.Length > 1 && int.TryParse(nameAndVersion[1], out parsedVersion))
 			multiplayerVersionNumber = parsedVersion;
 	}
 
@@ -270,17 +270,17 @@ public partial class MainMenuView : MonoBehaviour
 
 	private HostInfo GetHostInfo(string inputString, string serverIP)
 	{
-		string[] s = inputString.Split('~');
+		string[] fields = inputString.Split('~');
 
 		// Missing or unparsable fields keep their defaults: empty level name and version -1.
 		HostInfo returnValue = new HostInfo(string.Empty, false);
 		
-		returnValue.serverName = s[0];
+		returnValue.serverName = fields[0];
 		int maxLevelIndex;
-		if (s.Length > 1 && int.TryParse(s[1], out maxLevelIndex))
+		if (fields.Length > 1 && int.TryParse(fields[1], out maxLevelIndex))
 			returnValue.maxLevelUnlockedName = LevelNameAt(GConst.LEVEL_NAMES, maxLevelIndex);
 		int versionNumber;
-		if (s.Length > 2 && int.TryParse(s[2], out versionNumber))
+		if (fields.Length > 2 && int.TryParse(fields[2], out versionNumber))
 			returnValue.multiplayerVersionNumber = versionNumber;
 
 		returnValue.serverIP = serverIP;
