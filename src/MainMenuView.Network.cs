@@ -438,20 +438,20 @@ public partial class MainMenuView : MonoBehaviour
 		StartCoroutine("PrepareToEnterLevelSelectGC");
 	}
 
-	public void SendDevicePerformanceGC(string date)
+	public void SendDevicePerformanceGC(string data)
 	{
-		otherDevicePerformance = int.Parse(date);
+		otherDevicePerformance = int.Parse(data);
 		TestGCWithRPC.Instance.SendMessageToAllPeersWithString("SentDevicePerformanceGC", string.Empty);
 	}
 
-	public void SentDevicePerformanceGC(string date)
+	public void SentDevicePerformanceGC(string data)
 	{
 		sentDevicePerformance = true;
 	}
 
-	public void DecideWhoIsServerGC(string date)
+	public void DecideWhoIsServerGC(string data)
 	{
-		double otherConnectionTime = double.Parse(date, System.Globalization.CultureInfo.InvariantCulture);
+		double otherConnectionTime = double.Parse(data, System.Globalization.CultureInfo.InvariantCulture);
 		// A higher performance rank gives up hosting; on equal rank the later connection time
 		// gives up, so exactly one side hosts unless both times are equal.
 		if (ConditionalCompile.DevicePerformanceRank > otherDevicePerformance)
