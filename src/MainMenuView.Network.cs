@@ -198,8 +198,7 @@ public partial class MainMenuView : MonoBehaviour
 			{
 				foreach (HostInfo aMessageReceived in hostInfoMessagesReceived)
 				{
-					var now = DateTime.Now;
-					var ts = now - aMessageReceived.messageReceivedTime;
+					var ts = DateTime.Now - aMessageReceived.messageReceivedTime;
 
 					if (ts.TotalSeconds > 0.9f)
 					{
@@ -561,8 +560,7 @@ public partial class MainMenuView : MonoBehaviour
 		sentDevicePerformance = false;
 		// Milliseconds since the Unix epoch in UTC, compared across devices as the server
 		// tie-break.
-		System.TimeSpan t = (DateTime.UtcNow - new DateTime(1970, 1, 1));
-		connectionTime = t.TotalMilliseconds;
+		connectionTime = (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds;
 		// Starts as server; DecideWhoIsServerGC may demote it.
 		IsOnlineMultiPlayerServer = true;
 
