@@ -134,7 +134,7 @@ public partial class MainMenuView : MonoBehaviour
 		Network.InitializeSecurity();
 		// Completion is signalled by serverInitialized being set elsewhere; the loop below waits
 		// up to 4 seconds for it.
-		Network.InitializeServer(32, LISTEN_PORT, false);
+		Network.InitializeServer(32, LISTEN_PORT, USE_NAT);
 		float serverCreationTimer = 0.0f;
 
 		while (!serverInitialized)
@@ -200,7 +200,7 @@ public partial class MainMenuView : MonoBehaviour
 				{
 					var ts = DateTime.Now - aMessageReceived.messageReceivedTime;
 
-					if (ts.TotalSeconds > 0.9f)
+					if (ts.TotalSeconds > SERVER_SLOT_TIMEOUT_LIMIT)
 					{
 						hostInfoMessagesReceived.Remove(aMessageReceived);
 						break;
@@ -241,7 +241,7 @@ public partial class MainMenuView : MonoBehaviour
 			while (serverConnectedToInfo.notSet)
 			{
 				connectionTimedOutTimer += Time.deltaTime;
-				if (connectionTimedOutTimer > 4.0f)
+				if (connectionTimedOutTimer > CONNECTION_TIMEOUT_LIMIT)
 				{
 					MultiplayerDisconnect();
 					break;
@@ -251,7 +251,7 @@ public partial class MainMenuView : MonoBehaviour
 			}
 
 			// A timeout leaves the timer above 4, so this check separates success from timeout.
-			if (connectionTimedOutTimer < 4.0f)
+			if (connectionTimedOutTimer < CONNECTION_TIMEOUT_LIMIT)
 			{
 				OnSuccessfullyConnectedToServer();
 			}
