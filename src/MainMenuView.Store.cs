@@ -29,26 +29,26 @@ public partial class MainMenuView : MonoBehaviour {
 		}
 	}
 	
-	public void ShowBuyPointsMenu(bool b,List<StoreKitProduct> l=null){
+	public void ShowBuyPointsMenu(bool value,List<StoreKitProduct> productList=null){
 		ShowGameFeed(false);		
 		if (buyPointsMenuCurrentPoints){
 			buyPointsMenuCurrentPoints.SetText(Language.Instance.GetText("POINTS")+"\n"+(PrefsWriter.GetValueCS("L.U.P.",0)));
 		}
-		if (l!=null){
-			l.Sort(delegate(StoreKitProduct p1, StoreKitProduct p2) { return Convert.ToDouble(p1.price).CompareTo(Convert.ToDouble(p2.price)); });
-			for (int a=0;a<l.Count;a++){
-				string butonText=
-					Language.Instance.GetText("BUY") + " " + l[a].title + "\n" + GetPriceAndCurrency(l[a].price,l[a].currencyCode);
+		if (productList!=null){
+			productList.Sort(delegate(StoreKitProduct p1, StoreKitProduct p2) { return Convert.ToDouble(p1.price).CompareTo(Convert.ToDouble(p2.price)); });
+			for (int a=0;a<productList.Count;a++){
+				string buttonLabel=
+					Language.Instance.GetText("BUY") + " " + productList[a].title + "\n" + GetPriceAndCurrency(productList[a].price,productList[a].currencyCode);
 				if (a==0){
-					buttonBuyPoints5.buttonText.SetText(butonText);	
+					buttonBuyPoints5.buttonText.SetText(buttonLabel);	
 				}else if (a==1){
-					buttonBuyPoints15.buttonText.SetText(butonText);	
+					buttonBuyPoints15.buttonText.SetText(buttonLabel);	
 				}else if (a==2){
-					buttonBuyPoints25.buttonText.SetText(butonText);	
+					buttonBuyPoints25.buttonText.SetText(buttonLabel);	
 				}else if (a== 3){
-					buttonBuyPoints50.buttonText.SetText(butonText);
+					buttonBuyPoints50.buttonText.SetText(buttonLabel);
 				}else if (a==4){
-					buttonBuyPoints100.buttonText.SetText(butonText);	
+					buttonBuyPoints100.buttonText.SetText(buttonLabel);	
 				}
 			}
 		}else{
@@ -58,7 +58,7 @@ public partial class MainMenuView : MonoBehaviour {
 			buttonBuyPoints50.buttonText.SetText(Language.Instance.GetText("BUY")+" 50"+"\n"+Language.Instance.GetText("POINTS"));
 			buttonBuyPoints100.buttonText.SetText(Language.Instance.GetText("BUY")+" 100"+"\n"+Language.Instance.GetText("POINTS"));
 		}
-		groupBuyPointsMenu.SetActiveRecursively(b);
+		groupBuyPointsMenu.SetActiveRecursively(value);
 	}
 	
 	private string GetPriceAndCurrency(string price,string currencyString){
