@@ -523,8 +523,8 @@ public partial class MainMenuView : MonoBehaviour {
 		PrefsWriter.SetValueCS("PlayerMode",PrefsWriter.GetValueCS("PrestigeMode",0));
 		ShowOnlineModeMenu(false);
 		
-		NetworkReachability r= Application.internetReachability;
-		if (r==NetworkReachability.ReachableViaCarrierDataNetwork){
+		NetworkReachability reachability= Application.internetReachability;
+		if (reachability==NetworkReachability.ReachableViaCarrierDataNetwork){
 			popUpWindow.SetBackGroundButtonAction(ShowGCInterface);
 			popUpWindow.SetTitle(string.Empty);
 			popUpWindow.SetMessage(Language.Instance.GetText("FOR_BEST_EXPERIENCE_WIFI_IS_RECOMMENDED"));
