@@ -378,14 +378,14 @@ public partial class MainMenuView : MonoBehaviour
 	private void OnButtonLanguagePickerPressed(object sender, System.EventArgs eventArgs)
 	{
 		ShowOptionsMenu(false);
-		foreach(LanguageButton script in languageButtons)
+		foreach(LanguageButton languageButton in languageButtons)
 		{
-			if(script)
+			if(languageButton)
 			{
-				if(script.language == Language.Instance.CurrentLanguage)
-					script.renderer.material.SetColor("_Color", Color.gray);
+				if(languageButton.language == Language.Instance.CurrentLanguage)
+					languageButton.renderer.material.SetColor("_Color", Color.gray);
 				else
-					script.renderer.material.SetColor("_Color", new Color(50f/255f, 50f/255f,50f/255f));
+					languageButton.renderer.material.SetColor("_Color", new Color(50f/255f, 50f/255f,50f/255f));
 			}
 		}
 		if (buttonBackLanguages) {
@@ -425,27 +425,27 @@ public partial class MainMenuView : MonoBehaviour
 					lBtn.gameObject.SetActiveRecursively(false);
 				}
 				else {
-					int lGMP = PlayerModeTools.GetGameModeProgress(lPlayerMode);
+					int lGameModeProgress = PlayerModeTools.GetGameModeProgress(lPlayerMode);
 					switch (lPlayerMode) {
 						case 0:
-							lBtn.buttonText.SetText(Language.Instance.GetText("CHARACTER_NAME_0") + "\n" + lGMP + "%", true);
+							lBtn.buttonText.SetText(Language.Instance.GetText("CHARACTER_NAME_0") + "\n" + lGameModeProgress + "%", true);
 							break;
 						case 1:
-							lBtn.buttonText.SetText(Language.Instance.GetText("PRINCE") + "\n" + lGMP + "%", true);
+							lBtn.buttonText.SetText(Language.Instance.GetText("PRINCE") + "\n" + lGameModeProgress + "%", true);
 							break;
 						case 2:
-							lBtn.buttonText.SetText(Language.Instance.GetText("KING") + "\n" + lGMP + "%", true);
+							lBtn.buttonText.SetText(Language.Instance.GetText("KING") + "\n" + lGameModeProgress + "%", true);
 							break;
 						case 3:
-							lBtn.buttonText.SetText(Language.Instance.GetText("DARK_LORD") + "\n" + lGMP + "%", true);
+							lBtn.buttonText.SetText(Language.Instance.GetText("DARK_LORD") + "\n" + lGameModeProgress + "%", true);
 							break;
 						case 4:
-							lBtn.buttonText.SetText(Language.Instance.GetText("EMPEROR") + "\n" + lGMP + "%", true);
+							lBtn.buttonText.SetText(Language.Instance.GetText("EMPEROR") + "\n" + lGameModeProgress + "%", true);
 							break;
 					}
 					// A mode with 0% progress plays the burning-flag effect each time this menu
 					// opens.
-					if (lGMP == 0) {
+					if (lGameModeProgress == 0) {
 						StartCoroutine(ShowBurningFlag(lBtn.renderer.material));
 					}
 				}
