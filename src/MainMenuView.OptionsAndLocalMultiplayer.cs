@@ -438,10 +438,10 @@ public partial class MainMenuView : MonoBehaviour
 	{
 	}
 	
-	private void OnFacebookScoresReceived(object obj)
+	private void OnFacebookScoresReceived(object response)
 	{
-		string returnStirng = obj as string;
-		DebugMuffin.LogBari("Score received: " + returnStirng);
+		string responseText = response as string;
+		DebugMuffin.LogBari("Score received: " + responseText);
 	}
 	
 	private void OnRequestFailed(string msg)
@@ -901,9 +901,9 @@ public partial class MainMenuView : MonoBehaviour
 		
 	}
 
-    void SendLevelStatusesToPeerGC(string s)
+    void SendLevelStatusesToPeerGC(string levelStatuses)
 	{
-		TestGCWithRPC.Instance.SendMessageToAllPeersWithString ("UpdateRemoteLevelStatusGC", s, false);
+		TestGCWithRPC.Instance.SendMessageToAllPeersWithString ("UpdateRemoteLevelStatusGC", levelStatuses, false);
 	}
 	/// <summary>
 	/// Builds one flag per level, 0 to 8, joined by commas, e.g. "1,1,1,0,0,0,0,0,0". In demo mode
