@@ -40,7 +40,7 @@ public partial class MainMenuView : MonoBehaviour
 			aLevelInfo.gameObject.SetActiveRecursively(true);
 			aLevelInfo.SetText("COMING_SOON", true);
 			aLevelName.gameObject.SetActiveRecursively(false);
-			ShowLevelXpMuliplier(false, aItem.Index);
+			ShowLevelXpMultiplier(false, aItem.Index);
 		}
 
 		else if (!IsLevelUnlocked(aItem.Index, useLocalPrefs)) {
@@ -51,7 +51,7 @@ public partial class MainMenuView : MonoBehaviour
 				ShowAcceptMultiplayerMatchMakingButton(false, true);
 								}
 			aLevelName.gameObject.SetActiveRecursively(false);
-			ShowLevelXpMuliplier(false, 0);
+			ShowLevelXpMultiplier(false, 0);
 			
 			// With GConst.UseChineseLmMob the info text stays hidden for locked levels, though its
 			// text is still set below.
@@ -98,7 +98,7 @@ public partial class MainMenuView : MonoBehaviour
 			// The XP multiplier only appears for the single-player list; the WL and GC lists share
 			// this method but never show it.
 			if (aScrollList == levelSelectScrollList) {
-				ShowLevelXpMuliplier(true, aItem.Index);
+				ShowLevelXpMultiplier(true, aItem.Index);
 			}
 			
 			aLevelName.SetText(Language.Instance.GetText("SCENE")+" "+Language.Instance.GetText("LEVEL_NAME_" + (aItem.Index)), true);
@@ -172,7 +172,7 @@ public partial class MainMenuView : MonoBehaviour
 		}
 	}
 
-	private void ShowLevelXpMuliplier(bool value, int index)
+	private void ShowLevelXpMultiplier(bool value, int index)
 	{
 		textLevelXpMultiplier.gameObject.SetActiveRecursively(value);
 		if (value) {
