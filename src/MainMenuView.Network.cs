@@ -517,7 +517,7 @@ public partial class MainMenuView : MonoBehaviour
 		ShowCreditsMenu(false);
 		ShowMultiplayerHelpMenu(false);
 
-		ShowCostumizeButtonsPositionsMenu(false);
+		ShowCustomizeButtonsPositionsMenu(false);
 
 		ShowMainMenu(false, false);
 	}

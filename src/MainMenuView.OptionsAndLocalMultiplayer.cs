@@ -241,7 +241,7 @@ public partial class MainMenuView : MonoBehaviour
 				buttonBackMoga.transform.parent.gameObject.SetActiveRecursively (true);
 			}
 		} else {
-			ShowCostumizeButtonsPositionsMenu (true);
+			ShowCustomizeButtonsPositionsMenu (true);
 		}
 	}
 	#endregion

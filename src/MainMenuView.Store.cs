@@ -459,7 +459,7 @@ public partial class MainMenuView : MonoBehaviour {
 		}
 	}
 	
-	private void ShowCostumizeButtonsPositionsMenu(bool value){
+	private void ShowCustomizeButtonsPositionsMenu(bool value){
 		buttonPostionCamera.gameObject.SetActiveRecursively(value);
 		buttonBackButtonPositions.transform.parent.gameObject.SetActiveRecursively(value);
 		GUILayoutCreator layoutManager = buttonPostionCamera.transform.GetChild(0).GetComponent<GUILayoutCreator>();
@@ -476,7 +476,7 @@ public partial class MainMenuView : MonoBehaviour {
 		} else {
 			DebugMuffin.LogError("LayoutManager Not Found");
 		}
-		ShowCostumizeButtonsPositionsMenu(false);
+		ShowCustomizeButtonsPositionsMenu(false);
 		ShowOptionsMenu(true);
 	}
 	
