@@ -421,7 +421,7 @@ public partial class MainMenuView : MonoBehaviour
 	
 	private void OnFacebookLoggedIn()
 	{
-		RetreaveFBScores();
+		RetrieveFBScores();
 	}
 	
 	void OnSignIntoFacebookPressed(object sender, EventArgs ea)
@@ -434,7 +434,7 @@ public partial class MainMenuView : MonoBehaviour
 	{
 		popupSignIntoFacebook.gameObject.SetActiveRecursively(false);
 	}
-	private void RetreaveFBScores()
+	private void RetrieveFBScores()
 	{
 	}
 	
