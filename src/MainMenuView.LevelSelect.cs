@@ -162,13 +162,13 @@ public partial class MainMenuView : MonoBehaviour
 			return;
 		}
 		if (aScrollList == levelSelectScrollList) {
-			OnLevelScrollistSelectedItemChanged(aScrollList.SelectedItem, null);
+			OnLevelScrollListSelectedItemChanged(aScrollList.SelectedItem, null);
 		}
 		else if (aScrollList == levelSelectScrollListWL) {
-			OnLevelScrollistSelectedItemChangedWL(aScrollList.SelectedItem, null);
+			OnLevelScrollListSelectedItemChangedWL(aScrollList.SelectedItem, null);
 		}
 		else {
-			OnLevelScrollistSelectedItemChangedGC(aScrollList.SelectedItem, null);
+			OnLevelScrollListSelectedItemChangedGC(aScrollList.SelectedItem, null);
 		}
 	}
 
@@ -227,7 +227,7 @@ public partial class MainMenuView : MonoBehaviour
 		ShowGameFeed(false);
 	}
 
-	private void OnLevelScrollistSelectedItemChangedWL(object sender, EventArgs ea)
+	private void OnLevelScrollListSelectedItemChangedWL(object sender, EventArgs ea)
 	{
 		// Only the server broadcasts its scroll position and keeps a play button; a client passes
 		// null for it, so it only mirrors the server's list.
@@ -241,7 +241,7 @@ public partial class MainMenuView : MonoBehaviour
 			}
 	}
 
-	private void OnLevelScrollistSelectedItemChangedGC(object sender, EventArgs ea)
+	private void OnLevelScrollListSelectedItemChangedGC(object sender, EventArgs ea)
 	{
 		// The scroll position and selected index go to every peer whether or not this side is the
 		// server; ScrollListIndexChangedGC parses them on the receiving end.
@@ -279,7 +279,7 @@ public partial class MainMenuView : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Receives "scrollPos,index" as sent by OnLevelScrollistSelectedItemChangedGC. The receiver
+	/// Receives "scrollPos,index" as sent by OnLevelScrollListSelectedItemChangedGC. The receiver
 	/// trusts both fields; a missing or non-numeric field throws from Parse.
 	/// </summary>
 	public void ScrollListIndexChangedGC(string data)

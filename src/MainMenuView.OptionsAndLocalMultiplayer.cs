@@ -666,7 +666,7 @@ public partial class MainMenuView : MonoBehaviour
 		}
 	}
 	//Level list change method
-	void OnLevelScrollistSelectedItemChanged (object sender, System.EventArgs eventArgs)
+	void OnLevelScrollListSelectedItemChanged (object sender, System.EventArgs eventArgs)
 	{
 		LevelScrollListitem aSender = (LevelScrollListitem)sender;
 		

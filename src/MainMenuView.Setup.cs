@@ -437,12 +437,12 @@ public partial class MainMenuView : MonoBehaviour
         
         buttonCharacterSlots.clicked += OnButtonCharacterSlotsPressed;
         
-        levelSelectScrollList.selectedItemChanged += OnLevelScrollistSelectedItemChanged;
-        levelSelectScrollListWL.selectedItemChanged += OnLevelScrollistSelectedItemChangedWL;
+        levelSelectScrollList.selectedItemChanged += OnLevelScrollListSelectedItemChanged;
+        levelSelectScrollListWL.selectedItemChanged += OnLevelScrollListSelectedItemChangedWL;
 
         if( levelSelectScrollListGC )
         {
-            levelSelectScrollListGC.selectedItemChanged += OnLevelScrollistSelectedItemChangedGC;
+            levelSelectScrollListGC.selectedItemChanged += OnLevelScrollListSelectedItemChangedGC;
         }
 
         // Character slots were already subscribed to OnCharacterSlotPressed earlier in Awake; this

@@ -202,7 +202,7 @@ public partial class MainMenuView : MonoBehaviour {
 		PrefsWriter.SetValueCS("L.U.P.",points);
 		EnableDisableSliderElements(levelSelectScrollList,true);		
 		Analytics.logPageView("UNLOCKEDLEVEL", GConst.LEVEL_NAMES[selectedLevel]);
-		OnLevelScrollistSelectedItemChanged(levelSelectScrollList.SelectedItem,null);
+		OnLevelScrollListSelectedItemChanged(levelSelectScrollList.SelectedItem,null);
 		popUpMessage.Hide();
 	}
 	
