@@ -549,8 +549,8 @@ public partial class MainMenuView : MonoBehaviour
 		// Handshake flags are reset before a new round; DecideWhoIsServer would otherwise see the
 		// previous match's state.
 		StopCoroutine("PrepareToEnterLevelSelectGC");
-		showLevelSeclect = false;
-		showLevelSeclectAck = false;
+		showLevelSelect = false;
+		showLevelSelectAck = false;
 		otherEnteredMainMenu = false;
 		otherEnteredMainMenuAck = false;
 		levelsReceivedFromPeer = false;
@@ -606,7 +606,7 @@ public partial class MainMenuView : MonoBehaviour
 	{
 		// Each flag pair needs the peer's message and the peer's acknowledgement, so both devices
 		// leave this loop only after each has heard the other.
-		while (!showLevelSeclect || !showLevelSeclectAck)
+		while (!showLevelSelect || !showLevelSelectAck)
 		{
 			yield return new WaitForSeconds(0.2f);
 			TestGCWithRPC.Instance.SendMessageToAllPeersWithString("ShowLevelSelectGC", string.Empty, false);
@@ -615,13 +615,13 @@ public partial class MainMenuView : MonoBehaviour
 
     public void ShowLevelSelectGC(string s)
 	{
-		showLevelSeclect = true;
+		showLevelSelect = true;
         TestGCWithRPC.Instance.SendMessageToAllPeersWithString("ShowLevelSelectAckGC", string.Empty, false);
 	}
 
 	public void ShowLevelSelectAckGC(string s)
 	{
-		showLevelSeclectAck = true;
+		showLevelSelectAck = true;
 	}
 
 	public void OnButtonForceDisconnectPressed(object sender, EventArgs ea)

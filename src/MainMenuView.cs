@@ -512,10 +512,10 @@ public partial class MainMenuView : MonoBehaviour {
 	bool isOnlineServer = false;
 	bool sentDevicePerformance = false;
 	bool otherEnteredMainMenu = false;
-	bool showLevelSeclect = false;
+	bool showLevelSelect = false;
 	bool otherEnteredMainMenuAck = false;
 	bool levelsReceivedFromPeerAck = false; 
-	bool showLevelSeclectAck = false;
+	bool showLevelSelectAck = false;
 	
 	bool waitingForMusicRestart = false;
 	
