@@ -40,7 +40,7 @@ public partial class MainMenuView : MonoBehaviour
 			aLevelInfo.gameObject.SetActiveRecursively(true);
 			aLevelInfo.SetText("COMING_SOON", true);
 			aLevelName.gameObject.SetActiveRecursively(false);
-			ShowLevelXpMuliplier(false, aItem.Index);
+			ShowLevelXpMultiplier(false, aItem.Index);
 		}
 
 		else if (!IsLevelUnlocked(aItem.Index, useLocalPrefs)) {
@@ -51,7 +51,7 @@ public partial class MainMenuView : MonoBehaviour
 				ShowAcceptMultiplayerMatchMakingButton(false, true);
 								}
 			aLevelName.gameObject.SetActiveRecursively(false);
-			ShowLevelXpMuliplier(false, 0);
+			ShowLevelXpMultiplier(false, 0);
 			
 			// With GConst.UseChineseLmMob the info text stays hidden for locked levels, though its
 			// text is still set below.
@@ -98,7 +98,7 @@ public partial class MainMenuView : MonoBehaviour
 			// The XP multiplier only appears for the single-player list; the WL and GC lists share
 			// this method but never show it.
 			if (aScrollList == levelSelectScrollList) {
-				ShowLevelXpMuliplier(true, aItem.Index);
+				ShowLevelXpMultiplier(true, aItem.Index);
 			}
 			
 			aLevelName.SetText(Language.Instance.GetText("SCENE")+" "+Language.Instance.GetText("LEVEL_NAME_" + (aItem.Index)), true);
@@ -162,17 +162,17 @@ public partial class MainMenuView : MonoBehaviour
 			return;
 		}
 		if (aScrollList == levelSelectScrollList) {
-			OnLevelScrollistSelectedItemChanged(aScrollList.SelectedItem, null);
+			OnLevelScrollListSelectedItemChanged(aScrollList.SelectedItem, null);
 		}
 		else if (aScrollList == levelSelectScrollListWL) {
-			OnLevelScrollistSelectedItemChangedWL(aScrollList.SelectedItem, null);
+			OnLevelScrollListSelectedItemChangedWL(aScrollList.SelectedItem, null);
 		}
 		else {
-			OnLevelScrollistSelectedItemChangedGC(aScrollList.SelectedItem, null);
+			OnLevelScrollListSelectedItemChangedGC(aScrollList.SelectedItem, null);
 		}
 	}
 
-	private void ShowLevelXpMuliplier(bool value, int index)
+	private void ShowLevelXpMultiplier(bool value, int index)
 	{
 		textLevelXpMultiplier.gameObject.SetActiveRecursively(value);
 		if (value) {
@@ -227,7 +227,7 @@ public partial class MainMenuView : MonoBehaviour
 		ShowGameFeed(false);
 	}
 
-	private void OnLevelScrollistSelectedItemChangedWL(object sender, EventArgs ea)
+	private void OnLevelScrollListSelectedItemChangedWL(object sender, EventArgs ea)
 	{
 		// Only the server broadcasts its scroll position and keeps a play button; a client passes
 		// null for it, so it only mirrors the server's list.
@@ -241,7 +241,7 @@ public partial class MainMenuView : MonoBehaviour
 			}
 	}
 
-	private void OnLevelScrollistSelectedItemChangedGC(object sender, EventArgs ea)
+	private void OnLevelScrollListSelectedItemChangedGC(object sender, EventArgs ea)
 	{
 		// The scroll position and selected index go to every peer whether or not this side is the
 		// server; ScrollListIndexChangedGC parses them on the receiving end.
@@ -279,7 +279,7 @@ public partial class MainMenuView : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Receives "scrollPos,index" as sent by OnLevelScrollistSelectedItemChangedGC. The receiver
+	/// Receives "scrollPos,index" as sent by OnLevelScrollListSelectedItemChangedGC. The receiver
 	/// trusts both fields; a missing or non-numeric field throws from Parse.
 	/// </summary>
 	public void ScrollListIndexChangedGC(string data)
@@ -378,14 +378,14 @@ public partial class MainMenuView : MonoBehaviour
 	private void OnButtonLanguagePickerPressed(object sender, System.EventArgs eventArgs)
 	{
 		ShowOptionsMenu(false);
-		foreach(LanguageButton script in languageButtons)
+		foreach(LanguageButton languageButton in languageButtons)
 		{
-			if(script)
+			if(languageButton)
 			{
-				if(script.language == Language.Instance.CurrentLanguage)
-					script.renderer.material.SetColor("_Color", Color.gray);
+				if(languageButton.language == Language.Instance.CurrentLanguage)
+					languageButton.renderer.material.SetColor("_Color", Color.gray);
 				else
-					script.renderer.material.SetColor("_Color", new Color(50f/255f, 50f/255f,50f/255f));
+					languageButton.renderer.material.SetColor("_Color", new Color(50f/255f, 50f/255f,50f/255f));
 			}
 		}
 		if (buttonBackLanguages) {
@@ -425,27 +425,27 @@ public partial class MainMenuView : MonoBehaviour
 					lBtn.gameObject.SetActiveRecursively(false);
 				}
 				else {
-					int lGMP = PlayerModeTools.GetGameModeProgress(lPlayerMode);
+					int lGameModeProgress = PlayerModeTools.GetGameModeProgress(lPlayerMode);
 					switch (lPlayerMode) {
 						case 0:
-							lBtn.buttonText.SetText(Language.Instance.GetText("CHARACTER_NAME_0") + "\n" + lGMP + "%", true);
+							lBtn.buttonText.SetText(Language.Instance.GetText("CHARACTER_NAME_0") + "\n" + lGameModeProgress + "%", true);
 							break;
 						case 1:
-							lBtn.buttonText.SetText(Language.Instance.GetText("PRINCE") + "\n" + lGMP + "%", true);
+							lBtn.buttonText.SetText(Language.Instance.GetText("PRINCE") + "\n" + lGameModeProgress + "%", true);
 							break;
 						case 2:
-							lBtn.buttonText.SetText(Language.Instance.GetText("KING") + "\n" + lGMP + "%", true);
+							lBtn.buttonText.SetText(Language.Instance.GetText("KING") + "\n" + lGameModeProgress + "%", true);
 							break;
 						case 3:
-							lBtn.buttonText.SetText(Language.Instance.GetText("DARK_LORD") + "\n" + lGMP + "%", true);
+							lBtn.buttonText.SetText(Language.Instance.GetText("DARK_LORD") + "\n" + lGameModeProgress + "%", true);
 							break;
 						case 4:
-							lBtn.buttonText.SetText(Language.Instance.GetText("EMPEROR") + "\n" + lGMP + "%", true);
+							lBtn.buttonText.SetText(Language.Instance.GetText("EMPEROR") + "\n" + lGameModeProgress + "%", true);
 							break;
 					}
 					// A mode with 0% progress plays the burning-flag effect each time this menu
 					// opens.
-					if (lGMP == 0) {
+					if (lGameModeProgress == 0) {
 						StartCoroutine(ShowBurningFlag(lBtn.renderer.material));
 					}
 				}

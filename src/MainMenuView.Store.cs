@@ -29,26 +29,26 @@ public partial class MainMenuView : MonoBehaviour {
 		}
 	}
 	
-	public void ShowBuyPointsMenu(bool b,List<StoreKitProduct> l=null){
+	public void ShowBuyPointsMenu(bool value,List<StoreKitProduct> productList=null){
 		ShowGameFeed(false);		
 		if (buyPointsMenuCurrentPoints){
 			buyPointsMenuCurrentPoints.SetText(Language.Instance.GetText("POINTS")+"\n"+(PrefsWriter.GetValueCS("L.U.P.",0)));
 		}
-		if (l!=null){
-			l.Sort(delegate(StoreKitProduct p1, StoreKitProduct p2) { return Convert.ToDouble(p1.price).CompareTo(Convert.ToDouble(p2.price)); });
-			for (int a=0;a<l.Count;a++){
-				string butonText=
-					Language.Instance.GetText("BUY") + " " + l[a].title + "\n" + GetPriceAndCurrency(l[a].price,l[a].currencyCode);
+		if (productList!=null){
+			productList.Sort(delegate(StoreKitProduct p1, StoreKitProduct p2) { return Convert.ToDouble(p1.price).CompareTo(Convert.ToDouble(p2.price)); });
+			for (int a=0;a<productList.Count;a++){
+				string buttonLabel=
+					Language.Instance.GetText("BUY") + " " + productList[a].title + "\n" + GetPriceAndCurrency(productList[a].price,productList[a].currencyCode);
 				if (a==0){
-					buttonBuyPoints5.buttonText.SetText(butonText);	
+					buttonBuyPoints5.buttonText.SetText(buttonLabel);	
 				}else if (a==1){
-					buttonBuyPoints15.buttonText.SetText(butonText);	
+					buttonBuyPoints15.buttonText.SetText(buttonLabel);	
 				}else if (a==2){
-					buttonBuyPoints25.buttonText.SetText(butonText);	
+					buttonBuyPoints25.buttonText.SetText(buttonLabel);	
 				}else if (a== 3){
-					buttonBuyPoints50.buttonText.SetText(butonText);
+					buttonBuyPoints50.buttonText.SetText(buttonLabel);
 				}else if (a==4){
-					buttonBuyPoints100.buttonText.SetText(butonText);	
+					buttonBuyPoints100.buttonText.SetText(buttonLabel);	
 				}
 			}
 		}else{
@@ -58,7 +58,7 @@ public partial class MainMenuView : MonoBehaviour {
 			buttonBuyPoints50.buttonText.SetText(Language.Instance.GetText("BUY")+" 50"+"\n"+Language.Instance.GetText("POINTS"));
 			buttonBuyPoints100.buttonText.SetText(Language.Instance.GetText("BUY")+" 100"+"\n"+Language.Instance.GetText("POINTS"));
 		}
-		groupBuyPointsMenu.SetActiveRecursively(b);
+		groupBuyPointsMenu.SetActiveRecursively(value);
 	}
 	
 	private string GetPriceAndCurrency(string price,string currencyString){
@@ -202,7 +202,7 @@ public partial class MainMenuView : MonoBehaviour {
 		PrefsWriter.SetValueCS("L.U.P.",points);
 		EnableDisableSliderElements(levelSelectScrollList,true);		
 		Analytics.logPageView("UNLOCKEDLEVEL", GConst.LEVEL_NAMES[selectedLevel]);
-		OnLevelScrollistSelectedItemChanged(levelSelectScrollList.SelectedItem,null);
+		OnLevelScrollListSelectedItemChanged(levelSelectScrollList.SelectedItem,null);
 		popUpMessage.Hide();
 	}
 	
@@ -459,7 +459,7 @@ public partial class MainMenuView : MonoBehaviour {
 		}
 	}
 	
-	private void ShowCostumizeButtonsPositionsMenu(bool value){
+	private void ShowCustomizeButtonsPositionsMenu(bool value){
 		buttonPostionCamera.gameObject.SetActiveRecursively(value);
 		buttonBackButtonPositions.transform.parent.gameObject.SetActiveRecursively(value);
 		GUILayoutCreator layoutManager = buttonPostionCamera.transform.GetChild(0).GetComponent<GUILayoutCreator>();
@@ -476,7 +476,7 @@ public partial class MainMenuView : MonoBehaviour {
 		} else {
 			DebugMuffin.LogError("LayoutManager Not Found");
 		}
-		ShowCostumizeButtonsPositionsMenu(false);
+		ShowCustomizeButtonsPositionsMenu(false);
 		ShowOptionsMenu(true);
 	}
 	
@@ -523,8 +523,8 @@ public partial class MainMenuView : MonoBehaviour {
 		PrefsWriter.SetValueCS("PlayerMode",PrefsWriter.GetValueCS("PrestigeMode",0));
 		ShowOnlineModeMenu(false);
 		
-		NetworkReachability r= Application.internetReachability;
-		if (r==NetworkReachability.ReachableViaCarrierDataNetwork){
+		NetworkReachability reachability= Application.internetReachability;
+		if (reachability==NetworkReachability.ReachableViaCarrierDataNetwork){
 			popUpWindow.SetBackGroundButtonAction(ShowGCInterface);
 			popUpWindow.SetTitle(string.Empty);
 			popUpWindow.SetMessage(Language.Instance.GetText("FOR_BEST_EXPERIENCE_WIFI_IS_RECOMMENDED"));

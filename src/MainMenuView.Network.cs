@@ -65,12 +65,12 @@ public partial class MainMenuView : MonoBehaviour
 	{
 		multiplayerVersionNumber = -1;
 
-		string[] stemp = originalString.Split('^');
+		string[] nameAndVersion = originalString.Split('^');
 
-		deviceName = stemp[0];
+		deviceName = nameAndVersion[0];
 
 		int parsedVersion;
-		if(stemp.Length > 1 && int.TryParse(stemp[1], out parsedVersion))
+		if(nameAndVersion.Length > 1 && int.TryParse(nameAndVersion[1], out parsedVersion))
 			multiplayerVersionNumber = parsedVersion;
 	}
 
@@ -134,7 +134,7 @@ public partial class MainMenuView : MonoBehaviour
 		Network.InitializeSecurity();
 		// Completion is signalled by serverInitialized being set elsewhere; the loop below waits
 		// up to 4 seconds for it.
-		Network.InitializeServer(32, LISTEN_PORT, false);
+		Network.InitializeServer(32, LISTEN_PORT, USE_NAT);
 		float serverCreationTimer = 0.0f;
 
 		while (!serverInitialized)
@@ -198,10 +198,9 @@ public partial class MainMenuView : MonoBehaviour
 			{
 				foreach (HostInfo aMessageReceived in hostInfoMessagesReceived)
 				{
-					var now = DateTime.Now;
-					var ts = now - aMessageReceived.messageReceivedTime;
+					var ts = DateTime.Now - aMessageReceived.messageReceivedTime;
 
-					if (ts.TotalSeconds > 0.9f)
+					if (ts.TotalSeconds > SERVER_SLOT_TIMEOUT_LIMIT)
 					{
 						hostInfoMessagesReceived.Remove(aMessageReceived);
 						break;
@@ -242,7 +241,7 @@ public partial class MainMenuView : MonoBehaviour
 			while (serverConnectedToInfo.notSet)
 			{
 				connectionTimedOutTimer += Time.deltaTime;
-				if (connectionTimedOutTimer > 4.0f)
+				if (connectionTimedOutTimer > CONNECTION_TIMEOUT_LIMIT)
 				{
 					MultiplayerDisconnect();
 					break;
@@ -252,7 +251,7 @@ public partial class MainMenuView : MonoBehaviour
 			}
 
 			// A timeout leaves the timer above 4, so this check separates success from timeout.
-			if (connectionTimedOutTimer < 4.0f)
+			if (connectionTimedOutTimer < CONNECTION_TIMEOUT_LIMIT)
 			{
 				OnSuccessfullyConnectedToServer();
 			}
@@ -270,17 +269,17 @@ public partial class MainMenuView : MonoBehaviour
 
 	private HostInfo GetHostInfo(string inputString, string serverIP)
 	{
-		string[] s = inputString.Split('~');
+		string[] fields = inputString.Split('~');
 
 		// Missing or unparsable fields keep their defaults: empty level name and version -1.
 		HostInfo returnValue = new HostInfo(string.Empty, false);
 		
-		returnValue.serverName = s[0];
+		returnValue.serverName = fields[0];
 		int maxLevelIndex;
-		if (s.Length > 1 && int.TryParse(s[1], out maxLevelIndex))
+		if (fields.Length > 1 && int.TryParse(fields[1], out maxLevelIndex))
 			returnValue.maxLevelUnlockedName = LevelNameAt(GConst.LEVEL_NAMES, maxLevelIndex);
 		int versionNumber;
-		if (s.Length > 2 && int.TryParse(s[2], out versionNumber))
+		if (fields.Length > 2 && int.TryParse(fields[2], out versionNumber))
 			returnValue.multiplayerVersionNumber = versionNumber;
 
 		returnValue.serverIP = serverIP;
@@ -438,20 +437,20 @@ public partial class MainMenuView : MonoBehaviour
 		StartCoroutine("PrepareToEnterLevelSelectGC");
 	}
 
-	public void SendDevicePerformanceGC(string date)
+	public void SendDevicePerformanceGC(string data)
 	{
-		otherDevicePerformance = int.Parse(date);
+		otherDevicePerformance = int.Parse(data);
 		TestGCWithRPC.Instance.SendMessageToAllPeersWithString("SentDevicePerformanceGC", string.Empty);
 	}
 
-	public void SentDevicePerformanceGC(string date)
+	public void SentDevicePerformanceGC(string data)
 	{
 		sentDevicePerformance = true;
 	}
 
-	public void DecideWhoIsServerGC(string date)
+	public void DecideWhoIsServerGC(string data)
 	{
-		double otherConnectionTime = double.Parse(date, System.Globalization.CultureInfo.InvariantCulture);
+		double otherConnectionTime = double.Parse(data, System.Globalization.CultureInfo.InvariantCulture);
 		// A higher performance rank gives up hosting; on equal rank the later connection time
 		// gives up, so exactly one side hosts unless both times are equal.
 		if (ConditionalCompile.DevicePerformanceRank > otherDevicePerformance)
@@ -518,7 +517,7 @@ public partial class MainMenuView : MonoBehaviour
 		ShowCreditsMenu(false);
 		ShowMultiplayerHelpMenu(false);
 
-		ShowCostumizeButtonsPositionsMenu(false);
+		ShowCustomizeButtonsPositionsMenu(false);
 
 		ShowMainMenu(false, false);
 	}
@@ -550,8 +549,8 @@ public partial class MainMenuView : MonoBehaviour
 		// Handshake flags are reset before a new round; DecideWhoIsServer would otherwise see the
 		// previous match's state.
 		StopCoroutine("PrepareToEnterLevelSelectGC");
-		showLevelSeclect = false;
-		showLevelSeclectAck = false;
+		showLevelSelect = false;
+		showLevelSelectAck = false;
 		otherEnteredMainMenu = false;
 		otherEnteredMainMenuAck = false;
 		levelsReceivedFromPeer = false;
@@ -561,8 +560,7 @@ public partial class MainMenuView : MonoBehaviour
 		sentDevicePerformance = false;
 		// Milliseconds since the Unix epoch in UTC, compared across devices as the server
 		// tie-break.
-		System.TimeSpan t = (DateTime.UtcNow - new DateTime(1970, 1, 1));
-		connectionTime = t.TotalMilliseconds;
+		connectionTime = (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds;
 		// Starts as server; DecideWhoIsServerGC may demote it.
 		IsOnlineMultiPlayerServer = true;
 
@@ -608,7 +606,7 @@ public partial class MainMenuView : MonoBehaviour
 	{
 		// Each flag pair needs the peer's message and the peer's acknowledgement, so both devices
 		// leave this loop only after each has heard the other.
-		while (!showLevelSeclect || !showLevelSeclectAck)
+		while (!showLevelSelect || !showLevelSelectAck)
 		{
 			yield return new WaitForSeconds(0.2f);
 			TestGCWithRPC.Instance.SendMessageToAllPeersWithString("ShowLevelSelectGC", string.Empty, false);
@@ -617,13 +615,13 @@ public partial class MainMenuView : MonoBehaviour
 
     public void ShowLevelSelectGC(string s)
 	{
-		showLevelSeclect = true;
+		showLevelSelect = true;
         TestGCWithRPC.Instance.SendMessageToAllPeersWithString("ShowLevelSelectAckGC", string.Empty, false);
 	}
 
 	public void ShowLevelSelectAckGC(string s)
 	{
-		showLevelSeclectAck = true;
+		showLevelSelectAck = true;
 	}
 
 	public void OnButtonForceDisconnectPressed(object sender, EventArgs ea)

@@ -5,10 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using P31RestKit.OpenFeint;
 using com.zenvavo.cai;
-using System.Collections.Generic;
 using com.zenvavo.logging;
-using System.Collections;
-using UnityEngine;
 
 /// <summary>
 /// handles original view
@@ -244,7 +241,7 @@ public partial class MainMenuView : MonoBehaviour
 				buttonBackMoga.transform.parent.gameObject.SetActiveRecursively (true);
 			}
 		} else {
-			ShowCostumizeButtonsPositionsMenu (true);
+			ShowCustomizeButtonsPositionsMenu (true);
 		}
 	}
 	#endregion
@@ -424,7 +421,7 @@ public partial class MainMenuView : MonoBehaviour
 	
 	private void OnFacebookLoggedIn()
 	{
-		RetreaveFBScores();
+		RetrieveFBScores();
 	}
 	
 	void OnSignIntoFacebookPressed(object sender, EventArgs ea)
@@ -437,14 +434,14 @@ public partial class MainMenuView : MonoBehaviour
 	{
 		popupSignIntoFacebook.gameObject.SetActiveRecursively(false);
 	}
-	private void RetreaveFBScores()
+	private void RetrieveFBScores()
 	{
 	}
 	
-	private void OnFacebookScoresReceived(object obj)
+	private void OnFacebookScoresReceived(object response)
 	{
-		string returnStirng = obj as string;
-		DebugMuffin.LogBari("Score received: " + returnStirng);
+		string responseText = response as string;
+		DebugMuffin.LogBari("Score received: " + responseText);
 	}
 	
 	private void OnRequestFailed(string msg)
@@ -669,7 +666,7 @@ public partial class MainMenuView : MonoBehaviour
 		}
 	}
 	//Level list change method
-	void OnLevelScrollistSelectedItemChanged (object sender, System.EventArgs eventArgs)
+	void OnLevelScrollListSelectedItemChanged (object sender, System.EventArgs eventArgs)
 	{
 		LevelScrollListitem aSender = (LevelScrollListitem)sender;
 		
@@ -904,9 +901,9 @@ public partial class MainMenuView : MonoBehaviour
 		
 	}
 
-    void SendLevelStatusesToPeerGC(string s)
+    void SendLevelStatusesToPeerGC(string levelStatuses)
 	{
-		TestGCWithRPC.Instance.SendMessageToAllPeersWithString ("UpdateRemoteLevelStatusGC", s, false);
+		TestGCWithRPC.Instance.SendMessageToAllPeersWithString ("UpdateRemoteLevelStatusGC", levelStatuses, false);
 	}
 	/// <summary>
 	/// Builds one flag per level, 0 to 8, joined by commas, e.g. "1,1,1,0,0,0,0,0,0". In demo mode
